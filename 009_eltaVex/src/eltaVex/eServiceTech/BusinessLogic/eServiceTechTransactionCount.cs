@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.Linq;
+using eltaVex.Common.BusinessLogic;
+using eltavex.Common.Data;
+using eltaVex.Common.Entities;
+using eltaVex.Helper.BusinessLogic;
+
+namespace eltaVex.eServiceTech.BusinessLogic
+{
+    /// <summary>
+    /// Reports allocation, deallocation and reallocation counts per company and service centre over
+    /// the last day window.
+    /// </summary>
+    public class eServiceTechTransactionCount : TransactionCountJob
+    {
+        DBHelper dbhelper = null;
+        DBPropertyLocal dBProperty = null;
+
+        public override List<TransactionCountDetails> GetTransactionCount(string tenantcode)
+        {
+            List<TransactionCountDetails> transactionCountDetailsList = null;
+
+            LogHandler.WriteLogs(" Get tranaction count for eInspection, tenant code: " + tenantcode + " ");
+            try
+            {
+                TenantHelper tenantHelper = new TenantHelper();
+                LogHandler.WriteLogs(" Get and set tenant data. " + tenantcode + " ");
+                TenantData tenantData = tenantHelper.GetTenantData(tenantcode);
+
+                LogHandler.WriteLogs("set connection to application DB by passing tenant string of app. " + tenantcode + " ");
+                // Unlike the document count, this connects by a fixed product key rather than
+                // product.Name.
+                dbhelper = new DBHelper(tenantData.GetAppConnectionstring("eServicetech"));
+                dBProperty = new DBPropertyLocal(tenantData.GetDBOwner("eServicetech"), tenantData.GetDBProvider("eServicetech"), string.Empty);
+
+                // COUNT(*) over() is taken after filtering but before distinct, so each row
+                // carries the total number of log entries of that action across all companies, not
+                // the count for its own company. With 3 Alloc rows for company A and 2 for B, both
+                // rows read 3 + 2 = 5. The union names its columns from the first select, hence
+                // TransactionCount and Allocation for all three parts, and the union removes exact
+                // duplicate rows.
+                string selectQuery = "select distinct Company,ServiceCenter,COUNT(*) over() as [TransactionCount],'Allocation' as Allocation from [dbo].[eInfra_AssignmentLog] where CreatedOn >=dateadd(dd, -" + day.ToString() + ",  cast(getutcdate() as date)) and [Action] = 'Alloc' union select distinct Company, ServiceCenter, COUNT(*) over() as [Total Count],'Deallocation' as Deallocation from [dbo].[eInfra_AssignmentLog] where CreatedOn >=dateadd(dd, -" + day.ToString() + ", cast(getutcdate() as date))  and [Action] = 'Dealloc' union select distinct Company, ServiceCenter, COUNT(*) over() as [Total Count],'Reallocation' as Reallocation from [dbo].[eInfra_AssignmentLog] where CreatedOn >= dateadd(dd, -" + day.ToString() + ", cast(getutcdate() as date)) and[Action] = 'Realloc' ";
+                LogHandler.WriteLogs("perform DB script " + tenantcode + " ");
+
+                using (var dataReader = (DbDataReader)dbhelper.GetDataReader(selectQuery, null, CommandType.Text, 30))
+                {
+                    if (dataReader != null && dataReader.HasRows)
+                    {
+                        transactionCountDetailsList = new List<TransactionCountDetails>();
+                        TransactionCountDetails transactionCountDetails = null;
+                        LogHandler.WriteLogs("rows found !" + tenantcode + " ");
+                        while (dataReader.Read())
+                        {
+                            try
+                            {
+                                transactionCountDetails = new TransactionCountDetails();
+                                transactionCountDetails.ServiceCenter = dataReader["ServiceCenter"].ToString();
+                                // The Allocation column holds the action label text, so this
+                                // conversion throws unless that text is numeric; the throw is
+                                // logged and rethrown, ending the run.
+                                transactionCountDetails.TransactionID = Convert.ToInt32(dataReader["Allocation"]);
+                                transactionCountDetails.CountValue = Convert.ToInt32(dataReader["TransactionCount"]);
+                                transactionCountDetails.Company = dataReader["Company"].ToString();
+                                transactionCountDetails.JobID = job.JobID;
+                                transactionCountDetails.ProductID = product.ProductID;
+                                transactionCountDetails.PeriodInDays = day;
+                                transactionCountDetails.Customer = customer;
+                                transactionCountDetails.Environment = environment;
+                                transactionCountDetails.eltaVexJobID = etoolsjobid;
+                                transactionCountDetails.CreatedDate = DateTime.UtcNow;
+                                // Because each row repeats its action's total, totalcount grows by
+                                // that total once per distinct company and service centre pair.
+                                totalcount = totalcount + transactionCountDetails.CountValue;
+
+
+                            }
+                            catch (Exception Ex)
+                            {
+                                LogHandler.WriteLogs("Error in fetch transaction data from app" + Ex.Message + " ");
+                                LogHandler.WriteLogs(Ex.StackTrace + " ");
+                                throw;
+                            }
+                            transactionCountDetailsList.Add(transactionCountDetails);
+                        }
+                    }
+
+                    else
+                    {
+                        // Null is returned when there are no rows.
+                        LogHandler.WriteLogs("No rows for escheduler transaction. ");
+
+                    }
+                }
+            }
+            catch (Exception)
+            {
+
+                throw;
+            }
+            return transactionCountDetailsList;
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using System.Net;
+
+namespace eltaVex.Helper.BusinessLogic
+{
+    public class BHL
+    {
+        public bool BHLdocumentRequest(byte[] pdf,string FileName,string BHLPath)
+        {
+            bool _b = false;
+            try
+            {
+
+                if (!Directory.Exists(BHLPath ?? ""))            
+                    Directory.CreateDirectory(BHLPath ?? "");
+                 
+
+                if (!File.Exists(BHLPath+"\\"+FileName))                
+                    using (var fs = new FileStream(BHLPath + "\\" + FileName, FileMode.Create))
+                        {
+                            fs.Write(pdf, 0, pdf.Length);
+                            fs.Close();
+                            fs.Dispose();
+                             _b = true;
+                        }
+                        
+            }
+            catch(WebException)
+            {
+                throw;
+            }
+            catch (Exception exc)
+            {
+                throw exc;
+            }
+            return _b;
+        }
+    }
+}
