@@ -1,4 +1,4 @@
-namespace EmployeeService {
+namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.0.2")]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.datacontract.org/2004/07/eServiceTech.OrganisationManager.DataContrac" +

@@ -1,6 +1,6 @@
 using System;
 
-namespace EmployeeService
+namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
 {
     /// <summary>
     /// Client class which calls the service methods of the employee module

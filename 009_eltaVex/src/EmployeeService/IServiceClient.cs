@@ -1,4 +1,4 @@
-namespace EmployeeService {
+namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService {
     using System;
     using System.Xml.Serialization;
     using System.Xml.Schema;
