@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using eltaVex.Helper.BusinessLogic;
 using eltaVex.Common.Entities;
-using eltaVex.Common.Entities.Variables;
+using static eltaVex.Common.Entities.Variables;
 using eltavex.Common.Data;
 using System.Configuration;
 using Microsoft.Extensions.Options;

@@ -1,6 +1,6 @@
 using System;
 using eltaVex.Common.Entities;
-using eltaVex.Common.Entities.Variables;
+using static eltaVex.Common.Entities.Variables;
 using eltaVex.Data.Entities;
 using eltaVex.Helper.BusinessLogic;
 using Microsoft.Extensions.Options;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using eltaVex.Common.Entities;
-using eltaVex.Common.Entities.Variables;
+using static eltaVex.Common.Entities.Variables;
 using eltaVex.Common.Utilities;
 using eltaVex.Data.Entities;
 using eltaVex.Helper.BusinessLogic;

@@ -40,6 +40,19 @@ namespace eltaVex.Common.BusinessLogic
 		protected bool sendinstanceinfo = true;
 		protected string  emailfrom= string.Empty;
 		public abstract void SendProcess(List<NotificationInfo> notificationlist);
+		/// <summary>
+		/// One vendor's notifications, as SendProcess groups them.
+		/// </summary>
+		protected class groupclass<TKey, TList>
+		{
+			public TKey vendor;
+			public TList NotificationInfoItemsList;
+			public groupclass(TKey key, TList list)
+			{
+				vendor = key;
+				NotificationInfoItemsList = list;
+			}
+		}
 		public abstract List<NotificationSetting> GetNotificationSettings(string vendor);
 		/// <summary>
 		/// Registers one job record, then handles each tenant separately, so one tenant's failure

@@ -62,8 +62,8 @@ namespace eltaVex.Common.BusinessLogic
 				LogHandler.WriteLogs("Notification list sort by vendor.");
 				// Grouping is by Vendor as stored, and the key is lowercased afterwards, so
 				// "ServiceMail" and "servicemail" form separate groups.
-				List<a<string, List<NotificationInfo>>> grouplist = notificationinfolist.GroupBy(item => item.Vendor).Select(group => new a<string, List<NotificationInfo>>(group.Key.ToLower(), group.ToList())).ToList();
-				foreach (a<string, List<NotificationInfo>> item in grouplist)
+				List<groupclass<string, List<NotificationInfo>>> grouplist = notificationinfolist.GroupBy(item => item.Vendor).Select(group => new groupclass<string, List<NotificationInfo>>(group.Key.ToLower(), group.ToList())).ToList();
+				foreach (groupclass<string, List<NotificationInfo>> item in grouplist)
 				{
 					
 					LogHandler.WriteLogs("Process started for   " + item.vendor + ".");

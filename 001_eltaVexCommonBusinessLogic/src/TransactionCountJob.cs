@@ -7,7 +7,7 @@ using eltaVex.Common.Entities;
 using eltaVex.Common.Utilities;
 using eltaVex.Helper.BusinessLogic;
 using eltaVex.Data.Entities;
-using eltaVex.Common.Entities.Variables;
+using static eltaVex.Common.Entities.Variables;
 using System.Dynamic;
 using Newtonsoft.Json;
 using eltavex.Common.Data;

@@ -1,4 +1,3 @@
-using eltavex.Common.Data.eltaVex.Common.Entities;
 using eltaVex.Common.Entities;
 using System;
 using System.Collections.Generic;
@@ -23,7 +22,11 @@ namespace eltavex.Common.Data
             xappsaudit,
             xi,
             e360,
-            ewarehouse
+            ewarehouse,
+            ERPDB,
+            Local,
+            eltaVexSQL,
+            Tenant
         };
 
         public string ConnectionString { get; set; }
@@ -38,13 +41,13 @@ namespace eltavex.Common.Data
 
         public DBHelper(TenantData tenant, DatabaseType type, string suffix = "")
         {
-            if (type == DatabaseType.extend)
+            if (type == DatabaseType.extend || type == DatabaseType.ERPDB)
             {
                 ConnectionString = tenant.ERPConnString;
                 var _dbPropertyExtend = new DBProperty(tenant.ExtendDbOwner, tenant.ExtendDbProvider, suffix);
 
             }
-            else if (type == DatabaseType.eserviceplus)
+            else if (type == DatabaseType.eserviceplus || type == DatabaseType.Local)
             {
                 ConnectionString = tenant.eServicePlusConnString;
                 var _dbPropertyEServicepLus = new DBProperty(tenant.LocalDbOwner, tenant.ExtendDbProvider, suffix);

@@ -1,5 +1,3 @@
-namespace eltavex.Common.Data
-{
     namespace eltaVex.Common.Entities
     {
         /// <summary>
@@ -176,4 +174,3 @@ namespace eltavex.Common.Data
             }
         }
     }
-}

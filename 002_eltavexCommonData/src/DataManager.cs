@@ -1,4 +1,3 @@
-using eltavex.Common.Data.eltaVex.Common.Entities;
 using eltaVex.Common.Entities;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System;

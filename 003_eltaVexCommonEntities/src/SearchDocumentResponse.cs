@@ -29,6 +29,15 @@ namespace eltaVex.Common.Entities
 
 
     [DataContract]
+    public class Item
+    {
+        [DataMember]
+        public string pid { get; set; }
+        [DataMember]
+        public string filename { get; set; }
+    }
+
+    [DataContract]
     public class Attr
     {
         [DataMember]

@@ -50,7 +50,7 @@ namespace eltaVex.eInspection.BusinessLogic
                 if (strresult != "")
                 {
 
-                    configs = JSONHelper.Jsondeserialize<eInspectionApplicationConfig>(strresult);
+                    configs = JSONHelper.JsonDeserialize<eInspectionApplicationConfig>(strresult);
                 }
                 else
                 {

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using eltaVex.Common.Entities.Variables;
+using static eltaVex.Common.Entities.Variables;
 using eltaVex.Common.Entities;
 using eltaVex.Helper.BusinessLogic;
-using eltaVex.Common.Entities.Logging;
 using eltaVex.Data.Entities;
-using eltaVex.Common.Exceptions;
-using eltaVex.Helper.Contract;
 
 namespace eltaVex.eServicePlus.BusinessLogic
 {   

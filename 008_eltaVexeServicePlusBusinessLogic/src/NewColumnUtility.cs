@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using eltaVex.Common.Entities.Variables;
+using static eltaVex.Common.Entities.Variables;
 using eltaVex.Common.Entities;
 using eltaVex.Helper.BusinessLogic;
-using eltaVex.Common.Entities.Logging;
 using eltaVex.Data.Entities;
-using eltaVex.Common.Exceptions;
-using eltaVex.Helper.Contract;
 using eltaVex.Common.Utilities;
 
 namespace eltaVex.eServicePlus.BusinessLogic

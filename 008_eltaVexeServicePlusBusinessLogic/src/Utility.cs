@@ -10,7 +10,7 @@ using Newtonsoft.Json;
 using System.Data;
 using System.Net.Http.Headers;
 using eltaVex.Common.Entities;
-using eltaVex.Common.Entities.Variables;
+using static eltaVex.Common.Entities.Variables;
 using eltaVex.Common.Utilities;
 using eltaVex.Data.Entities;
 using eltaVex.Helper.BusinessLogic;

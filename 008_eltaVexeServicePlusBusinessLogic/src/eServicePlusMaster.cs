@@ -906,7 +906,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
 
         }
 
-        public List<eServicePlusNotifSetup> GetNotifSetup(int functionalId, short moduleId, string tenantCode)
+        public List<eServicePlusNotifSetup> GetNotifSetup(int functionalId, int moduleId, string tenantCode)
         {
             GenericRepository<eServicePlusNotifSetup> repo = new GenericRepository<eServicePlusNotifSetup>();
             List<eServicePlusNotifSetup> res = repo.GetAll(tenantCode, "eserviceplus").Where(p => p.FunctionalPointId == functionalId && p.ModuleId == moduleId && p.IsDelete == false).ToList();
@@ -920,7 +920,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
             return res;
         }
 
-        public List<eServicePlusNotifTemplateSetup> GetNotifTemplateSetupByFP(int functionalId, short moduleId, string tenantCode)
+        public List<eServicePlusNotifTemplateSetup> GetNotifTemplateSetupByFP(int functionalId, int moduleId, string tenantCode)
         {
             GenericRepository<eServicePlusNotifTemplateSetup> repo = new GenericRepository<eServicePlusNotifTemplateSetup>();
             List<eServicePlusNotifTemplateSetup> res = repo.GetAll(tenantCode, "eserviceplus").Where(p => p.FunctionalPointId == functionalId && p.ModuleId == moduleId && p.IsDelete == false && p.IsActive == true).ToList();

@@ -7,7 +7,7 @@ using System.Data.OleDb;
 using System.IO;
 using System.Text;
 using eltaVex.Common.Entities;
-using eltaVex.Common.Entities.Variables;
+using static eltaVex.Common.Entities.Variables;
 using eltaVex.Helper.BusinessLogic;
 using eltavex.Common.Data;
 using System.Net.Mail;
@@ -1451,7 +1451,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                     parameters.Add(_dbHelper.GetParameter("@IsBodyHtml ", isHtml));
                     parameters.Add(_dbHelper.GetParameter("@Priority", priority));
 
-                    _dbHelper.ExecuteNonQuery(eltavex.Common.Data.eltaVex.Common.Entities.DBProperty.SaveEmailInEltavex, parameters, CommandType.StoredProcedure);
+                    _dbHelper.ExecuteNonQuery(eltaVex.Common.Entities.DBProperty.SaveEmailInEltavex, parameters, CommandType.StoredProcedure);
                 }
                 else
                 {
@@ -1886,7 +1886,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                         parameters.Add(_dbHelper.GetParameter("@IsBodyHtml ", true));
                         parameters.Add(_dbHelper.GetParameter("@Priority", "1"));
 
-                        _dbHelper.ExecuteNonQuery(eltavex.Common.Data.eltaVex.Common.Entities.DBProperty.SaveEmailInEltavex, parameters, CommandType.StoredProcedure);
+                        _dbHelper.ExecuteNonQuery(eltaVex.Common.Entities.DBProperty.SaveEmailInEltavex, parameters, CommandType.StoredProcedure);
                     }
                     else
                     {

@@ -105,7 +105,7 @@ namespace eltaVex.Helper.BusinessLogic
 
                 // Column names here must match the columns the stored procedure returns. A missing
                 // column throws when the reader is indexed.
-                using (DbDataReader drd = objdb.GetDataReader(eltavex.Common.Data.eltaVex.Common.Entities.DBProperty.GetAllServiceOrderSegments,
+                using (DbDataReader drd = objdb.GetDataReader(eltaVex.Common.Entities.DBProperty.GetAllServiceOrderSegments,
                                                                     lstParams, CommandType.StoredProcedure , timeout))
                 {
                     // With no rows in the first result set, the second result set is never read,
@@ -262,7 +262,7 @@ namespace eltaVex.Helper.BusinessLogic
                     objdb.GetParameter("@LastSyncDate", lastSyncDate),
                  };
 
-                using (DbDataReader drd = objdb.GetDataReader(eltavex.Common.Data.eltaVex.Common.Entities.DBProperty.GetAllSOSStatus,
+                using (DbDataReader drd = objdb.GetDataReader(eltaVex.Common.Entities.DBProperty.GetAllSOSStatus,
                                                                     lstParams, CommandType.StoredProcedure, timeout))
                 {
                     if (drd != null && drd.HasRows)
@@ -320,7 +320,7 @@ namespace eltaVex.Helper.BusinessLogic
 
                 // This call passes a fixed timeout of 30 seconds instead of the per-instance
                 // timeout field.
-                using (DbDataReader drd = objdb.GetDataReader(eltavex.Common.Data.eltaVex.Common.Entities.DBProperty.GetAllSOSUpdatedDescripton,
+                using (DbDataReader drd = objdb.GetDataReader(eltaVex.Common.Entities.DBProperty.GetAllSOSUpdatedDescripton,
                                                                     lstParams, CommandType.StoredProcedure,30))
                 {
                     if (drd != null && drd.HasRows)
@@ -393,7 +393,7 @@ namespace eltaVex.Helper.BusinessLogic
                     objdb.GetParameter("@EmpCode", employeeCodes)
                  };
 
-                using (DbDataReader drd = objdb.GetDataReader(eltavex.Common.Data.eltaVex.Common.Entities.DBProperty.GetEmpNames,
+                using (DbDataReader drd = objdb.GetDataReader(eltaVex.Common.Entities.DBProperty.GetEmpNames,
                                                                     lstParams, CommandType.StoredProcedure, timeout))
                 {
                     if (drd != null && drd.HasRows)
@@ -445,7 +445,7 @@ namespace eltaVex.Helper.BusinessLogic
                     objdb.GetParameter("@EmpCode", employeeCode)
                  };
 
-                using (DbDataReader drd = objdb.GetDataReader(eltavex.Common.Data.eltaVex.Common.Entities.DBProperty.GetEmpDetails,
+                using (DbDataReader drd = objdb.GetDataReader(eltaVex.Common.Entities.DBProperty.GetEmpDetails,
                                                                     lstParams, CommandType.StoredProcedure, timeout))
                 {
                     if (drd != null && drd.HasRows)
@@ -514,7 +514,7 @@ namespace eltaVex.Helper.BusinessLogic
 
                 // This call uses a DataSet and passes no timeout, unlike the reader-based queries,
                 // which pass the instance timeout.
-                using (DataSet ds = objdb.GetDataSet(eltavex.Common.Data.eltaVex.Common.Entities.DBProperty.GetServiceOrderSegmentDetails,
+                using (DataSet ds = objdb.GetDataSet(eltaVex.Common.Entities.DBProperty.GetServiceOrderSegmentDetails,
                                                                     lstParams, CommandType.StoredProcedure))
                 {
                     if (ds != null && ds.Tables.Count > 0)
@@ -734,7 +734,7 @@ namespace eltaVex.Helper.BusinessLogic
                     objdb.GetParameter("@ServiceSegment", Convert.ToString(sos))
                  };
 
-                using (DbDataReader drd = objdb.GetDataReader(eltavex.Common.Data.eltaVex.Common.Entities.DBProperty.GetWorkOrderForeman,
+                using (DbDataReader drd = objdb.GetDataReader(eltaVex.Common.Entities.DBProperty.GetWorkOrderForeman,
                                                                     lstParams, CommandType.StoredProcedure, timeout))
                 {
 

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using eltaVex.Common.Entities;
 using eltaVex.Common.Utilities;
-using eltaVex.BDE;
 
 
 namespace eltaVex.Helper.BusinessLogic

@@ -1,5 +1,5 @@
 using eltaVex.Common.Entities;
-using eltaVex.Common.Entities.Variables;
+using static eltaVex.Common.Entities.Variables;
 using eltaVex.Common.Utilities;
 using eltaVex.Data.Entities;
 using eltaVex.eServiceTech.BusinessLogic.AuthenticationService;

@@ -1,6 +1,6 @@
 using eltavex.Common.Data;
 using eltaVex.Common.Entities;
-using eltaVex.Common.Entities.Variables;
+using static eltaVex.Common.Entities.Variables;
 using eltaVex.Common.Utilities;
 using eltaVex.Data.Entities;
 using eltaVex.Helper.BusinessLogic;
