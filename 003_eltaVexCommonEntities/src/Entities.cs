@@ -427,7 +427,7 @@ namespace eltaVex.Common.Entities
                     }
                     else if (JobID == 4)
                     {
-                        Name = "eservicetechnotclockedout";
+                        Name = "notclockedout";
                         Type = "analytical";
                     }
                     else if (JobID == 5)
@@ -482,17 +482,17 @@ namespace eltaVex.Common.Entities
                     }
                     else if (JobID == 15)
                     {
-                        Name = "instancepushjob";
+                        Name = "instancepush";
                         Type = "analytical";
                     }
                     else if (JobID == 16)
                     {
-                        Name = "instancedumpjob";
+                        Name = "instancedump";
                         Type = "analytical";
                     }
                     else if (JobID == 17)
                     {
-                        Name = "doucumentcount";
+                        Name = "documentcount";
                         Type = "analytical";
                     }
                     else if (JobID == 18)
@@ -517,7 +517,17 @@ namespace eltaVex.Common.Entities
                     }
                     else if (JobID == 22)
                     {
+                        Name = "einspectionplusanalytics";
+                        Type = "analytical";
+                    }
+                    else if (JobID == 23)
+                    {
                         Name = "eserviceplusnotif";
+                        Type = "operational";
+                    }
+                    else if (JobID == 24)
+                    {
+                        Name = "dataarchive";
                         Type = "operational";
                     }
                     else
