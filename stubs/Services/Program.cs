@@ -82,11 +82,10 @@ namespace Stubs.Services
             Store.Root = opt.Data;
             Journal.Init(opt.Data);
 
+            TlsFiles tls = TlsFiles.Ensure(opt.Data, opt.ApnsPassword);
             Analytics.Register();
 
             var cts = new CancellationTokenSource();
-            Console.CancelKeyPress += (s, e) => { e.Cancel = true; cts.Cancel(); };
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => cts.Cancel();
 
             var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { Args = Array.Empty<string>(), ContentRootPath = AppContext.BaseDirectory });
             builder.Logging.ClearProviders();
@@ -105,13 +104,37 @@ namespace Stubs.Services
                 ["data"] = opt.Data,
                 ["http"] = opt.HttpPort > 0 ? "http://" + opt.Host + ":" + opt.HttpPort + "/" : null,
             };
-            await app.StartAsync(cts.Token);
+            app.Lifetime.ApplicationStopping.Register(() => cts.Cancel());
+            try { await app.StartAsync(cts.Token); }
+            catch (Exception ex)
+            {
+                Console.Error.WriteLine("cannot start the HTTP listeners: " + ex.GetBaseException().Message);
+                return 1;
+            }
+            var background = new List<Task>();
+            if (opt.SmtpPort > 0)
+            {
+                background.Add(Watch("smtp", SmtpSink.Start(opt, tls.Server, cts.Token)));
+                endpoints["smtp"] = opt.Host + ":" + opt.SmtpPort;
+            }
+            endpoints["caBundle"] = tls.BundlePath;
+            endpoints["apnsClientPfx"] = tls.ApnsClientPath;
+            endpoints["apnsClientPassword"] = tls.ApnsPassword;
             Store.Save("services.json", endpoints);
             Console.WriteLine("Services stand-in ready: " + endpoints.ToString(Newtonsoft.Json.Formatting.None));
 
             try { await Task.Delay(Timeout.Infinite, cts.Token); } catch (OperationCanceledException) { }
             await app.StopAsync();
             return 0;
+        }
+
+        /// <summary>Reports a listener that stops with an error (e.g. its port is taken).</summary>
+        private static Task Watch(string name, Task task)
+        {
+            return task.ContinueWith(t =>
+            {
+                if (t.IsFaulted) Console.Error.WriteLine("[" + name + "] stopped: " + t.Exception.GetBaseException().Message);
+            });
         }
 
         private static void CopyTree(string from, string to)
