@@ -55,6 +55,7 @@ namespace Stubs.Services
     public static class HttpFront
     {
         private static readonly List<Route> routes = new List<Route>();
+        private static int prefixCount;
         private static readonly string[] journalHeaders = { "Host", "Content-Type", "Authorization", "Sender", "SOAPAction", "Accept", "User-Agent" };
 
         /// <summary>Registers a route whose path ends with <paramref name="suffix"/> (a regex on the
@@ -71,10 +72,10 @@ namespace Stubs.Services
             });
         }
 
-        /// <summary>Registers a route by path prefix (e.g. "/ack/").</summary>
+        /// <summary>Registers a route by path prefix (e.g. "/ack/"); prefix routes are tried first.</summary>
         public static void AddPrefix(string service, string name, string method, string prefix, Func<Req, Resp> handle)
         {
-            routes.Add(new Route
+            routes.Insert(prefixCount++, new Route
             {
                 Service = service,
                 Name = name,

@@ -84,6 +84,7 @@ namespace Stubs.Services
 
             TlsFiles tls = TlsFiles.Ensure(opt.Data, opt.ApnsPassword);
             Analytics.Register();
+            Idm.Register();
 
             var cts = new CancellationTokenSource();
 
