@@ -85,6 +85,7 @@ namespace Stubs.Services
             TlsFiles tls = TlsFiles.Ensure(opt.Data, opt.ApnsPassword);
             Analytics.Register();
             Idm.Register();
+            Apps.Register();
 
             var cts = new CancellationTokenSource();
 
