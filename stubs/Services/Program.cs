@@ -86,6 +86,7 @@ namespace Stubs.Services
             Analytics.Register();
             Idm.Register();
             Apps.Register();
+            Notify.Register();
 
             var cts = new CancellationTokenSource();
 
