@@ -97,6 +97,8 @@ namespace Stubs.Services
             {
                 k.Limits.MaxRequestBodySize = 512L * 1024 * 1024;
                 if (opt.HttpPort > 0) k.Listen(opt.Address, opt.HttpPort);
+                // HTTPS: the OrganisationManager SOAP services, and the end of the Twilio tunnel.
+                if (opt.SoapPort > 0) k.Listen(opt.Address, opt.SoapPort, l => l.UseHttps(tls.Server));
             });
             WebApplication app = builder.Build();
             app.Run(HttpFront.Handle);
@@ -120,6 +122,20 @@ namespace Stubs.Services
                 background.Add(Watch("smtp", SmtpSink.Start(opt, tls.Server, cts.Token)));
                 endpoints["smtp"] = opt.Host + ":" + opt.SmtpPort;
             }
+            if (opt.ApnsPort > 0)
+            {
+                background.Add(Watch("apns", Apns.Run(opt, tls.Server, cts.Token)));
+                endpoints["apns"] = opt.Host + ":" + opt.ApnsPort;
+            }
+            if (opt.SoapPort > 0)
+                endpoints["https"] = "https://" + opt.Host + ":" + opt.SoapPort + "/";
+            if (opt.ProxyPort > 0 && opt.SoapPort > 0)
+            {
+                background.Add(Watch("proxy", TwilioProxy.Run(opt, opt.SoapPort, cts.Token)));
+                endpoints["proxy"] = "http://" + opt.Host + ":" + opt.ProxyPort;
+            }
+            else if (opt.ProxyPort > 0)
+                Console.Error.WriteLine("[proxy] off: it hands CONNECT api.twilio.com to the HTTPS (--soap-port) listener, which is off");
             endpoints["caBundle"] = tls.BundlePath;
             endpoints["apnsClientPfx"] = tls.ApnsClientPath;
             endpoints["apnsClientPassword"] = tls.ApnsPassword;
