@@ -87,6 +87,7 @@ namespace Stubs.Services
             Idm.Register();
             Apps.Register();
             Notify.Register();
+            Soap.Register();
 
             var cts = new CancellationTokenSource();
 
