@@ -120,19 +120,19 @@ namespace Stubs.Services
             var background = new List<Task>();
             if (opt.SmtpPort > 0)
             {
-                background.Add(Watch("smtp", SmtpSink.Start(opt, tls.Server, cts.Token)));
+                background.Add(Watch("smtp", SmtpSink.Start(opt, tls.Server, cts.Token), endpoints));
                 endpoints["smtp"] = opt.Host + ":" + opt.SmtpPort;
             }
             if (opt.ApnsPort > 0)
             {
-                background.Add(Watch("apns", Apns.Run(opt, tls.Server, cts.Token)));
+                background.Add(Watch("apns", Apns.Run(opt, tls.Server, cts.Token), endpoints));
                 endpoints["apns"] = opt.Host + ":" + opt.ApnsPort;
             }
             if (opt.SoapPort > 0)
                 endpoints["https"] = "https://" + opt.Host + ":" + opt.SoapPort + "/";
             if (opt.ProxyPort > 0 && opt.SoapPort > 0)
             {
-                background.Add(Watch("proxy", TwilioProxy.Run(opt, opt.SoapPort, cts.Token)));
+                background.Add(Watch("proxy", TwilioProxy.Run(opt, opt.SoapPort, cts.Token), endpoints));
                 endpoints["proxy"] = "http://" + opt.Host + ":" + opt.ProxyPort;
             }
             else if (opt.ProxyPort > 0)
@@ -140,7 +140,8 @@ namespace Stubs.Services
             endpoints["caBundle"] = tls.BundlePath;
             endpoints["apnsClientPfx"] = tls.ApnsClientPath;
             endpoints["apnsClientPassword"] = tls.ApnsPassword;
-            Store.Save("services.json", endpoints);
+            await Task.Delay(300);   // a listener whose port is taken has failed by now
+            lock (endpoints) Store.Save("services.json", endpoints);
             Console.WriteLine("Services stand-in ready: " + endpoints.ToString(Newtonsoft.Json.Formatting.None));
 
             try { await Task.Delay(Timeout.Infinite, cts.Token); } catch (OperationCanceledException) { }
@@ -149,11 +150,13 @@ namespace Stubs.Services
         }
 
         /// <summary>Reports a listener that stops with an error (e.g. its port is taken).</summary>
-        private static Task Watch(string name, Task task)
+        private static Task Watch(string name, Task task, JObject endpoints)
         {
             return task.ContinueWith(t =>
             {
-                if (t.IsFaulted) Console.Error.WriteLine("[" + name + "] stopped: " + t.Exception.GetBaseException().Message);
+                if (!t.IsFaulted) return;
+                Console.Error.WriteLine("[" + name + "] stopped: " + t.Exception.GetBaseException().Message);
+                lock (endpoints) endpoints.Remove(name);
             });
         }
 
