@@ -220,6 +220,8 @@ namespace eltaVex.Common.BusinessLogic
                 {
                     LogHandler.WriteLogs("Job info Id not yet created.");
                 }
+                eltavexJob.IsJobCompleted = true;
+                jobmaster.Update(eltavexJob);
             }
 
             if (finaljobstatuslist != null && finaljobstatuslist.Count > 0)
