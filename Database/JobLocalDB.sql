@@ -383,3 +383,239 @@ BEGIN
     SELECT CASE WHEN isnull(@DocumentID, 0) = 0 THEN CAST(scope_identity() AS int) ELSE @DocumentID END AS DocumentID;
 END
 GO
+
+-- =====================================================================================
+-- Rows
+-- =====================================================================================
+
+-- -------------------------------------------------------------------------------------
+-- Configuration. logfolder, enablelogging and eventlogger are left to App.config.
+-- Folder paths are relative to the job's working directory.
+-- -------------------------------------------------------------------------------------
+
+-- common (every job): SMTP for error and summary mails, analytics service, instance push list.
+-- instancepushjoblist: job ids whose successful runs are reported by instancepush/instancedump
+-- instead of by the job itself; 14 = apiavailibilityarchive.
+INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName, Description) VALUES
+ ('SMTPServer',          '127.0.0.1',                             'common', 'common', 'SMTP host (port 25 is used while SSL is off)'),
+ ('SMTPPort',            '25',                                    'common', 'common', 'SMTP port, used only with SSL'),
+ ('SMTPSSLEnabled',      'false',                                 'common', 'common', NULL),
+ ('SMTPUserName',        'jobs@eltavex.local',                    'common', 'common', 'also the sender of some mails: must be an address'),
+ ('SMTPPassword',        'x',                                     'common', 'common', NULL),
+ ('EmailFrom',           'jobs@eltavex.local',                    'common', 'common', NULL),
+ ('EmailRecipient',      'ops@eltavex.local',                     'common', 'common', 'error and summary mails'),
+ ('instancepushjoblist', '14',                                    'common', 'common', 'comma-separated job ids'),
+ ('baseservice',         'http://127.0.0.1:18080/analytics/',     'common', 'eserviceanalytics', 'eServiceAnalytics API');
+
+-- transactioncount (eltaVex transactioncount <app>): window in days and tenants per product.
+INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
+ ('day',        '7',  'transactioncount', 'einspection'),
+ ('tenantcode', 'T1', 'transactioncount', 'einspection'),
+ ('day',        '7',  'transactioncount', 'escheduler'),
+ ('tenantcode', 'T1', 'transactioncount', 'escheduler'),
+ ('day',        '7',  'transactioncount', 'eserviceplus'),
+ ('tenantcode', 'T1', 'transactioncount', 'eserviceplus'),
+ ('day',        '7',  'transactioncount', 'eservicetech'),
+ ('tenantcode', 'T1', 'transactioncount', 'eservicetech');
+
+-- documentcount (eltaVex documentcount einspection|eservicetech).
+INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
+ ('day',        '7',  'documentcount', 'einspection'),
+ ('tenantcode', 'T1', 'documentcount', 'einspection'),
+ ('day',        '7',  'documentcount', 'eservicetech'),
+ ('tenantcode', 'T1', 'documentcount', 'eservicetech');
+
+-- datadeletion (eltaVex datadeletion einspection|einspectionplus); the idmupload job reads
+-- this group too (imagefolderpath). Drive "/" is the root of the data folders' file system.
+INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
+ ('TaskScheduler',           'eltaVex datadeletion',                 'datadeletion', 'common'),
+ ('CustomerName',            'Eltavex Demo',                         'datadeletion', 'common'),
+ ('Environment',             'local',                                'datadeletion', 'common'),
+ ('SendACKmail',             'true',                                 'datadeletion', 'common'),
+ ('Drive',                   '/',                                    'datadeletion', 'common'),
+ ('baseservice',             'http://127.0.0.1:18080/einspection/',  'datadeletion', 'einspection'),
+ ('imagefolderpath',         'data/einspection/images',              'datadeletion', 'einspection'),
+ ('annotationfolderpath',    'data/einspection/annotations',         'datadeletion', 'einspection'),
+ ('reportfolderpath',        'data/einspection/reports',             'datadeletion', 'einspection'),
+ ('previewreportfolderpath', 'data/einspection/previewreports',      'datadeletion', 'einspection'),
+ ('videofolderpath',         'data/einspection/videos',              'datadeletion', 'einspection'),
+ ('signaturefolderpath',     'data/einspection/signatures',          'datadeletion', 'einspection'),
+ ('priordays',               '0',                                    'datadeletion', 'einspection'),
+ ('startdays',               '30',                                   'datadeletion', 'einspection'),
+ ('dealercode',              'EV01',                                 'datadeletion', 'einspection'),
+ ('documentfolderpath',      'data/einspectionplus/documents',       'datadeletion', 'einspectionplus'),
+ ('reportfolderpath',        'data/einspectionplus/reports',         'datadeletion', 'einspectionplus'),
+ ('priordays',               '0',                                    'datadeletion', 'einspectionplus'),
+ ('startdays',               '30',                                   'datadeletion', 'einspectionplus'),
+ ('baseservice',             'http://127.0.0.1:18080/eforms/',       'datadeletion', 'eforms'),
+ ('tenantcode',              'T1',                                   'datadeletion', 'eforms');
+
+-- servicecheck (eltaVex servicecheck idm): IDM token and search.
+INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
+ ('CustomerName',    'Eltavex Demo',                 'servicecheck', 'idm'),
+ ('Environment',     'local',                        'servicecheck', 'idm'),
+ ('IDMservice',      'http://127.0.0.1:18080/idm/',  'servicecheck', 'idm'),
+ ('IDMinforService', 'http://127.0.0.1:18080/idm/',  'servicecheck', 'idm');
+
+-- idmupload (eltaVex idmupload <app>): IDM and the per-application acknowledgement URLs.
+-- Domain/UID/PWD (impersonation) are not set.
+INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
+ ('customername',         'Eltavex Demo',                             'idmupload', 'common'),
+ ('environment',          'local',                                    'idmupload', 'common'),
+ ('IDMservice',           'http://127.0.0.1:18080/idm/',              'idmupload', 'common'),
+ ('IDMinforService',      'http://127.0.0.1:18080/idm/',              'idmupload', 'common'),
+ ('AppAck_einspection',   'http://127.0.0.1:18080/ack/einspection',   'idmupload', 'einspection'),
+ ('AppAck_eservicetech',  'http://127.0.0.1:18080/ack/eservicetech',  'idmupload', 'eservicetech'),
+ ('AppAck_eserviceplus',  'http://127.0.0.1:18080/ack/eserviceplus',  'idmupload', 'eserviceplus');
+
+-- mail / push / sms (GroupType "notification"; note that '%notification%' also matches the
+-- visualnotification group below, whose tenantcode is the same).
+INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
+ ('tenantcode', 'T1', 'notification', 'common');
+
+-- apiavailibilityarchive (eltaVex apiavailibilityarchive eserviceanalytics).
+INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
+ ('customername', 'Eltavex Demo', 'apiavailibilityarchive', 'eserviceanalytics'),
+ ('environment',  'local',        'apiavailibilityarchive', 'eserviceanalytics');
+
+-- instancepush / instancedump (eltaVex instancepush|instancedump eservicejob).
+-- instancedump reports the runs of the last <period> minutes ending <priortime> minutes ago.
+INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
+ ('customername', 'Eltavex Demo', 'instancepush', 'eservicejob'),
+ ('environment',  'local',        'instancepush', 'eservicejob'),
+ ('customername', 'Eltavex Demo', 'instancedump', 'eservicejob'),
+ ('environment',  'local',        'instancedump', 'eservicejob'),
+ ('period',       '1440',         'instancedump', 'eservicejob'),
+ ('priortime',    '0',            'instancedump', 'eservicejob');
+
+-- autoclockout (eltaVex autoclockout eservicetech): WCF OrganisationManager over https.
+INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
+ ('wcftimeout',  '60',                       'autoclockout', 'eservicetech'),
+ ('tenantcode',  'T1',                       'autoclockout', 'eservicetech'),
+ ('baseservice', 'https://127.0.0.1:18443/', 'autoclockout', 'eservicetech');
+
+-- notclockedout (eltaVex notclockedout eservicetech).
+INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
+ ('tenantcode', 'T1', 'notclockedoutusers', 'eservicetech');
+
+-- lmsdetails (eltaVex lmsdetails lms): LMS request body, report mail subject and body.
+INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
+ ('customername', 'Eltavex Demo',                      'lmsdetails', 'lms'),
+ ('environment',  'local',                             'lmsdetails', 'lms'),
+ ('request',      '{"customerName":"Eltavex Demo","tenantCode":"T1"}', 'lmsdetails', 'lms'),
+ ('subject',      '{%product%} licence report {%utcdate%}', 'lmsdetails', 'lms'),
+ ('body',         '<p>Licence over-allocation for {%product%} on {%date%}:</p>{%details%}', 'lmsdetails', 'lms'),
+ ('baseservice',  'http://127.0.0.1:18080/lms/',       'lmsdetails', 'lms');
+
+-- visualnotification (eltaVex visualnotification escheduler): SPSuffix names
+-- eScheduler_InsertUpdateActHrs_T1.
+INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
+ ('tenantcode', 'T1', 'visualnotification', 'escheduler'),
+ ('SPSuffix',   'T1', 'visualnotification', 'escheduler');
+
+-- einspectionplusanalytics (eltaVex einspectionplusanalytics einspectionplus): companies
+-- (comma-separated) and the eForms module of eInspection+ transactions.
+INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
+ ('tenantcode', 'T1',   'einspectionplusanalytics', 'einspectionplus'),
+ ('Company',    'EV01', 'einspectionplusanalytics', 'einspectionplus'),
+ ('Module',     '2',    'einspectionplusanalytics', 'einspectionplus');
+
+-- dataarchive (eltaVex dataarchive eservicetech): GroupType must be exactly "dataarchive".
+INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
+ ('tenantcode',            'T1',                 'dataarchive', 'eservicetech'),
+ ('EmailRecipient_eforms', 'ops@eltavex.local',  'dataarchive', 'eforms');
+
+-- eServicePlus utilities (eltaVex syncstaging|fetchsosarchive|updatedesc|newcolumn|
+-- extractalarmcode|syncemployeename|eserviceplusnotif eserviceplus).
+INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
+ ('tenantcode', 'T1', 'eserviceplussyncstaging',       'eserviceplus'),
+ ('erptimeout', '30', 'eserviceplussyncstaging',       'eserviceplus'),
+ ('tenantcode', 'T1', 'eserviceplusfetchsosarchive',   'eserviceplus'),
+ ('erptimeout', '30', 'eserviceplusfetchsosarchive',   'eserviceplus'),
+ ('tenantcode', 'T1', 'eserviceplusupdatedesc',        'eserviceplus'),
+ ('erptimeout', '30', 'eserviceplusupdatedesc',        'eserviceplus'),
+ ('tenantcode', 'T1', 'eserviceplusnewcolumn',         'eserviceplus'),
+ ('erptimeout', '30', 'eserviceplusnewcolumn',         'eserviceplus'),
+ ('tenantcode', 'T1', 'eserviceplusextractalarmcode',  'eserviceplus'),
+ ('extractalarmcodeapi', 'http://127.0.0.1:18080/alarm/', 'eserviceplusextractalarmcode', 'eserviceplus'),
+ ('batchSize',  '50', 'eserviceplusextractalarmcode',  'eserviceplus'),
+ ('tenantcode', 'T1', 'eserviceplussyncempname',       'eserviceplus'),
+ ('erptimeout', '30', 'eserviceplussyncempname',       'eserviceplus'),
+ ('tenantcode', 'T1', 'eserviceplusnotif',             'eserviceplus'),
+ ('erptimeout', '30', 'eserviceplusnotif',             'eserviceplus'),
+ ('TimeZone',   'UTC', 'eserviceplusnotif',            'eserviceplus'),
+ ('AttachmentsPath', 'data/attachments/', 'eserviceplusnotif', 'eserviceplus');
+
+-- -------------------------------------------------------------------------------------
+-- Tenant T1 (customer / environment of every job that loops over tenants).
+-- -------------------------------------------------------------------------------------
+INSERT INTO TenantCodeInfo (TenantCode, Customer, Environment, Domain, UID, PWD) VALUES
+ ('T1', 'Eltavex Demo', 'local', NULL, NULL, NULL);
+
+-- -------------------------------------------------------------------------------------
+-- Notification vendors of tenant T1 (mail / push / sms jobs), for every application.
+-- -------------------------------------------------------------------------------------
+INSERT INTO NotificationConfiguration (NotificationType, Vendor, TenantCode, ApplicationName, ConfigKey, ConfigValue) VALUES
+ ('mail', 'servicemail', 'T1', 'common', 'smtpserver',          '127.0.0.1'),
+ ('mail', 'servicemail', 'T1', 'common', 'smtpport',            '25'),
+ ('mail', 'servicemail', 'T1', 'common', 'smtpsslenabled',      'false'),
+ ('mail', 'servicemail', 'T1', 'common', 'smtpusername',        'jobs@eltavex.local'),
+ ('mail', 'servicemail', 'T1', 'common', 'smtppassword',        'x'),
+ ('push', 'apns',        'T1', 'common', 'certificatehostname', '127.0.0.1'),
+ ('push', 'apns',        'T1', 'common', 'certificateport',     '12195'),
+ ('push', 'apns',        'T1', 'common', 'certificatepath',     'data/tls/apns-client.pfx'),
+ ('push', 'apns',        'T1', 'common', 'certificatepassword', 'x'),
+ ('push', 'fcm',         'T1', 'common', 'fcmservice',          'http://127.0.0.1:18080/fcm/send'),
+ ('push', 'fcm',         'T1', 'common', 'googleapi',           'local-fcm-server-key'),
+ ('push', 'fcm',         'T1', 'common', 'senderid',            '100000000001'),
+ ('sms',  'twilio',      'T1', 'common', 'TwilioAccountSID',    'AC0123456789abcdef0123456789abcdef'),
+ ('sms',  'twilio',      'T1', 'common', 'TwilioAuthToken',     '0123456789abcdef0123456789abcdef'),
+ ('sms',  'twilio',      'T1', 'common', 'TwilioFromNumber',    '+15005550006'),
+ ('sms',  'twilio',      'T1', 'common', 'TinyURLService',      'http://127.0.0.1:18080/short/');
+
+-- -------------------------------------------------------------------------------------
+-- Queued notifications, due 10 minutes ago.
+--   1  mail  eserviceplus  first attempt
+--   2  mail  eserviceplus  a retry (Attempt 1, failed): its recipients come from
+--                          NotificationRecipient (one TO that failed, one CC)
+--   3  push  eservicetech  apns (notificationTO = 64-hex device token, Body = APNS payload)
+--   4  push  eservicetech  fcm  (Body = FCM request with {DEVICEID})
+--   5  sms   einspection   twilio, OtherData = a link the job shortens
+-- -------------------------------------------------------------------------------------
+INSERT INTO Notification (NotificationType, Vendor, TenantCode, CreatedDate, Subject, Body, notificationTO, notificationCC, OtherData, NotificationFrom, Attachments, ScheduleDateTime, IsBodyHtml, ApplicationName, Priority, Status, Attempt) VALUES
+ ('mail', 'servicemail', 'T1', getutcdate(), 'Work order SWO005137 assigned',
+  '<p>Work order SWO005137 segment 1 has been assigned to you.</p>',
+  'tech1@eltavex.local', 'ops@eltavex.local', NULL, 'jobs@eltavex.local', NULL,
+  dateadd(minute, -10, getutcdate()), 1, 'eserviceplus', 1, 'open', 0),
+ ('mail', 'servicemail', 'T1', getutcdate(), 'Work order SWO005141 reminder',
+  'Work order SWO005141 segment 1 starts tomorrow.',
+  'tech2@eltavex.local', 'ops@eltavex.local', NULL, 'jobs@eltavex.local', NULL,
+  dateadd(minute, -10, getutcdate()), 0, 'eserviceplus', 2, 'failed', 1),
+ ('push', 'apns', 'T1', getutcdate(), 'New job',
+  '{"aps":{"alert":"New job SWO005137 assigned","sound":"default"}}',
+  '0f1e2d3c4b5a69788796a5b4c3d2e1f00f1e2d3c4b5a69788796a5b4c3d2e1f0', NULL, NULL, NULL, NULL,
+  dateadd(minute, -10, getutcdate()), 0, 'eservicetech', 1, 'open', 0),
+ ('push', 'fcm', 'T1', getutcdate(), 'New job',
+  '{"to":"{DEVICEID}","notification":{"title":"New job","body":"SWO005141 assigned"}}',
+  'fcm-device-token-0001', NULL, NULL, NULL, NULL,
+  dateadd(minute, -10, getutcdate()), 0, 'eservicetech', 1, 'open', 0),
+ ('sms', 'twilio', 'T1', getutcdate(), 'Inspection report',
+  'Your inspection report for unit U100 is ready:',
+  '+15005550010', NULL, 'http://127.0.0.1:18080/einspection/report/1001', NULL, NULL,
+  dateadd(minute, -10, getutcdate()), 0, 'einspection', 1, 'open', 0);
+
+INSERT INTO NotificationRecipient (NotificationID, Recipient, RecipientType, ErrorMessage) VALUES
+ (2, 'tech2@eltavex.local', 'TO', 'Mailbox unavailable'),
+ (2, 'ops@eltavex.local',   'CC', NULL);
+
+-- -------------------------------------------------------------------------------------
+-- Queued documents for idmupload (the test puts the files into data/files).
+-- -------------------------------------------------------------------------------------
+INSERT INTO DocumentUpload (FileName, FilePath, FileAttributeObj, IsUploaded, TransactionNo, CreatedDate, ApplicationName, Status, TenantCode, OtherId, UserName, UserId, Attempt, SentAck, Company, DocSource) VALUES
+ ('inspection_1001.jpg', 'data/files',
+  '{"item":{"entityName":"eInspection_Image","attrs":{"attr":[{"name":"TransactionNo","value":"1001"},{"name":"Company","value":"EV01"}]},"resrs":{"res":[{"filename":"inspection_1001.jpg","base64":"BASE64STRING"}]},"acl":{"name":"Public"}}}',
+  0, '1001', getutcdate(), 'einspection', 'open', 'T1', '1001', 'tech1', '1', 0, 0, 'EV01', 'image'),
+ ('signoff_SWO005137_1.pdf', 'data/files',
+  '{"item":{"entityName":"eServiceTech_Document","attrs":{"attr":[{"name":"ServiceOrder","value":"SWO005137"},{"name":"Segment","value":"1"}]},"resrs":{"res":[{"filename":"signoff_SWO005137_1.pdf","base64":"BASE64STRING"}]},"acl":{"name":"Public"}}}',
+  0, 'SWO005137', getutcdate(), 'eservicetech', 'open', 'T1', 'SWO005137-1', 'tech1', 'EMP01', 0, 0, 'EV01', 'signoff');
+GO
