@@ -260,19 +260,19 @@ AS
 BEGIN
     SET NOCOUNT ON;
     INSERT INTO Notification (NotificationType, Vendor, TenantCode, CreatedDate, Subject, Body, NotificationFrom, notificationTO, notificationCC, Attachments, IsBodyHtml, ScheduleDateTime, Priority, OtherData, ApplicationName, Status, StartDateTime, SentDateTime, DeliveryDateTime, Attempt)
-    SELECT @NotificationType, @Vendor, @TenantCode, isnull(@CreatedDate, getutcdate()), @Subject, @Body, @NotificationFrom, @notificationTO, @notificationCC, @Attachments, isnull(@IsBodyHtml, 0), @ScheduleDateTime, isnull(@Priority, 0), @OtherData, @ApplicationName, isnull(@Status, 'open'), @StartDatetime, @SentDateTime, @DeliveryDateTime, isnull(@Attempt, 0)
-    WHERE isnull(@NotificationId, 0) = 0;
+    SELECT @NotificationType, @Vendor, @TenantCode, coalesce(@CreatedDate, getutcdate()), @Subject, @Body, @NotificationFrom, @notificationTO, @notificationCC, @Attachments, coalesce(@IsBodyHtml, 0), @ScheduleDateTime, coalesce(@Priority, 0), @OtherData, @ApplicationName, coalesce(@Status, 'open'), @StartDatetime, @SentDateTime, @DeliveryDateTime, coalesce(@Attempt, 0)
+    WHERE coalesce(@NotificationId, 0) = 0;
 
     UPDATE Notification
     SET NotificationType = @NotificationType, Vendor = @Vendor, TenantCode = @TenantCode, CreatedDate = @CreatedDate,
         Subject = @Subject, Body = @Body, NotificationFrom = @NotificationFrom, notificationTO = @notificationTO,
-        notificationCC = @notificationCC, Attachments = @Attachments, IsBodyHtml = isnull(@IsBodyHtml, 0),
-        ScheduleDateTime = @ScheduleDateTime, Priority = isnull(@Priority, 0), OtherData = @OtherData,
-        ApplicationName = @ApplicationName, Status = isnull(@Status, Status), StartDateTime = @StartDatetime,
-        SentDateTime = @SentDateTime, DeliveryDateTime = @DeliveryDateTime, Attempt = isnull(@Attempt, 0)
+        notificationCC = @notificationCC, Attachments = @Attachments, IsBodyHtml = coalesce(@IsBodyHtml, 0),
+        ScheduleDateTime = @ScheduleDateTime, Priority = coalesce(@Priority, 0), OtherData = @OtherData,
+        ApplicationName = @ApplicationName, Status = coalesce(@Status, Status), StartDateTime = @StartDatetime,
+        SentDateTime = @SentDateTime, DeliveryDateTime = @DeliveryDateTime, Attempt = coalesce(@Attempt, 0)
     WHERE NotificationId = @NotificationId;
 
-    SELECT CASE WHEN isnull(@NotificationId, 0) = 0 THEN CAST(scope_identity() AS int) ELSE @NotificationId END AS NotificationId;
+    SELECT CASE WHEN coalesce(@NotificationId, 0) = 0 THEN CAST(scope_identity() AS int) ELSE @NotificationId END AS NotificationId;
 END
 GO
 
@@ -299,7 +299,7 @@ AS
 BEGIN
     INSERT INTO NotificationRecipient (NotificationID, Recipient, RecipientType, ErrorMessage)
     SELECT @NotificationID, @Recipient, @RecipientType, @ErrorMessage
-    WHERE isnull(@RecipientID, 0) = 0;
+    WHERE coalesce(@RecipientID, 0) = 0;
 
     UPDATE NotificationRecipient
     SET NotificationID = @NotificationID, Recipient = @Recipient, RecipientType = @RecipientType, ErrorMessage = @ErrorMessage
@@ -368,19 +368,19 @@ AS
 BEGIN
     SET NOCOUNT ON;
     INSERT INTO DocumentUpload (FileName, FilePath, FileAttributeObj, IsUploaded, TransactionNo, CreatedDate, ApplicationName, Status, Message, TenantCode, OtherId, UserName, UserId, StartDatetime, Attempt, SentAck, JobId, PId, AckDatetime, UploadDatetime, Company, DocSource)
-    SELECT @FileName, @FilePath, @FileAttributeObj, isnull(@IsUploaded, 0), @TransactionNo, isnull(@CreatedDate, getutcdate()), @ApplicationName, isnull(@Status, 'open'), @Message, @TenantCode, @OtherId, @UserName, @UserId, @StartDatetime, isnull(@Attempt, 0), isnull(@SentAck, 0), @JobId, @PID, @AckDateTime, @UploadDatetime, @Company, @DocSource
-    WHERE isnull(@DocumentID, 0) = 0;
+    SELECT @FileName, @FilePath, @FileAttributeObj, coalesce(@IsUploaded, 0), @TransactionNo, coalesce(@CreatedDate, getutcdate()), @ApplicationName, coalesce(@Status, 'open'), @Message, @TenantCode, @OtherId, @UserName, @UserId, @StartDatetime, coalesce(@Attempt, 0), coalesce(@SentAck, 0), @JobId, @PID, @AckDateTime, @UploadDatetime, @Company, @DocSource
+    WHERE coalesce(@DocumentID, 0) = 0;
 
     UPDATE DocumentUpload
-    SET FileName = @FileName, FilePath = @FilePath, FileAttributeObj = @FileAttributeObj, IsUploaded = isnull(@IsUploaded, 0),
-        TransactionNo = @TransactionNo, CreatedDate = isnull(@CreatedDate, CreatedDate), ApplicationName = @ApplicationName,
-        Status = isnull(@Status, Status), Message = @Message, TenantCode = @TenantCode, OtherId = @OtherId,
-        UserName = @UserName, UserId = @UserId, StartDatetime = @StartDatetime, Attempt = isnull(@Attempt, 0),
-        SentAck = isnull(@SentAck, 0), JobId = @JobId, PId = @PID, AckDatetime = @AckDateTime,
+    SET FileName = @FileName, FilePath = @FilePath, FileAttributeObj = @FileAttributeObj, IsUploaded = coalesce(@IsUploaded, 0),
+        TransactionNo = @TransactionNo, CreatedDate = coalesce(@CreatedDate, CreatedDate), ApplicationName = @ApplicationName,
+        Status = coalesce(@Status, Status), Message = @Message, TenantCode = @TenantCode, OtherId = @OtherId,
+        UserName = @UserName, UserId = @UserId, StartDatetime = @StartDatetime, Attempt = coalesce(@Attempt, 0),
+        SentAck = coalesce(@SentAck, 0), JobId = @JobId, PId = @PID, AckDatetime = @AckDateTime,
         UploadDatetime = @UploadDatetime, Company = @Company, DocSource = @DocSource
     WHERE DocumentID = @DocumentID;
 
-    SELECT CASE WHEN isnull(@DocumentID, 0) = 0 THEN CAST(scope_identity() AS int) ELSE @DocumentID END AS DocumentID;
+    SELECT CASE WHEN coalesce(@DocumentID, 0) = 0 THEN CAST(scope_identity() AS int) ELSE @DocumentID END AS DocumentID;
 END
 GO
 

@@ -91,7 +91,7 @@ CREATE PROCEDURE dbo.Analyser_SaveMediaDetails
 AS
 BEGIN
     INSERT INTO Analyser_MediaDetails (ResponseLinesID, FormMasterId, QuestionId, ImageBasePath, ReportBasePath, VideoBasePath, CreatedOn)
-    VALUES (@ResponseLinesID, @FormMasterId, isnull(@QuestionId, 0), @ImageBasePath, @ReportBasePath, @VideoBasePath, getutcdate());
+    VALUES (@ResponseLinesID, @FormMasterId, coalesce(@QuestionId, 0), @ImageBasePath, @ReportBasePath, @VideoBasePath, getutcdate());
 END
 GO
 
@@ -127,7 +127,7 @@ AS
 BEGIN
     SET NOCOUNT ON;
     INSERT INTO Analyser_TransactionData (ResponseLinesID, Company, ServiceCenter, UnitNo, SerialNo, Model, ProductCategory, OEM, EmployeeId, UserId, FormType, IsActive, QuestionId, QuestionText, AnswerId, AnswerText, Comment, FieldType, TrnCreatedOn, TrnModifiedOn, CreatedOn, ReportBasePath, ImageBasePath, VideoBasePath, FormMasterId, AnswerType, QuestionCategory)
-    VALUES (@ResponseLinesID, @Company, @ServiceCenter, @UnitNo, @SerialNo, @Model, @ProductCategory, @OEM, @EmployeeId, @UserId, isnull(@FormType, 0), isnull(@IsActive, 0), @QuestionId, @QuestionText, @AnswerId, @AnswerText, @Comment, @FieldType, @TrnCreatedOn, @TrnModifiedOn, isnull(@CreatedOn, getutcdate()), @ReportBasePath, @ImageBasePath, @VideoBasePath, isnull(@FormMasterId, 0), @AnswerType, @QuestionCategory);
+    VALUES (@ResponseLinesID, @Company, @ServiceCenter, @UnitNo, @SerialNo, @Model, @ProductCategory, @OEM, @EmployeeId, @UserId, coalesce(@FormType, 0), coalesce(@IsActive, 0), @QuestionId, @QuestionText, @AnswerId, @AnswerText, @Comment, @FieldType, @TrnCreatedOn, @TrnModifiedOn, coalesce(@CreatedOn, getutcdate()), @ReportBasePath, @ImageBasePath, @VideoBasePath, coalesce(@FormMasterId, 0), @AnswerType, @QuestionCategory);
 
     SELECT CAST(scope_identity() AS int) AS CurrentTrnId;
 END
