@@ -61,12 +61,12 @@ AS
 BEGIN
     SET NOCOUNT ON;
     UPDATE eScheduler_ActualHours
-    SET ActHours = (SELECT SUM(a.ActivityHours) FROM eInfra_AssignmentLog a
-                    WHERE a.Company = eScheduler_ActualHours.Company
-                      AND a.ServiceOrder = eScheduler_ActualHours.ServiceOrder
-                      AND a.SegmentNo = eScheduler_ActualHours.SegmentNo
-                      AND a.EmployeeCode = eScheduler_ActualHours.EmployeeCode
-                      AND a.[Action] <> 'Dealloc'),
+    SET ActHours = coalesce((SELECT SUM(a.ActivityHours) FROM eInfra_AssignmentLog a
+                             WHERE a.Company = eScheduler_ActualHours.Company
+                               AND a.ServiceOrder = eScheduler_ActualHours.ServiceOrder
+                               AND a.SegmentNo = eScheduler_ActualHours.SegmentNo
+                               AND a.EmployeeCode = eScheduler_ActualHours.EmployeeCode
+                               AND a.[Action] <> 'Dealloc'), 0),
         ModifiedOn = getutcdate()
     WHERE Company = @CompanyName
       AND charindex(ServiceCenter, @ServiceCenterList) > 0;
