@@ -1,0 +1,542 @@
+// Stand-in for SQL Server for this project only (not a product): turns the T-SQL forms that this
+// project's SQL and its drivers (System.Data.SqlClient, EF Core's SQL Server provider) send into
+// SQLite statements. Only those forms are handled; anything else goes to SQLite as it is.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace SqlServerStandIn
+{
+    enum K { Word, Quoted, Str, Num, Var, Op, Space }
+
+    sealed class Tok
+    {
+        public K Kind;
+        public string Text;
+        public Tok(K kind, string text) { Kind = kind; Text = text; }
+        public bool Is(string word) => (Kind == K.Word && string.Equals(Text, word, StringComparison.OrdinalIgnoreCase)) || (Kind == K.Op && Text == word);
+        public bool IsAny(params string[] words) => words.Any(Is);
+        /// <summary>An identifier without its brackets.</summary>
+        public string Name => Kind == K.Quoted ? Text.Substring(1, Text.Length - 2) : Text;
+        public override string ToString() => Text;
+    }
+
+    /// <summary>One SQLite statement to run; Append = its rows join the previous statement's result set.</summary>
+    sealed class SqlUnit
+    {
+        public string Sql;
+        public bool Append;
+        public bool IsSelect;
+    }
+
+    static class Translator
+    {
+        // ---------------------------------------------------------------- tokens
+        public static List<Tok> Tokenize(string s)
+        {
+            var list = new List<Tok>();
+            int i = 0;
+            while (i < s.Length)
+            {
+                char c = s[i];
+                int start = i;
+                if (char.IsWhiteSpace(c))
+                {
+                    while (i < s.Length && char.IsWhiteSpace(s[i])) i++;
+                    list.Add(new Tok(K.Space, s.Substring(start, i - start)));
+                }
+                else if (c == '-' && i + 1 < s.Length && s[i + 1] == '-')
+                {
+                    while (i < s.Length && s[i] != '\n') i++;
+                    list.Add(new Tok(K.Space, "\n"));
+                }
+                else if (c == '/' && i + 1 < s.Length && s[i + 1] == '*')
+                {
+                    int e = s.IndexOf("*/", i + 2, StringComparison.Ordinal);
+                    i = e < 0 ? s.Length : e + 2;
+                    list.Add(new Tok(K.Space, " "));
+                }
+                else if (c == '\'' || ((c == 'N' || c == 'n') && i + 1 < s.Length && s[i + 1] == '\''))
+                {
+                    if (c != '\'') i++;
+                    int q = i++;
+                    while (i < s.Length)
+                    {
+                        if (s[i] == '\'') { if (i + 1 < s.Length && s[i + 1] == '\'') i += 2; else { i++; break; } }
+                        else i++;
+                    }
+                    list.Add(new Tok(K.Str, s.Substring(q, i - q)));
+                }
+                else if (c == '[')
+                {
+                    while (i < s.Length && s[i] != ']') i++;
+                    i = Math.Min(i + 1, s.Length);
+                    list.Add(new Tok(K.Quoted, s.Substring(start, i - start)));
+                }
+                else if (c == '"')
+                {
+                    i++;
+                    while (i < s.Length && s[i] != '"') i++;
+                    i = Math.Min(i + 1, s.Length);
+                    list.Add(new Tok(K.Quoted, "[" + s.Substring(start + 1, i - start - 2) + "]"));
+                }
+                else if (c == '@')
+                {
+                    i++;
+                    while (i < s.Length && (char.IsLetterOrDigit(s[i]) || s[i] == '_' || s[i] == '@' || s[i] == '#' || s[i] == '$')) i++;
+                    list.Add(new Tok(K.Var, s.Substring(start, i - start)));
+                }
+                else if (char.IsDigit(c) || (c == '.' && i + 1 < s.Length && char.IsDigit(s[i + 1])))
+                {
+                    while (i < s.Length && (char.IsLetterOrDigit(s[i]) || s[i] == '.')) i++;
+                    list.Add(new Tok(K.Num, s.Substring(start, i - start)));
+                }
+                else if (char.IsLetter(c) || c == '_' || c == '#')
+                {
+                    while (i < s.Length && (char.IsLetterOrDigit(s[i]) || s[i] == '_' || s[i] == '#' || s[i] == '$')) i++;
+                    list.Add(new Tok(K.Word, s.Substring(start, i - start)));
+                }
+                else
+                {
+                    string two = i + 1 < s.Length ? s.Substring(i, 2) : "";
+                    if (two == "<>" || two == "<=" || two == ">=" || two == "!=" || two == "||" || two == "!<" || two == "!>") { list.Add(new Tok(K.Op, two)); i += 2; }
+                    else { list.Add(new Tok(K.Op, c.ToString())); i++; }
+                }
+            }
+            return list;
+        }
+
+        public static string Text(IEnumerable<Tok> toks) => string.Concat(toks.Select(t => t.Text));
+
+        static List<Tok> Sig(List<Tok> toks) => toks.Where(t => t.Kind != K.Space).ToList();
+
+        /// <summary>Index of the token closing the parenthesis opened at open.</summary>
+        public static int Close(List<Tok> t, int open)
+        {
+            int depth = 0;
+            for (int i = open; i < t.Count; i++)
+            {
+                if (t[i].Is("(")) depth++;
+                else if (t[i].Is(")") && --depth == 0) return i;
+            }
+            return t.Count - 1;
+        }
+
+        /// <summary>Splits at commas outside parentheses.</summary>
+        public static List<List<Tok>> SplitCommas(List<Tok> t)
+        {
+            var res = new List<List<Tok>> { new List<Tok>() };
+            int depth = 0;
+            foreach (var x in t)
+            {
+                if (x.Is("(")) depth++;
+                else if (x.Is(")")) depth--;
+                if (depth == 0 && x.Is(",")) { res.Add(new List<Tok>()); continue; }
+                res[res.Count - 1].Add(x);
+            }
+            return res;
+        }
+
+        // ---------------------------------------------------------------- statements
+        static readonly string[] StatementStarts = { "SELECT", "INSERT", "UPDATE", "DELETE", "EXEC", "EXECUTE", "MERGE", "SET", "CREATE", "DROP", "ALTER", "DECLARE", "PRINT", "USE" };
+
+        /// <summary>Splits a batch into statements: at ';' and before a statement keyword that starts a
+        /// line (T-SQL needs no semicolons). CREATE PROCEDURE takes the rest of the batch.</summary>
+        public static List<List<Tok>> SplitStatements(string batch)
+        {
+            var toks = Tokenize(batch);
+            var res = new List<List<Tok>>();
+            var cur = new List<Tok>();
+            int depth = 0;
+            bool lineStart = true;
+            for (int i = 0; i < toks.Count; i++)
+            {
+                var t = toks[i];
+                var sig = cur.Where(x => x.Kind != K.Space).ToList();
+                if (sig.Count >= 2 && sig[0].IsAny("CREATE", "ALTER") && (sig[1].IsAny("PROC", "PROCEDURE") || (sig.Count >= 4 && sig[1].Is("OR") && sig[3].IsAny("PROC", "PROCEDURE"))))
+                {
+                    cur.AddRange(toks.Skip(i));
+                    break;
+                }
+                if (t.Is("(")) depth++;
+                else if (t.Is(")")) depth--;
+                if (depth == 0 && t.Is(";"))
+                {
+                    Flush(res, cur); cur = new List<Tok>(); lineStart = false; continue;
+                }
+                if (depth == 0 && lineStart && t.Kind == K.Word && t.IsAny(StatementStarts) && sig.Count > 0 && !Continues(sig, t))
+                {
+                    Flush(res, cur); cur = new List<Tok>();
+                }
+                if (t.Kind == K.Space) { if (t.Text.Contains('\n')) lineStart = true; }
+                else lineStart = false;
+                cur.Add(t);
+            }
+            Flush(res, cur);
+            return res;
+        }
+
+        static bool Continues(List<Tok> sig, Tok t)
+        {
+            var first = sig[0];
+            var prev = sig[sig.Count - 1];
+            if (prev.IsAny("UNION", "ALL", "EXCEPT", "INTERSECT", "AS", "THEN", "(", ")", ",", "=")) return true;
+            if (first.Is("MERGE")) return true;
+            if (t.Is("SET")) return first.Is("UPDATE");
+            if (t.Is("SELECT") && first.Is("INSERT")) return !sig.Skip(1).Any(x => x.IsAny("SELECT", "VALUES"));
+            if (t.Is("SELECT") && first.Is("WITH")) return true;
+            return false;
+        }
+
+        static void Flush(List<List<Tok>> res, List<Tok> cur)
+        {
+            if (cur.Any(t => t.Kind != K.Space)) res.Add(cur);
+        }
+
+        // ---------------------------------------------------------------- translation
+        static readonly string[] HintWords = { "NOLOCK", "READUNCOMMITTED", "ROWLOCK", "UPDLOCK", "HOLDLOCK", "READPAST", "TABLOCK", "TABLOCKX", "PAGLOCK", "XLOCK", "READCOMMITTED", "NOWAIT", "SERIALIZABLE", "REPEATABLEREAD" };
+        static readonly string[] TableKeywords = { "FROM", "JOIN", "INTO", "UPDATE", "TABLE", "MERGE", "EXEC", "EXECUTE", "PROCEDURE", "PROC", "DELETE", "REFERENCES", "VIEW" };
+        static readonly string[] DateParts = { "year", "yy", "yyyy", "quarter", "qq", "q", "month", "mm", "m", "dayofyear", "dy", "y", "day", "dd", "d", "week", "wk", "ww", "weekday", "dw", "hour", "hh", "minute", "mi", "n", "second", "ss", "s", "millisecond", "ms", "microsecond", "mcs", "nanosecond", "ns" };
+
+        /// <summary>Token-level rewrites shared by every statement and expression.</summary>
+        public static List<Tok> Common(List<Tok> t)
+        {
+            t = new List<Tok>(t);
+            for (int i = 0; i < t.Count; i++)
+            {
+                var x = t[i];
+                // schema prefix: dbo.X anywhere, owner.X after a table keyword
+                if ((x.Kind == K.Word || x.Kind == K.Quoted) && i + 2 < t.Count && t[i + 1].Is(".") && (t[i + 2].Kind == K.Word || t[i + 2].Kind == K.Quoted))
+                {
+                    int p = PrevSig(t, i);
+                    bool afterTableKw = p >= 0 && t[p].IsAny(TableKeywords);
+                    if (string.Equals(x.Name, "dbo", StringComparison.OrdinalIgnoreCase) || afterTableKw)
+                    {
+                        t.RemoveRange(i, 2); i--; continue;
+                    }
+                }
+                // WITH (NOLOCK) and other table hints
+                if (x.Is("WITH"))
+                {
+                    int o = NextSig(t, i);
+                    if (o > 0 && t[o].Is("("))
+                    {
+                        int w = NextSig(t, o);
+                        if (w > 0 && t[w].IsAny(HintWords)) { t.RemoveRange(i, Close(t, o) - i + 1); t.Insert(i, new Tok(K.Space, " ")); continue; }
+                    }
+                }
+                // N'..' was made '..' by the tokenizer; '+' next to a string literal is concatenation
+                if (x.Is("+"))
+                {
+                    int p = PrevSig(t, i), n = NextSig(t, i);
+                    if ((p >= 0 && t[p].Kind == K.Str) || (n > 0 && t[n].Kind == K.Str)) t[i] = new Tok(K.Op, "||");
+                }
+                // nvarchar(max) -> nvarchar
+                if (x.IsAny("nvarchar", "varchar", "varbinary") && i + 3 < t.Count && t[i + 1].Is("(") && t[i + 2].Is("max") && t[i + 3].Is(")"))
+                    t.RemoveRange(i + 1, 3);
+                if (x.Kind == K.Var && x.Text.Equals("@@IDENTITY", StringComparison.OrdinalIgnoreCase)) t[i] = new Tok(K.Word, "last_insert_rowid()");
+                if (x.Kind == K.Var && x.Text.Equals("@@ROWCOUNT", StringComparison.OrdinalIgnoreCase)) t[i] = new Tok(K.Word, "changes()");
+                if (x.Kind == K.Var && !x.Text.StartsWith("@@")) t[i] = new Tok(K.Var, x.Text.ToLowerInvariant());
+                if (x.Is("SCOPE_IDENTITY")) t[i] = new Tok(K.Word, "last_insert_rowid");
+                // date-part words given to dateadd/datediff/datepart/datename
+                if (x.IsAny("dateadd", "datediff", "datepart", "datename"))
+                {
+                    int o = NextSig(t, i);
+                    int w = o > 0 && t[o].Is("(") ? NextSig(t, o) : -1;
+                    if (w > 0 && t[w].Kind == K.Word && t[w].IsAny(DateParts)) t[w] = new Tok(K.Str, "'" + t[w].Text.ToLowerInvariant() + "'");
+                }
+                // CONVERT(type, x [, style]) -> CAST(x AS type)
+                if (x.Is("CONVERT"))
+                {
+                    int o = NextSig(t, i);
+                    if (o > 0 && t[o].Is("("))
+                    {
+                        int c = Close(t, o);
+                        var args = SplitCommas(t.GetRange(o + 1, c - o - 1));
+                        if (args.Count >= 2)
+                        {
+                            var repl = new List<Tok> { new Tok(K.Word, "CAST"), new Tok(K.Op, "(") };
+                            repl.AddRange(args[1]); repl.Add(new Tok(K.Word, " AS ")); repl.AddRange(args[0]); repl.Add(new Tok(K.Op, ")"));
+                            t.RemoveRange(i, c - i + 1); t.InsertRange(i, repl);
+                            x = t[i];
+                        }
+                    }
+                }
+                // CAST(x AS date/datetime) -> todate(x)/todatetime(x): SQLite's CAST would make a number
+                if (x.Is("CAST"))
+                {
+                    int o = NextSig(t, i);
+                    if (o > 0 && t[o].Is("("))
+                    {
+                        int c = Close(t, o);
+                        int ty = PrevSig(t, c);
+                        int a = ty > 0 ? PrevSig(t, ty) : -1;
+                        if (a > o && t[a].Is("AS") && t[ty].IsAny("date", "datetime", "datetime2", "smalldatetime"))
+                        {
+                            string fn = t[ty].Is("date") ? "todate" : "todatetime";
+                            t.RemoveRange(a, c - a); // keeps ')'
+                            t[i] = new Tok(K.Word, fn);
+                        }
+                    }
+                }
+            }
+            return t;
+        }
+
+        static int PrevSig(List<Tok> t, int i) { for (int j = i - 1; j >= 0; j--) if (t[j].Kind != K.Space) return j; return -1; }
+        static int NextSig(List<Tok> t, int i) { for (int j = i + 1; j < t.Count; j++) if (t[j].Kind != K.Space) return j; return -1; }
+
+        /// <summary>Translates one T-SQL statement (not EXEC / CREATE PROCEDURE) into SQLite statements.</summary>
+        public static List<SqlUnit> Translate(List<Tok> stmt)
+        {
+            var t = Common(stmt);
+            var sig = Sig(t);
+            if (sig.Count == 0) return new List<SqlUnit>();
+            var first = sig[0];
+            if (first.IsAny("SET", "USE", "PRINT", "DECLARE", "GO")) return new List<SqlUnit>();
+            if (first.Is("CREATE") && sig.Count > 1 && sig[1].Is("TABLE")) return One(CreateTable(t));
+            if (first.Is("CREATE") && sig.Any(x => x.Is("INDEX"))) return One(CreateIndex(t));
+            if (first.Is("ALTER") && sig.Count > 1 && sig[1].Is("TABLE") && sig.Any(x => x.IsAny("CONSTRAINT", "CHECK", "NOCHECK"))) return new List<SqlUnit>();
+            if (first.Is("MERGE")) return Merge(t);
+            Top(t);
+            OffsetFetch(t);
+            Output(t);
+            var u = new SqlUnit { Sql = Text(t).Trim(), IsSelect = first.IsAny("SELECT", "WITH") };
+            return new List<SqlUnit> { u };
+        }
+
+        static List<SqlUnit> One(string sql) => new List<SqlUnit> { new SqlUnit { Sql = sql } };
+
+        /// <summary>SELECT [DISTINCT] TOP (n) .. -> SELECT [DISTINCT] .. LIMIT n, at the end of that SELECT's scope.</summary>
+        static void Top(List<Tok> t)
+        {
+            while (true)
+            {
+                int top = -1;
+                for (int i = t.Count - 1; i >= 0 && top < 0; i--)
+                {
+                    if (!t[i].Is("TOP")) continue;
+                    int p = PrevSig(t, i);
+                    if (p >= 0 && t[p].Is("DISTINCT")) p = PrevSig(t, p);
+                    if (p >= 0 && t[p].Is("SELECT")) top = i;
+                }
+                if (top < 0) return;
+                int a = NextSig(t, top), end;
+                List<Tok> n;
+                if (t[a].Is("(")) { end = Close(t, a); n = t.GetRange(a + 1, end - a - 1); }
+                else { end = a; n = new List<Tok> { t[a] }; }
+                t.RemoveRange(top, end - top + 1);
+                // the end of this SELECT: the ')' closing its parenthesis, a ';' or the end
+                int depth = 0, e = t.Count;
+                for (int i = top; i < t.Count; i++)
+                {
+                    if (t[i].Is("(")) depth++;
+                    else if (t[i].Is(")")) { if (depth == 0) { e = i; break; } depth--; }
+                    else if (depth == 0 && t[i].Is(";")) { e = i; break; }
+                }
+                var lim = new List<Tok> { new Tok(K.Space, " "), new Tok(K.Word, "LIMIT"), new Tok(K.Space, " ") };
+                lim.AddRange(n); lim.Add(new Tok(K.Space, " "));
+                t.InsertRange(e, lim);
+            }
+        }
+
+        /// <summary>OFFSET a ROWS [FETCH NEXT b ROWS ONLY] -> LIMIT b OFFSET a.</summary>
+        static void OffsetFetch(List<Tok> t)
+        {
+            for (int i = 0; i < t.Count; i++)
+            {
+                if (!t[i].Is("OFFSET")) continue;
+                int r = i + 1;
+                while (r < t.Count && !t[r].IsAny("ROWS", "ROW")) r++;
+                if (r >= t.Count) continue;
+                var a = t.GetRange(i + 1, r - i - 1);
+                var b = new List<Tok> { new Tok(K.Num, "-1") };
+                int end = r;
+                int f = NextSig(t, r);
+                if (f > 0 && t[f].Is("FETCH"))
+                {
+                    int nx = NextSig(t, f);
+                    int r2 = nx + 1;
+                    while (r2 < t.Count && !t[r2].IsAny("ROWS", "ROW")) r2++;
+                    b = t.GetRange(nx + 1, r2 - nx - 1);
+                    int only = NextSig(t, r2);
+                    end = only > 0 && t[only].Is("ONLY") ? only : r2;
+                }
+                var repl = new List<Tok> { new Tok(K.Word, "LIMIT") };
+                repl.AddRange(b); repl.Add(new Tok(K.Word, " OFFSET")); repl.AddRange(a);
+                t.RemoveRange(i, end - i + 1);
+                t.InsertRange(i, repl);
+            }
+        }
+
+        /// <summary>INSERT/UPDATE/DELETE .. OUTPUT INSERTED.x, .. -> .. RETURNING x, .. at the end.</summary>
+        static void Output(List<Tok> t)
+        {
+            int depth = 0, o = -1;
+            for (int i = 0; i < t.Count; i++)
+            {
+                if (t[i].Is("(")) depth++;
+                else if (t[i].Is(")")) depth--;
+                else if (depth == 0 && t[i].Is("OUTPUT")) { o = i; break; }
+            }
+            if (o < 0) return;
+            int e = o + 1;
+            depth = 0;
+            for (; e < t.Count; e++)
+            {
+                if (t[e].Is("(")) depth++;
+                else if (t[e].Is(")")) depth--;
+                if (depth == 0 && (t[e].IsAny("VALUES", "SELECT", "WHERE", "FROM", "DEFAULT", ";"))) break;
+            }
+            var list = StripPseudo(t.GetRange(o + 1, e - o - 1));
+            t.RemoveRange(o, e - o);
+            int end = t.Count;
+            while (end > 0 && (t[end - 1].Kind == K.Space || t[end - 1].Is(";"))) end--;
+            var ret = new List<Tok> { new Tok(K.Word, " RETURNING ") };
+            ret.AddRange(list);
+            t.InsertRange(end, ret);
+        }
+
+        static List<Tok> StripPseudo(List<Tok> l)
+        {
+            var r = new List<Tok>();
+            for (int i = 0; i < l.Count; i++)
+            {
+                if (l[i].IsAny("INSERTED", "DELETED") && i + 1 < l.Count && l[i + 1].Is(".")) { i++; continue; }
+                r.Add(l[i]);
+            }
+            return r;
+        }
+
+        /// <summary>EF Core's MERGE [T] USING (VALUES (..),(..)) AS i (.., _Position) ON 1=0 WHEN NOT MATCHED
+        /// THEN INSERT (..) VALUES (i.x, ..) OUTPUT INSERTED.[Id], i._Position -> one INSERT per row.</summary>
+        static List<SqlUnit> Merge(List<Tok> t)
+        {
+            var s = Sig(t);
+            int using_ = s.FindIndex(x => x.Is("USING"));
+            string table = Text(s.GetRange(1, using_ - 1).Where(x => !x.Is("INTO")));
+            int open = using_ + 1, close = Close(s, open);
+            int v = open + 1; // VALUES
+            var rows = SplitCommas(s.GetRange(v + 1, close - v - 1)).Select(r => SplitCommas(r.GetRange(1, r.Count - 2))).ToList();
+            int asI = close + 1;
+            string alias = s[asI + 1].Name;
+            int co = asI + 2, cc = Close(s, co);
+            var cols = SplitCommas(s.GetRange(co + 1, cc - co - 1)).Select(c => c[0].Name).ToList();
+            int ins = s.FindIndex(cc, x => x.Is("INSERT"));
+            int io = ins + 1, ic = Close(s, io);
+            var insCols = s.GetRange(io, ic - io + 1);
+            int vo = ic + 2, vc = Close(s, vo);
+            var vals = s.GetRange(vo, vc - vo + 1);
+            int outp = s.FindIndex(vc, x => x.Is("OUTPUT"));
+            var outList = outp < 0 ? new List<Tok>() : StripPseudo(s.GetRange(outp + 1, s.Count - outp - 1).Where(x => !x.Is(";")).ToList());
+            var units = new List<SqlUnit>();
+            foreach (var row in rows)
+            {
+                string Sub(List<Tok> part)
+                {
+                    var sb = new StringBuilder();
+                    for (int i = 0; i < part.Count; i++)
+                    {
+                        if (part[i].Name.Equals(alias, StringComparison.OrdinalIgnoreCase) && i + 2 < part.Count && part[i + 1].Is("."))
+                        {
+                            int k = cols.FindIndex(c => c.Equals(part[i + 2].Name, StringComparison.OrdinalIgnoreCase));
+                            sb.Append(Text(row[k])); i += 2; continue;
+                        }
+                        sb.Append(part[i].Text); sb.Append(part[i].Is(",") ? " " : "");
+                    }
+                    return sb.ToString();
+                }
+                string sql = "INSERT INTO " + table + " " + Sub(insCols) + " VALUES " + Sub(vals) + (outList.Count > 0 ? " RETURNING " + Sub(outList) : "");
+                units.Add(new SqlUnit { Sql = sql, Append = units.Count > 0 });
+            }
+            return units;
+        }
+
+        // ---------------------------------------------------------------- DDL
+        static readonly string[] CharTypes = { "char", "nchar", "varchar", "nvarchar", "text", "ntext", "uniqueidentifier", "sysname", "xml" };
+
+        /// <summary>CREATE TABLE: IDENTITY primary key -> INTEGER PRIMARY KEY AUTOINCREMENT, char columns case
+        /// insensitive (as SQL Server's default collation), storage and index options dropped.</summary>
+        static string CreateTable(List<Tok> t)
+        {
+            int open = t.FindIndex(x => x.Is("("));
+            int close = Close(t, open);
+            string head = Text(t.GetRange(0, open));
+            var defs = SplitCommas(t.GetRange(open + 1, close - open - 1)).Select(Sig).Where(d => d.Count > 0).ToList();
+            string identity = null;
+            foreach (var d in defs)
+                if (d[0].Kind != K.Word || !d[0].IsAny("CONSTRAINT", "PRIMARY", "UNIQUE", "FOREIGN", "CHECK", "INDEX"))
+                    if (d.Any(x => x.Is("IDENTITY"))) identity = d[0].Name;
+            var outDefs = new List<string>();
+            foreach (var d in defs)
+            {
+                int k = d[0].Is("CONSTRAINT") ? 2 : 0;
+                if (d[k].IsAny("PRIMARY", "UNIQUE", "FOREIGN", "CHECK", "INDEX"))
+                {
+                    if (d[k].IsAny("FOREIGN", "INDEX")) continue;
+                    if (d[k].Is("PRIMARY") && identity != null) continue;
+                    outDefs.Add(Constraint(d.GetRange(k, d.Count - k)));
+                    continue;
+                }
+                outDefs.Add(Column(d, identity));
+            }
+            return head + "(\n  " + string.Join(",\n  ", outDefs) + "\n)";
+        }
+
+        static string Constraint(List<Tok> d)
+        {
+            var r = new List<string>();
+            for (int i = 0; i < d.Count; i++)
+            {
+                if (d[i].IsAny("CLUSTERED", "NONCLUSTERED")) continue;
+                if (d[i].Is("WITH") || d[i].Is("ON")) break;
+                if (d[i].Is("(") && i > 0 && d[i - 1].Is("CHECK")) { r.Add(Text(d.GetRange(i, Close(d, i) - i + 1))); i = Close(d, i); continue; }
+                r.Add(d[i].Text);
+            }
+            return string.Join(" ", r);
+        }
+
+        static string Column(List<Tok> d, string identity)
+        {
+            string name = d[0].Text;
+            int i = 1;
+            string type = d[i].Name.ToLowerInvariant();
+            i++;
+            string size = "";
+            if (i < d.Count && d[i].Is("(")) { int c = Close(d, i); size = Text(d.GetRange(i, c - i + 1)); i = c + 1; }
+            if (identity != null && d[0].Name.Equals(identity, StringComparison.OrdinalIgnoreCase))
+                return name + " INTEGER PRIMARY KEY AUTOINCREMENT";
+            var rest = new List<string>();
+            bool collate = CharTypes.Contains(type);
+            for (; i < d.Count; i++)
+            {
+                var x = d[i];
+                if (x.IsAny("CLUSTERED", "NONCLUSTERED", "ROWGUIDCOL", "SPARSE")) continue;
+                if (x.Is("CONSTRAINT")) { i++; continue; }
+                if (x.Is("COLLATE")) { i++; continue; }
+                if (x.Is("DEFAULT"))
+                {
+                    int n = i + 1;
+                    string expr = d[n].Is("(") ? Text(d.GetRange(n, Close(d, n) - n + 1)) : "(" + d[n].Text + ")";
+                    i = d[n].Is("(") ? Close(d, n) : n;
+                    rest.Add("DEFAULT " + expr);
+                    continue;
+                }
+                if (x.Is("(")) { int c = Close(d, i); rest.Add(Text(d.GetRange(i, c - i + 1))); i = c; continue; }
+                rest.Add(x.Text);
+            }
+            if (size.Equals("(max)", StringComparison.OrdinalIgnoreCase)) size = "";
+            return name + " " + type + size + (collate ? " COLLATE NOCASE" : "") + (rest.Count > 0 ? " " + string.Join(" ", rest) : "");
+        }
+
+        static string CreateIndex(List<Tok> t)
+        {
+            var s = Sig(t).Where(x => !x.IsAny("CLUSTERED", "NONCLUSTERED")).ToList();
+            int on = s.FindIndex(x => x.Is("ON"));
+            int o = s.FindIndex(on, x => x.Is("("));
+            int c = Close(s, o);
+            return string.Join(" ", s.Take(o).Select(x => x.Text)) + " " + Text(s.GetRange(o, c - o + 1));
+        }
+    }
+}
