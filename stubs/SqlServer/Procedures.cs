@@ -11,6 +11,7 @@ namespace SqlServerStandIn
 {
     sealed class Executor : IDisposable
     {
+        static readonly bool Trace = Environment.GetEnvironmentVariable("SQLSERVER_STANDIN_TRACE") == "1";
         readonly SqliteConnection cn;
         bool inTran;
         /// <summary>Error messages sent so far (the --init run prints them).</summary>
@@ -162,6 +163,7 @@ namespace SqlServerStandIn
                 {
                     using var c = cn.CreateCommand();
                     c.CommandText = u.Sql;
+                    if (Trace) Console.WriteLine("sql: " + u.Sql + (prms.Count > 0 ? "  -- " + string.Join(", ", prms.Select(p => p.Key + "=" + p.Value)) : ""));
                     foreach (var p in prms) c.Parameters.AddWithValue(p.Key, p.Value ?? DBNull.Value);
                     using var r = c.ExecuteReader();
                     if (r.FieldCount > 0)

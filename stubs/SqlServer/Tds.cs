@@ -226,6 +226,7 @@ namespace SqlServerStandIn
                     {
                         int nameLen = d[p + 2];
                         bool beginNew = p + 3 + nameLen * 2 < d.Length && (d[p + 3 + nameLen * 2] & 0x01) != 0;
+                        if (type == 8 && nameLen > 0) { exec.Rollback(Encoding.Unicode.GetString(d, p + 3, nameLen * 2)); break; }
                         if (type == 7) exec.Commit(); else exec.Rollback();
                         w.EnvChange((byte)(type == 7 ? 9 : 10), new byte[] { 0 }, TokenWriter.BVarByte(desc));
                         if (beginNew) { exec.Begin(); tranId++; w.EnvChange(8, TokenWriter.BVarByte(BitConverter.GetBytes(tranId)), new byte[] { 0 }); }

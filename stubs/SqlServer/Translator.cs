@@ -181,7 +181,7 @@ namespace SqlServerStandIn
         {
             var first = sig[0];
             var prev = sig[sig.Count - 1];
-            if (prev.IsAny("UNION", "ALL", "EXCEPT", "INTERSECT", "AS", "THEN", "(", ")", ",", "=")) return true;
+            if (prev.IsAny("UNION", "ALL", "EXCEPT", "INTERSECT", "AS", "THEN", ",", "=")) return true;
             if (first.Is("MERGE")) return true;
             if (t.Is("SET")) return first.Is("UPDATE");
             if (t.Is("SELECT") && first.Is("INSERT")) return !sig.Skip(1).Any(x => x.IsAny("SELECT", "VALUES"));
@@ -299,6 +299,9 @@ namespace SqlServerStandIn
             if (first.Is("CREATE") && sig.Any(x => x.Is("INDEX"))) return One(CreateIndex(t));
             if (first.Is("ALTER") && sig.Count > 1 && sig[1].Is("TABLE") && sig.Any(x => x.IsAny("CONSTRAINT", "CHECK", "NOCHECK"))) return new List<SqlUnit>();
             if (first.Is("MERGE")) return Merge(t);
+            // EF Core's savepoints: SAVE TRANSACTION x / ROLLBACK TRANSACTION x
+            if (first.IsAny("SAVE", "ROLLBACK") && sig.Count == 3 && sig[1].IsAny("TRAN", "TRANSACTION"))
+                return One((first.Is("SAVE") ? "SAVEPOINT " : "ROLLBACK TO ") + sig[2].Text);
             Top(t);
             OffsetFetch(t);
             Output(t);
@@ -502,6 +505,9 @@ namespace SqlServerStandIn
             string name = d[0].Text;
             int i = 1;
             string type = d[i].Name.ToLowerInvariant();
+            // Microsoft.Data.Sqlite reports "real"/"integer" as REAL/INTEGER, like values: keep them apart
+            if (type == "real") type = "float4";
+            if (type == "integer") type = "int";
             i++;
             string size = "";
             if (i < d.Count && d[i].Is("(")) { int c = Close(d, i); size = Text(d.GetRange(i, c - i + 1)); i = c + 1; }

@@ -63,7 +63,7 @@ namespace SqlServerStandIn
                 case "tinyint": c.Type = Wire.Int1; break;
                 case "bit": c.Type = Wire.Bit; break;
                 case "float": c.Type = Wire.Flt8; break;
-                case "real": c.Type = Wire.Flt4; break;
+                case "real": case "float4": c.Type = Wire.Flt4; break;
                 case "decimal": case "numeric": case "money": case "smallmoney":
                     c.Type = Wire.Dec;
                     c.Scale = d.EndsWith("money") ? (byte)4 : (byte)Math.Min(10, rows.Select(r => r[i]).Where(v => v != null && !(v is DBNull)).Select(v => (int)((decimal.GetBits(ToDecimal(v))[3] >> 16) & 0xFF)).DefaultIfEmpty(0).Max());
