@@ -21,7 +21,7 @@ namespace SqlServerStandIn
         public void Dispose() => cn.Dispose();
 
         // ---------------------------------------------------------------- transactions
-        public void Begin() { if (!inTran) Exec("BEGIN"); inTran = true; }
+        public void Begin() { if (!inTran) Exec("BEGIN IMMEDIATE"); inTran = true; }
         public void Commit() { if (inTran) Exec("COMMIT"); inTran = false; }
         public void Rollback(string savepoint = "")
         {
@@ -121,8 +121,11 @@ namespace SqlServerStandIn
                         var sql = Evaluate(expr, prms);
                         return sql is string s ? Run(w, s, prms, inProc) : true;
                     }
-                    return Exec(w, sig, prms, inProc);
+                    return Exec(w, sig, 1, prms);
                 }
+                // a batch may start with a bare procedure name (T-SQL runs it as EXEC)
+                if ((sig[0].Kind == K.Quoted || (sig[0].Kind == K.Word && !sig[0].IsAny(Keywords))) && ProcExists(sig, prms))
+                    return Exec(w, sig, 0, prms);
             }
             catch (Exception ex) when (ex is SqliteException || ex is FormatException || ex is InvalidOperationException || ex is ArgumentException || ex is InvalidCastException || ex is OverflowException)
             {
@@ -192,7 +195,8 @@ namespace SqlServerStandIn
             }
             if (names != null)
             {
-                var cols = names.Select((n, k) => Types.Decide(n, decl[k], rows, k)).ToList();
+                var casts = units[0].Casts;
+                var cols = names.Select((n, k) => Types.Decide(n, decl[k], casts != null && k < casts.Length ? casts[k] : null, rows, k)).ToList();
                 var tw = new TokenWriter();
                 try
                 {
@@ -297,14 +301,31 @@ namespace SqlServerStandIn
             return Run(w, proc.Body, prms, true);
         }
 
-        /// <summary>EXEC Name @a = .., .. or EXEC Name value, .. inside a batch.</summary>
-        bool Exec(TokenWriter w, List<Tok> sig, Dictionary<string, object> prms, bool inProc)
+        static readonly string[] Keywords = { "SELECT", "INSERT", "UPDATE", "DELETE", "WITH", "MERGE", "CREATE", "DROP", "ALTER", "SET", "SAVE", "ROLLBACK", "BEGIN", "COMMIT", "DECLARE", "PRINT", "USE", "IF", "TRUNCATE", "GO" };
+
+        static string NameAt(List<Tok> sig, ref int i)
         {
-            int i = 1;
             var nameToks = new List<Tok> { sig[i] };
             while (i + 2 < sig.Count && sig[i + 1].Is(".")) { nameToks.Add(sig[i + 1]); nameToks.Add(sig[i + 2]); i += 2; }
-            var args = Translator.SplitCommas(sig.Skip(i + 1).Where(x => !x.Is(";")).ToList()).Where(a => a.Count > 0);
-            var named = new Dictionary<string, object>();
+            return BareName(Translator.Text(nameToks));
+        }
+
+        bool ProcExists(List<Tok> sig, Dictionary<string, object> prms)
+        {
+            int i = 0;
+            using var c = cn.CreateCommand();
+            c.CommandText = "SELECT 1 FROM __procedures WHERE name = @n";
+            c.Parameters.AddWithValue("@n", NameAt(sig, ref i));
+            return c.ExecuteScalar() != null;
+        }
+
+        /// <summary>EXEC Name @a = .., .. or EXEC Name value, .. inside a batch. A bare name without
+        /// arguments (sp_executesql of "[dbo].[Proc]" with parameters) gets the batch's parameters.</summary>
+        bool Exec(TokenWriter w, List<Tok> sig, int i, Dictionary<string, object> prms)
+        {
+            string name = NameAt(sig, ref i);
+            var args = Translator.SplitCommas(sig.Skip(i + 1).Where(x => !x.Is(";")).ToList()).Where(a => a.Count > 0).ToList();
+            var named = args.Count == 0 ? new Dictionary<string, object>(prms) : new Dictionary<string, object>();
             var positional = new List<object>();
             foreach (var a in args)
             {
@@ -312,7 +333,7 @@ namespace SqlServerStandIn
                 if (v.Count > 2 && v[0].Kind == K.Var && v[1].Is("=")) named[v[0].Text.ToLowerInvariant()] = Evaluate(v.Skip(2).ToList(), prms);
                 else positional.Add(Evaluate(v, prms));
             }
-            bool ok = Call(w, BareName(Translator.Text(nameToks)), named, positional);
+            bool ok = Call(w, name, named, positional);
             if (ok) { w.Byte(0x79); w.Int(0); w.Done(TokenWriter.DONEPROC, 0x01, 0, 0); }
             return ok;
         }

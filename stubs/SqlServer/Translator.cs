@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace SqlServerStandIn
 {
@@ -28,6 +29,8 @@ namespace SqlServerStandIn
         public string Sql;
         public bool Append;
         public bool IsSelect;
+        /// <summary>Per result column, the type of a CAST(.. AS type) / CASE .. CAST(.. AS type) END item, else null.</summary>
+        public string[] Casts;
     }
 
     static class Translator
@@ -238,6 +241,7 @@ namespace SqlServerStandIn
                 if (x.Kind == K.Var && x.Text.Equals("@@IDENTITY", StringComparison.OrdinalIgnoreCase)) t[i] = new Tok(K.Word, "last_insert_rowid()");
                 if (x.Kind == K.Var && x.Text.Equals("@@ROWCOUNT", StringComparison.OrdinalIgnoreCase)) t[i] = new Tok(K.Word, "changes()");
                 if (x.Kind == K.Var && !x.Text.StartsWith("@@")) t[i] = new Tok(K.Var, x.Text.ToLowerInvariant());
+                if (x.Is("ISNULL") && NextSig(t, i) > 0 && t[NextSig(t, i)].Is("(")) t[i] = new Tok(K.Word, "ifnull"); // ISNULL is an operator in SQLite
                 if (x.Is("SCOPE_IDENTITY")) t[i] = new Tok(K.Word, "last_insert_rowid");
                 // date-part words given to dateadd/datediff/datepart/datename
                 if (x.IsAny("dateadd", "datediff", "datepart", "datename"))
@@ -257,7 +261,7 @@ namespace SqlServerStandIn
                         if (args.Count >= 2)
                         {
                             var repl = new List<Tok> { new Tok(K.Word, "CAST"), new Tok(K.Op, "(") };
-                            repl.AddRange(args[1]); repl.Add(new Tok(K.Word, " AS ")); repl.AddRange(args[0]); repl.Add(new Tok(K.Op, ")"));
+                            repl.AddRange(args[1]); repl.Add(new Tok(K.Space, " ")); repl.Add(new Tok(K.Word, "AS")); repl.Add(new Tok(K.Space, " ")); repl.AddRange(args[0]); repl.Add(new Tok(K.Op, ")"));
                             t.RemoveRange(i, c - i + 1); t.InsertRange(i, repl);
                             x = t[i];
                         }
@@ -272,6 +276,16 @@ namespace SqlServerStandIn
                         int c = Close(t, o);
                         int ty = PrevSig(t, c);
                         int a = ty > 0 ? PrevSig(t, ty) : -1;
+                        // CAST(x AS varchar(n)) cuts to n characters (CONVERT(varchar(10), date, 120))
+                        int sz = ty > 0 && t[ty].Is(")") ? PrevSig(t, ty) : -1;
+                        int tn = sz > 0 ? PrevSig(t, PrevSig(t, sz)) : -1;
+                        if (tn > 0 && t[sz].Kind == K.Num && t[tn].IsAny("char", "varchar", "nchar", "nvarchar") && PrevSig(t, tn) > o && t[PrevSig(t, tn)].Is("AS"))
+                        {
+                            string n = t[sz].Text;
+                            t.Insert(c + 1, new Tok(K.Word, ", 1, " + n + ")"));
+                            t.Insert(i, new Tok(K.Word, "substr("));
+                            i++;
+                        }
                         if (a > o && t[a].Is("AS") && t[ty].IsAny("date", "datetime", "datetime2", "smalldatetime"))
                         {
                             string fn = t[ty].Is("date") ? "todate" : "todatetime";
@@ -305,8 +319,35 @@ namespace SqlServerStandIn
             Top(t);
             OffsetFetch(t);
             Output(t);
-            var u = new SqlUnit { Sql = Text(t).Trim(), IsSelect = first.IsAny("SELECT", "WITH") };
+            var u = new SqlUnit { Sql = Text(t).Trim(), IsSelect = first.IsAny("SELECT", "WITH"), Casts = first.Is("SELECT") ? Casts(Sig(stmt)) : null };
             return new List<SqlUnit> { u };
+        }
+
+        static readonly Regex CastItem = new Regex(@"^(CAST|CASE)\b.*\bAS\s+(\w+)\s*(\([^)]*\))?\s*\)\s*(END)?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        static readonly Regex Alias = new Regex(@"(\)|\bEND)\s*(AS\s+)?(\[[^\]]*\]|\w+)$", RegexOptions.IgnoreCase);
+
+        /// <summary>A SELECT's items that are casts keep their type on the wire (SQLite values carry none).</summary>
+        static string[] Casts(List<Tok> s)
+        {
+            int i = 1;
+            if (i < s.Count && s[i].Is("DISTINCT")) i++;
+            if (i < s.Count && s[i].Is("TOP")) i = s[i + 1].Is("(") ? Close(s, i + 1) + 1 : i + 2;
+            int e = i, depth = 0;
+            for (; e < s.Count; e++)
+            {
+                if (s[e].Is("(")) depth++;
+                else if (s[e].Is(")")) depth--;
+                else if (depth == 0 && s[e].IsAny("FROM", "UNION", ";", "INTO")) break;
+            }
+            var items = SplitCommas(s.GetRange(i, e - i)).Select(x => string.Join(" ", x.Select(y => y.Text))).ToList();
+            var r = items.Select(x =>
+            {
+                var a = Alias.Match(x);
+                if (a.Success && !a.Groups[3].Value.Equals("END", StringComparison.OrdinalIgnoreCase)) x = x.Substring(0, a.Index + a.Groups[1].Length);
+                var m = CastItem.Match(x.Trim());
+                return m.Success ? m.Groups[2].Value.ToLowerInvariant() : null;
+            }).ToArray();
+            return r.Any(x => x != null) ? r : null;
         }
 
         static List<SqlUnit> One(string sql) => new List<SqlUnit> { new SqlUnit { Sql = sql } };

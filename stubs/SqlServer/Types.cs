@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Linq;
 using System.Numerics;
 using System.Text;
-using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
 
 namespace SqlServerStandIn
@@ -25,25 +24,15 @@ namespace SqlServerStandIn
     {
         public const string DateFormat = "yyyy-MM-dd HH:mm:ss.fffffff";
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
-        static readonly Regex CastName = new Regex(@"\bAS\s+(\w+)\s*(\([^)]*\))?\s*\)\s*(END)?\s*$", RegexOptions.IgnoreCase);
 
         /// <summary>The wire type of a result column: its declared SQL Server type (kept in the SQLite
         /// schema), or, for an expression, the type of its values. sqliteType is what Microsoft.Data.Sqlite
         /// reports: the declared type without "(..)", or INTEGER/REAL/TEXT/BLOB from the value.</summary>
-        public static Column Decide(string name, string declared, List<object[]> rows, int i)
+        public static Column Decide(string name, string declared, string cast, List<object[]> rows, int i)
         {
             var c = new Column { Name = name };
             string d = declared ?? "";
-            bool fromValue = d == "INTEGER" || d == "REAL" || d == "TEXT" || d == "BLOB" || d == "";
-            if (fromValue)
-            {
-                var m = CastName.Match(name);
-                if (m.Success && name.StartsWith("CAST", StringComparison.OrdinalIgnoreCase) || m.Success && name.StartsWith("CASE", StringComparison.OrdinalIgnoreCase))
-                {
-                    d = m.Groups[1].Value.ToLowerInvariant();
-                    c.Name = "";
-                }
-            }
+            if (cast != null && (d == "INTEGER" || d == "REAL" || d == "TEXT" || d == "BLOB" || d == "")) d = cast;
             if (d == "INTEGER" || d == "REAL" || d == "TEXT" || d == "BLOB" || d == "")
             {
                 var vals = rows.Select(r => r[i]).Where(v => v != null && !(v is DBNull)).ToList();
@@ -185,7 +174,6 @@ namespace SqlServerStandIn
             cn.CreateFunction("sysdatetime", () => Format(DateTime.Now));
             cn.CreateFunction("sysutcdatetime", () => Format(DateTime.UtcNow));
             cn.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant());
-            cn.CreateFunction("isnull", (object a, object b) => IsNull(a) ? b : a);
             cn.CreateFunction("len", (object a) => IsNull(a) ? null : (object)(long)Convert.ToString(a, Inv).TrimEnd().Length);
             cn.CreateFunction("charindex", (object f, object s) => CharIndex(f, s, 1));
             cn.CreateFunction("charindex", (object f, object s, object start) => CharIndex(f, s, Convert.ToInt32(start)));
