@@ -127,13 +127,13 @@ namespace SqlServerStandIn
                 if ((sig[0].Kind == K.Quoted || (sig[0].Kind == K.Word && !sig[0].IsAny(Keywords))) && ProcExists(sig, prms))
                     return Exec(w, sig, 0, prms);
             }
-            catch (Exception ex) when (ex is SqliteException || ex is FormatException || ex is InvalidOperationException || ex is ArgumentException || ex is InvalidCastException || ex is OverflowException)
+            catch (Exception ex)
             {
                 return Fail(w, ex.Message + " | statement: " + Translator.Text(t).Trim());
             }
             List<SqlUnit> units;
             try { units = Translator.Translate(t); }
-            catch (Exception ex) when (ex is ArgumentException || ex is InvalidOperationException)
+            catch (Exception ex)
             {
                 return Fail(w, "stand-in could not translate: " + ex.Message + " | statement: " + Translator.Text(t).Trim());
             }
@@ -188,7 +188,7 @@ namespace SqlServerStandIn
                     r.Close();
                     if (r.RecordsAffected >= 0) affected = Math.Max(0, affected) + r.RecordsAffected;
                 }
-                catch (Exception ex) when (ex is SqliteException || ex is InvalidOperationException || ex is FormatException)
+                catch (Exception ex)
                 {
                     return Fail(w, ex.Message + " | SQL: " + u.Sql);
                 }
@@ -207,7 +207,7 @@ namespace SqlServerStandIn
                         for (int k = 0; k < cols.Count; k++) Types.WriteValue(tw, cols[k], row[k]);
                     }
                 }
-                catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException)
+                catch (Exception ex)
                 {
                     return Fail(w, "stand-in could not send a value as its column type: " + ex.Message + " | SQL: " + units[0].Sql);
                 }

@@ -95,21 +95,15 @@ namespace SqlServerStandIn
                     var (type, status, data) = ReadMessage();
                     if (data == null) return;
                     if ((status & 0x08) != 0) exec?.Reset();
+                    if (type == 0x12) { Send(PreloginReply()); continue; }
+                    if (type == 0x10) { Login(data); continue; }
                     var w = new TokenWriter();
-                    switch (type)
+                    try { Handle(type, data, w); }
+                    catch (Exception ex) when (!(ex is IOException))
                     {
-                        case 0x12: Send(PreloginReply()); continue;
-                        case 0x10: Login(data, w); continue;
-                        case 0x01:
-                            {
-                                int h = BitConverter.ToInt32(data, 0);
-                                exec.Batch(w, Encoding.Unicode.GetString(data, h, data.Length - h));
-                                break;
-                            }
-                        case 0x03: Rpc(data, w); break;
-                        case 0x0E: Tm(data, w); break;
-                        case 0x06: w.Done(TokenWriter.DONE, 0x20, 0, 0); break;
-                        default: w.Error("stand-in: unsupported TDS message type " + type); w.Done(TokenWriter.DONE, 0x02, 0, 0); break;
+                        w = new TokenWriter();
+                        w.Error("stand-in: " + ex.Message);
+                        w.Done(TokenWriter.DONE, 0x02, 0, 0);
                     }
                     Send(w.ToArray());
                 }
@@ -117,6 +111,21 @@ namespace SqlServerStandIn
             catch (IOException) { }
             catch (Exception ex) { Console.Error.WriteLine("session ended: " + ex); }
             finally { exec?.Dispose(); s.Dispose(); }
+        }
+
+        void Handle(byte type, byte[] data, TokenWriter w)
+        {
+            switch (type)
+            {
+                case 0x01:
+                    int h = BitConverter.ToInt32(data, 0);
+                    exec.Batch(w, Encoding.Unicode.GetString(data, h, data.Length - h));
+                    break;
+                case 0x03: Rpc(data, w); break;
+                case 0x0E: Tm(data, w); break;
+                case 0x06: w.Done(TokenWriter.DONE, 0x20, 0, 0); break;
+                default: w.Error("stand-in: unsupported TDS message type " + type); w.Done(TokenWriter.DONE, 0x02, 0, 0); break;
+            }
         }
 
         (byte, byte, byte[]) ReadMessage()
@@ -183,8 +192,9 @@ namespace SqlServerStandIn
             return ms.ToArray();
         }
 
-        void Login(byte[] d, TokenWriter w)
+        void Login(byte[] d)
         {
+            var w = new TokenWriter();
             int size = BitConverter.ToInt32(d, 8);
             int dbOff = BitConverter.ToUInt16(d, 68), dbLen = BitConverter.ToUInt16(d, 70);
             string db = dbLen > 0 ? Encoding.Unicode.GetString(d, dbOff, dbLen * 2) : "master";

@@ -229,6 +229,9 @@ namespace SqlServerStandIn
                         if (w > 0 && t[w].IsAny(HintWords)) { t.RemoveRange(i, Close(t, o) - i + 1); t.Insert(i, new Tok(K.Space, " ")); continue; }
                     }
                 }
+                // datetime literals in the stored text form, so that they compare as text
+                if (x.Kind == K.Str && DateLiteral.IsMatch(x.Text))
+                    t[i] = new Tok(K.Str, "'" + Types.Format(Types.ToDateTime(x.Text.Trim('\''))) + "'");
                 // N'..' was made '..' by the tokenizer; '+' next to a string literal is concatenation
                 if (x.Is("+"))
                 {
@@ -324,6 +327,8 @@ namespace SqlServerStandIn
         }
 
         static readonly Regex CastItem = new Regex(@"^(CAST|CASE)\b.*\bAS\s+(\w+)\s*(\([^)]*\))?\s*\)\s*(END)?$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        static readonly Regex DateLiteral = new Regex(@"^'\d{4}-\d{2}-\d{2}[ T]\d{2}:\d{2}(:\d{2}(\.\d{1,7})?)?'$");
+        static readonly Regex ConvertItem = new Regex(@"^CONVERT\s*\(\s*(\w+).*\)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         static readonly Regex Alias = new Regex(@"(\)|\bEND)\s*(AS\s+)?(\[[^\]]*\]|\w+)$", RegexOptions.IgnoreCase);
 
         /// <summary>A SELECT's items that are casts keep their type on the wire (SQLite values carry none).</summary>
@@ -345,7 +350,9 @@ namespace SqlServerStandIn
                 var a = Alias.Match(x);
                 if (a.Success && !a.Groups[3].Value.Equals("END", StringComparison.OrdinalIgnoreCase)) x = x.Substring(0, a.Index + a.Groups[1].Length);
                 var m = CastItem.Match(x.Trim());
-                return m.Success ? m.Groups[2].Value.ToLowerInvariant() : null;
+                if (m.Success) return m.Groups[2].Value.ToLowerInvariant();
+                m = ConvertItem.Match(x.Trim());
+                return m.Success ? m.Groups[1].Value.ToLowerInvariant() : null;
             }).ToArray();
             return r.Any(x => x != null) ? r : null;
         }
