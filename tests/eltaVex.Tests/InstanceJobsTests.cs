@@ -83,5 +83,25 @@ namespace eltaVex.Tests
                 AssertRunRecorded(standIns, "apiavailibilityarchive", 0);
             }
         }
+
+        [Fact]
+        public void ApiAvailibilityArchive_WhenTheServiceIsDown_RecordsTheErrorAndMailsTheLog()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                standIns.Execute("JobLocalDB", "UPDATE ApplicationConfiguration SET ConfigValue = 'http://127.0.0.1:1/' WHERE ConfigKey = 'baseservice' AND ApplicationName = 'eserviceanalytics'");
+
+                Assert.Equal(0, standIns.Run("apiavailibilityarchive", "eserviceanalytics").ExitCode);
+
+                var run = standIns.Rows("JobLocalDB", "SELECT * FROM trneToolsJob").Single();
+                Assert.Equal(0L, run["IsSuccessful"]);
+                Assert.Contains("refused", (string)run["ErrorMessage"]);
+                JToken mail = standIns.Journal("smtp-mail").Single();
+                Assert.StartsWith("Error in Archive-APIAvailibility Job", (string)mail["subject"]);
+                Assert.EndsWith(".txt", (string)mail["attachments"][0]["name"]);
+                Assert.Contains("ops@eltavex.local", mail.ToString());
+                Assert.Contains("refused", standIns.Log());
+            }
+        }
     }
 }
