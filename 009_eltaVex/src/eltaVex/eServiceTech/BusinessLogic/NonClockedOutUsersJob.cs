@@ -58,6 +58,7 @@ namespace eltaVex.eServiceTech.BusinessLogic
             job = new Job("notclockedout");
 
             LogHandler.product = product.Name;
+            LogHandler.LogPath = ConfigurationManager.AppSettings["LogFolder"].ToString();
             LogHandler.enablelogging = Convert.ToBoolean(ConfigurationManager.AppSettings["EnableLogging"]);
             LogHandler.EventLogger = ConfigurationManager.AppSettings["EventLogger"].ToString();
 
