@@ -446,29 +446,28 @@ CREATE TABLE mstNotifTemplateAttribute (
 GO
 
 -- -------------------------------------------------------------------------------------
--- transactioncount eserviceplus: assignments of the last @Day days per action
--- (Allocation 5 Alloc, 6 Dealloc, 7 Realloc), company and service centre.
--- The code runs "[dbo].[eServicePlus_TransactionCount_<eServicePlusSuffix>]" as command
--- text, so @Day is not passed: the default applies.
+-- transactioncount eserviceplus: assignments since midnight UTC @Day days back (config
+-- "day") per action (Allocation 5 Alloc, 6 Dealloc, 7 Realloc), company and service centre,
+-- as the eScheduler count reads eInfra_AssignmentLog.
 -- -------------------------------------------------------------------------------------
 CREATE PROCEDURE dbo.eServicePlus_TransactionCount_T1
-    @Day int = 7
+    @Day int
 AS
 BEGIN
     SET NOCOUNT ON;
     SELECT Company, ServiceCenter, COUNT(*) AS TransactionCount, 5 AS Allocation
     FROM trnAssignmentLog
-    WHERE CreatedOn >= dateadd(day, -@Day, getutcdate()) AND [Action] = 'Alloc'
+    WHERE CreatedOn >= dateadd(day, -@Day, CAST(getutcdate() AS date)) AND [Action] = 'Alloc'
     GROUP BY Company, ServiceCenter
     UNION ALL
     SELECT Company, ServiceCenter, COUNT(*) AS TransactionCount, 6 AS Allocation
     FROM trnAssignmentLog
-    WHERE CreatedOn >= dateadd(day, -@Day, getutcdate()) AND [Action] = 'Dealloc'
+    WHERE CreatedOn >= dateadd(day, -@Day, CAST(getutcdate() AS date)) AND [Action] = 'Dealloc'
     GROUP BY Company, ServiceCenter
     UNION ALL
     SELECT Company, ServiceCenter, COUNT(*) AS TransactionCount, 7 AS Allocation
     FROM trnAssignmentLog
-    WHERE CreatedOn >= dateadd(day, -@Day, getutcdate()) AND [Action] = 'Realloc'
+    WHERE CreatedOn >= dateadd(day, -@Day, CAST(getutcdate() AS date)) AND [Action] = 'Realloc'
     GROUP BY Company, ServiceCenter;
 END
 GO

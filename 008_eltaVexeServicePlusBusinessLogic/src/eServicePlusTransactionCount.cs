@@ -56,7 +56,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                 List<DbParameter> parameters = new List<DbParameter>() { dBHelper.GetParameter("@Day", day) };
                 LogHandler.WriteLogs("perform DB script " + tenantCode + " ");
                 // Command timeout is 30, passed to the helper as is.
-                using (DbDataReader dr = dBHelper.GetDataReader(DBProperty.GeteServicePlusTransactionCount, parameters, CommandType.Text, 30))
+                using (DbDataReader dr = dBHelper.GetDataReader(DBProperty.GeteServicePlusTransactionCount, parameters, CommandType.StoredProcedure, 30))
                 {
                     if (dr != null && dr.HasRows)
                     {

@@ -320,12 +320,12 @@ namespace SqlServerStandIn
         }
 
         /// <summary>EXEC Name @a = .., .. or EXEC Name value, .. inside a batch. A bare name without
-        /// arguments (sp_executesql of "[dbo].[Proc]" with parameters) gets the batch's parameters.</summary>
+        /// arguments (sp_executesql of "[dbo].[Proc]" with parameters) gets none, as in SQL Server.</summary>
         bool Exec(TokenWriter w, List<Tok> sig, int i, Dictionary<string, object> prms)
         {
             string name = NameAt(sig, ref i);
             var args = Translator.SplitCommas(sig.Skip(i + 1).Where(x => !x.Is(";")).ToList()).Where(a => a.Count > 0).ToList();
-            var named = args.Count == 0 ? new Dictionary<string, object>(prms) : new Dictionary<string, object>();
+            var named = new Dictionary<string, object>();
             var positional = new List<object>();
             foreach (var a in args)
             {
