@@ -7,10 +7,9 @@
 --       last <day> days per FileType (image(s)/travel(s) -> image, signoff(s) -> doc,
 --       video(s), other(s)) and company.
 --   transactioncount eservicetech  (009 eServiceTechTransactionCount): assignments of the
---       last <day> days per Action. NOTE: that query selects 'Allocation' AS Allocation and
---       the code reads it with Convert.ToInt32, so the job fails with a FormatException as
---       soon as eInfra_AssignmentLog has a row in the window (delete the two rows below for
---       a clean run with nothing to count).
+--       last <day> days per Action (label Allocation/Deallocation/Reallocation, posted as
+--       5/6/7); COUNT(*) OVER() gives every company/service centre row of an action the
+--       action's total over all companies.
 -- =====================================================================================
 
 CREATE TABLE eServiceTech_TimeLog (
@@ -66,7 +65,7 @@ INSERT INTO eServicetech_filedetails (FileName, FileType, Company, ServiceOrder,
  ('SWO005141_1.txt',          'other',   'EV01', 'SWO005141', dateadd(day, -2, getutcdate())),
  ('SWO004900_1.jpg',          'image',   'EV01', 'SWO004900', dateadd(day, -35, getutcdate()));
 
--- transactioncount (see the NOTE above).
+-- transactioncount: one allocation and one deallocation this week.
 INSERT INTO eInfra_AssignmentLog (ParentId, Company, ServiceCenter, ServiceOrder, SegmentNo, EmployeeCode, ActivityHours, [Action], CreatedOn) VALUES
  (NULL, 'EV01', 'SC01', 'SWO005137', 1, 'EMP01', 4.00, 'Alloc',   dateadd(day, -1, getutcdate())),
  (1,    'EV01', 'SC01', 'SWO005137', 1, 'EMP01', 4.00, 'Dealloc', dateadd(hour, -4, getutcdate()));

@@ -58,10 +58,9 @@ namespace eltaVex.eServiceTech.BusinessLogic
                             {
                                 transactionCountDetails = new TransactionCountDetails();
                                 transactionCountDetails.ServiceCenter = dataReader["ServiceCenter"].ToString();
-                                // The Allocation column holds the action label text, so this
-                                // conversion throws unless that text is numeric; the throw is
-                                // logged and rethrown, ending the run.
-                                transactionCountDetails.TransactionID = Convert.ToInt32(dataReader["Allocation"]);
+                                // The Allocation column holds the action label text; it is
+                                // stored as the action type eScheduler uses (5, 6 or 7).
+                                transactionCountDetails.TransactionID = dataReader["Allocation"].ToString() switch { "Allocation" => 5, "Deallocation" => 6, _ => 7 };
                                 transactionCountDetails.CountValue = Convert.ToInt32(dataReader["TransactionCount"]);
                                 transactionCountDetails.Company = dataReader["Company"].ToString();
                                 transactionCountDetails.JobID = job.JobID;
