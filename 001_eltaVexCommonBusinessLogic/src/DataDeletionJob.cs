@@ -331,13 +331,14 @@ namespace eltaVex.Common.BusinessLogic
                         {
                             // With deleteexceptfilelist set, every file in the folder is deleted
                             // except the listed names. Otherwise only the listed names are
-                            // deleted. Paths are rebuilt as FolderPath + "\\" + name, and Except
-                            // compares them as exact, case-sensitive strings. A listed name
-                            // therefore protects a file only when it matches the path
-                            // Directory.GetFiles returned, character for character.
+                            // deleted. Paths are rebuilt as FolderPath + separator + name (the
+                            // separator Directory.GetFiles puts in), and Except compares them as
+                            // exact, case-sensitive strings. A listed name therefore protects a
+                            // file only when it matches the path Directory.GetFiles returned,
+                            // character for character.
                             List<string> except = folder.filelist.Select(p => folder.FolderPath + "\\" + p).ToList();
 
-                            IEnumerable<string> listdifference = files_before_deletion.Except(folder.filelist.Select(p => folder.FolderPath + "\\" + p).ToList());
+                            IEnumerable<string> listdifference = files_before_deletion.Except(folder.filelist.Select(p => folder.FolderPath + Path.DirectorySeparatorChar + p).ToList());
                             files_before_deletion = listdifference.ToArray();
                         }
                         else
