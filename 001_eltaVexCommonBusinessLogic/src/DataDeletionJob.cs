@@ -174,7 +174,7 @@ namespace eltaVex.Common.BusinessLogic
 
 
                     jobinfo.EndUTCTime = DateTime.UtcNow;
-                    jobinfo.ProccessedRowCount = Convert.ToString(SetSizeInKB(totaldeletedsize).ToString() + " KB");
+                    jobinfo.ProccessedRowCount = Convert.ToString(totaldeletedsize.ToString() + " KB");
                     etoolsjobjobstatus.AdditionalInfo = Convert.ToString(totaldeletedcount);
                     etoolsjobjobstatus.IsJobCompleted = true;
 
@@ -228,9 +228,9 @@ namespace eltaVex.Common.BusinessLogic
                     filedeletiondetails.AvailableSpaceOnDrive = SetSizeInGB(FreeSpace);
                     filedeletiondetails.TotalSpaceOnDrive = SetSizeInGB(TotalSize);
                 }
-                filedeletiondetails.TotalFilesSize = SetSizeInKB(totalsize);
+                filedeletiondetails.TotalFilesSize = totalsize;
                 filedeletiondetails.TotalFiles = totalcount;
-                filedeletiondetails.TotalDeletedFilesSize = SetSizeInKB(totaldeletedsize);
+                filedeletiondetails.TotalDeletedFilesSize = totaldeletedsize;
                 filedeletiondetails.TotalDeletedFiles = totaldeletedcount;
                 filedeletiondetails.FileInfo = folderlist;
                 filedeletiondetails.Startday = startdays;
