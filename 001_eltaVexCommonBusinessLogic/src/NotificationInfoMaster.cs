@@ -147,14 +147,14 @@ namespace eltaVex.Common.BusinessLogic
                     {
                         NotificationInfo NotificationInfo = new NotificationInfo();
                         // Convert.ToInt32 throws on DBNull, so NotificationId, Priority,
-                        // IsBodyHtml and Attempt must never be null in the result set. The date
-                        // columns go through the DBNull helper instead.
+                        // IsBodyHtml and Attempt must never be null in the result set. A NULL
+                        // date column stays null, so it is saved back as NULL.
                         NotificationInfo.NotificationId = Convert.ToInt32(docdata.Tables[0].Rows[i]["NotificationId"]);
                         NotificationInfo.Priority = Convert.ToInt32(docdata.Tables[0].Rows[i]["Priority"]);
                         NotificationInfo.NotificationType = Convert.ToString(docdata.Tables[0].Rows[i]["NotificationType"]);
                         NotificationInfo.Vendor = Convert.ToString(docdata.Tables[0].Rows[i]["Vendor"]);
                         NotificationInfo.TenantCode = Convert.ToString(docdata.Tables[0].Rows[i]["TenantCode"]);
-                        NotificationInfo.CreatedDate = HelperClass.CheckForDBNullDatetime(docdata.Tables[0].Rows[i]["CreatedDate"]);
+                        NotificationInfo.CreatedDate = docdata.Tables[0].Rows[i]["CreatedDate"] as DateTime?;
                         NotificationInfo.Subject = Convert.ToString(docdata.Tables[0].Rows[i]["Subject"]);
                         NotificationInfo.Body = Convert.ToString(docdata.Tables[0].Rows[i]["Body"]);
                         // An empty or DBNull column gives a null list, not an empty one, matching
@@ -168,13 +168,13 @@ namespace eltaVex.Common.BusinessLogic
                         // strips a folder only up to the last separator. For example
                         // "a\x.pdf,b\y.pdf" becomes "y.pdf" and yields a single entry.
                         NotificationInfo.Attachments = docdata.Tables[0].Rows[i]["Attachments"] != null && docdata.Tables[0].Rows[i]["Attachments"].ToString() != string.Empty ? Path.GetFileName(docdata.Tables[0].Rows[i]["Attachments"].ToString()).Split(',').ToList() : null;
-                        NotificationInfo.ScheduleDateTime = HelperClass.CheckForDBNullDatetime(docdata.Tables[0].Rows[i]["ScheduleDateTime"]);
+                        NotificationInfo.ScheduleDateTime = docdata.Tables[0].Rows[i]["ScheduleDateTime"] as DateTime?;
                         NotificationInfo.IsBodyHtml = Convert.ToBoolean(docdata.Tables[0].Rows[i]["IsBodyHtml"]);
                         NotificationInfo.ApplicationName = Convert.ToString(docdata.Tables[0].Rows[i]["ApplicationName"]);
                         NotificationInfo.Status = Convert.ToString(docdata.Tables[0].Rows[i]["Status"]);
-                        NotificationInfo.StartDatetime = HelperClass.CheckForDBNullDatetime(docdata.Tables[0].Rows[i]["StartDateTime"]);
-                        NotificationInfo.SentDateTime = HelperClass.CheckForDBNullDatetime(docdata.Tables[0].Rows[i]["SentDateTime"]);
-                        NotificationInfo.DeliveryDateTime = HelperClass.CheckForDBNullDatetime(docdata.Tables[0].Rows[i]["DeliveryDateTime"]);
+                        NotificationInfo.StartDatetime = docdata.Tables[0].Rows[i]["StartDateTime"] as DateTime?;
+                        NotificationInfo.SentDateTime = docdata.Tables[0].Rows[i]["SentDateTime"] as DateTime?;
+                        NotificationInfo.DeliveryDateTime = docdata.Tables[0].Rows[i]["DeliveryDateTime"] as DateTime?;
                         NotificationInfo.Attempt = Convert.ToInt32(docdata.Tables[0].Rows[i]["Attempt"]);
                         notificationlist.Add(NotificationInfo);
                     }
