@@ -554,6 +554,8 @@ INSERT INTO TenantCodeInfo (TenantCode, Customer, Environment, Domain, UID, PWD)
 
 -- -------------------------------------------------------------------------------------
 -- Notification vendors of tenant T1 (mail / push / sms jobs), for every application.
+-- The APNS client PFX is the services stand-in's, seen from the README's run folder
+-- (data/run -> data/services/tls); its default password.
 -- -------------------------------------------------------------------------------------
 INSERT INTO NotificationConfiguration (NotificationType, Vendor, TenantCode, ApplicationName, ConfigKey, ConfigValue) VALUES
  ('mail', 'servicemail', 'T1', 'common', 'smtpserver',          '127.0.0.1'),
@@ -563,8 +565,8 @@ INSERT INTO NotificationConfiguration (NotificationType, Vendor, TenantCode, App
  ('mail', 'servicemail', 'T1', 'common', 'smtppassword',        'x'),
  ('push', 'apns',        'T1', 'common', 'certificatehostname', '127.0.0.1'),
  ('push', 'apns',        'T1', 'common', 'certificateport',     '12195'),
- ('push', 'apns',        'T1', 'common', 'certificatepath',     'data/tls/apns-client.pfx'),
- ('push', 'apns',        'T1', 'common', 'certificatepassword', 'x'),
+ ('push', 'apns',        'T1', 'common', 'certificatepath',     '../services/tls/apns-client.pfx'),
+ ('push', 'apns',        'T1', 'common', 'certificatepassword', 'apns-stand-in'),
  ('push', 'fcm',         'T1', 'common', 'fcmservice',          'http://127.0.0.1:18080/fcm/send'),
  ('push', 'fcm',         'T1', 'common', 'googleapi',           'local-fcm-server-key'),
  ('push', 'fcm',         'T1', 'common', 'senderid',            '100000000001'),
