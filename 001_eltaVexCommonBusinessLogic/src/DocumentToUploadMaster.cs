@@ -161,8 +161,8 @@ namespace eltaVex.Common.BusinessLogic
                         data.FileAttributeObj = Convert.ToString(docdata.Tables[0].Rows[i]["FileAttributeObj"]);
                         data.IsUploaded = Convert.ToBoolean(docdata.Tables[0].Rows[i]["IsUploaded"]);
                         data.TransactionNo = Convert.ToString(docdata.Tables[0].Rows[i]["TransactionNo"]);
-                        // Date columns go through the helper instead, because they may hold
-                        // DBNull.
+                        // CreatedDate is never null; a NULL start, ack or upload date stays
+                        // null, so it is saved back as NULL.
                         data.CreatedDate = HelperClass.CheckForDBNullDatetime(docdata.Tables[0].Rows[i]["CreatedDate"]);
                         data.ApplicationName = Convert.ToString(docdata.Tables[0].Rows[i]["ApplicationName"]);
                         data.Status = Convert.ToString(docdata.Tables[0].Rows[i]["Status"]);
@@ -171,13 +171,13 @@ namespace eltaVex.Common.BusinessLogic
                         data.OtherId = Convert.ToString(docdata.Tables[0].Rows[i]["OtherId"]);
                         data.UserName = Convert.ToString(docdata.Tables[0].Rows[i]["UserName"]);
                         data.UserId = Convert.ToString(docdata.Tables[0].Rows[i]["UserId"]);
-                        data.StartDatetime = HelperClass.CheckForDBNullDatetime(docdata.Tables[0].Rows[i]["StartDatetime"]);
+                        data.StartDatetime = docdata.Tables[0].Rows[i]["StartDatetime"] as DateTime?;
                         data.Attempt = Convert.ToInt32(docdata.Tables[0].Rows[i]["Attempt"]);
                         data.SentAck = Convert.ToBoolean(docdata.Tables[0].Rows[i]["SentAck"]);
                         data.JobId = Convert.ToString(docdata.Tables[0].Rows[i]["JobId"]);
                         data.PId = Convert.ToString(docdata.Tables[0].Rows[i]["PId"]);
-                        data.AckDatetime = HelperClass.CheckForDBNullDatetime(docdata.Tables[0].Rows[i]["AckDatetime"]);
-                        data.UploadDatetime = HelperClass.CheckForDBNullDatetime(docdata.Tables[0].Rows[i]["UploadDatetime"]);
+                        data.AckDatetime = docdata.Tables[0].Rows[i]["AckDatetime"] as DateTime?;
+                        data.UploadDatetime = docdata.Tables[0].Rows[i]["UploadDatetime"] as DateTime?;
                         data.Company = Convert.ToString(docdata.Tables[0].Rows[i]["Company"]);
                         data.DocSource = Convert.ToString(docdata.Tables[0].Rows[i]["DocSource"]);
                         result.Add(data);
