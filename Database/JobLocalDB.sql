@@ -609,7 +609,8 @@ INSERT INTO NotificationRecipient (NotificationID, Recipient, RecipientType, Err
  (2, 'ops@eltavex.local',   'CC', NULL);
 
 -- -------------------------------------------------------------------------------------
--- Queued documents for idmupload (the test puts the files into data/files).
+-- Queued documents for idmupload. The job reads FilePath + '\' + FileName: on Linux the
+-- file named 'files\<FileName>' in data/ under the run folder.
 -- -------------------------------------------------------------------------------------
 INSERT INTO DocumentUpload (FileName, FilePath, FileAttributeObj, IsUploaded, TransactionNo, CreatedDate, ApplicationName, Status, TenantCode, OtherId, UserName, UserId, Attempt, SentAck, Company, DocSource) VALUES
  ('inspection_1001.jpg', 'data/files',
