@@ -9,6 +9,9 @@
 --     bare name as stored procedures.
 --   * DBHelper on eServiceJobConnString: eJob_SaveNotification from eserviceplusnotif
 --     (12 parameters only, one of them named "@IsBodyHtml " with a trailing space).
+--   * DBHelper on eServiceJobConnString (DatabaseType.Tenant falls to that branch):
+--     eScheduler_InsertUpdateActHrs_<SPSuffix> from visualnotification, with the
+--     assignment log it reads and the actual hours it keeps.
 --
 -- @WhereClause / @UpdateClause are built in C# by HelperClass.GetWhereClauseQueryString /
 -- GetUpdateQueryString: a predicate WITHOUT the WHERE keyword, e.g.
@@ -168,6 +171,40 @@ CREATE TABLE DocumentUpload (
     UploadDatetime    datetime NULL,
     Company           nvarchar(10) NULL,
     DocSource         nvarchar(50) NULL
+);
+GO
+
+-- visualnotification: the eScheduler assignments (Action Alloc, Dealloc, Realloc) that
+-- eScheduler_InsertUpdateActHrs_<SPSuffix> turns into actual hours. The procedure is run on
+-- the tenant's eServiceJob connection (this database), so what it reads is here, in the
+-- columns of the eScheduler database's eInfra_AssignmentLog.
+CREATE TABLE eInfra_AssignmentLog (
+    AssignmentLogId      int IDENTITY(1,1) PRIMARY KEY,
+    ParentId             int NULL,
+    Company              varchar(6) NOT NULL,
+    ServiceCenter        varchar(10) NOT NULL,
+    ServiceOrder         varchar(20) NOT NULL,
+    SegmentNo            int NOT NULL,
+    EmployeeCode         varchar(50) NOT NULL,
+    AssignmentStartDate  datetime NULL,
+    AssignmentEndDate    datetime NULL,
+    ActivityHours        decimal(18,2) NOT NULL DEFAULT (0),
+    [Action]             varchar(10) NOT NULL,
+    CreatedOn            datetime NOT NULL,
+    CreatedBy            varchar(50) NULL
+);
+GO
+
+-- Actual hours per assigned segment and technician, kept by eScheduler_InsertUpdateActHrs_T1.
+CREATE TABLE eScheduler_ActualHours (
+    ActualHoursId  int IDENTITY(1,1) PRIMARY KEY,
+    Company        varchar(6) NOT NULL,
+    ServiceCenter  varchar(10) NOT NULL,
+    ServiceOrder   varchar(20) NOT NULL,
+    SegmentNo      int NOT NULL,
+    EmployeeCode   varchar(50) NOT NULL,
+    ActHours       decimal(18,2) NOT NULL,
+    ModifiedOn     datetime NOT NULL
 );
 GO
 
@@ -384,6 +421,44 @@ BEGIN
 END
 GO
 
+-- visualnotification: refresh the actual hours of the company's allocated segments in the
+-- listed service centres (@ServiceCenterList is a quoted list such as 'SC01','SC02'; a service
+-- centre matches when its code occurs in it), then report how many rows the company has.
+CREATE PROCEDURE dbo.eScheduler_InsertUpdateActHrs_T1
+    @CompanyName        nvarchar(10),
+    @ServiceCenterList  nvarchar(max)
+AS
+BEGIN
+    SET NOCOUNT ON;
+    UPDATE eScheduler_ActualHours
+    SET ActHours = coalesce((SELECT SUM(a.ActivityHours) FROM eInfra_AssignmentLog a
+                             WHERE a.Company = eScheduler_ActualHours.Company
+                               AND a.ServiceOrder = eScheduler_ActualHours.ServiceOrder
+                               AND a.SegmentNo = eScheduler_ActualHours.SegmentNo
+                               AND a.EmployeeCode = eScheduler_ActualHours.EmployeeCode
+                               AND a.[Action] <> 'Dealloc'), 0),
+        ModifiedOn = getutcdate()
+    WHERE Company = @CompanyName
+      AND charindex(ServiceCenter, @ServiceCenterList) > 0;
+
+    INSERT INTO eScheduler_ActualHours (Company, ServiceCenter, ServiceOrder, SegmentNo, EmployeeCode, ActHours, ModifiedOn)
+    SELECT a.Company, a.ServiceCenter, a.ServiceOrder, a.SegmentNo, a.EmployeeCode, SUM(a.ActivityHours), getutcdate()
+    FROM eInfra_AssignmentLog a
+    WHERE a.Company = @CompanyName
+      AND charindex(a.ServiceCenter, @ServiceCenterList) > 0
+      AND a.[Action] <> 'Dealloc'
+      AND NOT EXISTS (SELECT 1 FROM eScheduler_ActualHours h
+                      WHERE h.Company = a.Company AND h.ServiceOrder = a.ServiceOrder
+                        AND h.SegmentNo = a.SegmentNo AND h.EmployeeCode = a.EmployeeCode)
+    GROUP BY a.Company, a.ServiceCenter, a.ServiceOrder, a.SegmentNo, a.EmployeeCode;
+
+    SELECT COUNT(*) AS TotalRowProc
+    FROM eScheduler_ActualHours
+    WHERE Company = @CompanyName
+      AND charindex(ServiceCenter, @ServiceCenterList) > 0;
+END
+GO
+
 -- =====================================================================================
 -- Rows
 -- =====================================================================================
@@ -498,17 +573,18 @@ INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, Applica
 INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
  ('tenantcode', 'T1', 'notclockedoutusers', 'eservicetech');
 
--- lmsdetails (eltaVex lmsdetails lms): LMS request body, report mail subject and body.
+-- lmsdetails (eltaVex lmsdetails lms): LMS request body (the licences of every customer that
+-- is over-allocated), report mail subject and body.
 INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
  ('customername', 'Eltavex Demo',                      'lmsdetails', 'lms'),
  ('environment',  'local',                             'lmsdetails', 'lms'),
- ('request',      '{"customerName":"Eltavex Demo","tenantCode":"T1"}', 'lmsdetails', 'lms'),
+ ('request',      '{"overAllocatedOnly":true}',        'lmsdetails', 'lms'),
  ('subject',      '{%product%} licence report {%utcdate%}', 'lmsdetails', 'lms'),
  ('body',         '<p>Licence over-allocation for {%product%} on {%date%}:</p>{%details%}', 'lmsdetails', 'lms'),
  ('baseservice',  'http://127.0.0.1:18080/lms/',       'lmsdetails', 'lms');
 
 -- visualnotification (eltaVex visualnotification escheduler): SPSuffix names
--- eScheduler_InsertUpdateActHrs_T1.
+-- eScheduler_InsertUpdateActHrs_T1 (in this database, see above).
 INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES
  ('tenantcode', 'T1', 'visualnotification', 'escheduler'),
  ('SPSuffix',   'T1', 'visualnotification', 'escheduler');
@@ -618,4 +694,16 @@ INSERT INTO DocumentUpload (FileName, FilePath, FileAttributeObj, IsUploaded, Tr
  ('signoff_SWO005137_1.pdf', 'data/files',
   '{"item":{"entityName":"eServiceTech_Document","attrs":{"attr":[{"name":"ServiceOrder","value":"SWO005137"},{"name":"Segment","value":"1"}]},"resrs":{"res":[{"filename":"signoff_SWO005137_1.pdf","base64":"BASE64STRING"}]},"acl":{"name":"Public"}}}',
   0, 'SWO005137', getutcdate(), 'eservicetech', 'open', 'T1', 'SWO005137-1', 'tech1', 'EMP01', 0, 0, 'EV01', 'signoff');
+GO
+
+-- -------------------------------------------------------------------------------------
+-- visualnotification: assignments of EV01 this week (SC01 and SC02; SWO005141 was
+-- allocated to EMP02 and deallocated again).
+-- -------------------------------------------------------------------------------------
+INSERT INTO eInfra_AssignmentLog (ParentId, Company, ServiceCenter, ServiceOrder, SegmentNo, EmployeeCode, AssignmentStartDate, AssignmentEndDate, ActivityHours, [Action], CreatedOn, CreatedBy) VALUES
+ (NULL, 'EV01', 'SC01', 'SWO005137', 1, 'EMP01', dateadd(hour, 2, getutcdate()), dateadd(hour, 6, getutcdate()), 4.00, 'Alloc',   dateadd(day, -1, getutcdate()), 'scheduler'),
+ (NULL, 'EV01', 'SC01', 'SWO005141', 1, 'EMP02', dateadd(hour, 3, getutcdate()), dateadd(hour, 5, getutcdate()), 2.00, 'Alloc',   dateadd(day, -1, getutcdate()), 'scheduler'),
+ (NULL, 'EV01', 'SC02', 'SWO005150', 1, 'EMP01', dateadd(day, 1, getutcdate()),  dateadd(day, 2, getutcdate()),  8.00, 'Alloc',   dateadd(day, -2, getutcdate()), 'scheduler'),
+ (2,    'EV01', 'SC01', 'SWO005141', 1, 'EMP02', dateadd(hour, 3, getutcdate()), dateadd(hour, 5, getutcdate()), 2.00, 'Dealloc', dateadd(hour, -5, getutcdate()), 'scheduler'),
+ (3,    'EV01', 'SC02', 'SWO005150', 1, 'EMP02', dateadd(day, 1, getutcdate()),  dateadd(day, 2, getutcdate()),  8.00, 'Realloc', dateadd(hour, -3, getutcdate()), 'scheduler');
 GO

@@ -6,11 +6,9 @@
 --       Realloc 7), company and service centre.
 --   visualnotification escheduler (007 eSchedulerPushVisualNotfData): text SQL reading
 --       eScheduler_CompanyAndServiceCenterDetails (column "Service Center" holds a
---       comma-separated list), then, per company, [dbo].[eScheduler_InsertUpdateActHrs_<SPSuffix>]
---       (SPSuffix = config "SPSuffix" = T1) with @CompanyName and @ServiceCenterList
---       ('SC01','SC02'), reading TotalRowProc from its first row.
---       The code opens that procedure with DBHelper.DatabaseType.Tenant: that value must
---       select eSchedulerConnString for the call to land here.
+--       comma-separated list). The procedure it then runs per company,
+--       eScheduler_InsertUpdateActHrs_<SPSuffix>, is opened with DBHelper.DatabaseType.Tenant,
+--       i.e. on the tenant's eServiceJob connection: it lives in JobLocalDB.sql.
 -- =====================================================================================
 
 CREATE TABLE eScheduler_CompanyAndServiceCenterDetails (
@@ -36,57 +34,6 @@ CREATE TABLE eInfra_AssignmentLog (
     CreatedOn            datetime NOT NULL,
     CreatedBy            varchar(50) NULL
 );
-GO
-
--- Actual hours per assigned segment and technician, kept by eScheduler_InsertUpdateActHrs_T1.
-CREATE TABLE eScheduler_ActualHours (
-    ActualHoursId  int IDENTITY(1,1) PRIMARY KEY,
-    Company        varchar(6) NOT NULL,
-    ServiceCenter  varchar(10) NOT NULL,
-    ServiceOrder   varchar(20) NOT NULL,
-    SegmentNo      int NOT NULL,
-    EmployeeCode   varchar(50) NOT NULL,
-    ActHours       decimal(18,2) NOT NULL,
-    ModifiedOn     datetime NOT NULL
-);
-GO
-
--- visualnotification: refresh the actual hours of the company's allocated segments in the
--- listed service centres (@ServiceCenterList is a quoted list such as 'SC01','SC02'; a service
--- centre matches when its code occurs in it), then report how many rows the company has.
-CREATE PROCEDURE dbo.eScheduler_InsertUpdateActHrs_T1
-    @CompanyName        nvarchar(10),
-    @ServiceCenterList  nvarchar(max)
-AS
-BEGIN
-    SET NOCOUNT ON;
-    UPDATE eScheduler_ActualHours
-    SET ActHours = coalesce((SELECT SUM(a.ActivityHours) FROM eInfra_AssignmentLog a
-                             WHERE a.Company = eScheduler_ActualHours.Company
-                               AND a.ServiceOrder = eScheduler_ActualHours.ServiceOrder
-                               AND a.SegmentNo = eScheduler_ActualHours.SegmentNo
-                               AND a.EmployeeCode = eScheduler_ActualHours.EmployeeCode
-                               AND a.[Action] <> 'Dealloc'), 0),
-        ModifiedOn = getutcdate()
-    WHERE Company = @CompanyName
-      AND charindex(ServiceCenter, @ServiceCenterList) > 0;
-
-    INSERT INTO eScheduler_ActualHours (Company, ServiceCenter, ServiceOrder, SegmentNo, EmployeeCode, ActHours, ModifiedOn)
-    SELECT a.Company, a.ServiceCenter, a.ServiceOrder, a.SegmentNo, a.EmployeeCode, SUM(a.ActivityHours), getutcdate()
-    FROM eInfra_AssignmentLog a
-    WHERE a.Company = @CompanyName
-      AND charindex(a.ServiceCenter, @ServiceCenterList) > 0
-      AND a.[Action] <> 'Dealloc'
-      AND NOT EXISTS (SELECT 1 FROM eScheduler_ActualHours h
-                      WHERE h.Company = a.Company AND h.ServiceOrder = a.ServiceOrder
-                        AND h.SegmentNo = a.SegmentNo AND h.EmployeeCode = a.EmployeeCode)
-    GROUP BY a.Company, a.ServiceCenter, a.ServiceOrder, a.SegmentNo, a.EmployeeCode;
-
-    SELECT COUNT(*) AS TotalRowProc
-    FROM eScheduler_ActualHours
-    WHERE Company = @CompanyName
-      AND charindex(ServiceCenter, @ServiceCenterList) > 0;
-END
 GO
 
 -- visualnotification: the companies of the eScheduler system user.
