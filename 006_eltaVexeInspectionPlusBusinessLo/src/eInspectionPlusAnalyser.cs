@@ -519,9 +519,9 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                 analyzerDBHelper.GetParameter(DBParameterLocal.Source, e.Source),
                                 analyzerDBHelper.GetParameter(DBParameterLocal.Message, e.Message),
                                 analyzerDBHelper.GetParameter(DBParameterLocal.StackTrace, e.StackTrace),
-                                analyzerDBHelper.GetParameter(DBParameterLocal.ExceptionType, e.InnerException),
+                                analyzerDBHelper.GetParameter(DBParameterLocal.ExceptionType, Convert.ToString(e.InnerException)),
                                 analyzerDBHelper.GetParameter(DBParameterLocal.ProcedureName, "SaveTransactionData"),
-                                analyzerDBHelper.GetParameter(DBParameterLocal.RequestData, template.ResponseLinesID)
+                                analyzerDBHelper.GetParameter(DBParameterLocal.RequestData, lstTransactionIds[j])
                             };
                             analyzerDBHelper.ExecuteNonQuery("SaveExceptionDetails", dbExceptionParams, CommandType.StoredProcedure);
                         }
@@ -1126,7 +1126,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                 analyzerDBHelper.GetParameter(DBParameterLocal.Source, e.Source),
                                 analyzerDBHelper.GetParameter(DBParameterLocal.Message, e.Message),
                                 analyzerDBHelper.GetParameter(DBParameterLocal.StackTrace, e.StackTrace),
-                                analyzerDBHelper.GetParameter(DBParameterLocal.ExceptionType, e.InnerException),
+                                analyzerDBHelper.GetParameter(DBParameterLocal.ExceptionType, Convert.ToString(e.InnerException)),
                                 analyzerDBHelper.GetParameter(DBParameterLocal.ProcedureName, "SaveTransactionData"),
                                 analyzerDBHelper.GetParameter(DBParameterLocal.RequestData, template.ResponseLinesID)
                             };
@@ -1262,7 +1262,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                 dBHelperSave.GetParameter(DBParameterLocal.Source, e.Source),
                                 dBHelperSave.GetParameter(DBParameterLocal.Message, e.Message),
                                 dBHelperSave.GetParameter(DBParameterLocal.StackTrace, e.StackTrace),
-                                dBHelperSave.GetParameter(DBParameterLocal.ExceptionType, e.InnerException),
+                                dBHelperSave.GetParameter(DBParameterLocal.ExceptionType, Convert.ToString(e.InnerException)),
                                 dBHelperSave.GetParameter(DBParameterLocal.ProcedureName, "SaveTransactionData"),
                                 dBHelperSave.GetParameter(DBParameterLocal.RequestData, templateInfo.ResponseLinesID)
                             };
@@ -1320,7 +1320,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                 dBHelperSave.GetParameter(DBParameterLocal.Source, e.Source),
                                 dBHelperSave.GetParameter(DBParameterLocal.Message, e.Message),
                                 dBHelperSave.GetParameter(DBParameterLocal.StackTrace, e.StackTrace),
-                                dBHelperSave.GetParameter(DBParameterLocal.ExceptionType, e.InnerException),
+                                dBHelperSave.GetParameter(DBParameterLocal.ExceptionType, Convert.ToString(e.InnerException)),
                                 dBHelperSave.GetParameter(DBParameterLocal.ProcedureName, "SaveTransactionData"),
                                 dBHelperSave.GetParameter(DBParameterLocal.RequestData, templateInfo.ResponseLinesID)
                             };
