@@ -169,6 +169,7 @@ namespace eltaVex.Common.BusinessLogic
                     // Per-tenant state is reset here. The customer and environment fields are used
                     // by the summary email, so they have to belong to the current tenant.
                     totalcount = 0;
+                    totalArchiveRecords = 0;
                     customer = string.Empty;
                     environment = string.Empty;
 
@@ -291,8 +292,7 @@ namespace eltaVex.Common.BusinessLogic
                         jobstaus_Child.AdditionalInfo = totalcount.ToString();
 
                         // A summary email goes out for each tenant that finishes without an
-                        // exception. It reports totalArchiveRecords, which is never reset per
-                        // tenant inside this method.
+                        // exception. It reports this tenant's totalArchiveRecords.
                         SendEmailForJobArchivalSummary(totalArchiveRecords,smtp);
 
                     }
