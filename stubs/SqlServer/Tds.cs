@@ -361,6 +361,16 @@ namespace SqlServerStandIn
                         if (!chars) return b;
                         return type == 0xE7 || type == 0xEF ? Encoding.Unicode.GetString(b) : Encoding.Latin1.GetString(b);
                     }
+                case 0x63: case 0x23:
+                    {
+                        // NTEXT/TEXT: SqlClient sends an sp_executesql statement over 4000 chars as NTEXT.
+                        p += 4 + 5; // max length, collation
+                        int len = BitConverter.ToInt32(d, p); p += 4;
+                        if (len == -1) return DBNull.Value;
+                        string v = type == 0x63 ? Encoding.Unicode.GetString(d, p, len) : Encoding.Latin1.GetString(d, p, len);
+                        p += len;
+                        return v;
+                    }
                 default: throw new NotSupportedException("stand-in: parameter type 0x" + type.ToString("X2") + " is not supported");
             }
         }
