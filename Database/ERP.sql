@@ -16,8 +16,7 @@
 -- A code matches when it occurs in the list (charindex), which is exact for the codes below.
 -- @LastSyncDate, @WarrantyExpDays, @AllowExpWarranty and @CallFrom are accepted and not used:
 -- every call returns the current state.
--- ERPMaster opens these with DBHelper.DatabaseType.ERPDB: that value must select
--- ERPConnString (the enum in DBHelper.cs has no ERPDB member).
+-- ERPMaster opens these with DBHelper.DatabaseType.ERPDB, which selects ERPConnString.
 -- =====================================================================================
 
 -- Service order headers (status read by dataarchive).
@@ -189,11 +188,11 @@ END
 GO
 
 -- updatedesc: current descriptions of the company's live segments (blocked segments only
--- with @AllowIsBlocked 'true').
+-- with @AllowIsBlocked 'yes', eServicePlus config AllowIsBlocked lower-cased).
 CREATE PROCEDURE dbo.eServicePlus_GetAllSOSUpdatedDescripton_T1
     @Company          nvarchar(10),
     @OrderStatusCode  nvarchar(200),
-    @AllowIsBlocked   nvarchar(10) = 'false'
+    @AllowIsBlocked   nvarchar(10) = 'no'
 AS
 BEGIN
     SET NOCOUNT ON;
@@ -203,7 +202,7 @@ BEGIN
     FROM ERP_ServiceOrderSegment
     WHERE Company = @Company
       AND charindex(CAST(StatusCode AS varchar(10)), @OrderStatusCode) > 0
-      AND (@AllowIsBlocked = 'true' OR (IsBlockedCredit = 0 AND IsBlockedEstHdr = 0 AND IsBlockedEstSeg = 0))
+      AND (@AllowIsBlocked = 'yes' OR (IsBlockedCredit = 0 AND IsBlockedEstHdr = 0 AND IsBlockedEstSeg = 0))
     ORDER BY SONo, SOSNo;
 END
 GO
@@ -310,8 +309,8 @@ INSERT INTO ERP_ServiceOrder (Company, SONo, Status) VALUES
 -- SWO005137/1 Released, new descriptions; SWO005141/1 now In progress; SWO005150/1 Closed
 -- (9, not a live status); SWO005160/1 new and Open.
 INSERT INTO ERP_ServiceOrderSegment (Company, SONo, SOSNo, StatusCode, Status, SegDesc, EquipDesc, SDate, EDate, Priority, CompClass, CompDesc, Manuf, ManufDesc, JobCode, JobDesc, Model, ModelDesc, SerialNo, UnitNo, PrmsDate, CustCode, CustName, CustContact, CustContactName, CustCulture, CustEmailId, CustMobile, CustUnit, InvCustCode, InvCustName, ServCntr, ServCntrDesc, ServRepCode, ServRepName, TechCode, TechName, ForemanCode, ForemanName, ActHours, EstHours, SchHours, BOParts, ActWar, InActWar, Percentage, ServPlanning, IsBlockedCredit, IsBlockedEstHdr, IsBlockedEstSeg, AddressM, ApartNo, City, Country, State, County, CountyDesc, ZipCode, Area, HeaderAddressM, HeaderApartNo, HeaderCity, HeaderCountry, HeaderState, HeaderCounty, HeaderCountyDesc, HeaderZipCode, HeaderArea, AllocatedTechCount, WCode, Warranty, CreationDate, SegCreationDate, IsMonthlyOrder, ServiceTypeCode, ServiceTypeDesc, Complaint, Cause, Correction) VALUES
- ('EV01', 'SWO005137', 1, 2, 'Released',    'Engine service (500 h)', 'Standby generator', dateadd(day, 1, getutcdate()), dateadd(day, 2, getutcdate()), 1, 'ENG', 'Engine',    'CAT', 'Caterpillar', 'J100', 'Scheduled service', 'C15', 'C15 industrial engine', 'SN0001', 'U100', dateadd(day, 3, getutcdate()), 'CU001', 'Acme Rental', 'CC001', 'Pat Contact', 'EN', 'pat@acme.example', '5550101', 'U100', 'CU001', 'Acme Rental', 'SC01', 'Service Centre 1', 'SR01', 'Robin Rep', 'EMP01', 'Alex Tech', 'EMP10', 'Fran Foreman', 0, 4, 4, 0, 0, 0, 0, dateadd(day, 1, getutcdate()), 0, 0, 0, '1 Main St', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon County', '62701', 'N', '1 Main St', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon County', '62701', 'N', 1, 'W1', 'Standard', dateadd(day, -10, getutcdate()), dateadd(day, -10, getutcdate()), 0, 'FS', 'Field service', 'Engine overheats, alarm A100 and B200', NULL, NULL),
- ('EV01', 'SWO005141', 1, 3, 'In progress', 'Hydraulic repair',       'Crawler excavator', dateadd(day, 2, getutcdate()), dateadd(day, 3, getutcdate()), 2, 'HYD', 'Hydraulic', 'CAT', 'Caterpillar', 'J200', 'Repair',            '320', '320 excavator',         'SN0002', 'U200', dateadd(day, 4, getutcdate()), 'CU002', 'Beta Build',  'CC002', 'Lee Contact', 'EN', 'lee@beta.example', '5550102', 'U200', 'CU002', 'Beta Build',  'SC01', 'Service Centre 1', 'SR01', 'Robin Rep', 'EMP02', 'Sam Tech',  'EMP10', 'Fran Foreman', 1, 2, 2, 0, 0, 0, 50, dateadd(day, 2, getutcdate()), 0, 0, 0, '5 Oak Ave', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon County', '62702', 'N', '5 Oak Ave', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon County', '62702', 'N', 1, 'W1', 'Standard', dateadd(day, -8, getutcdate()), dateadd(day, -8, getutcdate()), 0, 'FS', 'Field service', 'Hydraulic pressure low, code C300', NULL, NULL),
+ ('EV01', 'SWO005137', 1, 2, 'Released',    'Engine service (500 h)', 'Standby generator', dateadd(day, 1, getutcdate()), dateadd(day, 2, getutcdate()), 1, 'ENG', 'Engine',    'CAT', 'Caterpillar', 'J100', 'Scheduled service', 'C15', 'C15 industrial engine', 'SN0001', 'U100', dateadd(day, 3, getutcdate()), 'CU001', 'Acme Rental', 'CC001', 'Pat Contact', 'EN', 'pat@acme.example', '5550101', 'U100', 'CU001', 'Acme Rental', 'SC01', 'Service Centre 1', 'SR01', 'Robin Rep', 'EMP01', 'Alex Tech', 'EMP10', 'Fran Foreman', 0, 4, 4, 0, 0, 0, 0, dateadd(day, 1, getutcdate()), 0, 0, 0, '1 Main St', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon County', '62701', 'N', '1 Main St', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon County', '62701', 'N', 1, 'W1', 'Standard', dateadd(day, -10, getutcdate()), dateadd(day, -10, getutcdate()), 0, 'FS', 'Field service', 'Engine overheats, alarm E101 and E202', NULL, NULL),
+ ('EV01', 'SWO005141', 1, 3, 'In progress', 'Hydraulic repair',       'Crawler excavator', dateadd(day, 2, getutcdate()), dateadd(day, 3, getutcdate()), 2, 'HYD', 'Hydraulic', 'CAT', 'Caterpillar', 'J200', 'Repair',            '320', '320 excavator',         'SN0002', 'U200', dateadd(day, 4, getutcdate()), 'CU002', 'Beta Build',  'CC002', 'Lee Contact', 'EN', 'lee@beta.example', '5550102', 'U200', 'CU002', 'Beta Build',  'SC01', 'Service Centre 1', 'SR01', 'Robin Rep', 'EMP02', 'Sam Tech',  'EMP10', 'Fran Foreman', 1, 2, 2, 0, 0, 0, 50, dateadd(day, 2, getutcdate()), 0, 0, 0, '5 Oak Ave', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon County', '62702', 'N', '5 Oak Ave', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon County', '62702', 'N', 1, 'W1', 'Standard', dateadd(day, -8, getutcdate()), dateadd(day, -8, getutcdate()), 0, 'FS', 'Field service', 'Hydraulic pressure low, code E202', NULL, NULL),
  ('EV01', 'SWO005150', 1, 9, 'Closed',      'Annual check',           'Wheel loader',      dateadd(day, -3, getutcdate()), dateadd(day, -1, getutcdate()), 3, 'GEN', 'General',  'CAT', 'Caterpillar', 'J300', 'Inspection',        '950', '950 wheel loader',      'SN0003', 'U300', dateadd(day, -1, getutcdate()), 'CU001', 'Acme Rental', 'CC001', 'Pat Contact', 'EN', 'pat@acme.example', '5550101', 'U300', 'CU001', 'Acme Rental', 'SC02', 'Service Centre 2', 'SR02', 'Dana Rep',  'EMP01', 'Alex Tech', 'EMP10', 'Fran Foreman', 8, 8, 8, 0, 0, 0, 100, dateadd(day, -3, getutcdate()), 0, 0, 0, '9 Elm Rd', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon County', '62703', 'S', '9 Elm Rd', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon County', '62703', 'S', 1, 'W1', 'Standard', dateadd(day, -20, getutcdate()), dateadd(day, -20, getutcdate()), 0, 'FS', 'Field service', 'Annual check', 'Wear', 'Serviced'),
  ('EV01', 'SWO005160', 1, 1, 'Open',        'Tyre replacement',       'Telehandler',       dateadd(day, 5, getutcdate()), dateadd(day, 5, getutcdate()), 2, 'TYR', 'Tyres',    'JCB', 'JCB',         'J400', 'Replace',           '540', '540-170 telehandler',   'SN0004', 'U400', dateadd(day, 6, getutcdate()), 'CU002', 'Beta Build',  'CC002', 'Lee Contact', 'EN', 'lee@beta.example', '5550102', 'U400', 'CU002', 'Beta Build',  'SC02', 'Service Centre 2', 'SR02', 'Dana Rep',  'EMP02', 'Sam Tech',  'EMP10', 'Fran Foreman', 0, 3, 0, 0, 0, 0, 0, dateadd(day, 5, getutcdate()), 0, 0, 0, '7 Pine Ln', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon County', '62704', 'E', '7 Pine Ln', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon County', '62704', 'E', 0, 'W2', 'Extended', getutcdate(), getutcdate(), 0, 'FS', 'Field service', 'Front left tyre worn', NULL, NULL);
 

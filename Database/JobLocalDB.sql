@@ -8,7 +8,7 @@
 --   * Enterprise Library DataManager("JobLocalDB"): the eJobs_* / eJob_* procedures, called by
 --     bare name as stored procedures.
 --   * DBHelper on eServiceJobConnString: eJob_SaveNotification from eserviceplusnotif
---     (12 parameters only, one of them named "@IsBodyHtml " with a trailing space).
+--     (12 parameters only).
 --
 -- @WhereClause / @UpdateClause are built in C# by HelperClass.GetWhereClauseQueryString /
 -- GetUpdateQueryString: a predicate WITHOUT the WHERE keyword, e.g.

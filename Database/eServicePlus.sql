@@ -485,7 +485,7 @@ GO
 INSERT INTO mstApplicationConfiguration (Module, Company, ServiceCenter, [Key], Value, ValueType, ConfigurationType, Description, GroupName, IsVisible, IsEditable, DefaultValue, CreatedOn, CreatedBy) VALUES
  (1, 'EV01', 'ALL', 'BatchSize',                '100',                          'int',    1, 'rows per EF batch',              'eltaVex', 1, 1, '100',   getutcdate(), 'setup'),
  (1, 'EV01', 'ALL', 'ShowSOSByStatus',          '1,2,3',                        'string', 1, 'live order status codes',        'eltaVex', 1, 1, '1,2,3', getutcdate(), 'setup'),
- (1, 'EV01', 'ALL', 'AllowIsBlocked',           'false',                        'bool',   1, NULL,                             'eltaVex', 1, 1, 'false', getutcdate(), 'setup'),
+ (1, 'EV01', 'ALL', 'AllowIsBlocked',           'No',                           'string', 1, 'Yes: blocked orders stay live',  'eltaVex', 1, 1, 'No',    getutcdate(), 'setup'),
  (1, 'EV01', 'ALL', 'WarrantyExpNotify',        '30',                           'int',    1, 'days',                           'eltaVex', 1, 1, '30',    getutcdate(), 'setup'),
  (1, 'EV01', 'ALL', 'AllowInActiveExpWarr',     'false',                        'bool',   1, NULL,                             'eltaVex', 1, 1, 'false', getutcdate(), 'setup'),
  (1, 'EV01', 'ALL', 'eServicePlusSuffix',       'T1',                           'string', 1, 'ERP procedure suffix',           'eltaVex', 0, 0, 'T1',    getutcdate(), 'setup'),
@@ -509,22 +509,25 @@ INSERT INTO MstCompanyAndServiceCenterDetail (UserId, Company, ServiceCenter, Is
 --   SWO005141/1  Open here, In progress in the ERP         -> fetchsosarchive / syncstaging update it
 --   SWO005150/1  In progress here, Closed (9) in the ERP   -> fetchsosarchive archives and deletes it
 --   (SWO005160/1 exists only in the ERP                    -> syncstaging inserts it)
+--   ServiceTypeCode/ServiceTypeDesc are empty (a column added later) -> newcolumn fills them
+--   for the live segments SWO005137/1 and SWO005141/1.
 INSERT INTO MstSegmentData (Company, SONo, SOSNo, StatusCode, Status, SegDesc, EquipDesc, SDate, EDate, Priority, CompClass, CompDesc, Mfg, MfgDesc, JobCode, JobDesc, Model, ModelDesc, SerialNo, UnitNo, PrmsDate, CustCode, CustName, CustContact, CustUnit, InvToCustCode, InvToCustName, ServCntr, ServCntrDesc, TechCode, TechName, ForemanCode, ForemanName, ActHours, EstHours, SchHours, BOParts, ActWar, InActWar, Percentage, ServPlanning, IsBlockedCredit, IsBlockedEstHdr, IsBlockedEstSeg, AddressM, ApartNo, City, Country, State, County, CountyDesc, ZipCode, Area, HeaderAddressM, HeaderApartNo, HeaderCity, HeaderCountry, HeaderState, HeaderCounty, HeaderCountyDesc, HeaderZipCode, HeaderArea, AllocatedTechCount, WCode, Warranty, CreationDate, SegCreationDate, CreatedBy, CreatedOn, IsMonthlyOrder, ServiceTypeCode, ServiceTypeDesc) VALUES
- ('EV01', 'SWO005137', 1, 2, 'Released',    'Engine service',  'Generator', dateadd(day, 1, getutcdate()), dateadd(day, 2, getutcdate()), 1, 'ENG', 'Engine',    'CAT', 'Caterpillar', 'J100', 'Service', 'C15', 'C15 engine',  'SN0001', 'U100', dateadd(day, 3, getutcdate()), 'CU001', 'Acme Rental', 'CC001', 'U100', 'CU001', 'Acme Rental', 'SC01', 'Service Centre 1', 'EMP01', 'Alex Tech', 'EMP10', 'Fran Foreman', 0, 4, 4, 0, 0, 0, 0, dateadd(day, 1, getutcdate()), 0, 0, 0, '1 Main St', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon', '62701', 'N', '1 Main St', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon', '62701', 'N', 1, 'W1', 'Standard', dateadd(day, -10, getutcdate()), dateadd(day, -10, getutcdate()), 'utility', dateadd(day, -10, getutcdate()), 0, 'FS', 'Field service'),
- ('EV01', 'SWO005141', 1, 1, 'Open',        'Hydraulics',      'Excavator', dateadd(day, 2, getutcdate()), dateadd(day, 3, getutcdate()), 2, 'HYD', 'Hydraulic', 'CAT', 'Caterpillar', 'J200', 'Repair',  '320', '320 excavator', 'SN0002', 'U200', dateadd(day, 4, getutcdate()), 'CU002', 'Beta Build',  'CC002', 'U200', 'CU002', 'Beta Build',  'SC01', 'Service Centre 1', 'EMP02', 'Sam Tech',  'EMP10', 'Fran Foreman', 0, 2, 2, 0, 0, 0, 0, dateadd(day, 2, getutcdate()), 0, 0, 0, '5 Oak Ave',  '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon', '62702', 'N', '5 Oak Ave',  '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon', '62702', 'N', 1, 'W1', 'Standard', dateadd(day, -8, getutcdate()), dateadd(day, -8, getutcdate()), 'utility', dateadd(day, -8, getutcdate()), 0, 'FS', 'Field service'),
- ('EV01', 'SWO005150', 1, 3, 'In progress', 'Annual check',    'Loader',    dateadd(day, -3, getutcdate()), dateadd(day, -1, getutcdate()), 3, 'GEN', 'General', 'CAT', 'Caterpillar', 'J300', 'Inspect', '950', '950 loader',  'SN0003', 'U300', dateadd(day, -1, getutcdate()), 'CU001', 'Acme Rental', 'CC001', 'U300', 'CU001', 'Acme Rental', 'SC02', 'Service Centre 2', 'EMP01', 'Alex Tech', 'EMP10', 'Fran Foreman', 8, 8, 8, 0, 0, 0, 100, dateadd(day, -3, getutcdate()), 0, 0, 0, '9 Elm Rd', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon', '62703', 'S', '9 Elm Rd', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon', '62703', 'S', 1, 'W1', 'Standard', dateadd(day, -20, getutcdate()), dateadd(day, -20, getutcdate()), 'utility', dateadd(day, -20, getutcdate()), 0, 'FS', 'Field service');
+ ('EV01', 'SWO005137', 1, 2, 'Released',    'Engine service',  'Generator', dateadd(day, 1, getutcdate()), dateadd(day, 2, getutcdate()), 1, 'ENG', 'Engine',    'CAT', 'Caterpillar', 'J100', 'Service', 'C15', 'C15 engine',  'SN0001', 'U100', dateadd(day, 3, getutcdate()), 'CU001', 'Acme Rental', 'CC001', 'U100', 'CU001', 'Acme Rental', 'SC01', 'Service Centre 1', 'EMP01', 'Alex Tech', 'EMP10', 'Fran Foreman', 0, 4, 4, 0, 0, 0, 0, dateadd(day, 1, getutcdate()), 0, 0, 0, '1 Main St', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon', '62701', 'N', '1 Main St', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon', '62701', 'N', 1, 'W1', 'Standard', dateadd(day, -10, getutcdate()), dateadd(day, -10, getutcdate()), 'utility', dateadd(day, -10, getutcdate()), 0, NULL, NULL),
+ ('EV01', 'SWO005141', 1, 1, 'Open',        'Hydraulics',      'Excavator', dateadd(day, 2, getutcdate()), dateadd(day, 3, getutcdate()), 2, 'HYD', 'Hydraulic', 'CAT', 'Caterpillar', 'J200', 'Repair',  '320', '320 excavator', 'SN0002', 'U200', dateadd(day, 4, getutcdate()), 'CU002', 'Beta Build',  'CC002', 'U200', 'CU002', 'Beta Build',  'SC01', 'Service Centre 1', 'EMP02', 'Sam Tech',  'EMP10', 'Fran Foreman', 0, 2, 2, 0, 0, 0, 0, dateadd(day, 2, getutcdate()), 0, 0, 0, '5 Oak Ave',  '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon', '62702', 'N', '5 Oak Ave',  '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon', '62702', 'N', 1, 'W1', 'Standard', dateadd(day, -8, getutcdate()), dateadd(day, -8, getutcdate()), 'utility', dateadd(day, -8, getutcdate()), 0, NULL, NULL),
+ ('EV01', 'SWO005150', 1, 3, 'In progress', 'Annual check',    'Loader',    dateadd(day, -3, getutcdate()), dateadd(day, -1, getutcdate()), 3, 'GEN', 'General', 'CAT', 'Caterpillar', 'J300', 'Inspect', '950', '950 loader',  'SN0003', 'U300', dateadd(day, -1, getutcdate()), 'CU001', 'Acme Rental', 'CC001', 'U300', 'CU001', 'Acme Rental', 'SC02', 'Service Centre 2', 'EMP01', 'Alex Tech', 'EMP10', 'Fran Foreman', 8, 8, 8, 0, 0, 0, 100, dateadd(day, -3, getutcdate()), 0, 0, 0, '9 Elm Rd', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon', '62703', 'S', '9 Elm Rd', '', 'Springfield', 'US', 'IL', 'SANG', 'Sangamon', '62703', 'S', 1, 'W1', 'Standard', dateadd(day, -20, getutcdate()), dateadd(day, -20, getutcdate()), 'utility', dateadd(day, -20, getutcdate()), 0, NULL, NULL);
 
 -- extractalarmcode: complaint texts not processed yet (RecordStatus 0) and one already done.
 INSERT INTO mstSegmentTextAlarms (Company, SONo, SOSNo, ComplaintText, AlarmJson, IsRedAlarm, IsYellowAlarm, IsGreenAlarm, IsGrayAlarm, RecordStatus, ManufCode) VALUES
- ('EV01', 'SWO005137', 1, 'Engine overheats, alarm A100 and B200 on the display', '', 0, 0, 0, 0, 0, 'CAT'),
- ('EV01', 'SWO005141', 1, 'Hydraulic pressure low, code C300',                     '', 0, 0, 0, 0, 0, 'CAT'),
+ ('EV01', 'SWO005137', 1, 'Engine overheats, alarm E101 and E202 on the display', '', 0, 0, 0, 0, 0, 'CAT'),
+ ('EV01', 'SWO005141', 1, 'Hydraulic pressure low, code E202',                     '', 0, 0, 0, 0, 0, 'CAT'),
  ('EV01', 'SWO005150', 1, 'Annual check, no alarms',                               '{"complaint":{"alarmCodes":[],"alarmReasonTexts":[],"namedEntities":{}}}', 0, 0, 1, 0, 1, 'CAT');
 
--- AlarmColor: 1 red, 2 yellow, 3 green.
+-- AlarmColor: 1 red, 2 yellow, 3 green. The codes are those the alarm-code API stand-in finds
+-- (stubs/Services alarm/codes.json: E101, E202, F-17 for ACME only).
 INSERT INTO mstAlarmCode (AlarmCode, AlarmColor, AlarmDescription, OperatorAction, ManufCode, IsBracket) VALUES
- ('A100', 1, 'Coolant temperature high', 'Stop the engine',            'CAT', 0),
- ('B200', 2, 'Fan belt slipping',        'Check the belt tension',     'CAT', 1),
- ('C300', 3, 'Hydraulic filter due',     'Replace at next service',    'CAT', 0);
+ ('E101', 1, 'Coolant temperature high', 'Stop the engine',            'CAT', 0),
+ ('E202', 2, 'Hydraulic pressure low',   'Check the pump',             'CAT', 1),
+ ('F-17', 3, 'Sensor fault',             'Replace at next service',    'ACME', 0);
 
 -- syncemployeename: employees of mstUser (EmpCompany) and mstEmployeeCalendar; EMP01 is
 -- already in MstEmployee with an old name (updated), EMP02 and EMP03 are new (inserted).
@@ -547,21 +550,28 @@ INSERT INTO trnAssignmentLog (ParentId, Company, ServiceCenter, ServiceOrder, Se
  (NULL, 'EV01', 'SC01', 'SWO005141', 1, 1, 'EMP02', dateadd(hour, 3, getutcdate()), dateadd(hour, 5, getutcdate()), 2.00, 'Alloc',   'UTC', dateadd(day, -1, getutcdate()),  'scheduler'),
  (2,    'EV01', 'SC01', 'SWO005141', 1, 1, 'EMP02', dateadd(hour, 3, getutcdate()), dateadd(hour, 5, getutcdate()), 2.00, 'Dealloc', 'UTC', dateadd(hour, -5, getutcdate()), 'scheduler');
 
--- eserviceplusnotif: one e-mail to the technician of assignment 1, due 5 minutes ago.
+-- eserviceplusnotif: e-mails to the technicians of assignments 1 (on its own) and 2 (in a
+-- summary), due 5 minutes ago.
 INSERT INTO trnPendingNotificationLog (AssignmentLogId, CreatedBy, CreatedDate, ScheduleAt, IsSummarized, SendTo, NotifType) VALUES
- (1, 'scheduler', dateadd(hour, -1, getutcdate()), dateadd(minute, -5, getutcdate()), 0, 2, 'email');
+ (1, 'scheduler', dateadd(hour, -1, getutcdate()), dateadd(minute, -5, getutcdate()), 0, 2, 'email'),
+ (2, 'scheduler', dateadd(hour, -1, getutcdate()), dateadd(minute, -5, getutcdate()), 1, 2, 'email');
 
--- Allocation notices (eScheduler module) for EV01/SC01, e-mail to the technician at once.
+-- Allocation notices (eScheduler module) for EV01/SC01, e-mail to the technician (summaries
+-- with the summary template: EmailIsSum 1).
 INSERT INTO trnNotifSetup (ModuleId, FunctionalPointId, IsDefault, Company, ServiceCenter, CountryCode, EmailGenTo, EmailGenCc, SmsgenTo, SmsgenCc, IsDelete, CreatedOn, CreatedBy) VALUES
  (1, 1, 1, 'EV01', 'SC01', '+1', '', 'ops@eltavex.local', '', '', 0, getutcdate(), 'setup');
 
 INSERT INTO trnNotifSetupAdvanced (NotifSetupId, SendToId, Email, EmailTime, EmailIsSum, Sms, Smstime, SmsisSum, Push, PushTime, PushIsSum, IsDelete, CreatedOn, CreatedBy) VALUES
- (1, 2, 'Immediate', '0', 0, '', '', 0, '', '', 0, 0, getutcdate(), 'setup');
+ (1, 2, 'Immediate', '0', 1, '', '', 0, '', '', 0, 0, getutcdate(), 'setup');
 
 INSERT INTO trnNotifTemplateSetup (ModuleId, FunctionalPointId, IsDefault, Culture, Company, ServiceCenter, Type, SendToId, IsSummarized, Subject, Body, CreatedOn, CreatedBy, IsDelete, IsActive) VALUES
  (1, 1, 1, 'en-US', 'all', 'all', 'email', 2, 0,
   'Work order <%WorkOrder%> assigned',
-  '<p>Work order <%WorkOrder%> for <%Customer%> has been assigned to you.</p><p>Start: <%StartDate%> End: <%EndDate%></p><p>Complaint: <%Complaint%></p>',
+  '<p>Work order <%WorkOrder%> for <%Customer%> has been assigned to you.</p><p>Start: <%StartDate%> End: <%EndDate%></p><p>Job: <%JobDescription%></p>',
+  getutcdate(), 'setup', 0, 1),
+ (1, 1, 1, 'en-US', 'all', 'all', 'email', 2, 1,
+  'Your new assignments (<%WorkOrder%>)',
+  '<p>Hi <%FirstName%>, these work orders have been assigned to you:</p><%AllocationDetails%>',
   getutcdate(), 'setup', 0, 1);
 
 INSERT INTO mstNotifTemplateAttribute (FunctionalPointId, Type, IsSummarized, AttributeValue, IsActive) VALUES

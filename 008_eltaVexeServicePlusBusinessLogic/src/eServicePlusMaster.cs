@@ -530,7 +530,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                         sos.IsBlockedEstHdr = itm.IsBlockedEstHdr;
                         sos.IsBlockedEstSeg = itm.IsBlockedEstSeg;
                         sos.Boparts = itm.Boparts;
-                        sos.HeaderCity = itm.HeaderCity;
+                        sos.City = itm.City;
                         sos.Company = itm.Company;
                         sos.CompClass = itm.CompClass;
                         sos.CompDesc = itm.CompDesc;

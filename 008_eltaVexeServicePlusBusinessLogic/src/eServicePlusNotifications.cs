@@ -289,12 +289,12 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                                 }
                                                 else
                                                 {
-                                                    // Adds every assignment log, not just this item,
-                                                    // when this item's id is not yet in the list.
+                                                    // Adds this assignment log when its id is not yet
+                                                    // in the list.
                                                     if (!newAssignmentLogs.Any(x => x.AssignmentLogId == items.AssignmentLogId))
                                                     {
 
-                                                        newAssignmentLogs.AddRange(assignmentLog);
+                                                        newAssignmentLogs.Add(items);
                                                     }
                                                 }
                                             }
@@ -654,7 +654,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                             smsContent = smsContent.Trim();
 
                             // The trailing comma from the number list is trimmed here.
-                            SendNotifications(tenantCode,"sms", "servicesms", smsContent, notifTemplateSMS[0].Subject, toSMSAddress.TrimEnd(','),
+                            SendNotifications(tenantCode,"sms", "twilio", smsContent, notifTemplateSMS[0].Subject, toSMSAddress.TrimEnd(','),
                             CcAddress, "notifications@mailer.example", true, "1");
                         }
                     }
@@ -880,7 +880,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                             sumarrizeNotif.EmployeeDetailsList = empDetailsList;
                                             sumarrizeNotif.ServiceOrderNo = assignmentLog.ServiceOrder + "-" + assignmentLog.SegmentNo.ToString();
                                             sumarrizeNotif.SendToId = sendTo;
-                                            sumarrizeNotif.Vendor = "mail";
+                                            sumarrizeNotif.Vendor = "servicemail";
                                             sumarrizeNotif.Notiftype = "email";
 
                                             lnoitifs.Add(sumarrizeNotif);
@@ -1446,9 +1446,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                     parameters.Add(_dbHelper.GetParameter("@ApplicationName", "eserviceplus"));
                     parameters.Add(_dbHelper.GetParameter("@TenantCode", tenantCode));
                     parameters.Add(_dbHelper.GetParameter("@NotificationFrom", emailFrom));
-                    // The parameter name contains a trailing space, and this matches the summary
-                    // sender below.
-                    parameters.Add(_dbHelper.GetParameter("@IsBodyHtml ", isHtml));
+                    parameters.Add(_dbHelper.GetParameter("@IsBodyHtml", isHtml));
                     parameters.Add(_dbHelper.GetParameter("@Priority", priority));
 
                     _dbHelper.ExecuteNonQuery(eltaVex.Common.Entities.DBProperty.SaveEmailInEltavex, parameters, CommandType.StoredProcedure);
@@ -1873,7 +1871,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                         DBHelper _dbHelper = new DBHelper(data, DBHelper.DatabaseType.eltaVexSQL);
 
                         List<DbParameter> parameters = new List<DbParameter>();
-                        parameters.Add(_dbHelper.GetParameter("@NotificationType", eNotifs.Notiftype == "email" ? "servicemail" : "sms"));
+                        parameters.Add(_dbHelper.GetParameter("@NotificationType", eNotifs.Notiftype == "email" ? "mail" : "sms"));
                         parameters.Add(_dbHelper.GetParameter("@Vendor", eNotifs.Vendor));
                         parameters.Add(_dbHelper.GetParameter("@CreatedDate", DateTime.UtcNow));
                         parameters.Add(_dbHelper.GetParameter("@Subject", eNotifs.Notiftype == "email" ? eNotifs.MailSubject : eNotifs.SMSSubject));
@@ -1883,7 +1881,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                         parameters.Add(_dbHelper.GetParameter("@ApplicationName", "eserviceplus"));
                         parameters.Add(_dbHelper.GetParameter("@TenantCode", tenantCode));
                         parameters.Add(_dbHelper.GetParameter("@NotificationFrom", request["AdminEmailId"]));
-                        parameters.Add(_dbHelper.GetParameter("@IsBodyHtml ", true));
+                        parameters.Add(_dbHelper.GetParameter("@IsBodyHtml", true));
                         parameters.Add(_dbHelper.GetParameter("@Priority", "1"));
 
                         _dbHelper.ExecuteNonQuery(eltaVex.Common.Entities.DBProperty.SaveEmailInEltavex, parameters, CommandType.StoredProcedure);
