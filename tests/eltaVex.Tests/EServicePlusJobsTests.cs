@@ -135,10 +135,13 @@ namespace eltaVex.Tests
         }
 
         [Fact]
-        public void EServicePlusNotif_QueuesOneMailAndOneSummaryForTheMailJob()
+        public void EServicePlusNotif_QueuesMailsForTheMailJobAndTextsForTheSmsJob()
         {
             using (StandIns standIns = new StandIns())
             {
+                standIns.Execute("eServicePlus", "INSERT INTO trnPendingNotificationLog (AssignmentLogId, CreatedBy, CreatedDate, ScheduleAt, IsSummarized, SendTo, NotifType) VALUES (1, 'test', getutcdate(), dateadd(minute, -5, getutcdate()), 0, 2, 'sms')");
+                standIns.Execute("eServicePlus", "INSERT INTO trnNotifTemplateSetup (ModuleId, FunctionalPointId, IsDefault, Culture, Company, ServiceCenter, Type, SendToId, IsSummarized, Subject, Body, CreatedOn, IsDelete, IsActive) VALUES (1, 1, 1, 'en-US', 'all', 'all', 'sms', 2, 0, 'Assignment', '<p>Work order <%WorkOrder%> is yours</p>', getutcdate(), 0, 1)");
+
                 RunJob(standIns, "eserviceplusnotif", 23);
 
                 var queued = standIns.Rows("JobLocalDB", "SELECT * FROM Notification WHERE ApplicationName = 'eserviceplus' AND Subject LIKE '%-1%'").ToDictionary(row => (string)row["notificationTO"]);
@@ -149,6 +152,8 @@ namespace eltaVex.Tests
                 Assert.Contains("Job: Scheduled service (J100)", (string)queued["tech1@eltavex.local"]["Body"]);
                 Assert.Equal("Your new assignments (SWO005141-1)", queued["tech2@eltavex.local"]["Subject"]);
                 Assert.Contains("<td align='Center'>Sam Tech (EMP02)</td>", (string)queued["tech2@eltavex.local"]["Body"]);
+                Dictionary<string, object> text = standIns.Rows("JobLocalDB", "SELECT * FROM Notification WHERE ApplicationName = 'eserviceplus' AND NotificationType = 'sms'").Single();
+                Assert.Equal(("twilio", "+15550111", "Work order SWO005137-1 is yours"), ((string)text["Vendor"], (string)text["notificationTO"], (string)text["Body"]));
             }
         }
     }
