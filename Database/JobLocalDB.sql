@@ -12,6 +12,8 @@
 --   * DBHelper on eServiceJobConnString (DatabaseType.Tenant falls to that branch):
 --     eScheduler_InsertUpdateActHrs_<SPSuffix> from visualnotification, with the
 --     assignment log it reads and the actual hours it keeps.
+
+--     (12 parameters only).
 --
 -- @WhereClause / @UpdateClause are built in C# by HelperClass.GetWhereClauseQueryString /
 -- GetUpdateQueryString: a predicate WITHOUT the WHERE keyword, e.g.
