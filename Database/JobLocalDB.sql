@@ -8,12 +8,10 @@
 --   * Enterprise Library DataManager("JobLocalDB"): the eJobs_* / eJob_* procedures, called by
 --     bare name as stored procedures.
 --   * DBHelper on eServiceJobConnString: eJob_SaveNotification from eserviceplusnotif
---     (12 parameters only, one of them named "@IsBodyHtml " with a trailing space).
+--     (12 parameters only).
 --   * DBHelper on eServiceJobConnString (DatabaseType.Tenant falls to that branch):
 --     eScheduler_InsertUpdateActHrs_<SPSuffix> from visualnotification, with the
 --     assignment log it reads and the actual hours it keeps.
-
---     (12 parameters only).
 --
 -- @WhereClause / @UpdateClause are built in C# by HelperClass.GetWhereClauseQueryString /
 -- GetUpdateQueryString: a predicate WITHOUT the WHERE keyword, e.g.
