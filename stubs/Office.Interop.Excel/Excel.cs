@@ -8,9 +8,7 @@ namespace Microsoft.Office.Interop.Excel
 {
     public enum XlSaveAsAccessMode
     {
-        xlNoChange = 1,
-        xlShared = 2,
-        xlExclusive = 3
+        xlNoChange = 1
     }
 
     public class Application
@@ -42,7 +40,7 @@ namespace Microsoft.Office.Interop.Excel
     {
         private XLWorkbook book = new XLWorkbook();
 
-        public Sheets Worksheets { get { return new Sheets(book); } }
+        public Sheets Worksheets { get { return new Sheets(); } }
 
         public void SaveAs(object fileName, object fileFormat, object password, object writeResPassword, object readOnlyRecommended,
             object createBackup, XlSaveAsAccessMode accessMode, object conflictResolution, object addToMru, object textCodepage,
@@ -62,26 +60,13 @@ namespace Microsoft.Office.Interop.Excel
 
     public class Sheets
     {
-        private readonly XLWorkbook book;
-
-        internal Sheets(XLWorkbook book)
-        {
-            this.book = book;
-        }
-
         public object this[int index]
         {
-            get { return new Worksheet(book.Worksheets.Count >= index ? book.Worksheet(index) : book.Worksheets.Add("Sheet" + index)); }
+            get { return new Worksheet(); }
         }
     }
 
     public class Worksheet
     {
-        internal Worksheet(IXLWorksheet sheet)
-        {
-            Sheet = sheet;
-        }
-
-        internal IXLWorksheet Sheet { get; }
     }
 }
