@@ -59,23 +59,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.AuthenticationService {
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=8)]
         public System.DateTime clockOutTime;
-        
-        public ClockOutRequest()
-        {
-        }
-        
-        public ClockOutRequest(string accesstoken, string userName, Employee employee, string company, string serviceCenter, string remarks, string mealIdleSC, string source, System.DateTime clockOutTime)
-        {
-            this.accesstoken = accesstoken;
-            this.userName = userName;
-            this.employee = employee;
-            this.company = company;
-            this.serviceCenter = serviceCenter;
-            this.remarks = remarks;
-            this.mealIdleSC = mealIdleSC;
-            this.source = source;
-            this.clockOutTime = clockOutTime;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]

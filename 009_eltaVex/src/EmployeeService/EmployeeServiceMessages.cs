@@ -36,19 +36,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=4)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string EmployeeNo;
-        
-        public GetEmployeeRequest()
-        {
-        }
-        
-        public GetEmployeeRequest(string accesstoken, string employeeid, string company, string apServicecenter, string EmployeeNo)
-        {
-            this.accesstoken = accesstoken;
-            this.employeeid = employeeid;
-            this.company = company;
-            this.apServicecenter = apServicecenter;
-            this.EmployeeNo = EmployeeNo;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -61,15 +48,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public Employee GetEmployeeResult;
-        
-        public GetEmployeeResponse()
-        {
-        }
-        
-        public GetEmployeeResponse(Employee GetEmployeeResult)
-        {
-            this.GetEmployeeResult = GetEmployeeResult;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -98,19 +76,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=4)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string EmployeeNo;
-        
-        public GetTechicianRequest()
-        {
-        }
-        
-        public GetTechicianRequest(string accesstoken, string employeeid, string company, string apServicecenter, string EmployeeNo)
-        {
-            this.accesstoken = accesstoken;
-            this.employeeid = employeeid;
-            this.company = company;
-            this.apServicecenter = apServicecenter;
-            this.EmployeeNo = EmployeeNo;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -155,20 +120,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=5)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string DataLanguage;
-        
-        public GetAllEmployeesRequest()
-        {
-        }
-        
-        public GetAllEmployeesRequest(string accesstoken, string company, string appServicecenter, string employeeNo, string activeEmpFilterType, string DataLanguage)
-        {
-            this.accesstoken = accesstoken;
-            this.company = company;
-            this.appServicecenter = appServicecenter;
-            this.employeeNo = employeeNo;
-            this.activeEmpFilterType = activeEmpFilterType;
-            this.DataLanguage = DataLanguage;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -217,21 +168,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=6)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string DataLanguage;
-        
-        public GetAllTechicianRequest()
-        {
-        }
-        
-        public GetAllTechicianRequest(string accesstoken, string company, string serviceCenter, string employeeNo, string Role, string searchText, string DataLanguage)
-        {
-            this.accesstoken = accesstoken;
-            this.company = company;
-            this.serviceCenter = serviceCenter;
-            this.employeeNo = employeeNo;
-            this.Role = Role;
-            this.searchText = searchText;
-            this.DataLanguage = DataLanguage;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -280,21 +216,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=6)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string DataLanguage;
-        
-        public GetNonImportedEmployeesRequest()
-        {
-        }
-        
-        public GetNonImportedEmployeesRequest(string accesstoken, string company, string appServicecenter, string searchText, string employeeNo, string activeEmpFilterType, string DataLanguage)
-        {
-            this.accesstoken = accesstoken;
-            this.company = company;
-            this.appServicecenter = appServicecenter;
-            this.searchText = searchText;
-            this.employeeNo = employeeNo;
-            this.activeEmpFilterType = activeEmpFilterType;
-            this.DataLanguage = DataLanguage;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -343,21 +264,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=6)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string DataLanguage;
-        
-        public GetImportedEmployeesRequest()
-        {
-        }
-        
-        public GetImportedEmployeesRequest(string accesstoken, string company, string appServicecenter, string searchText, string employeeNo, string activeEmpFilterType, string DataLanguage)
-        {
-            this.accesstoken = accesstoken;
-            this.company = company;
-            this.appServicecenter = appServicecenter;
-            this.searchText = searchText;
-            this.employeeNo = employeeNo;
-            this.activeEmpFilterType = activeEmpFilterType;
-            this.DataLanguage = DataLanguage;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -398,19 +304,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=4)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string DataLanguage;
-        
-        public GetActiveImportedEmployeesRequest()
-        {
-        }
-        
-        public GetActiveImportedEmployeesRequest(string accesstoken, string company, string appServicecenter, string employeeNo, string DataLanguage)
-        {
-            this.accesstoken = accesstoken;
-            this.company = company;
-            this.appServicecenter = appServicecenter;
-            this.employeeNo = employeeNo;
-            this.DataLanguage = DataLanguage;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -464,22 +357,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=7)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string EmployeeNo;
-        
-        public ImportEmployeeRequest()
-        {
-        }
-        
-        public ImportEmployeeRequest(string accesstoken, Employee importemployee, string pwd, string company, string appServicecenter, string licenseType, ArrayOfKeyValueOfstringstringKeyValueOfstringstring[] lmsParameters, string EmployeeNo)
-        {
-            this.accesstoken = accesstoken;
-            this.importemployee = importemployee;
-            this.pwd = pwd;
-            this.company = company;
-            this.appServicecenter = appServicecenter;
-            this.licenseType = licenseType;
-            this.lmsParameters = lmsParameters;
-            this.EmployeeNo = EmployeeNo;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -529,21 +406,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=6)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string EmployeeNo;
-        
-        public SaveRequest()
-        {
-        }
-        
-        public SaveRequest(string accesstoken, Employee employee, string company, string licenseType, ArrayOfKeyValueOfstringstringKeyValueOfstringstring[] lmsParameters, string serviceCenter, string EmployeeNo)
-        {
-            this.accesstoken = accesstoken;
-            this.employee = employee;
-            this.company = company;
-            this.licenseType = licenseType;
-            this.lmsParameters = lmsParameters;
-            this.serviceCenter = serviceCenter;
-            this.EmployeeNo = EmployeeNo;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -588,20 +450,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=5)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string DataLanguage;
-        
-        public GetTechnicianStatusRequest()
-        {
-        }
-        
-        public GetTechnicianStatusRequest(string accesstoken, string company, string servicecenter, string TimeZone, string employeeNo, string DataLanguage)
-        {
-            this.accesstoken = accesstoken;
-            this.company = company;
-            this.servicecenter = servicecenter;
-            this.TimeZone = TimeZone;
-            this.employeeNo = employeeNo;
-            this.DataLanguage = DataLanguage;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -638,18 +486,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=3)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string serviceCenter;
-        
-        public GetEmployeeDetailsFromExtendRequest()
-        {
-        }
-        
-        public GetEmployeeDetailsFromExtendRequest(string accesstoken, Employee employee, string company, string serviceCenter)
-        {
-            this.accesstoken = accesstoken;
-            this.employee = employee;
-            this.company = company;
-            this.serviceCenter = serviceCenter;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -678,16 +514,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public Employee employee;
-        
-        public GetTechniciansBasedOnRoleRequest()
-        {
-        }
-        
-        public GetTechniciansBasedOnRoleRequest(string accesstoken, Employee employee)
-        {
-            this.accesstoken = accesstoken;
-            this.employee = employee;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -720,17 +546,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=2)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string employeeNo;
-        
-        public GetAccessRightsByRoleRequest()
-        {
-        }
-        
-        public GetAccessRightsByRoleRequest(string accesstoken, string role, string employeeNo)
-        {
-            this.accesstoken = accesstoken;
-            this.role = role;
-            this.employeeNo = employeeNo;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -772,19 +587,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=4)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public Employee employee;
-        
-        public SaveAccessRightsRequest()
-        {
-        }
-        
-        public SaveAccessRightsRequest(string accesstoken, AccessRights[] accessRights, string role, string roledesc, Employee employee)
-        {
-            this.accesstoken = accesstoken;
-            this.accessRights = accessRights;
-            this.role = role;
-            this.roledesc = roledesc;
-            this.employee = employee;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -834,21 +636,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=6)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string EmployeeNo;
-        
-        public SaveEmployeeInExtendRequest()
-        {
-        }
-        
-        public SaveEmployeeInExtendRequest(string accesstoken, Employee employee, string shift, string company, string servicecenter, ArrayOfKeyValueOfstringstringKeyValueOfstringstring[] lmsParameters, string EmployeeNo)
-        {
-            this.accesstoken = accesstoken;
-            this.employee = employee;
-            this.shift = shift;
-            this.company = company;
-            this.servicecenter = servicecenter;
-            this.lmsParameters = lmsParameters;
-            this.EmployeeNo = EmployeeNo;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -885,18 +672,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=3)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string DataLanguage;
-        
-        public GetEmployeesForAutoMealBreakRequest()
-        {
-        }
-        
-        public GetEmployeesForAutoMealBreakRequest(string accesstoken, string company, string employeeNo, string DataLanguage)
-        {
-            this.accesstoken = accesstoken;
-            this.company = company;
-            this.employeeNo = employeeNo;
-            this.DataLanguage = DataLanguage;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -937,19 +712,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=4)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string DataLanguage;
-        
-        public GetDefaultServiceCenterForEmployeeFromExtendRequest()
-        {
-        }
-        
-        public GetDefaultServiceCenterForEmployeeFromExtendRequest(string accesstoken, string company, string EmployeeNo, string ADCheck, string DataLanguage)
-        {
-            this.accesstoken = accesstoken;
-            this.company = company;
-            this.EmployeeNo = EmployeeNo;
-            this.ADCheck = ADCheck;
-            this.DataLanguage = DataLanguage;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -990,19 +752,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=4)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string Longitude;
-        
-        public SaveEmployeeLocationRequest()
-        {
-        }
-        
-        public SaveEmployeeLocationRequest(string accesstoken, string EmployeeCode, string Company, string Latitude, string Longitude)
-        {
-            this.accesstoken = accesstoken;
-            this.EmployeeCode = EmployeeCode;
-            this.Company = Company;
-            this.Latitude = Latitude;
-            this.Longitude = Longitude;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1039,18 +788,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=3)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string employeeNo;
-        
-        public GetEmployeesForAutoCompleteRequest()
-        {
-        }
-        
-        public GetEmployeesForAutoCompleteRequest(string accesstoken, string Company, string SearchText, string employeeNo)
-        {
-            this.accesstoken = accesstoken;
-            this.Company = Company;
-            this.SearchText = SearchText;
-            this.employeeNo = employeeNo;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1094,20 +831,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=5)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string dataLanguage;
-        
-        public GetEmployeesForAutoSuggestRequest()
-        {
-        }
-        
-        public GetEmployeesForAutoSuggestRequest(string accesstoken, string Company, string employeeNo, string SearchText, int noOfRecords, string dataLanguage)
-        {
-            this.accesstoken = accesstoken;
-            this.Company = Company;
-            this.employeeNo = employeeNo;
-            this.SearchText = SearchText;
-            this.noOfRecords = noOfRecords;
-            this.dataLanguage = dataLanguage;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1144,18 +867,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=3)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string employeeNo;
-        
-        public GetAllEmployeesFromServiceTechRequest()
-        {
-        }
-        
-        public GetAllEmployeesFromServiceTechRequest(string accesstoken, string Company, string SearchText, string employeeNo)
-        {
-            this.accesstoken = accesstoken;
-            this.Company = Company;
-            this.SearchText = SearchText;
-            this.employeeNo = employeeNo;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1198,20 +909,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=5)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string licenseType;
-        
-        public UpdateAccessModeRequest()
-        {
-        }
-        
-        public UpdateAccessModeRequest(string accesstoken, string EmployeeNo, string Company, bool Technicianaccrosscmpny, bool MobileView, string licenseType)
-        {
-            this.accesstoken = accesstoken;
-            this.EmployeeNo = EmployeeNo;
-            this.Company = Company;
-            this.Technicianaccrosscmpny = Technicianaccrosscmpny;
-            this.MobileView = MobileView;
-            this.licenseType = licenseType;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1239,16 +936,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=1)]
         public int EmployeeId;
-        
-        public GetRightsForEmployeeRequest()
-        {
-        }
-        
-        public GetRightsForEmployeeRequest(string accesstoken, int EmployeeId)
-        {
-            this.accesstoken = accesstoken;
-            this.EmployeeId = EmployeeId;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1293,20 +980,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=5)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string ADCheck;
-        
-        public GetEmployeeForADUserRequest()
-        {
-        }
-        
-        public GetEmployeeForADUserRequest(string accesstoken, string company, string serviceCenter, string ADUserName, string employeeNo, string ADCheck)
-        {
-            this.accesstoken = accesstoken;
-            this.company = company;
-            this.serviceCenter = serviceCenter;
-            this.ADUserName = ADUserName;
-            this.employeeNo = employeeNo;
-            this.ADCheck = ADCheck;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1339,17 +1012,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=2)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string employeeNo;
-        
-        public CheckRoleofEmployeeRequest()
-        {
-        }
-        
-        public CheckRoleofEmployeeRequest(string accesstoken, string role, string employeeNo)
-        {
-            this.accesstoken = accesstoken;
-            this.role = role;
-            this.employeeNo = employeeNo;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1394,20 +1056,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=5)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string DataLanguage;
-        
-        public GetEmployeeDetailsRequest()
-        {
-        }
-        
-        public GetEmployeeDetailsRequest(string accesstoken, string company, string searchText, string NoofRecords, string employeeNo, string DataLanguage)
-        {
-            this.accesstoken = accesstoken;
-            this.company = company;
-            this.searchText = searchText;
-            this.NoofRecords = NoofRecords;
-            this.employeeNo = employeeNo;
-            this.DataLanguage = DataLanguage;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1448,19 +1096,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=4)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string loggedInEmployeeNo;
-        
-        public GetEmployeeByEmployeeCodeRequest()
-        {
-        }
-        
-        public GetEmployeeByEmployeeCodeRequest(string accesstoken, string empNo, string company, string apServicecenter, string loggedInEmployeeNo)
-        {
-            this.accesstoken = accesstoken;
-            this.empNo = empNo;
-            this.company = company;
-            this.apServicecenter = apServicecenter;
-            this.loggedInEmployeeNo = loggedInEmployeeNo;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1493,17 +1128,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=2)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string loggedInEmployeeNo;
-        
-        public DeleteAccessTokenTechStatusClockOutRequest()
-        {
-        }
-        
-        public DeleteAccessTokenTechStatusClockOutRequest(string accesstoken, string empNo, string loggedInEmployeeNo)
-        {
-            this.accesstoken = accesstoken;
-            this.empNo = empNo;
-            this.loggedInEmployeeNo = loggedInEmployeeNo;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1538,18 +1162,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=3)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string employeeNo;
-        
-        public CheckLicenseAvailabilityRequest()
-        {
-        }
-        
-        public CheckLicenseAvailabilityRequest(string accesstoken, int licenseType, bool isImport, string employeeNo)
-        {
-            this.accesstoken = accesstoken;
-            this.licenseType = licenseType;
-            this.isImport = isImport;
-            this.employeeNo = employeeNo;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1586,18 +1198,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=3)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string DataLanguage;
-        
-        public GetEmployeesForLoginRequest()
-        {
-        }
-        
-        public GetEmployeesForLoginRequest(string company, string serviceCenter, string ADCheck, string DataLanguage)
-        {
-            this.company = company;
-            this.serviceCenter = serviceCenter;
-            this.ADCheck = ADCheck;
-            this.DataLanguage = DataLanguage;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1622,15 +1222,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string company;
-        
-        public GetAllTechicianTimeZoneRequest()
-        {
-        }
-        
-        public GetAllTechicianTimeZoneRequest(string company)
-        {
-            this.company = company;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1698,27 +1289,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=12)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string tranType;
-        
-        public LoadNlogDataRequest()
-        {
-        }
-        
-        public LoadNlogDataRequest(string logType, System.DateTime fromDate, System.DateTime toDate, string technician, int pageSize, int pageIndex, string searchText, int sortCol, string sortOrder, string timeZone, string colFilterTrace, string colFilterException, string tranType)
-        {
-            this.logType = logType;
-            this.fromDate = fromDate;
-            this.toDate = toDate;
-            this.technician = technician;
-            this.pageSize = pageSize;
-            this.pageIndex = pageIndex;
-            this.searchText = searchText;
-            this.sortCol = sortCol;
-            this.sortOrder = sortOrder;
-            this.timeZone = timeZone;
-            this.colFilterTrace = colFilterTrace;
-            this.colFilterException = colFilterException;
-            this.tranType = tranType;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1743,15 +1313,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string logID;
-        
-        public LoadNlogDataByIDRequest()
-        {
-        }
-        
-        public LoadNlogDataByIDRequest(string logID)
-        {
-            this.logID = logID;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1776,15 +1337,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string inputKey;
-        
-        public CheckSecretKeyRequest()
-        {
-        }
-        
-        public CheckSecretKeyRequest(string inputKey)
-        {
-            this.inputKey = inputKey;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1822,15 +1374,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.Xml.Serialization.XmlArrayAttribute(IsNullable=true)]
         [System.Xml.Serialization.XmlArrayItemAttribute(Namespace="http://schemas.datacontract.org/2004/07/eServiceTech.OrganisationManager.DataContracts")]
         public AutoClockOutEmployee[] GetAutoClockOutEmpListResult;
-        
-        public GetAutoClockOutEmpListResponse()
-        {
-        }
-        
-        public GetAutoClockOutEmpListResponse(AutoClockOutEmployee[] GetAutoClockOutEmpListResult)
-        {
-            this.GetAutoClockOutEmpListResult = GetAutoClockOutEmpListResult;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1844,15 +1387,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.Xml.Serialization.XmlArrayAttribute(IsNullable=true)]
         [System.Xml.Serialization.XmlArrayItemAttribute("KeyValueOfstringstring", Namespace="http://schemas.microsoft.com/2003/10/Serialization/Arrays", IsNullable=false)]
         public ArrayOfKeyValueOfstringstringKeyValueOfstringstring[] inputParameters;
-        
-        public GetLMSDetailsRequest()
-        {
-        }
-        
-        public GetLMSDetailsRequest(ArrayOfKeyValueOfstringstringKeyValueOfstringstring[] inputParameters)
-        {
-            this.inputParameters = inputParameters;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1877,15 +1411,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=0)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string licenseType;
-        
-        public GetLicenseTypesRequest()
-        {
-        }
-        
-        public GetLicenseTypesRequest(string licenseType)
-        {
-            this.licenseType = licenseType;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1918,17 +1443,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=2)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string loggedInEmployeeNo;
-        
-        public GetLicenseTypeForEmpRequest()
-        {
-        }
-        
-        public GetLicenseTypeForEmpRequest(string accesstoken, string empNo, string loggedInEmployeeNo)
-        {
-            this.accesstoken = accesstoken;
-            this.empNo = empNo;
-            this.loggedInEmployeeNo = loggedInEmployeeNo;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -1993,19 +1507,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=4)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string OTCalHrs;
-        
-        public SaveCompanyConfigRequest()
-        {
-        }
-        
-        public SaveCompanyConfigRequest(string tranType, string OldCompany, string NewCompany, string OTCalType, string OTCalHrs)
-        {
-            this.tranType = tranType;
-            this.OldCompany = OldCompany;
-            this.NewCompany = NewCompany;
-            this.OTCalType = OTCalType;
-            this.OTCalHrs = OTCalHrs;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -2076,27 +1577,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=12)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string orderBy;
-        
-        public GetTechnicianFilterStatusRequest()
-        {
-        }
-        
-        public GetTechnicianFilterStatusRequest(string accesstoken, string company, string servicecenter, string TimeZone, string employeeNo, string DataLanguage, string employeeId, string employeeForemen, string serviceorder, string empStatusfilter, int pageIndex, int pageSize, string orderBy)
-        {
-            this.accesstoken = accesstoken;
-            this.company = company;
-            this.servicecenter = servicecenter;
-            this.TimeZone = TimeZone;
-            this.employeeNo = employeeNo;
-            this.DataLanguage = DataLanguage;
-            this.employeeId = employeeId;
-            this.employeeForemen = employeeForemen;
-            this.serviceorder = serviceorder;
-            this.empStatusfilter = empStatusfilter;
-            this.pageIndex = pageIndex;
-            this.pageSize = pageSize;
-            this.orderBy = orderBy;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
@@ -2129,17 +1609,6 @@ namespace eltaVex.eServiceTech.BusinessLogic.EmployeeService
         [System.ServiceModel.MessageBodyMemberAttribute(Namespace="http://tempuri.org/", Order=2)]
         [System.Xml.Serialization.XmlElementAttribute(IsNullable=true)]
         public string DataLanguage;
-        
-        public GetAllForemanRequest()
-        {
-        }
-        
-        public GetAllForemanRequest(string company, string employeeNo, string DataLanguage)
-        {
-            this.company = company;
-            this.employeeNo = employeeNo;
-            this.DataLanguage = DataLanguage;
-        }
     }
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
