@@ -140,9 +140,8 @@ namespace Stubs.Services
         };
 
         /// <summary>Each licence with the actual counts summed from the allocations and the deltas
-        /// (contract - actual; negative = over-allocated), filtered by the request: any request
-        /// field named like a response field must match, "overAllocatedOnly": true keeps rows with
-        /// a negative client delta.</summary>
+        /// (contract - actual; negative = over-allocated); "overAllocatedOnly": true in the request
+        /// keeps rows with a negative client delta.</summary>
         private static List<JObject> LicenseRows(Req req)
         {
             JObject data = Store.Load("lms/licenses.json") as JObject ?? new JObject();
@@ -174,21 +173,8 @@ namespace Stubs.Services
                 rows.Add(row);
             }
 
-            if (req.Json is JObject filter)
-            {
-                foreach (JProperty p in filter.Properties())
-                {
-                    string want = p.Value.Type == JTokenType.Boolean ? ((bool)p.Value ? "true" : "false") : p.Value.ToString();
-                    if (p.Name.Equals("overAllocatedOnly", StringComparison.OrdinalIgnoreCase))
-                    {
-                        if (want == "true") rows = rows.Where(r => int.Parse((string)r["clientLicenseDelta"]) < 0).ToList();
-                        continue;
-                    }
-                    string field = LmsFields.FirstOrDefault(f => f.Equals(p.Name, StringComparison.OrdinalIgnoreCase));
-                    if (field == null || string.IsNullOrEmpty(want) || field == "totalCount") continue;
-                    rows = rows.Where(r => Same((string)r[field], want)).ToList();
-                }
-            }
+            if (Json.Str(req.Json, "overAllocatedOnly") == "true")
+                rows = rows.Where(r => int.Parse((string)r["clientLicenseDelta"]) < 0).ToList();
             foreach (JObject r in rows) r["totalCount"] = rows.Count.ToString();
             return rows;
         }

@@ -37,7 +37,6 @@ namespace Stubs.Services
         public string ContentType = "application/json; charset=utf-8";
         public string Body = "";
         public JObject Note;   // extra facts for the journal entry
-        public Dictionary<string, string> Headers;
 
         public static Resp JsonOf(JToken token, int status = 200) => new Resp { Status = status, Body = Stubs.Services.Json.Text(token) };
         public static Resp Text(string text, int status = 200) => new Resp { Status = status, ContentType = "text/plain; charset=utf-8", Body = text };
@@ -151,8 +150,6 @@ namespace Stubs.Services
 
             ctx.Response.StatusCode = resp.Status;
             ctx.Response.ContentType = resp.ContentType;
-            if (resp.Headers != null)
-                foreach (var h in resp.Headers) ctx.Response.Headers[h.Key] = h.Value;
             await ctx.Response.WriteAsync(resp.Body ?? "");
         }
     }

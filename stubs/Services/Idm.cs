@@ -56,13 +56,12 @@ namespace Stubs.Services
 
         /// <summary>Body {queries:{query:[{arguments:{argument:[{key,operator,value}]}, entities}]}}:
         /// an item matches a query when its entity matches and every argument holds (key
-        /// RESOURCENAME is the file name, any other key an attribute; operators = != like).</summary>
+        /// RESOURCENAME is the file name, any other key an attribute; the operator is taken as =).</summary>
         private static Resp Search(Req req)
         {
             Resp denied = CheckToken(req);
             if (denied != null) return denied;
-            JArray queries = req.Json?.SelectToken("queries.query") as JArray
-                             ?? (req.Json?.SelectToken("queries.query") is JObject single ? new JArray(single) : null);
+            JArray queries = req.Json?.SelectToken("queries.query") as JArray;
             if (queries == null) return Resp.Error(400, "body must be {queries:{query:[...]}}");
 
             JArray items;
@@ -95,16 +94,9 @@ namespace Stubs.Services
             foreach (JToken arg in list)
             {
                 string key = Json.Str(arg, "key") ?? "";
-                string op = (Json.Str(arg, "operator") ?? "=").Trim().ToLowerInvariant();
                 string want = Json.Str(arg, "value") ?? "";
                 string have = key.Equals("RESOURCENAME", StringComparison.OrdinalIgnoreCase) ? Json.Str(item, "filename") : Attr(item, key);
-                bool ok;
-                if (op == "like")
-                    ok = have != null && Regex.IsMatch(have, "^" + Regex.Escape(want).Replace("%", ".*").Replace("_", ".") + "$", RegexOptions.IgnoreCase);
-                else if (op == "!=")
-                    ok = !string.Equals(have, want, StringComparison.OrdinalIgnoreCase);
-                else
-                    ok = string.Equals(have, want, StringComparison.OrdinalIgnoreCase);
+                bool ok = string.Equals(have, want, StringComparison.OrdinalIgnoreCase);
                 if (!ok) return false;   // the job's queries are all logicalType AND
             }
             return true;

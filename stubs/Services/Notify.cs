@@ -27,7 +27,6 @@ namespace Stubs.Services
             Store.Default("fcm/invalid-tokens.json", "[\"invalid-token-1\"]");
 
             HttpFront.AddPrefix("short", "short", "GET", "/short/", Shorten);
-            HttpFront.AddPrefix("short", "resolve", "GET", "/s/", Resolve);
             HttpFront.Add("alarm", "suggest", "POST", "suggest", Suggest);
             HttpFront.Add("fcm", "send", "POST", "fcm/send", Fcm);
             HttpFront.Add("twilio", "messages", "POST", "2010-04-01/accounts/([^/]+)/messages\\.json", Twilio);
@@ -87,15 +86,13 @@ namespace Stubs.Services
 
         // ---- URL shortener ----
 
-        /// <summary>GET /short/&lt;long url&gt; (or /short/?url=&lt;long url&gt;): plain-text short URL,
-        /// the same one again for the same long URL. GET /s/&lt;code&gt; redirects back.</summary>
+        /// <summary>GET /short/&lt;long url&gt;: plain-text short URL, the same one again for the
+        /// same long URL.</summary>
         private static Resp Shorten(Req req)
         {
             string raw = req.RawTarget;
             int at = raw.IndexOf("/short/", StringComparison.OrdinalIgnoreCase);
-            string rest = at >= 0 ? raw.Substring(at + 7) : "";
-            Match q = Regex.Match(rest, "^(?:api-create\\.php)?\\?url=(.*)$", RegexOptions.IgnoreCase);
-            string url = q.Success ? Uri.UnescapeDataString(q.Groups[1].Value.Replace('+', ' ')) : rest;
+            string url = at >= 0 ? raw.Substring(at + 7) : "";
             if (string.IsNullOrWhiteSpace(url)) return Resp.Text("Error: no URL given", 400);
             string host = req.Header("Host") ?? "127.0.0.1";
             lock (Store.Gate)
@@ -116,17 +113,6 @@ namespace Stubs.Services
             }
         }
 
-        private static Resp Resolve(Req req)
-        {
-            string code = req.Match.Groups[1].Value;
-            JToken known;
-            lock (Store.Gate) known = Store.LoadArray("short/urls.json").FirstOrDefault(u => string.Equals(Json.Str(u, "code"), code, StringComparison.OrdinalIgnoreCase));
-            if (known == null) return Resp.Text("unknown short URL", 404);
-            Resp r = Resp.Text(Json.Str(known, "url"), 302);
-            r.Headers = new Dictionary<string, string> { ["Location"] = Json.Str(known, "url") };
-            return r;
-        }
-
         private static string ToBase36(long n)
         {
             const string digits = "0123456789abcdefghijklmnopqrstuvwxyz";
@@ -137,8 +123,8 @@ namespace Stubs.Services
 
         // ---- FCM legacy HTTP ----
 
-        /// <summary>Authorization: key=... and a JSON body with "to" (or "registration_ids"): one
-        /// result per token, error NotRegistered for the tokens of fcm/invalid-tokens.json,
+        /// <summary>Authorization: key=... and a JSON body with "to": one result for the token,
+        /// error NotRegistered for the tokens of fcm/invalid-tokens.json,
         /// MissingRegistration for an empty one, else a new message_id.</summary>
         private static Resp Fcm(Req req)
         {
@@ -149,8 +135,7 @@ namespace Stubs.Services
                 return Resp.Text("JSON_PARSING_ERROR: Unexpected token in the request body", 400);
 
             var tokens = new List<string>();
-            if (Json.Get(body, "registration_ids") is JArray ids) tokens.AddRange(ids.Select(t => t.Type == JTokenType.String ? (string)t : ""));
-            else tokens.Add(Json.Str(body, "to") ?? "");
+            tokens.Add(Json.Str(body, "to") ?? "");
 
             var invalid = new HashSet<string>(Store.LoadArray("fcm/invalid-tokens.json").Select(t => t.Type == JTokenType.String ? (string)t : Json.Str(t, "token")).Where(t => t != null));
             var results = new JArray();
@@ -221,8 +206,8 @@ namespace Stubs.Services
             string body = form.TryGetValue("Body", out var b) ? b.ToString() : null;
             if (string.IsNullOrWhiteSpace(to)) return TwilioError(400, 21604, "A 'To' phone number is required.");
             if (!Regex.IsMatch(to, "^\\+?[0-9][0-9 ()-]{5,}$")) return TwilioError(400, 21211, "The 'To' number " + to + " is not a valid phone number.");
-            if (string.IsNullOrWhiteSpace(from) && !form.ContainsKey("MessagingServiceSid")) return TwilioError(400, 21603, "A 'From' phone number is required.");
-            if (string.IsNullOrEmpty(body) && !form.ContainsKey("MediaUrl")) return TwilioError(400, 21602, "Message body is required.");
+            if (string.IsNullOrWhiteSpace(from)) return TwilioError(400, 21603, "A 'From' phone number is required.");
+            if (string.IsNullOrEmpty(body)) return TwilioError(400, 21602, "Message body is required.");
 
             string msid = "SM" + Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
             string now = DateTime.UtcNow.ToString("ddd, dd MMM yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + " +0000";
@@ -239,8 +224,8 @@ namespace Stubs.Services
                 ["error_code"] = null,
                 ["error_message"] = null,
                 ["from"] = from,
-                ["messaging_service_sid"] = form.TryGetValue("MessagingServiceSid", out var ms) ? ms.ToString() : null,
-                ["num_media"] = form.TryGetValue("MediaUrl", out var media) ? media.Count.ToString() : "0",
+                ["messaging_service_sid"] = null,
+                ["num_media"] = "0",
                 ["num_segments"] = Math.Max(1, (int)Math.Ceiling((body ?? "").Length / 153.0)).ToString(),
                 ["price"] = null,
                 ["price_unit"] = "USD",

@@ -3,11 +3,10 @@
 // the alarm-code API, a URL shortener, FCM (legacy HTTP), SMTP, APNS (legacy binary over TLS),
 // Twilio (through an HTTPS proxy) and the OrganisationManager SOAP services.
 //
-//   dotnet run --project stubs/Services -- --data <folder> [--seed <folder>] [--host 127.0.0.1]
-//       [--http-port 18080] [--smtp-port 25] [--apns-port 12195] [--proxy-port 18888]
-//       [--soap-port 18443] [--apns-password <pw>]
+//   dotnet run --project stubs/Services -- --data <folder> [--seed <folder>]
 //
-// A port of 0 turns that listener off. Every request is written to <data>/journal/.
+// It listens on 127.0.0.1: HTTP 18080, SMTP 25, APNS 12195, proxy 18888, HTTPS (SOAP) 18443.
+// Every request is written to <data>/journal/.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +18,6 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Server.Kestrel.Core;
 using Microsoft.Extensions.Logging;
-using Newtonsoft.Json.Linq;
 
 namespace Stubs.Services
 {
@@ -27,13 +25,12 @@ namespace Stubs.Services
     {
         public string Data;
         public string Seed;
-        public string Host = "127.0.0.1";
-        public int HttpPort = 18080;
-        public int SmtpPort = 25;
-        public int ApnsPort = 12195;
-        public int ProxyPort = 18888;
-        public int SoapPort = 18443;
-        public string ApnsPassword;
+        public readonly string Host = "127.0.0.1";
+        public readonly int HttpPort = 18080;
+        public readonly int SmtpPort = 25;
+        public readonly int ApnsPort = 12195;
+        public readonly int ProxyPort = 18888;
+        public readonly int SoapPort = 18443;
 
         public IPAddress Address => IPAddress.Parse(Host);
 
@@ -48,13 +45,6 @@ namespace Stubs.Services
                 {
                     case "--data": o.Data = Next(); break;
                     case "--seed": o.Seed = Next(); break;
-                    case "--host": o.Host = Next(); break;
-                    case "--http-port": o.HttpPort = int.Parse(Next()); break;
-                    case "--smtp-port": o.SmtpPort = int.Parse(Next()); break;
-                    case "--apns-port": o.ApnsPort = int.Parse(Next()); break;
-                    case "--proxy-port": o.ProxyPort = int.Parse(Next()); break;
-                    case "--soap-port": o.SoapPort = int.Parse(Next()); break;
-                    case "--apns-password": o.ApnsPassword = Next(); break;
                     default: throw new ArgumentException("unknown option " + a);
                 }
             }
@@ -73,7 +63,7 @@ namespace Stubs.Services
             catch (Exception ex)
             {
                 Console.Error.WriteLine(ex.Message);
-                Console.Error.WriteLine("usage: Services --data <folder> [--seed <folder>] [--host ip] [--http-port n] [--smtp-port n] [--apns-port n] [--proxy-port n] [--soap-port n] [--apns-password pw]");
+                Console.Error.WriteLine("usage: Services --data <folder> [--seed <folder>]");
                 return 2;
             }
 
@@ -82,7 +72,7 @@ namespace Stubs.Services
             Store.Root = opt.Data;
             Journal.Init(opt.Data);
 
-            TlsFiles tls = TlsFiles.Ensure(opt.Data, opt.ApnsPassword);
+            TlsFiles tls = TlsFiles.Ensure(opt.Data);
             Analytics.Register();
             Idm.Register();
             Apps.Register();
@@ -97,19 +87,13 @@ namespace Stubs.Services
             builder.WebHost.ConfigureKestrel(k =>
             {
                 k.Limits.MaxRequestBodySize = 512L * 1024 * 1024;
-                if (opt.HttpPort > 0) k.Listen(opt.Address, opt.HttpPort);
+                k.Listen(opt.Address, opt.HttpPort);
                 // HTTPS: the OrganisationManager SOAP services, and the end of the Twilio tunnel.
-                if (opt.SoapPort > 0) k.Listen(opt.Address, opt.SoapPort, l => l.UseHttps(tls.Server));
+                k.Listen(opt.Address, opt.SoapPort, l => l.UseHttps(tls.Server));
             });
             WebApplication app = builder.Build();
             app.Run(HttpFront.Handle);
 
-            var endpoints = new JObject
-            {
-                ["pid"] = Environment.ProcessId,
-                ["data"] = opt.Data,
-                ["http"] = opt.HttpPort > 0 ? "http://" + opt.Host + ":" + opt.HttpPort + "/" : null,
-            };
             app.Lifetime.ApplicationStopping.Register(() => cts.Cancel());
             try { await app.StartAsync(cts.Token); }
             catch (Exception ex)
@@ -118,31 +102,9 @@ namespace Stubs.Services
                 return 1;
             }
             var background = new List<Task>();
-            if (opt.SmtpPort > 0)
-            {
-                background.Add(Watch("smtp", SmtpSink.Start(opt, tls.Server, cts.Token), endpoints));
-                endpoints["smtp"] = opt.Host + ":" + opt.SmtpPort;
-            }
-            if (opt.ApnsPort > 0)
-            {
-                background.Add(Watch("apns", Apns.Run(opt, tls.Server, cts.Token), endpoints));
-                endpoints["apns"] = opt.Host + ":" + opt.ApnsPort;
-            }
-            if (opt.SoapPort > 0)
-                endpoints["https"] = "https://" + opt.Host + ":" + opt.SoapPort + "/";
-            if (opt.ProxyPort > 0 && opt.SoapPort > 0)
-            {
-                background.Add(Watch("proxy", TwilioProxy.Run(opt, opt.SoapPort, cts.Token), endpoints));
-                endpoints["proxy"] = "http://" + opt.Host + ":" + opt.ProxyPort;
-            }
-            else if (opt.ProxyPort > 0)
-                Console.Error.WriteLine("[proxy] off: it hands CONNECT api.twilio.com to the HTTPS (--soap-port) listener, which is off");
-            endpoints["caBundle"] = tls.BundlePath;
-            endpoints["apnsClientPfx"] = tls.ApnsClientPath;
-            endpoints["apnsClientPassword"] = tls.ApnsPassword;
-            await Task.Delay(300);   // a listener whose port is taken has failed by now
-            lock (endpoints) Store.Save("services.json", endpoints);
-            Console.WriteLine("Services stand-in ready: " + endpoints.ToString(Newtonsoft.Json.Formatting.None));
+            background.Add(Watch("smtp", SmtpSink.Start(opt, tls.Server, cts.Token)));
+            background.Add(Watch("apns", Apns.Run(opt, tls.Server, cts.Token)));
+            background.Add(Watch("proxy", TwilioProxy.Run(opt, opt.SoapPort, cts.Token)));
 
             try { await Task.Delay(Timeout.Infinite, cts.Token); } catch (OperationCanceledException) { }
             await app.StopAsync();
@@ -150,13 +112,12 @@ namespace Stubs.Services
         }
 
         /// <summary>Reports a listener that stops with an error (e.g. its port is taken).</summary>
-        private static Task Watch(string name, Task task, JObject endpoints)
+        private static Task Watch(string name, Task task)
         {
             return task.ContinueWith(t =>
             {
                 if (!t.IsFaulted) return;
                 Console.Error.WriteLine("[" + name + "] stopped: " + t.Exception.GetBaseException().Message);
-                lock (endpoints) endpoints.Remove(name);
             });
         }
 

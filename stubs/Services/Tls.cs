@@ -32,7 +32,7 @@ namespace Stubs.Services
         public string ApnsPassword;
         public string BundlePath;
 
-        public static TlsFiles Ensure(string dataRoot, string apnsPassword)
+        public static TlsFiles Ensure(string dataRoot)
         {
             string dir = Path.Combine(dataRoot, "tls");
             Directory.CreateDirectory(dir);
@@ -73,7 +73,7 @@ namespace Stubs.Services
             File.WriteAllText(Path.Combine(dir, "server.crt"), t.Server.ExportCertificatePem() + "\n");
 
             string oldPw = File.Exists(pwFile) ? File.ReadAllText(pwFile).Trim() : null;
-            t.ApnsPassword = apnsPassword ?? oldPw ?? DefaultApnsPassword;
+            t.ApnsPassword = oldPw ?? DefaultApnsPassword;
             if (!File.Exists(clientPfx) || oldPw != t.ApnsPassword)
                 File.WriteAllBytes(clientPfx, Issue(t.Ca, "CN=Apple Push Services: stand-in client, O=eltaVex stand-ins", null, "1.3.6.1.5.5.7.3.2", t.ApnsPassword));
             File.WriteAllText(pwFile, t.ApnsPassword + "\n");
@@ -146,7 +146,7 @@ namespace Stubs.Services
                     {
                         ServerCertificate = server,
                         ClientCertificateRequired = true,
-                        EnabledSslProtocols = SslProtocols.Tls12 | SslProtocols.Tls13,
+                        EnabledSslProtocols = SslProtocols.Tls12,
                         RemoteCertificateValidationCallback = (s, c, ch, e) => true,
                     }, token);
                     clientCert = ssl.RemoteCertificate?.Subject;
