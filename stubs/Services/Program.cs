@@ -8,7 +8,6 @@
 // It listens on 127.0.0.1: HTTP 18080, SMTP 25, APNS 12195, proxy 18888, HTTPS (SOAP) 18443.
 // Every request is written to <data>/journal/.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Threading;
@@ -101,10 +100,9 @@ namespace Stubs.Services
                 Console.Error.WriteLine("cannot start the HTTP listeners: " + ex.GetBaseException().Message);
                 return 1;
             }
-            var background = new List<Task>();
-            background.Add(Watch("smtp", SmtpSink.Start(opt, tls.Server, cts.Token)));
-            background.Add(Watch("apns", Apns.Run(opt, tls.Server, cts.Token)));
-            background.Add(Watch("proxy", TwilioProxy.Run(opt, opt.SoapPort, cts.Token)));
+            Watch("smtp", SmtpSink.Start(opt, tls.Server, cts.Token));
+            Watch("apns", Apns.Run(opt, tls.Server, cts.Token));
+            Watch("proxy", TwilioProxy.Run(opt, opt.SoapPort, cts.Token));
 
             try { await Task.Delay(Timeout.Infinite, cts.Token); } catch (OperationCanceledException) { }
             await app.StopAsync();

@@ -28,9 +28,6 @@ namespace Stubs.Services
 
         public X509Certificate2 Ca;
         public X509Certificate2 Server;
-        public string ApnsClientPath;
-        public string ApnsPassword;
-        public string BundlePath;
 
         public static TlsFiles Ensure(string dataRoot)
         {
@@ -73,18 +70,16 @@ namespace Stubs.Services
             File.WriteAllText(Path.Combine(dir, "server.crt"), t.Server.ExportCertificatePem() + "\n");
 
             string oldPw = File.Exists(pwFile) ? File.ReadAllText(pwFile).Trim() : null;
-            t.ApnsPassword = oldPw ?? DefaultApnsPassword;
-            if (!File.Exists(clientPfx) || oldPw != t.ApnsPassword)
-                File.WriteAllBytes(clientPfx, Issue(t.Ca, "CN=Apple Push Services: stand-in client, O=eltaVex stand-ins", null, "1.3.6.1.5.5.7.3.2", t.ApnsPassword));
-            File.WriteAllText(pwFile, t.ApnsPassword + "\n");
-            t.ApnsClientPath = clientPfx;
+            string password = oldPw ?? DefaultApnsPassword;
+            if (!File.Exists(clientPfx) || oldPw != password)
+                File.WriteAllBytes(clientPfx, Issue(t.Ca, "CN=Apple Push Services: stand-in client, O=eltaVex stand-ins", null, "1.3.6.1.5.5.7.3.2", password));
+            File.WriteAllText(pwFile, password + "\n");
 
             string system = "/etc/ssl/certs/ca-certificates.crt";
             var bundle = new StringBuilder();
             if (File.Exists(system)) bundle.Append(File.ReadAllText(system)).Append('\n');
             bundle.Append("# eltaVex Services Stand-in CA\n").Append(t.Ca.ExportCertificatePem()).Append('\n');
-            t.BundlePath = Path.Combine(dir, "ca-bundle.pem");
-            File.WriteAllText(t.BundlePath, bundle.ToString());
+            File.WriteAllText(Path.Combine(dir, "ca-bundle.pem"), bundle.ToString());
             return t;
         }
 
