@@ -200,7 +200,7 @@ namespace SqlServerStandIn
         // ---------------------------------------------------------------- translation
         static readonly string[] HintWords = { "NOLOCK", "READUNCOMMITTED", "ROWLOCK", "UPDLOCK", "HOLDLOCK", "READPAST", "TABLOCK", "TABLOCKX", "PAGLOCK", "XLOCK", "READCOMMITTED", "NOWAIT", "SERIALIZABLE", "REPEATABLEREAD" };
         static readonly string[] TableKeywords = { "FROM", "JOIN", "INTO", "UPDATE", "TABLE", "MERGE", "EXEC", "EXECUTE", "PROCEDURE", "PROC", "DELETE", "REFERENCES", "VIEW" };
-        static readonly string[] DateParts = { "year", "yy", "yyyy", "quarter", "qq", "q", "month", "mm", "m", "dayofyear", "dy", "y", "day", "dd", "d", "week", "wk", "ww", "weekday", "dw", "hour", "hh", "minute", "mi", "n", "second", "ss", "s", "millisecond", "ms", "microsecond", "mcs", "nanosecond", "ns" };
+        static readonly string[] DateParts = { "day", "dd", "hour", "minute" };
 
         /// <summary>Token-level rewrites shared by every statement and expression.</summary>
         public static List<Tok> Common(List<Tok> t)
@@ -239,15 +239,15 @@ namespace SqlServerStandIn
                     if ((p >= 0 && t[p].Kind == K.Str) || (n > 0 && t[n].Kind == K.Str)) t[i] = new Tok(K.Op, "||");
                 }
                 // nvarchar(max) -> nvarchar
-                if (x.IsAny("nvarchar", "varchar", "varbinary") && i + 3 < t.Count && t[i + 1].Is("(") && t[i + 2].Is("max") && t[i + 3].Is(")"))
+                if (x.IsAny("nvarchar", "varchar") && i + 3 < t.Count && t[i + 1].Is("(") && t[i + 2].Is("max") && t[i + 3].Is(")"))
                     t.RemoveRange(i + 1, 3);
                 if (x.Kind == K.Var && x.Text.Equals("@@IDENTITY", StringComparison.OrdinalIgnoreCase)) t[i] = new Tok(K.Word, "last_insert_rowid()");
                 if (x.Kind == K.Var && x.Text.Equals("@@ROWCOUNT", StringComparison.OrdinalIgnoreCase)) t[i] = new Tok(K.Word, "changes()");
                 if (x.Kind == K.Var && !x.Text.StartsWith("@@")) t[i] = new Tok(K.Var, x.Text.ToLowerInvariant());
                 if (x.Is("ISNULL") && NextSig(t, i) > 0 && t[NextSig(t, i)].Is("(")) t[i] = new Tok(K.Word, "ifnull"); // ISNULL is an operator in SQLite
                 if (x.Is("SCOPE_IDENTITY")) t[i] = new Tok(K.Word, "last_insert_rowid");
-                // date-part words given to dateadd/datediff/datepart/datename
-                if (x.IsAny("dateadd", "datediff", "datepart", "datename"))
+                // date-part words given to dateadd
+                if (x.Is("dateadd"))
                 {
                     int o = NextSig(t, i);
                     int w = o > 0 && t[o].Is("(") ? NextSig(t, o) : -1;
@@ -270,7 +270,7 @@ namespace SqlServerStandIn
                         }
                     }
                 }
-                // CAST(x AS date/datetime) -> todate(x)/todatetime(x): SQLite's CAST would make a number
+                // CAST(x AS date) -> todate(x): SQLite's CAST would make a number
                 if (x.Is("CAST"))
                 {
                     int o = NextSig(t, i);
@@ -289,11 +289,10 @@ namespace SqlServerStandIn
                             t.Insert(i, new Tok(K.Word, "substr("));
                             i++;
                         }
-                        if (a > o && t[a].Is("AS") && t[ty].IsAny("date", "datetime", "datetime2", "smalldatetime"))
+                        if (a > o && t[a].Is("AS") && t[ty].Is("date"))
                         {
-                            string fn = t[ty].Is("date") ? "todate" : "todatetime";
                             t.RemoveRange(a, c - a); // keeps ')'
-                            t[i] = new Tok(K.Word, fn);
+                            t[i] = new Tok(K.Word, "todate");
                         }
                     }
                 }
@@ -505,7 +504,7 @@ namespace SqlServerStandIn
         }
 
         // ---------------------------------------------------------------- DDL
-        static readonly string[] CharTypes = { "char", "nchar", "varchar", "nvarchar", "text", "ntext", "uniqueidentifier", "sysname", "xml" };
+        static readonly string[] CharTypes = { "char", "nchar", "varchar", "nvarchar", "text", "ntext", "sysname", "xml" };
 
         /// <summary>CREATE TABLE: IDENTITY primary key -> INTEGER PRIMARY KEY AUTOINCREMENT, char columns case
         /// insensitive (as SQL Server's default collation), storage and index options dropped.</summary>
@@ -553,8 +552,7 @@ namespace SqlServerStandIn
             string name = d[0].Text;
             int i = 1;
             string type = d[i].Name.ToLowerInvariant();
-            // Microsoft.Data.Sqlite reports "real"/"integer" as REAL/INTEGER, like values: keep them apart
-            if (type == "real") type = "float4";
+            // Microsoft.Data.Sqlite reports "integer" as INTEGER, like values: keep them apart
             if (type == "integer") type = "int";
             i++;
             string size = "";

@@ -11,7 +11,7 @@ using Microsoft.Data.Sqlite;
 
 namespace SqlServerStandIn
 {
-    enum Wire { Int1, Int2, Int4, Int8, Bit, Flt4, Flt8, Dec, DateTime2, Date, Guid, NVarChar, VarBinary }
+    enum Wire { Int1, Int2, Int4, Int8, Bit, Flt8, Dec, DateTime2, Date, NVarChar }
 
     sealed class Column
     {
@@ -38,7 +38,6 @@ namespace SqlServerStandIn
                 var vals = rows.Select(r => r[i]).Where(v => v != null && !(v is DBNull)).ToList();
                 if (vals.Any(v => v is string)) c.Type = Wire.NVarChar;
                 else if (vals.Any(v => v is double)) c.Type = Wire.Flt8;
-                else if (vals.Any(v => v is byte[])) c.Type = Wire.VarBinary;
                 else if (vals.Count > 0) c.Type = vals.All(v => (long)v >= int.MinValue && (long)v <= int.MaxValue) ? Wire.Int4 : Wire.Int8;
                 else c.Type = d == "INTEGER" ? Wire.Int4 : Wire.NVarChar;
                 return c;
@@ -52,15 +51,12 @@ namespace SqlServerStandIn
                 case "tinyint": c.Type = Wire.Int1; break;
                 case "bit": c.Type = Wire.Bit; break;
                 case "float": c.Type = Wire.Flt8; break;
-                case "real": case "float4": c.Type = Wire.Flt4; break;
-                case "decimal": case "numeric": case "money": case "smallmoney":
+                case "decimal": case "numeric":
                     c.Type = Wire.Dec;
-                    c.Scale = d.EndsWith("money") ? (byte)4 : (byte)Math.Min(10, rows.Select(r => r[i]).Where(v => v != null && !(v is DBNull)).Select(v => (int)((decimal.GetBits(ToDecimal(v))[3] >> 16) & 0xFF)).DefaultIfEmpty(0).Max());
+                    c.Scale = (byte)Math.Min(10, rows.Select(r => r[i]).Where(v => v != null && !(v is DBNull)).Select(v => (int)((decimal.GetBits(ToDecimal(v))[3] >> 16) & 0xFF)).DefaultIfEmpty(0).Max());
                     break;
-                case "datetime": case "datetime2": case "smalldatetime": case "datetimeoffset": c.Type = Wire.DateTime2; break;
+                case "datetime": case "datetime2": c.Type = Wire.DateTime2; break;
                 case "date": c.Type = Wire.Date; break;
-                case "uniqueidentifier": c.Type = Wire.Guid; break;
-                case "binary": case "varbinary": case "image": case "timestamp": case "rowversion": c.Type = Wire.VarBinary; break;
                 default: c.Type = Wire.NVarChar; break;
             }
             return c;
@@ -75,14 +71,11 @@ namespace SqlServerStandIn
                 case Wire.Int4: w.Byte(0x26); w.Byte(4); break;
                 case Wire.Int8: w.Byte(0x26); w.Byte(8); break;
                 case Wire.Bit: w.Byte(0x68); w.Byte(1); break;
-                case Wire.Flt4: w.Byte(0x6D); w.Byte(4); break;
                 case Wire.Flt8: w.Byte(0x6D); w.Byte(8); break;
                 case Wire.Dec: w.Byte(0x6A); w.Byte(17); w.Byte(38); w.Byte(c.Scale); break;
                 case Wire.DateTime2: w.Byte(0x2A); w.Byte(7); break;
                 case Wire.Date: w.Byte(0x28); break;
-                case Wire.Guid: w.Byte(0x24); w.Byte(16); break;
                 case Wire.NVarChar: w.Byte(0xE7); w.UShort(0xFFFF); w.Bytes(TokenWriter.Collation); break;
-                case Wire.VarBinary: w.Byte(0xA5); w.UShort(0xFFFF); break;
             }
         }
 
@@ -91,7 +84,7 @@ namespace SqlServerStandIn
             bool nul = v == null || v is DBNull;
             if (nul)
             {
-                if (c.Type == Wire.NVarChar || c.Type == Wire.VarBinary) w.ULong(0xFFFFFFFFFFFFFFFF);
+                if (c.Type == Wire.NVarChar) w.ULong(0xFFFFFFFFFFFFFFFF);
                 else w.Byte(0);
                 return;
             }
@@ -102,7 +95,6 @@ namespace SqlServerStandIn
                 case Wire.Int4: w.Byte(4); w.Int((int)ToLong(v)); break;
                 case Wire.Int8: w.Byte(8); w.Long(ToLong(v)); break;
                 case Wire.Bit: w.Byte(1); w.Byte((byte)(ToLong(v) != 0 ? 1 : 0)); break;
-                case Wire.Flt4: w.Byte(4); w.Bytes(BitConverter.GetBytes((float)ToDouble(v))); break;
                 case Wire.Flt8: w.Byte(8); w.Bytes(BitConverter.GetBytes(ToDouble(v))); break;
                 case Wire.Dec:
                     {
@@ -129,12 +121,7 @@ namespace SqlServerStandIn
                         w.Byte(3); w.Byte((byte)days); w.Byte((byte)(days >> 8)); w.Byte((byte)(days >> 16));
                         break;
                     }
-                case Wire.Guid:
-                    w.Byte(16);
-                    w.Bytes(v is byte[] g ? g : Guid.Parse(Convert.ToString(v, Inv)).ToByteArray());
-                    break;
                 case Wire.NVarChar: w.Plp(Encoding.Unicode.GetBytes(v is double dd ? dd.ToString("R", Inv) : Convert.ToString(v, Inv))); break;
-                case Wire.VarBinary: w.Plp(v is byte[] b ? b : Encoding.UTF8.GetBytes(Convert.ToString(v, Inv))); break;
             }
         }
 
@@ -159,7 +146,7 @@ namespace SqlServerStandIn
         public static object NormalizeFor(string declaredType, object v)
         {
             string t = (declaredType ?? "").ToLowerInvariant();
-            if (v is string && (t.StartsWith("date") || t == "smalldatetime"))
+            if (v is string && t.StartsWith("date"))
             {
                 try { return t == "date" ? ToDateTime(v).ToString("yyyy-MM-dd", Inv) : Format(ToDateTime(v)); } catch (FormatException) { return v; }
             }
@@ -169,47 +156,27 @@ namespace SqlServerStandIn
         // ---------------------------------------------------------------- functions SQLite lacks
         public static void Register(SqliteConnection cn)
         {
-            cn.CreateFunction("getdate", () => Format(DateTime.Now));
             cn.CreateFunction("getutcdate", () => Format(DateTime.UtcNow));
-            cn.CreateFunction("sysdatetime", () => Format(DateTime.Now));
-            cn.CreateFunction("sysutcdatetime", () => Format(DateTime.UtcNow));
-            cn.CreateFunction("newid", () => Guid.NewGuid().ToString().ToUpperInvariant());
-            cn.CreateFunction("len", (object a) => IsNull(a) ? null : (object)(long)Convert.ToString(a, Inv).TrimEnd().Length);
-            cn.CreateFunction("charindex", (object f, object s) => CharIndex(f, s, 1));
-            cn.CreateFunction("charindex", (object f, object s, object start) => CharIndex(f, s, Convert.ToInt32(start)));
-            cn.CreateFunction("left", (object s, object n) => IsNull(s) ? null : (object)new string(Convert.ToString(s, Inv).Take(Convert.ToInt32(n)).ToArray()));
-            cn.CreateFunction("right", (object s, object n) => { if (IsNull(s)) return null; var x = Convert.ToString(s, Inv); int k = Math.Min(x.Length, Convert.ToInt32(n)); return (object)x.Substring(x.Length - k); });
+            cn.CreateFunction("charindex", (object f, object s) => CharIndex(f, s));
             cn.CreateFunction("todate", (object a) => IsNull(a) ? null : (object)Format(ToDateTime(a).Date));
-            cn.CreateFunction("todatetime", (object a) => IsNull(a) ? null : (object)Format(ToDateTime(a)));
             cn.CreateFunction("dateadd", (string part, object n, object d) => IsNull(d) || IsNull(n) ? null : (object)Format(DateAdd(part, Convert.ToInt64(n), ToDateTime(d))));
-            cn.CreateFunction("datediff", (string part, object a, object b) => IsNull(a) || IsNull(b) ? null : (object)DateDiff(part, ToDateTime(a), ToDateTime(b)));
-            cn.CreateFunction("datepart", (string part, object d) => IsNull(d) ? null : (object)DatePart(part, ToDateTime(d)));
         }
 
         static bool IsNull(object a) => a == null || a is DBNull;
 
-        static object CharIndex(object f, object s, int start)
+        static object CharIndex(object f, object s)
         {
             if (IsNull(f) || IsNull(s)) return null;
             string hay = Convert.ToString(s, Inv), needle = Convert.ToString(f, Inv);
-            int from = Math.Max(0, start - 1);
-            return from > hay.Length ? 0L : (long)(hay.IndexOf(needle, from, StringComparison.OrdinalIgnoreCase) + 1);
+            return (long)(hay.IndexOf(needle, StringComparison.OrdinalIgnoreCase) + 1);
         }
 
         static string Part(string p)
         {
             switch (p.ToLowerInvariant())
             {
-                case "year": case "yy": case "yyyy": return "year";
-                case "quarter": case "qq": case "q": return "quarter";
-                case "month": case "mm": case "m": return "month";
-                case "dayofyear": case "dy": case "y": return "dayofyear";
-                case "week": case "wk": case "ww": return "week";
-                case "weekday": case "dw": return "weekday";
-                case "hour": case "hh": return "hour";
-                case "minute": case "mi": case "n": return "minute";
-                case "second": case "ss": case "s": return "second";
-                case "millisecond": case "ms": return "millisecond";
+                case "hour": return "hour";
+                case "minute": return "minute";
                 default: return "day";
             }
         }
@@ -218,50 +185,9 @@ namespace SqlServerStandIn
         {
             switch (Part(part))
             {
-                case "year": return d.AddYears((int)n);
-                case "quarter": return d.AddMonths((int)n * 3);
-                case "month": return d.AddMonths((int)n);
-                case "week": return d.AddDays(n * 7);
                 case "hour": return d.AddHours(n);
                 case "minute": return d.AddMinutes(n);
-                case "second": return d.AddSeconds(n);
-                case "millisecond": return d.AddMilliseconds(n);
                 default: return d.AddDays(n);
-            }
-        }
-
-        /// <summary>Boundaries crossed between a and b, as SQL Server counts them.</summary>
-        static long DateDiff(string part, DateTime a, DateTime b)
-        {
-            switch (Part(part))
-            {
-                case "year": return b.Year - a.Year;
-                case "quarter": return (b.Year - a.Year) * 4 + (b.Month - 1) / 3 - (a.Month - 1) / 3;
-                case "month": return (b.Year - a.Year) * 12 + b.Month - a.Month;
-                case "week": return (long)Math.Floor((b.Date.AddDays(-(int)b.DayOfWeek) - a.Date.AddDays(-(int)a.DayOfWeek)).TotalDays / 7);
-                case "hour": return b.Ticks / TimeSpan.TicksPerHour - a.Ticks / TimeSpan.TicksPerHour;
-                case "minute": return b.Ticks / TimeSpan.TicksPerMinute - a.Ticks / TimeSpan.TicksPerMinute;
-                case "second": return b.Ticks / TimeSpan.TicksPerSecond - a.Ticks / TimeSpan.TicksPerSecond;
-                case "millisecond": return b.Ticks / TimeSpan.TicksPerMillisecond - a.Ticks / TimeSpan.TicksPerMillisecond;
-                default: return (long)(b.Date - a.Date).TotalDays;
-            }
-        }
-
-        static long DatePart(string part, DateTime d)
-        {
-            switch (Part(part))
-            {
-                case "year": return d.Year;
-                case "quarter": return (d.Month - 1) / 3 + 1;
-                case "month": return d.Month;
-                case "dayofyear": return d.DayOfYear;
-                case "week": return CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(d, CalendarWeekRule.FirstDay, DayOfWeek.Sunday);
-                case "weekday": return (int)d.DayOfWeek + 1;
-                case "hour": return d.Hour;
-                case "minute": return d.Minute;
-                case "second": return d.Second;
-                case "millisecond": return d.Millisecond;
-                default: return d.Day;
             }
         }
     }
