@@ -77,13 +77,6 @@ namespace SqlServerStandIn
                     i = Math.Min(i + 1, s.Length);
                     list.Add(new Tok(K.Quoted, s.Substring(start, i - start)));
                 }
-                else if (c == '"')
-                {
-                    i++;
-                    while (i < s.Length && s[i] != '"') i++;
-                    i = Math.Min(i + 1, s.Length);
-                    list.Add(new Tok(K.Quoted, "[" + s.Substring(start + 1, i - start - 2) + "]"));
-                }
                 else if (c == '@')
                 {
                     i++;
@@ -157,7 +150,7 @@ namespace SqlServerStandIn
             {
                 var t = toks[i];
                 var sig = cur.Where(x => x.Kind != K.Space).ToList();
-                if (sig.Count >= 2 && sig[0].IsAny("CREATE", "ALTER") && (sig[1].IsAny("PROC", "PROCEDURE") || (sig.Count >= 4 && sig[1].Is("OR") && sig[3].IsAny("PROC", "PROCEDURE"))))
+                if (sig.Count >= 2 && sig[0].IsAny("CREATE", "ALTER") && sig[1].IsAny("PROC", "PROCEDURE"))
                 {
                     cur.AddRange(toks.Skip(i));
                     break;
@@ -198,8 +191,7 @@ namespace SqlServerStandIn
         }
 
         // ---------------------------------------------------------------- translation
-        static readonly string[] HintWords = { "NOLOCK", "READUNCOMMITTED", "ROWLOCK", "UPDLOCK", "HOLDLOCK", "READPAST", "TABLOCK", "TABLOCKX", "PAGLOCK", "XLOCK", "READCOMMITTED", "NOWAIT", "SERIALIZABLE", "REPEATABLEREAD" };
-        static readonly string[] TableKeywords = { "FROM", "JOIN", "INTO", "UPDATE", "TABLE", "MERGE", "EXEC", "EXECUTE", "PROCEDURE", "PROC", "DELETE", "REFERENCES", "VIEW" };
+        static readonly string[] TableKeywords = { "FROM", "JOIN", "INTO", "UPDATE", "TABLE", "MERGE", "EXEC", "EXECUTE", "PROCEDURE", "PROC", "DELETE", "VIEW" };
         static readonly string[] DateParts = { "day", "dd", "hour", "minute" };
 
         /// <summary>Token-level rewrites shared by every statement and expression.</summary>
@@ -219,14 +211,14 @@ namespace SqlServerStandIn
                         t.RemoveRange(i, 2); i--; continue;
                     }
                 }
-                // WITH (NOLOCK) and other table hints
+                // WITH (NOLOCK)
                 if (x.Is("WITH"))
                 {
                     int o = NextSig(t, i);
                     if (o > 0 && t[o].Is("("))
                     {
                         int w = NextSig(t, o);
-                        if (w > 0 && t[w].IsAny(HintWords)) { t.RemoveRange(i, Close(t, o) - i + 1); t.Insert(i, new Tok(K.Space, " ")); continue; }
+                        if (w > 0 && t[w].Is("NOLOCK")) { t.RemoveRange(i, Close(t, o) - i + 1); t.Insert(i, new Tok(K.Space, " ")); continue; }
                     }
                 }
                 // datetime literals in the stored text form, so that they compare as text
@@ -241,8 +233,6 @@ namespace SqlServerStandIn
                 // nvarchar(max) -> nvarchar
                 if (x.IsAny("nvarchar", "varchar") && i + 3 < t.Count && t[i + 1].Is("(") && t[i + 2].Is("max") && t[i + 3].Is(")"))
                     t.RemoveRange(i + 1, 3);
-                if (x.Kind == K.Var && x.Text.Equals("@@IDENTITY", StringComparison.OrdinalIgnoreCase)) t[i] = new Tok(K.Word, "last_insert_rowid()");
-                if (x.Kind == K.Var && x.Text.Equals("@@ROWCOUNT", StringComparison.OrdinalIgnoreCase)) t[i] = new Tok(K.Word, "changes()");
                 if (x.Kind == K.Var && !x.Text.StartsWith("@@")) t[i] = new Tok(K.Var, x.Text.ToLowerInvariant());
                 if (x.Is("ISNULL") && NextSig(t, i) > 0 && t[NextSig(t, i)].Is("(")) t[i] = new Tok(K.Word, "ifnull"); // ISNULL is an operator in SQLite
                 if (x.Is("SCOPE_IDENTITY")) t[i] = new Tok(K.Word, "last_insert_rowid");
@@ -312,14 +302,8 @@ namespace SqlServerStandIn
             var first = sig[0];
             if (first.IsAny("SET", "USE", "PRINT", "DECLARE", "GO")) return new List<SqlUnit>();
             if (first.Is("CREATE") && sig.Count > 1 && sig[1].Is("TABLE")) return One(CreateTable(t));
-            if (first.Is("CREATE") && sig.Any(x => x.Is("INDEX"))) return One(CreateIndex(t));
-            if (first.Is("ALTER") && sig.Count > 1 && sig[1].Is("TABLE") && sig.Any(x => x.IsAny("CONSTRAINT", "CHECK", "NOCHECK"))) return new List<SqlUnit>();
             if (first.Is("MERGE")) return Merge(t);
-            // EF Core's savepoints: SAVE TRANSACTION x / ROLLBACK TRANSACTION x
-            if (first.IsAny("SAVE", "ROLLBACK") && sig.Count == 3 && sig[1].IsAny("TRAN", "TRANSACTION"))
-                return One((first.Is("SAVE") ? "SAVEPOINT " : "ROLLBACK TO ") + sig[2].Text);
             Top(t);
-            OffsetFetch(t);
             Output(t);
             var u = new SqlUnit { Sql = Text(t).Trim(), IsSelect = first.IsAny("SELECT", "WITH"), Casts = first.Is("SELECT") ? Casts(Sig(stmt)) : null };
             return new List<SqlUnit> { u };
@@ -388,35 +372,6 @@ namespace SqlServerStandIn
                 var lim = new List<Tok> { new Tok(K.Space, " "), new Tok(K.Word, "LIMIT"), new Tok(K.Space, " ") };
                 lim.AddRange(n); lim.Add(new Tok(K.Space, " "));
                 t.InsertRange(e, lim);
-            }
-        }
-
-        /// <summary>OFFSET a ROWS [FETCH NEXT b ROWS ONLY] -> LIMIT b OFFSET a.</summary>
-        static void OffsetFetch(List<Tok> t)
-        {
-            for (int i = 0; i < t.Count; i++)
-            {
-                if (!t[i].Is("OFFSET")) continue;
-                int r = i + 1;
-                while (r < t.Count && !t[r].IsAny("ROWS", "ROW")) r++;
-                if (r >= t.Count) continue;
-                var a = t.GetRange(i + 1, r - i - 1);
-                var b = new List<Tok> { new Tok(K.Num, "-1") };
-                int end = r;
-                int f = NextSig(t, r);
-                if (f > 0 && t[f].Is("FETCH"))
-                {
-                    int nx = NextSig(t, f);
-                    int r2 = nx + 1;
-                    while (r2 < t.Count && !t[r2].IsAny("ROWS", "ROW")) r2++;
-                    b = t.GetRange(nx + 1, r2 - nx - 1);
-                    int only = NextSig(t, r2);
-                    end = only > 0 && t[only].Is("ONLY") ? only : r2;
-                }
-                var repl = new List<Tok> { new Tok(K.Word, "LIMIT") };
-                repl.AddRange(b); repl.Add(new Tok(K.Word, " OFFSET")); repl.AddRange(a);
-                t.RemoveRange(i, end - i + 1);
-                t.InsertRange(i, repl);
             }
         }
 
@@ -516,15 +471,15 @@ namespace SqlServerStandIn
             var defs = SplitCommas(t.GetRange(open + 1, close - open - 1)).Select(Sig).Where(d => d.Count > 0).ToList();
             string identity = null;
             foreach (var d in defs)
-                if (d[0].Kind != K.Word || !d[0].IsAny("CONSTRAINT", "PRIMARY", "UNIQUE", "FOREIGN", "CHECK", "INDEX"))
+                if (d[0].Kind != K.Word || !d[0].IsAny("CONSTRAINT", "PRIMARY", "UNIQUE", "INDEX"))
                     if (d.Any(x => x.Is("IDENTITY"))) identity = d[0].Name;
             var outDefs = new List<string>();
             foreach (var d in defs)
             {
                 int k = d[0].Is("CONSTRAINT") ? 2 : 0;
-                if (d[k].IsAny("PRIMARY", "UNIQUE", "FOREIGN", "CHECK", "INDEX"))
+                if (d[k].IsAny("PRIMARY", "UNIQUE", "INDEX"))
                 {
-                    if (d[k].IsAny("FOREIGN", "INDEX")) continue;
+                    if (d[k].Is("INDEX")) continue;
                     if (d[k].Is("PRIMARY") && identity != null) continue;
                     outDefs.Add(Constraint(d.GetRange(k, d.Count - k)));
                     continue;
@@ -539,9 +494,7 @@ namespace SqlServerStandIn
             var r = new List<string>();
             for (int i = 0; i < d.Count; i++)
             {
-                if (d[i].IsAny("CLUSTERED", "NONCLUSTERED")) continue;
                 if (d[i].Is("WITH") || d[i].Is("ON")) break;
-                if (d[i].Is("(") && i > 0 && d[i - 1].Is("CHECK")) { r.Add(Text(d.GetRange(i, Close(d, i) - i + 1))); i = Close(d, i); continue; }
                 r.Add(d[i].Text);
             }
             return string.Join(" ", r);
@@ -564,9 +517,7 @@ namespace SqlServerStandIn
             for (; i < d.Count; i++)
             {
                 var x = d[i];
-                if (x.IsAny("CLUSTERED", "NONCLUSTERED", "ROWGUIDCOL", "SPARSE")) continue;
                 if (x.Is("CONSTRAINT")) { i++; continue; }
-                if (x.Is("COLLATE")) { i++; continue; }
                 if (x.Is("DEFAULT"))
                 {
                     int n = i + 1;
@@ -580,15 +531,6 @@ namespace SqlServerStandIn
             }
             if (size.Equals("(max)", StringComparison.OrdinalIgnoreCase)) size = "";
             return name + " " + type + size + (collate ? " COLLATE NOCASE" : "") + (rest.Count > 0 ? " " + string.Join(" ", rest) : "");
-        }
-
-        static string CreateIndex(List<Tok> t)
-        {
-            var s = Sig(t).Where(x => !x.IsAny("CLUSTERED", "NONCLUSTERED")).ToList();
-            int on = s.FindIndex(x => x.Is("ON"));
-            int o = s.FindIndex(on, x => x.Is("("));
-            int c = Close(s, o);
-            return string.Join(" ", s.Take(o).Select(x => x.Text)) + " " + Text(s.GetRange(o, c - o + 1));
         }
     }
 }
