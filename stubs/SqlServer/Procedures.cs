@@ -23,13 +23,11 @@ namespace SqlServerStandIn
         // ---------------------------------------------------------------- transactions
         public void Begin() { if (!inTran) Exec("BEGIN IMMEDIATE"); inTran = true; }
         public void Commit() { if (inTran) Exec("COMMIT"); inTran = false; }
-        public void Rollback(string savepoint = "")
+        public void Rollback()
         {
-            if (savepoint.Length > 0) { Exec("ROLLBACK TO [" + savepoint + "]"); return; }
             if (inTran) Exec("ROLLBACK");
             inTran = false;
         }
-        public void Save(string name) => Exec("SAVEPOINT [" + name + "]");
         public void Reset() { if (inTran) Rollback(); }
 
         void Exec(string sql) { using var c = cn.CreateCommand(); c.CommandText = sql; c.ExecuteNonQuery(); }
@@ -87,7 +85,7 @@ namespace SqlServerStandIn
             int procAt = sig.FindIndex(x => x.IsAny("PROC", "PROCEDURE"));
             try
             {
-                if (sig[0].IsAny("CREATE", "ALTER") && procAt > 0 && procAt <= 3)
+                if (sig[0].IsAny("CREATE", "ALTER") && procAt == 1)
                 {
                     var def = Translator.Text(t).Trim();
                     string name = Parse(def).Name;
@@ -95,17 +93,6 @@ namespace SqlServerStandIn
                     {
                         c.CommandText = "INSERT OR REPLACE INTO __procedures (name, definition) VALUES (@n, @d)";
                         c.Parameters.AddWithValue("@n", name); c.Parameters.AddWithValue("@d", def);
-                        c.ExecuteNonQuery();
-                    }
-                    w.Done(done, 0x01, 0, 0);
-                    return true;
-                }
-                if (sig[0].Is("DROP") && procAt == 1)
-                {
-                    using (var c = cn.CreateCommand())
-                    {
-                        c.CommandText = "DELETE FROM __procedures WHERE name = @n";
-                        c.Parameters.AddWithValue("@n", BareName(Translator.Text(sig.Skip(2).Where(x => !x.Is(";")))));
                         c.ExecuteNonQuery();
                     }
                     w.Done(done, 0x01, 0, 0);
@@ -121,11 +108,7 @@ namespace SqlServerStandIn
                         var sql = Evaluate(expr, prms);
                         return sql is string s ? Run(w, s, prms, inProc) : true;
                     }
-                    return Exec(w, sig, 1, prms);
                 }
-                // a batch may start with a bare procedure name (T-SQL runs it as EXEC)
-                if ((sig[0].Kind == K.Quoted || (sig[0].Kind == K.Word && !sig[0].IsAny(Keywords))) && ProcExists(sig, prms))
-                    return Exec(w, sig, 0, prms);
             }
             catch (Exception ex)
             {
@@ -299,43 +282,6 @@ namespace SqlServerStandIn
                 prms[p.Name] = Types.NormalizeFor(p.Type, v);
             }
             return Run(w, proc.Body, prms, true);
-        }
-
-        static readonly string[] Keywords = { "SELECT", "INSERT", "UPDATE", "DELETE", "WITH", "MERGE", "CREATE", "DROP", "ALTER", "SET", "SAVE", "ROLLBACK", "BEGIN", "COMMIT", "DECLARE", "PRINT", "USE", "IF", "TRUNCATE", "GO" };
-
-        static string NameAt(List<Tok> sig, ref int i)
-        {
-            var nameToks = new List<Tok> { sig[i] };
-            while (i + 2 < sig.Count && sig[i + 1].Is(".")) { nameToks.Add(sig[i + 1]); nameToks.Add(sig[i + 2]); i += 2; }
-            return BareName(Translator.Text(nameToks));
-        }
-
-        bool ProcExists(List<Tok> sig, Dictionary<string, object> prms)
-        {
-            int i = 0;
-            using var c = cn.CreateCommand();
-            c.CommandText = "SELECT 1 FROM __procedures WHERE name = @n";
-            c.Parameters.AddWithValue("@n", NameAt(sig, ref i));
-            return c.ExecuteScalar() != null;
-        }
-
-        /// <summary>EXEC Name @a = .., .. or EXEC Name value, .. inside a batch. A bare name without
-        /// arguments (sp_executesql of "[dbo].[Proc]" with parameters) gets none, as in SQL Server.</summary>
-        bool Exec(TokenWriter w, List<Tok> sig, int i, Dictionary<string, object> prms)
-        {
-            string name = NameAt(sig, ref i);
-            var args = Translator.SplitCommas(sig.Skip(i + 1).Where(x => !x.Is(";")).ToList()).Where(a => a.Count > 0).ToList();
-            var named = new Dictionary<string, object>();
-            var positional = new List<object>();
-            foreach (var a in args)
-            {
-                var v = a.Where(x => !x.IsAny("OUTPUT", "OUT")).ToList();
-                if (v.Count > 2 && v[0].Kind == K.Var && v[1].Is("=")) named[v[0].Text.ToLowerInvariant()] = Evaluate(v.Skip(2).ToList(), prms);
-                else positional.Add(Evaluate(v, prms));
-            }
-            bool ok = Call(w, name, named, positional);
-            if (ok) { w.Byte(0x79); w.Int(0); w.Done(TokenWriter.DONEPROC, 0x01, 0, 0); }
-            return ok;
         }
     }
 }

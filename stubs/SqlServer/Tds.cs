@@ -234,17 +234,10 @@ namespace SqlServerStandIn
                 case 7:
                 case 8:
                     {
-                        int nameLen = d[p + 2];
-                        bool beginNew = p + 3 + nameLen * 2 < d.Length && (d[p + 3 + nameLen * 2] & 0x01) != 0;
-                        if (type == 8 && nameLen > 0) { exec.Rollback(Encoding.Unicode.GetString(d, p + 3, nameLen * 2)); break; }
                         if (type == 7) exec.Commit(); else exec.Rollback();
                         w.EnvChange((byte)(type == 7 ? 9 : 10), new byte[] { 0 }, TokenWriter.BVarByte(desc));
-                        if (beginNew) { exec.Begin(); tranId++; w.EnvChange(8, TokenWriter.BVarByte(BitConverter.GetBytes(tranId)), new byte[] { 0 }); }
                         break;
                     }
-                case 9:
-                    exec.Save(Encoding.Unicode.GetString(d, p + 3, d[p + 2] * 2));
-                    break;
                 default:
                     w.Error("stand-in: transaction request " + type + " is not supported (no distributed transactions)");
                     w.Done(TokenWriter.DONE, 0x02, 0, 0);
@@ -284,13 +277,7 @@ namespace SqlServerStandIn
             byte type = d[p++];
             switch (type)
             {
-                case 0x30: return (long)d[p++];
-                case 0x34: { long v = BitConverter.ToInt16(d, p); p += 2; return v; }
-                case 0x38: { long v = BitConverter.ToInt32(d, p); p += 4; return v; }
-                case 0x7F: { long v = BitConverter.ToInt64(d, p); p += 8; return v; }
-                case 0x32: return (long)(d[p++] != 0 ? 1 : 0);
-                case 0x3E: { double v = BitConverter.ToDouble(d, p); p += 8; return v; }
-                case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24:
+                case 0x26: case 0x68: case 0x6D: case 0x6F:
                     {
                         p++; // max length
                         int len = d[p++];
@@ -310,14 +297,7 @@ namespace SqlServerStandIn
                         var v = (double)new BigInteger(mag) / Math.Pow(10, scale);
                         return pos ? v : -v;
                     }
-                case 0x28:
-                    {
-                        int len = d[p++];
-                        if (len == 0) return DBNull.Value;
-                        int days = d[p] | (d[p + 1] << 8) | (d[p + 2] << 16); p += 3;
-                        return new DateTime(days * TimeSpan.TicksPerDay).ToString("yyyy-MM-dd");
-                    }
-                case 0x29: case 0x2A: case 0x2B:
+                case 0x2A:
                     {
                         int scale = d[p++];
                         int len = d[p++];
@@ -326,18 +306,15 @@ namespace SqlServerStandIn
                         long t = 0;
                         for (int k = 0; k < tl; k++) t |= (long)d[p + k] << (8 * k);
                         for (int k = scale; k < 7; k++) t *= 10;
-                        if (type == 0x29) { p += len; return new DateTime(t).ToString("HH:mm:ss.fffffff"); }
                         int days = d[p + tl] | (d[p + tl + 1] << 8) | (d[p + tl + 2] << 16);
                         var dt = new DateTime(days * TimeSpan.TicksPerDay + t);
-                        if (type == 0x2B) dt = dt.AddMinutes(BitConverter.ToInt16(d, p + tl + 3));
                         p += len;
                         return Types.Format(dt);
                     }
-                case 0xE7: case 0xA7: case 0xEF: case 0xAF: case 0xA5: case 0xAD:
+                case 0xE7: case 0xA7: case 0xEF: case 0xAF:
                     {
                         int max = BitConverter.ToUInt16(d, p); p += 2;
-                        bool chars = type != 0xA5 && type != 0xAD;
-                        if (chars) p += 5;
+                        p += 5; // collation
                         byte[] b;
                         if (max == 0xFFFF)
                         {
@@ -358,16 +335,15 @@ namespace SqlServerStandIn
                             if (len == 0xFFFF) return DBNull.Value;
                             b = new byte[len]; Array.Copy(d, p, b, 0, len); p += len;
                         }
-                        if (!chars) return b;
                         return type == 0xE7 || type == 0xEF ? Encoding.Unicode.GetString(b) : Encoding.Latin1.GetString(b);
                     }
-                case 0x63: case 0x23:
+                case 0x63:
                     {
-                        // NTEXT/TEXT: SqlClient sends an sp_executesql statement over 4000 chars as NTEXT.
+                        // NTEXT: SqlClient sends an sp_executesql statement over 4000 chars as NTEXT.
                         p += 4 + 5; // max length, collation
                         int len = BitConverter.ToInt32(d, p); p += 4;
                         if (len == -1) return DBNull.Value;
-                        string v = type == 0x63 ? Encoding.Unicode.GetString(d, p, len) : Encoding.Latin1.GetString(d, p, len);
+                        string v = Encoding.Unicode.GetString(d, p, len);
                         p += len;
                         return v;
                     }
@@ -382,22 +358,12 @@ namespace SqlServerStandIn
                 case 0x26: return len == 1 ? (long)d[p] : len == 2 ? BitConverter.ToInt16(d, p) : len == 4 ? BitConverter.ToInt32(d, p) : BitConverter.ToInt64(d, p);
                 case 0x68: return (long)(d[p] != 0 ? 1 : 0);
                 case 0x6D: return len == 4 ? (double)BitConverter.ToSingle(d, p) : BitConverter.ToDouble(d, p);
-                case 0x6E:
-                    {
-                        long raw = len == 4 ? BitConverter.ToInt32(d, p) : ((long)BitConverter.ToInt32(d, p) << 32) | BitConverter.ToUInt32(d, p + 4);
-                        return raw / 10000.0;
-                    }
-                case 0x6F:
+                default: // 0x6F
                     {
                         var b = new DateTime(1900, 1, 1);
                         var dt = len == 4 ? b.AddDays(BitConverter.ToUInt16(d, p)).AddMinutes(BitConverter.ToUInt16(d, p + 2))
                                           : b.AddDays(BitConverter.ToInt32(d, p)).AddTicks((long)Math.Round(BitConverter.ToUInt32(d, p + 4) * (TimeSpan.TicksPerSecond / 300.0)));
                         return Types.Format(dt);
-                    }
-                default:
-                    {
-                        var g = new byte[16]; Array.Copy(d, p, g, 0, 16);
-                        return new Guid(g).ToString().ToUpperInvariant();
                     }
             }
         }
