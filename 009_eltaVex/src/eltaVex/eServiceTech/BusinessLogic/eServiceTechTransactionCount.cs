@@ -60,7 +60,7 @@ namespace eltaVex.eServiceTech.BusinessLogic
                                 transactionCountDetails.ServiceCenter = dataReader["ServiceCenter"].ToString();
                                 // The Allocation column holds the action label text; it is
                                 // stored as the action type eScheduler uses (5, 6 or 7).
-                                transactionCountDetails.TransactionID = dataReader["Allocation"].ToString() switch { "Allocation" => 5, "Deallocation" => 6, _ => 7 };
+                                transactionCountDetails.TransactionID = dataReader["Allocation"].ToString() == "Allocation" ? 5 : dataReader["Allocation"].ToString() == "Deallocation" ? 6 : 7;
                                 transactionCountDetails.CountValue = Convert.ToInt32(dataReader["TransactionCount"]);
                                 transactionCountDetails.Company = dataReader["Company"].ToString();
                                 transactionCountDetails.JobID = job.JobID;
