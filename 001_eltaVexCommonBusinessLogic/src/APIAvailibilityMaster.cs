@@ -80,10 +80,13 @@ namespace eltaVex.Common.BusinessLogic
             }
             catch (Exception ex)
             {
-                // These logging lines read jobstatuslist[0]. If the list is null or empty, they
-                // throw and replace the original exception.
-                eltaVex.Helper.BusinessLogic.LogHandler.WriteLogs("Customer :" + jobstatuslist[0].Customer);
-                eltaVex.Helper.BusinessLogic.LogHandler.WriteLogs("job ID/Job -etoolsid/job status id  :" + jobstatuslist[0].JobID.ToString()+"/"+jobstatuslist[0].eltaVexJobID.ToString()+"/"+jobstatuslist[0].JobStatusID.ToString());
+                // These logging lines read jobstatuslist[0], so they run only when the list has
+                // an entry.
+                if (jobstatuslist != null && jobstatuslist.Count > 0)
+                {
+                    eltaVex.Helper.BusinessLogic.LogHandler.WriteLogs("Customer :" + jobstatuslist[0].Customer);
+                    eltaVex.Helper.BusinessLogic.LogHandler.WriteLogs("job ID/Job -etoolsid/job status id  :" + jobstatuslist[0].JobID.ToString()+"/"+jobstatuslist[0].eltaVexJobID.ToString()+"/"+jobstatuslist[0].JobStatusID.ToString());
+                }
                 eltaVex.Helper.BusinessLogic.LogHandler.WriteLogs("Error occured :" + ex.Message); if (ex.InnerException != null) eltaVex.Helper.BusinessLogic.LogHandler.WriteLogs("Error occured :" + ex.InnerException.ToString()); eltaVex.Helper.BusinessLogic.LogHandler.WriteLogs("Error StackTrace :" + ex.StackTrace);
                 throw;
             }
@@ -205,8 +208,8 @@ namespace eltaVex.Common.BusinessLogic
             return isDeleted;
         }
         /// <summary>
-        /// Returns the result of the last job processed, not a combined result for all jobs. It
-        /// returns false when the status service sends back an empty list.
+        /// Returns true only when every job was archived. It returns false when a job failed or
+        /// when the status service sends back an empty list.
         /// </summary>
         public bool Archive(List<eltaVex.Data.Entities.JobStatus> jobstatuslist)
         {
@@ -273,10 +276,9 @@ namespace eltaVex.Common.BusinessLogic
                     finally
                     {
                         // Runs in finally, so the status service is told after every job whether
-                        // it succeeded or failed. The whole list is sent each time and the
-                        // returned list replaces it, which swaps the collection the enclosing
-                        // foreach is iterating over.
-                        jobstatuslist = AnalyticalHelper<List<eltaVex.Data.Entities.JobStatus>>.Call(_RootService + "JobStatus/Update", jobstatuslist);
+                        // it succeeded or failed. The whole list is sent each time; it stays the
+                        // list the enclosing foreach sets the flags on, so each job's flags go out.
+                        AnalyticalHelper<List<eltaVex.Data.Entities.JobStatus>>.Call(_RootService + "JobStatus/Update", jobstatuslist);
                     }
                 }
             }
@@ -286,7 +288,7 @@ namespace eltaVex.Common.BusinessLogic
                 throw;
             }
 
-            return isArchieved;
+            return isArchieved && jobstatuslist.TrueForAll(x => x.IsJobCompleted);
         }
     }
 }
