@@ -51,6 +51,7 @@ namespace eltaVex.Common.BusinessLogic
             if (jobmaster == null)
                 jobmaster = new eltaVexJobMaster();
 
+            client = ConfigurationManager.AppSettings["Server"].ToString();
             // The job record is added before settings are read, so it is created even if
             // configuration or the database lookup fails later.
             eltavexJob = jobmaster.GetJobObject(product, job, client);
@@ -61,9 +62,6 @@ namespace eltaVex.Common.BusinessLogic
             LogHandler.LogPath = ConfigurationManager.AppSettings["LogFolder"].ToString();
             LogHandler.enablelogging = Convert.ToBoolean(ConfigurationManager.AppSettings["EnableLogging"]);
             LogHandler.EventLogger = ConfigurationManager.AppSettings["EventLogger"].ToString();
-            // client is assigned only here, after GetJobObject has already received it. On the
-            // first call of an instance it is still empty at line 48.
-            client = ConfigurationManager.AppSettings["Server"].ToString();
             
             string eltaVex_ANALYTICS_URL = string.Empty;            
             LogHandler.filename = logFileName;
@@ -107,9 +105,8 @@ namespace eltaVex.Common.BusinessLogic
                 jobinfo.Enviroment = environment;
                 jobinfo = jobmaster.Add(jobinfo);
                 
-                // This job's own status is fetched before collection starts. The catch block and
-                // the finally block both depend on it, so an exception thrown before this line
-                // leaves it null.
+                // This job's own status is fetched before collection starts. An exception thrown
+                // before this line leaves it null, and the catch and finally blocks then skip it.
                 finaljobstatus = jobmaster.GetJobstatus(customer, environment, eltavexJob.ExcecutionDateTime, eltavexJob.eltaVexJobID, job.JobID, product.ProductID);
                 Expression<Func<trneToolsJob, bool>> expr= null;
 
@@ -195,8 +192,11 @@ namespace eltaVex.Common.BusinessLogic
             catch (Exception ex)
             {
                 string errorMessage = ex.Message + (ex.InnerException != null ? " Inner exception : " + ex.InnerException.ToString() : "");
-                finaljobstatus.ErrorMessage = errorMessage;
-                finaljobstatus.IsJobCompleted = false;
+                if (finaljobstatus != null)
+                {
+                    finaljobstatus.ErrorMessage = errorMessage;
+                    finaljobstatus.IsJobCompleted = false;
+                }
                 eltavexJob.IsSuccessful = false;
                 if (jobinfo != null && jobinfo.JobInfoID != 0)
                     jobinfo.ErrorMessage = errorMessage;
@@ -207,9 +207,10 @@ namespace eltaVex.Common.BusinessLogic
             {
                 if (finaljobstatuslist == null)
                     finaljobstatuslist = new List<JobStatus>();
-                // This job's own status is always appended last, after any collected statuses,
-                // even when the run failed.
-                finaljobstatuslist.Add(finaljobstatus);
+                // This job's own status, once fetched, is always appended last, after any
+                // collected statuses, even when the run failed.
+                if (finaljobstatus != null)
+                    finaljobstatuslist.Add(finaljobstatus);
                 // A JobInfoID of 0 means the job info record was never saved, so there is nothing
                 // to update.
                 if (jobinfo != null && jobinfo.JobInfoID != 0)

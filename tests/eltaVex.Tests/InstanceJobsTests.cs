@@ -103,5 +103,19 @@ namespace eltaVex.Tests
                 Assert.Contains("refused", standIns.Log());
             }
         }
+
+        [Fact]
+        public void InstancePush_WithoutItsEnvironmentSetting_RecordsTheFailedRun()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                standIns.Execute("JobLocalDB", "DELETE FROM ApplicationConfiguration WHERE ConfigKey = 'environment' AND GroupType = 'instancepush'");
+
+                Assert.Equal(0, standIns.Run("instancepush", "eservicejob").ExitCode);
+
+                Assert.Equal(0L, standIns.Rows("JobLocalDB", "SELECT IsSuccessful FROM trneToolsJob").Single()["IsSuccessful"]);
+                Assert.Contains("config key :environment missing", standIns.Log());
+            }
+        }
     }
 }
