@@ -96,7 +96,7 @@ namespace eltaVex.Common.BusinessLogic
                 string instancecheckjoblist = appconfig.getValuebyKey("", applicationconfig, "instancepushjoblist");
                 if (instancecheckjoblist != "" || instancecheckjoblist != null)
                 {
-                    List<string> jobidexcludedlist = instancecheckjoblist.Split(',').ToList<string>();
+                    List<string> jobidexcludedlist = instancecheckjoblist.Split(',').Select(x => x.Trim()).ToList<string>();
                     if (jobidexcludedlist.Contains(Convert.ToString(job.JobID))) sendinstanceinfo = false;
                 }
 
@@ -274,8 +274,9 @@ namespace eltaVex.Common.BusinessLogic
                                 if (_objIdm == null)
                                     _objIdm = new IDM();
                                 // The PID found in the upload result replaces the one sent with
-                                // the request. For the eservicetech and eserviceplus products a
-                                // non-empty PID later decides whether the source file is deleted.
+                                // the request. For the eservicetech and eserviceplus products an
+                                // upload with a non-empty PID later decides whether the source
+                                // file is deleted.
                                 item.PId = _objIdm.getPID(item.FileName, idmresult);
                                 if (item.IsUploaded && item.ApplicationName != null && item.ApplicationName != "")
                                 {
@@ -312,13 +313,13 @@ namespace eltaVex.Common.BusinessLogic
                                     // incremented attempt are saved whether the upload worked or
                                     // not.
                                     _obj.UpdateDocuments(item);
-                                    // Files are only deleted for these two products, and only
-                                    // after the row update above succeeded. If the DB update
-                                    // throws, the delete is skipped and the file stays for the
-                                    // next run.
+                                    // Files are only deleted for these two products, only once
+                                    // uploaded, and only after the row update above succeeded. If
+                                    // the DB update throws, the delete is skipped and the file
+                                    // stays for the next run.
                                     if (product.Name.ToLower() == "eservicetech" || product.Name.ToLower() == "eserviceplus")
                                     {
-                                        if (!string.IsNullOrEmpty(item.PId))
+                                        if (item.IsUploaded && !string.IsNullOrEmpty(item.PId))
                                         {
                                             LogHandler.WriteLogs(item.DocumentID.ToString() + "-Delete file start from physical path");
                                             DeleteFile(idmdomain, idmuid, idmpwd, item);
@@ -345,14 +346,17 @@ namespace eltaVex.Common.BusinessLogic
                     }
                     jobinfo.EndUTCTime = DateTime.UtcNow;
                     // jb is only assigned after the job info row is added. An exception thrown
-                    // before that leaves jb null, and the finally still adds it to joblist.
+                    // before that leaves jb null, and the catch and finally then skip it.
                     jb.IsJobCompleted = true;
                 }
                 catch (Exception ex)
                 {
                     string exceptionmsg = ex.Message + (ex.InnerException != null ? " Inner exception : " + ex.InnerException.ToString() + "" : "");
-                    jb.ErrorMessage = exceptionmsg;
-                    jb.IsJobCompleted = false;
+                    if (jb != null)
+                    {
+                        jb.ErrorMessage = exceptionmsg;
+                        jb.IsJobCompleted = false;
+                    }
                     // A failure forces the status push to happen even for jobs listed in
                     // instancepushjoblist, so errors are always reported to the analytics service.
                     sendinstanceinfo = true;
@@ -368,8 +372,9 @@ namespace eltaVex.Common.BusinessLogic
                 {
                     if (joblist == null)
                         joblist = new List<JobStatus>();
-                    // Exactly one status entry is sent per run.
-                    joblist.Add(jb);
+                    // At most one status entry is sent per run.
+                    if (jb != null)
+                        joblist.Add(jb);
                     if (jobinfo != null && jobinfo.JobInfoID != 0)
                     {
                         jobinfo = jobmaster.Update(jobinfo);

@@ -152,5 +152,28 @@ namespace eltaVex.Tests
                 Assert.Equal(new[] { 1L, 0L }, standIns.Rows("JobLocalDB", "SELECT IsSuccessful FROM trneToolsJob WHERE JobName = 'servicecheck' ORDER BY eltaVexJobID").Select(r => (long)r["IsSuccessful"]));
             }
         }
+
+        [Fact]
+        public void IdmUpload_KeepsTheFileOfAFailedNewVersionAndRecordsAFailedJobInfoSave()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                File.WriteAllText(QueuedFile(standIns, "signoff_v2.pdf"), "signoff v2");
+                standIns.Execute("JobLocalDB", DocumentColumns + QueueDocument("signoff_v2.pdf", "eserviceplus", "open", 0, "eServicePlus_Document-9-1-LATEST"));
+
+                Assert.Equal(0, standIns.Run("idmupload", "eserviceplus").ExitCode);
+
+                Assert.Equal("failed", (string)Document(standIns, "signoff_v2.pdf")["Status"]);
+                Assert.True(File.Exists(QueuedFile(standIns, "signoff_v2.pdf")));
+
+                // The job info row cannot be saved: the run is recorded as failed, with that error in the log.
+                standIns.Execute("JobLocalDB", "DROP TABLE trnJobInformation");
+
+                Assert.Equal(0, standIns.Run("idmupload", "eserviceplus").ExitCode);
+
+                Assert.Contains("trnJobInformation", standIns.Log());
+                Assert.Equal(0L, standIns.Rows("JobLocalDB", "SELECT IsSuccessful FROM trneToolsJob ORDER BY eltaVexJobID DESC").First()["IsSuccessful"]);
+            }
+        }
     }
 }
