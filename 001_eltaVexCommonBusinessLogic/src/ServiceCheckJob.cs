@@ -61,15 +61,13 @@ namespace eltaVex.Common.BusinessLogic
             etoolsjobid = eltavexJob.eltaVexJobID;
             eltavexJob.IsSuccessful = true;
 
-            // The product-prefixed file name chosen here is replaced two lines later with the
-            // plain date name, so the prefix never takes effect.
+            // The log file is named per product and per local day, e.g. "idm_03-14-2024.txt".
             if (product != null && product.Name!="")
                 LogHandler.filename = product.Name + "_" + logFileName;
             else
                 LogHandler.filename = logFileName;
 
             string baseservice = string.Empty;            
-            LogHandler.filename = logFileName;
 
             try
             {
@@ -93,9 +91,9 @@ namespace eltaVex.Common.BusinessLogic
                 string checkinstancejoblist = appconfig.getValuebyKey("", applicationconfig, "instancepushjoblist");
                 if (checkinstancejoblist != "" && checkinstancejoblist != null)
                 {
-                    var joblist1 = checkinstancejoblist.Split(',').ToList();
-                    // The ID is matched as an exact string after splitting, so spaces around a
-                    // comma stop a match.
+                    var joblist1 = checkinstancejoblist.Split(',').Select(x => x.Trim()).ToList();
+                    // The ID is matched as an exact string after splitting and trimming, so
+                    // spaces around a comma do not stop a match.
                     if (joblist1.Contains(Convert.ToString(job.JobID)))
                         sendinstanceinfo = false;
                 }
