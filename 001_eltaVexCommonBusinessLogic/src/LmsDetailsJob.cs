@@ -118,10 +118,10 @@ namespace eltaVex.Common.BusinessLogic
                 string jobs = appconfig.getValuebyKey("", applicationconfig, "instancepushjoblist");
                 if (jobs != "" && jobs != null)
                 {
-                    List<string> lstjobs = jobs.Split(',').ToList<string>();
+                    List<string> lstjobs = jobs.Split(',').Select(x => x.Trim()).ToList<string>();
                     // "instancepushjoblist" is a comma-separated list of JobIDs. Entries are
-                    // compared as exact strings, so a space after a comma stops that ID from
-                    // matching.
+                    // trimmed and compared as exact strings, so a space after a comma does not
+                    // stop that ID from matching.
                     if (lstjobs.Contains(Convert.ToString(job.JobID)))
                         sendinstanceinfo = false;
                 }
@@ -147,8 +147,8 @@ namespace eltaVex.Common.BusinessLogic
                     jobinfo.Enviroment = environment;
 
                     // The status object is built before the remote calls, so the catch block can
-                    // set its error fields. If this call throws, jbstatus stays null and the catch
-                    // fails on it.
+                    // set its error fields. If this call or the Add above throws, jbstatus stays
+                    // null and the catch and finally skip it.
                     jbstatus = jobmaster.GetJobstatus(customer, environment, eltavexJob.ExcecutionDateTime, eltavexJob.eltaVexJobID, job.JobID, product.ProductID);
 
                     string lmsdetailsresponse = RestClient.MakeRequest(request, lmsBaseService + "License/GetLicenseDetails", true, null);
@@ -217,8 +217,11 @@ namespace eltaVex.Common.BusinessLogic
                     eltavexJob.IsSuccessful = false;
                     jobinfo.ErrorMessage = errormessage;
 
-                    jbstatus.ErrorMessage = errormessage;
-                    jbstatus.IsJobCompleted = false;
+                    if (jbstatus != null)
+                    {
+                        jbstatus.ErrorMessage = errormessage;
+                        jbstatus.IsJobCompleted = false;
+                    }
                     // This forces the status push to analytics on any failure, even for jobs
                     // listed in "instancepushjoblist", so failed runs are always reported.
                     sendinstanceinfo = true;
@@ -230,11 +233,12 @@ namespace eltaVex.Common.BusinessLogic
                 }
                 finally
                 {
-                    // The finally block always adds jbstatus, which is still null if building it
-                    // failed. The analytics post below can then send a list holding a null entry.
+                    // The finally block adds jbstatus unless building it failed, in which case
+                    // the list stays empty and nothing is posted below.
                     if (lstjobstaus == null)
                         lstjobstaus = new List<JobStatus>();
-                    lstjobstaus.Add(jbstatus);
+                    if (jbstatus != null)
+                        lstjobstaus.Add(jbstatus);
 
                     // The job info row is updated only after Add has given it an ID.
                     if (jobinfo != null && jobinfo.JobInfoID != 0)
@@ -273,12 +277,14 @@ namespace eltaVex.Common.BusinessLogic
             {
                 
                 // This records the failure only when a job row was already created. Otherwise
-                // nothing is persisted, and the outer finally just writes a log line.
+                // nothing is persisted, and only the log keeps the error.
                 if (eltavexJob != null && eltavexJob.eltaVexJobID != 0)
                 {
                     eltavexJob.IsSuccessful = false;
                     eltavexJob.ErrorMessage = ex.Message + (ex.InnerException != null ? " Inner exception : " + ex.InnerException.ToString() : "");
                 }
+                LogHandler.WriteLogs("Error :" + ex.Message);
+                LogHandler.WriteLogs(ex.StackTrace);
             }
             finally
             {
@@ -361,7 +367,7 @@ namespace eltaVex.Common.BusinessLogic
                 
                 // Creating an instance  
                 // of XLWorkbook class 
-                XLWorkbook wb = new XLWorkbook();
+                using XLWorkbook wb = new XLWorkbook();
 
                 // Defining a DataTable 
                 DataTable dt = new DataTable();
@@ -453,10 +459,9 @@ namespace eltaVex.Common.BusinessLogic
             if (lmsresponse != null)
             {
 
-                // The opening row tag here is never closed before the loop adds its own rows, so
-                // the table starts with an empty row.
+                // The table is opened here; the loop adds every row, the header row first.
                 emailbody= "<p style=\"font-size:11pt;font-family:Calibri,sans-serif;margin:0;\">&nbsp;</p>"
-                          + "<table border = \"0\" cellspacing = \"0\" cellpadding = \"4\" style = \"border-collapse:collapse;margin-left:0.15pt;\" > <tbody><tr style = \"height:15pt;\" >" ;
+                          + "<table border = \"0\" cellspacing = \"0\" cellpadding = \"4\" style = \"border-collapse:collapse;margin-left:0.15pt;\" > <tbody>" ;
                 try
                 {
                     string tablestyle = "background-color:#c9c9c9;";
