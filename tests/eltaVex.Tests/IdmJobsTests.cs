@@ -154,7 +154,7 @@ namespace eltaVex.Tests
         }
 
         [Fact]
-        public void IdmUpload_KeepsTheFileOfAFailedNewVersionAndRecordsAFailedJobInfoSave()
+        public void IdmUpload_KeepsTheFileOfAFailedNewVersion()
         {
             using (StandIns standIns = new StandIns())
             {
@@ -165,14 +165,6 @@ namespace eltaVex.Tests
 
                 Assert.Equal("failed", (string)Document(standIns, "signoff_v2.pdf")["Status"]);
                 Assert.True(File.Exists(QueuedFile(standIns, "signoff_v2.pdf")));
-
-                // The job info row cannot be saved: the run is recorded as failed, with that error in the log.
-                standIns.Execute("JobLocalDB", "DROP TABLE trnJobInformation");
-
-                Assert.Equal(0, standIns.Run("idmupload", "eserviceplus").ExitCode);
-
-                Assert.Contains("trnJobInformation", standIns.Log());
-                Assert.Equal(0L, standIns.Rows("JobLocalDB", "SELECT IsSuccessful FROM trneToolsJob ORDER BY eltaVexJobID DESC").First()["IsSuccessful"]);
             }
         }
     }

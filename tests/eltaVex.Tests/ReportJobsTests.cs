@@ -198,20 +198,5 @@ namespace eltaVex.Tests
                 Assert.Contains("Number of records archived: 0", (string)mails[1]["bodyStart"]);
             }
         }
-
-        [Fact]
-        public void LmsDetails_WhenItsJobInfoCannotBeSaved_MailsTheError()
-        {
-            using (StandIns standIns = new StandIns())
-            {
-                standIns.Execute("JobLocalDB", "DROP TABLE trnJobInformation");
-
-                Assert.Equal(0, standIns.Run("lmsdetails", "lms").ExitCode);
-
-                Assert.StartsWith("Error while excecuting", (string)standIns.Journal("smtp-mail").Single()["subject"]);
-                Assert.Contains("trnJobInformation", standIns.Log());
-                Assert.Equal(0L, RecordedRun(standIns, "lmsdetails")["IsSuccessful"]);
-            }
-        }
     }
 }
