@@ -232,17 +232,21 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                     {
                         string msg = ex.Message + (ex.InnerException != null ? " Inner exception : " + ex.InnerException.ToString() : "");
                         eltavexJob.IsSuccessful = false;
-                        jobstatus.ErrorMessage = msg;
-                        jobstatus.IsJobCompleted = false;
+                        eltavexJob.ErrorMessage = msg;
+                        if (jobstatus != null)
+                        {
+                            jobstatus.ErrorMessage = msg;
+                            jobstatus.IsJobCompleted = false;
+                        }
                         LogHandler.WriteLogs("Error fetching data for tenantcode: " + tenantCode + "., " + ex.Message);
                         LogHandler.WriteLogs(ex.StackTrace);
                     }
                     finally
                     {
-                        // eltavexJob.IsSuccessful is never set back to true. After the first failed
-                        // tenant, every later tenant is also reported as failed and given the
-                        // job-level ErrorMessage.
-                        if (!eltavexJob.IsSuccessful)
+                        // Only this tenant's own failure marks its status. The job's ErrorMessage
+                        // then holds this tenant's error, set in the catch above. A tenant that got
+                        // no status adds none.
+                        if (jobstatus != null && !jobstatus.IsJobCompleted)
                         {
                             jobstatus.ErrorMessage = eltavexJob.ErrorMessage;
                             jobstatus.IsJobCompleted = false;
@@ -250,7 +254,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                         }
                         if (jobstatuslist == null)
                             jobstatuslist = new List<JobStatus>();
-                        jobstatuslist.Add(jobstatus);
+                        if (jobstatus != null) jobstatuslist.Add(jobstatus);
                     }
 
                     LogHandler.WriteLogs(" Tenant Code : " + tenantCode + " - Processing completed for analysis.");
@@ -354,6 +358,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                     List<string> lstTransactionIds = new List<string>();
                     List<AppConfig> lstpath = new List<AppConfig>();                    
                     string company = lstCompany[i].Trim();
+                    CustomAPIBasePath = string.Empty;
                     // The analytics database and the form database are opened per company using
                     // the tenant's connection strings.
                     DBHelper analyzerDBHelper = new DBHelper(tentantData.GetAppConnectionstring("einspectionplusanalyzer"));
@@ -455,10 +460,9 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                     {
                         TemplateInfo template = new TemplateInfo();
                         AdditionalInfo additionalInfo = new AdditionalInfo();
-                        // Count is not reset per company. The value returned is the transaction
-                        // count of the last company that had any transactions, not the total
-                        // across companies.
-                        count = j + 1;
+                        // Count is not reset per company, so the value returned is the total of
+                        // transactions across companies.
+                        count++;
                         string productCategory = string.Empty;
                         try
                         {
@@ -543,7 +547,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                     VideoPath = VideoPathFI;
                                     // With no unit number, the paths are stored with their
                                     // placeholders left in place.
-                                    if (template.UnitNo.Length > 0)
+                                    if (!string.IsNullOrEmpty(template.UnitNo))
                                     {
                                         if (ImagePathFI != null)
                                         {
@@ -571,7 +575,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                     ImagePath = ImagePathM;
                                     ReportPath = ReportPathM;
                                     VideoPath = VideoPathM;
-                                    if (template.UnitNo.Length > 0)
+                                    if (!string.IsNullOrEmpty(template.UnitNo))
                                     {
                                         if (ImagePathM != null)
                                         {
@@ -594,7 +598,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                     ImagePath = ImagePathE;
                                     ReportPath = ReportPathE;
                                     VideoPath = VideoPathE;
-                                    if (template.UnitNo.Length > 0)
+                                    if (!string.IsNullOrEmpty(template.UnitNo))
                                     {
                                         if (ImagePathE != null)
                                         {

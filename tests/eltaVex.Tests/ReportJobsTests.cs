@@ -198,5 +198,25 @@ namespace eltaVex.Tests
                 Assert.Contains("Number of records archived: 0", (string)mails[1]["bodyStart"]);
             }
         }
+
+        [Fact]
+        public void EInspectionPlusAnalytics_CountsEveryCompanyAndReportsEachTenantsOwnFailure()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                standIns.Execute("JobLocalDB", "UPDATE ApplicationConfiguration SET ConfigValue = CASE ConfigKey WHEN 'tenantcode' THEN 'T9|T1' ELSE 'EV01,EV02' END WHERE GroupType = 'einspectionplusanalytics' AND ConfigKey IN ('tenantcode', 'Company')");
+                standIns.Execute("eForms", "INSERT INTO eForms_Transaction (TransactionId, ModuleId, Company, ServiceCenter, MappingValue, TemplateJson, AdditionalInfo, IsSubmitted, ActivityTypeId, UserId, CreatedOn) "
+                    + "SELECT TransactionId + 3, ModuleId, CASE TransactionId WHEN 2001 THEN 'EV01' ELSE 'EV02' END, ServiceCenter, MappingValue, TemplateJson, '{\"SerialNumber\":\"SN9\"}', IsSubmitted, ActivityTypeId, UserId, CreatedOn FROM eForms_Transaction WHERE TransactionId IN (2001, 2002)");
+
+                Assert.Equal(0, standIns.Run("einspectionplusanalytics", "einspectionplus").ExitCode);
+
+                Assert.Equal(4, standIns.Rows("eInspectionPlusAnalyser", "SELECT * FROM Analyser_TransactionData WHERE ResponseLinesID = 2004 AND QuestionId <> '0'").Count);
+                Assert.Equal("data/einspectionplus/{company}/{servicecenter}/{unitnumber}/checkin\\File\\Image\\", standIns.Rows("eInspectionPlusAnalyser", "SELECT * FROM Analyser_MediaDetails WHERE ResponseLinesID = 2004").Single()["ImageBasePath"]);
+                JArray statuses = (JArray)standIns.Journal("jobstatus-add").Single()["body"];
+                Assert.NotNull((string)statuses[0]["ErrorMessage"]);
+                Assert.True((bool)statuses[1]["IsJobCompleted"]);
+                Assert.Equal("4", (string)statuses[1]["AdditionalInfo"]);
+            }
+        }
     }
 }
