@@ -158,6 +158,10 @@ namespace eltaVex.eScheduler.BusinessLogic
                     customer = string.Empty;
                     environment = string.Empty;
                     Data.Entities.JobStatus js = null;
+                    // The job flag is cleared for the tenant and restored in finally, so that a
+                    // tenant's status shows only its own failure while the job keeps every one.
+                    bool jobSuccessful = eltavexJob.IsSuccessful;
+                    eltavexJob.IsSuccessful = true;
                     try
                     {
                         Helper.BusinessLogic.TeanantCodeMaster tenantMaster = new Helper.BusinessLogic.TeanantCodeMaster();
@@ -192,30 +196,34 @@ namespace eltaVex.eScheduler.BusinessLogic
                     {
                         string msg = ex.Message + (ex.InnerException != null ? " Inner exception : " + ex.InnerException.ToString() : "");
                         eltavexJob.IsSuccessful = false;
-                        // js stays null if GetJobstatus threw, and this line then throws a
-                        // NullReferenceException out of the loop to the outer catch.
-                        js.ErrorMessage = msg;
-                        js.IsJobCompleted = false;
+                        eltavexJob.ErrorMessage = msg;
+                        // js stays null if the tenant lookup threw before GetJobstatus.
+                        if (js != null)
+                        {
+                            js.ErrorMessage = msg;
+                            js.IsJobCompleted = false;
+                        }
                         Helper.BusinessLogic.LogHandler.WriteLogs("Error fetching transaction for tenantcode:" + TenantCode + ".," + ex.Message);
                         Helper.BusinessLogic.LogHandler.WriteLogs(ex.StackTrace);
 
                     }
                     finally
                     {
-                        // IsSuccessful is job-wide and never reset, so after one tenant fails,
-                        // every later tenant's status is also marked incomplete and carries the
-                        // job's last error message.
-                        if (!eltavexJob.IsSuccessful)
+                        // A failure of this tenant, in the catch above or on a company in
+                        // InsertVisualNotifData, marks its status with the job's last error message,
+                        // which is this tenant's.
+                        if (!eltavexJob.IsSuccessful && js != null)
                         {
                             js.ErrorMessage = eltavexJob.ErrorMessage;
                             js.IsJobCompleted = false;
                             sendinstanceinfo = true;
                         }
+                        eltavexJob.IsSuccessful = eltavexJob.IsSuccessful && jobSuccessful;
 
-                        // Every status is added, including a null js, so the post below sends one
-                        // entry per tenant reached.
+                        // Every status is added, so the post below sends one entry per tenant
+                        // that got a status.
                         if (JobStatus == null) JobStatus = new List<Data.Entities.JobStatus>();
-                        JobStatus.Add(js);
+                        if (js != null) JobStatus.Add(js);
                     }
                 }
 
@@ -470,7 +478,7 @@ namespace eltaVex.eScheduler.BusinessLogic
             // Recipients may be separated by ';' or ','.
             List<string> sendto = new List<string>(EmailRecipient.Replace(';', ',').Split(','));
             Helper.BusinessLogic.EmailManager objEmaiManager = new Helper.BusinessLogic.EmailManager(smtp);
-            objEmaiManager.SendEmail(sendto, new List<string>(), emailsubject, subject, smtp.Username, attfiles, true, Helper.BusinessLogic.LogHandler.EventLogger, "", "", Helper.BusinessLogic.LogHandler.filename);
+            objEmaiManager.SendEmail(sendto, new List<string>(), emailsubject, subject, smtp?.Username, attfiles, true, Helper.BusinessLogic.LogHandler.EventLogger, "", "", Helper.BusinessLogic.LogHandler.filename);
         }
 
     }

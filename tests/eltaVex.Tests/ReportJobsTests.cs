@@ -200,6 +200,39 @@ namespace eltaVex.Tests
         }
 
         [Fact]
+        public void VisualNotification_StatusOfEachTenantShowsOnlyItsOwnFailure()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                standIns.Execute("JobLocalDB", "UPDATE ApplicationConfiguration SET ConfigValue = 'T9|T1' WHERE GroupType = 'visualnotification' AND ConfigKey = 'tenantcode'");
+
+                Assert.Equal(0, standIns.Run("visualnotification", "escheduler").ExitCode);
+
+                JArray statuses = (JArray)standIns.Journal("jobstatus-add").Single()["body"];
+                Assert.False((bool)statuses[0]["IsJobCompleted"]);
+                Assert.NotNull((string)statuses[0]["ErrorMessage"]);
+                Assert.True((bool)statuses[1]["IsJobCompleted"]);
+                Assert.Equal("4", (string)statuses[1]["AdditionalInfo"]);
+                Assert.Equal(0L, RecordedRun(standIns, "visualnotification")["IsSuccessful"]);
+            }
+        }
+
+        [Fact]
+        public void VisualNotification_ASettingThatFailsToLoadIsRecordedOnTheJob()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                standIns.Execute("JobLocalDB", "INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES ('enablelogging', '1', 'visualnotification', 'escheduler')");
+
+                Assert.Equal(0, standIns.Run("visualnotification", "escheduler").ExitCode);
+
+                var run = RecordedRun(standIns, "visualnotification");
+                Assert.Equal(0L, run["IsSuccessful"]);
+                Assert.Contains("'1'", (string)run["ErrorMessage"]);
+            }
+        }
+
+        [Fact]
         public void EInspectionPlusAnalytics_CountsEveryCompanyAndReportsEachTenantsOwnFailure()
         {
             using (StandIns standIns = new StandIns())
