@@ -352,7 +352,7 @@ namespace eltaVex.eInspection.BusinessLogic
                 if (IsDeleted)
                 {
                     messageText += "<div style='font-family: Trebuchet MS; font-size: 14px;'>Details of deleted files: " +
-                             "<br/><table style='border: 1px solid black; border-collapse:collapse;' 'cellpadding='5'> " +
+                             "<br/><table style='border: 1px solid black; border-collapse:collapse;' cellpadding='5'> " +
                              "<tr><th style='border: 1px solid black; border-collapse:collapse;'>Path</th>" +
                               "<th style='border: 1px solid black; border-collapse:collapse;'>Number of files</th>" +
                               "<th style='border: 1px solid black; border-collapse:collapse;'> Size</th></tr>";

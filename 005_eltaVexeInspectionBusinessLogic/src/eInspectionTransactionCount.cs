@@ -102,9 +102,9 @@ namespace eltaVex.eInspection.BusinessLogic
         }
 
         /// <summary>
-        /// Returns photo counts keyed by FileType for one company, or null when nothing matches. It
-        /// uses the dbhelper set by GetTransactionCount, so that method must run first on this
-        /// instance.
+        /// Returns photo counts keyed by FileType for one company and form, or null when nothing
+        /// matches. It uses the dbhelper set by GetTransactionCount, so that method must run first
+        /// on this instance.
         /// </summary>
         public Dictionary<string, int> FetchDocCount(string formmasterid, string company)
         {
@@ -114,15 +114,14 @@ namespace eltaVex.eInspection.BusinessLogic
 
             try
             {
-                // The form filter is fixed at 1, so the formmasterid argument has no effect on the
-                // result.
                 string sql = "select FileType, Count(*) value FROM PHOTO where Responselinesid in " +
-                    "(select Responselinesid FROM Responselines WHERE formMasterid = " + 1 + "" +
+                    "(select Responselinesid FROM Responselines WHERE formMasterid = @formmasterid" +
                     " AND CustomerMasterid = @company " +
                     "AND CreatedOn >= dateadd(dd, -" + day.ToString() + ", cast(getutcdate() as date))) group by FileType ";
 
                 List<DbParameter> parameters = new List<DbParameter>();
                 parameters.Add(new SqlParameter("@company", company ?? string.Empty));
+                parameters.Add(new SqlParameter("@formmasterid", formmasterid));
 
                 using (DbDataReader dr = dbhelper.GetDataReader(sql, parameters, System.Data.CommandType.Text, 30))
                 {

@@ -259,7 +259,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                 if (IsDeleted)
                 {
                     SuccessEmail += "<div style='font-family: Trebuchet MS; font-size: 14px;'>Details of deleted files: <br/>" +
-                        "<table style='border: 1px solid black; border-collapse:collapse;' 'cellpadding='5'> <tr>" +
+                        "<table style='border: 1px solid black; border-collapse:collapse;' cellpadding='5'> <tr>" +
                            "<th style='border: 1px solid black; border-collapse:collapse;'>Path</th>" +
                            "<th style='border: 1px solid black; border-collapse:collapse;'>Number of files</th>" +
                            "<th style='border: 1px solid black; border-collapse:collapse;'> Size</th>" +
