@@ -101,13 +101,13 @@ namespace eltaVex.Tests
         }
 
         [Fact]
-        public void TransactionCount_eServiceTech_GivesEachServiceCenterItsActionsTotalOverAllCompanies()
+        public void TransactionCount_eServiceTech_CountsEachActionPerServiceCenter()
         {
             using (StandIns standIns = new StandIns())
             {
                 standIns.Execute("eServiceTech", "DELETE FROM eInfra_AssignmentLog;" + AssignmentLogInsert + AssignmentValues);
 
-                Assert.Equal(new[] { "SC05 5: 3", "SC05 6: 1", "SC06 5: 3" }, TransactionCounts(PostedCounts(standIns, "transactioncount", "eservicetech")));
+                Assert.Equal(new[] { "SC05 5: 2", "SC05 6: 1", "SC06 5: 1" }, TransactionCounts(PostedCounts(standIns, "transactioncount", "eservicetech")));
             }
         }
 

@@ -36,13 +36,13 @@ namespace eltaVex.eServiceTech.BusinessLogic
                 dbhelper = new DBHelper(tenantData.GetAppConnectionstring("eServicetech"));
                 dBProperty = new DBPropertyLocal(tenantData.GetDBOwner("eServicetech"), tenantData.GetDBProvider("eServicetech"), string.Empty);
 
-                // COUNT(*) over() is taken after filtering but before distinct, so each row
-                // carries the total number of log entries of that action across all companies, not
-                // the count for its own company. With 3 Alloc rows for company A and 2 for B, both
-                // rows read 3 + 2 = 5. The union names its columns from the first select, hence
+                // COUNT(*) over(partition by Company, ServiceCenter) is taken after filtering but
+                // before distinct, so each row carries the number of log entries of that action for
+                // its own company and service centre. With 3 Alloc rows for company A and 2 for B,
+                // the rows read 3 and 2. The union names its columns from the first select, hence
                 // TransactionCount and Allocation for all three parts, and the union removes exact
                 // duplicate rows.
-                string selectQuery = "select distinct Company,ServiceCenter,COUNT(*) over() as [TransactionCount],'Allocation' as Allocation from [dbo].[eInfra_AssignmentLog] where CreatedOn >=dateadd(dd, -" + day.ToString() + ",  cast(getutcdate() as date)) and [Action] = 'Alloc' union select distinct Company, ServiceCenter, COUNT(*) over() as [Total Count],'Deallocation' as Deallocation from [dbo].[eInfra_AssignmentLog] where CreatedOn >=dateadd(dd, -" + day.ToString() + ", cast(getutcdate() as date))  and [Action] = 'Dealloc' union select distinct Company, ServiceCenter, COUNT(*) over() as [Total Count],'Reallocation' as Reallocation from [dbo].[eInfra_AssignmentLog] where CreatedOn >= dateadd(dd, -" + day.ToString() + ", cast(getutcdate() as date)) and[Action] = 'Realloc' ";
+                string selectQuery = "select distinct Company,ServiceCenter,COUNT(*) over(partition by Company, ServiceCenter) as [TransactionCount],'Allocation' as Allocation from [dbo].[eInfra_AssignmentLog] where CreatedOn >=dateadd(dd, -" + day.ToString() + ",  cast(getutcdate() as date)) and [Action] = 'Alloc' union select distinct Company, ServiceCenter, COUNT(*) over(partition by Company, ServiceCenter) as [Total Count],'Deallocation' as Deallocation from [dbo].[eInfra_AssignmentLog] where CreatedOn >=dateadd(dd, -" + day.ToString() + ", cast(getutcdate() as date))  and [Action] = 'Dealloc' union select distinct Company, ServiceCenter, COUNT(*) over(partition by Company, ServiceCenter) as [Total Count],'Reallocation' as Reallocation from [dbo].[eInfra_AssignmentLog] where CreatedOn >= dateadd(dd, -" + day.ToString() + ", cast(getutcdate() as date)) and[Action] = 'Realloc' ";
                 LogHandler.WriteLogs("perform DB script " + tenantcode + " ");
 
                 using (var dataReader = (DbDataReader)dbhelper.GetDataReader(selectQuery, null, CommandType.Text, 30))
@@ -70,8 +70,7 @@ namespace eltaVex.eServiceTech.BusinessLogic
                                 transactionCountDetails.Environment = environment;
                                 transactionCountDetails.eltaVexJobID = etoolsjobid;
                                 transactionCountDetails.CreatedDate = DateTime.UtcNow;
-                                // Because each row repeats its action's total, totalcount grows by
-                                // that total once per distinct company and service centre pair.
+                                // totalcount sums the counts of every company and service centre.
                                 totalcount = totalcount + transactionCountDetails.CountValue;
 
 
