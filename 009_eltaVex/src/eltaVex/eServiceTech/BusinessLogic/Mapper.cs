@@ -51,8 +51,11 @@ namespace eltaVex.eServiceTech.BusinessLogic
             }
             catch(Exception)
             {
-                // For a class TRes this is null, not a partially filled object.
-                return default(TRes);
+                // A null source (a nested property without a value) maps to null for a class TRes;
+                // any other failure goes to the caller.
+                if (obj == null)
+                    return default(TRes);
+                throw;
             }
             
           
