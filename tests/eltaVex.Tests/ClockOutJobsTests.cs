@@ -69,7 +69,8 @@ namespace eltaVex.Tests
 
                 JToken clockOut = ClockOuts(standIns).Single();
                 Assert.Equal("201", (string)clockOut["EmployeeID"]);
-                Assert.Equal(new DateTime(2024, 5, 1, 17, 30, 0), (DateTime)clockOut["clockOutTime"]);
+                // 17:30 in India is 12:00 UTC.
+                Assert.Equal(new DateTime(2024, 5, 1, 12, 0, 0, DateTimeKind.Utc), ((DateTime)clockOut["clockOutTime"]).ToUniversalTime());
                 Assert.Equal(new[] { "EV01", "SC01", "SC01", "eltaVex_auto_clockout_job" }, new[] { "company", "serviceCenter", "mealIdleSC", "source" }.Select(name => (string)clockOut[name]));
                 Assert.Equal("EV01/XSC01/SC01", (string)clockOut["mappedCompaniesServiceCenters"].Single());
 
@@ -77,7 +78,7 @@ namespace eltaVex.Tests
                 JToken technician = posted["FirstObj"].Single();
                 Assert.Equal("T201", (string)technician["Technician"]);
                 Assert.Equal("Success", (string)technician["AutoClockOutStatus"]);
-                Assert.Equal(new DateTime(2024, 5, 1, 17, 30, 0), (DateTime)technician["ClockOutTime"]);
+                Assert.Equal(new DateTime(2024, 5, 1, 12, 0, 0, DateTimeKind.Utc), ((DateTime)technician["ClockOutTime"]).ToUniversalTime());
                 Assert.Equal(new DateTime(2024, 5, 1, 8, 0, 0), (DateTime)technician["StartedTime"]);
                 JToken status = posted["SecondObj"].Single();
                 Assert.Equal(18, (int)status["JobID"]);

@@ -366,17 +366,19 @@ namespace eltaVex.eServiceTech.BusinessLogic
                             string SCdateName = Convert.ToString(clockindate.ToShortDateString());
                             string SCtimeName = Convert.ToDateTime(LstNotClockedOutEmployee[i].SCEndTime).ToShortTimeString();
                             // The computed clock-out is the service centre's end time on the
-                            // calendar day of the clock-in. For example, a clock-in at 08:10 on
-                            // day D with SCEndTime "17:30" gives D 17:30. The date and time go to
-                            // text and back through the current culture, so the format must parse
-                            // in the same culture it was written in.
+                            // calendar day of the clock-in, in the employee's zone. For example, a
+                            // clock-in at 08:10 on day D with SCEndTime "17:30" gives D 17:30 there,
+                            // taken to UTC below. The date and time go to text and back through the
+                            // current culture, so the format must parse in the same culture it was
+                            // written in.
                             DateTime LastUserClockOutDateTime = Convert.ToDateTime(SCdateName + " " + SCtimeName);
 
-                            // ClockInTime is read as wall-clock time in EmployeeTimeZone and
-                            // converted to UTC for the comparison below. An unknown zone ID
-                            // throws, which fails the whole tenant, not just this technician.
+                            // ClockInTime and the end time are read as wall-clock times in
+                            // EmployeeTimeZone and converted to UTC for the comparison below. An
+                            // unknown zone ID throws, which fails the whole tenant, not just this
+                            // technician.
                             DateTime usersClockIn = TimeZoneInfo.ConvertTimeToUtc(tempEmployeeService.ClockInTime, TimeZoneInfo.FindSystemTimeZoneById(tempEmployeeService.EmployeeTimeZone));
-                            LastUserClockOut = LastUserClockOutDateTime;
+                            LastUserClockOut = TimeZoneInfo.ConvertTimeToUtc(LastUserClockOutDateTime, TimeZoneInfo.FindSystemTimeZoneById(tempEmployeeService.EmployeeTimeZone));
                             // If the technician clocked in at or after the centre's end time,
                             // ending at that time would come before the clock-in. The clock-out
                             // becomes 23:59 of the clock-in day in the employee's zone instead.
