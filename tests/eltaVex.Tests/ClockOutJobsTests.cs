@@ -136,5 +136,50 @@ namespace eltaVex.Tests
                 AssertRunSucceeded(standIns, "notclockedout");
             }
         }
+
+        [Fact]
+        public void AutoClockOut_PostsTheTechniciansOfEveryTenantAndEndsAClockInAfterTheLocalEndTimeAtMidnight()
+        {
+            using (StandIns standIns = WithTechnicians(Technician(206, "SC01", "18:00:00", "17:30", "India Standard Time")))
+            {
+                standIns.Execute("JobLocalDB", "UPDATE ApplicationConfiguration SET ConfigValue = 'T1|T2' WHERE GroupType = 'autoclockout' AND ConfigKey = 'tenantcode'");
+
+                Assert.Equal(0, standIns.Run("autoclockout", "eservicetech").ExitCode);
+
+                // 18:00 in India (12:30 UTC) is after the 17:30 end (12:00 UTC): 23:59 there, 18:29 UTC.
+                JToken technician = Posted(standIns)["FirstObj"].Single();
+                Assert.Equal("T206 Success", technician["Technician"] + " " + technician["AutoClockOutStatus"]);
+                Assert.Equal(new DateTime(2024, 5, 1, 18, 29, 0, DateTimeKind.Utc), ((DateTime)technician["ClockOutTime"]).ToUniversalTime());
+                Assert.Equal(new[] { "1", "0" }, Posted(standIns)["SecondObj"].Select(status => (string)status["AdditionalInfo"]));
+            }
+        }
+
+        [Fact]
+        public void AutoClockOut_GoesOnWithTheNextTenantWhenTheTenantLookupFails()
+        {
+            using (StandIns standIns = WithTechnicians(Technician(207, "SC01", "08:00:00", "17:30")))
+            {
+                standIns.Execute("JobLocalDB", "UPDATE ApplicationConfiguration SET ConfigValue = 'T1|T2' WHERE GroupType = 'autoclockout' AND ConfigKey = 'tenantcode'; DROP TABLE TenantCodeInfo");
+
+                Assert.Equal(0, standIns.Run("autoclockout", "eservicetech").ExitCode);
+
+                Assert.Contains("Error fetching transaction for tenantcode:T2", standIns.Log());
+            }
+        }
+
+        [Fact]
+        public void AutoClockOut_RecordsAConfigurationThatFailsToLoadAndEndsNormally()
+        {
+            using (StandIns standIns = WithTechnicians())
+            {
+                standIns.Execute("JobLocalDB", "INSERT INTO ApplicationConfiguration (ConfigKey, ConfigValue, GroupType, ApplicationName) VALUES ('enablelogging', 'yes', 'autoclockout', 'eservicetech')");
+
+                Assert.Equal(0, standIns.Run("autoclockout", "eservicetech").ExitCode);
+
+                var run = standIns.Rows("JobLocalDB", "SELECT * FROM trneToolsJob WHERE JobName = 'autoclockout'").Single();
+                Assert.Equal(0L, run["IsSuccessful"]);
+                Assert.Contains("'yes'", (string)run["ErrorMessage"]);
+            }
+        }
     }
 }

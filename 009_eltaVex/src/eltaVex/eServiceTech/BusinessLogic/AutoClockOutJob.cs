@@ -195,14 +195,16 @@ namespace eltaVex.eServiceTech.BusinessLogic
                         jobstatusObj = jobmaster.GetJobstatus(customer, environment, eltavexJob.ExcecutionDateTime, eltavexJob.eltaVexJobID, job.JobID, product.ProductID);
                         // Passing the tenant's JobStatusID links each technician result to that
                         // tenant's status row.
-                        lstTechnicianStateDetail = FetchTechAndClockOut(baseurl, eltavexJob.eltaVexJobID, job.JobID, product.ProductID, jobstatusObj.JobStatusID, customer, environment, WCFTimeOut);
+                        List<TechnicianStateDetails> lstTenantTechnicians = FetchTechAndClockOut(baseurl, eltavexJob.eltaVexJobID, job.JobID, product.ProductID, jobstatusObj.JobStatusID, customer, environment, WCFTimeOut);
 
                         // ProccessedRowCount is only set when technicians were returned. Otherwise
-                        // totalcount stays 0 and is still written to AdditionalInfo.
-                        if (lstTechnicianStateDetail != null && lstTechnicianStateDetail.Count > 0)
+                        // totalcount stays 0 and is still written to AdditionalInfo. The tenant's
+                        // technicians join those of the tenants before it for the push below.
+                        if (lstTenantTechnicians != null && lstTenantTechnicians.Count > 0)
                         {
-                            jobinfo.ProccessedRowCount = Convert.ToString(lstTechnicianStateDetail.Count);
-                            totalcount = lstTechnicianStateDetail.Count;
+                            jobinfo.ProccessedRowCount = Convert.ToString(lstTenantTechnicians.Count);
+                            totalcount = lstTenantTechnicians.Count;
+                            lstTechnicianStateDetail.AddRange(lstTenantTechnicians);
                         }
                         jobinfo.EndUTCTime = DateTime.UtcNow;
                         jobstatusObj.IsJobCompleted = true;
@@ -212,8 +214,11 @@ namespace eltaVex.eServiceTech.BusinessLogic
                     {
                         string errormsg = ex.Message + (ex.InnerException != null ? " Inner exception : " + ex.InnerException.ToString() : "");
                         eltavexJob.IsSuccessful = false;
-                        jobstatusObj.ErrorMessage = errormsg;
-                        jobstatusObj.IsJobCompleted = false;
+                        if (jobstatusObj != null)
+                        {
+                            jobstatusObj.ErrorMessage = errormsg;
+                            jobstatusObj.IsJobCompleted = false;
+                        }
                         // Any tenant failure forces the analytics push back on, even for jobs
                         // listed in instancepushjoblist, so failed statuses are still reported.
                         sendinstanceinfo = true;
@@ -224,10 +229,12 @@ namespace eltaVex.eServiceTech.BusinessLogic
                     finally
                     {
                         // One status is appended per tenant whether it succeeded or failed, so the
-                        // push below carries every tenant's outcome.
+                        // push below carries every tenant's outcome. A tenant that failed before its
+                        // status was made has none to append.
                         if (lstJobStatus == null)
                             lstJobStatus = new List<JobStatus>();
-                        lstJobStatus.Add(jobstatusObj);
+                        if (jobstatusObj != null)
+                            lstJobStatus.Add(jobstatusObj);
 
                         if (jobinfo != null && jobinfo.JobInfoID != 0)
                         {
@@ -267,7 +274,7 @@ namespace eltaVex.eServiceTech.BusinessLogic
             catch (Exception ex)
             {
                 // Failure is recorded on the job only once the job row exists. The email in
-                // logException is sent either way.
+                // logException is sent either way, once the mail settings are loaded.
                 if (eltavexJob != null && eltavexJob.eltaVexJobID != 0)
                 {
                     eltavexJob.IsSuccessful = false;
@@ -425,6 +432,9 @@ namespace eltaVex.eServiceTech.BusinessLogic
                         {
                             LogHandler.WriteLogs("EmployeeID- " + tempAuthenticationService.EmployeeID.ToString() + "AuthenticationService Service Called- ClockOutAsync() Technician Not ClockedOut Error Occures -" + ex.Message);
                             ltechniciandetail.AutoClockOutStatus = "Fail ErrorMessage- " + ex.Message;
+                            // A timeout or communication error faults the channel, which cannot be
+                            // closed; it is dropped here, so ServiceClose below skips it.
+                            ServiceAbort("AuthenticationService");
                         }
                         ServiceClose("AuthenticationService");
 
@@ -434,6 +444,8 @@ namespace eltaVex.eServiceTech.BusinessLogic
             }
             catch (Exception)
             {
+                // An employee service call that threw leaves its client open.
+                ServiceAbort("EmployeeService");
                 throw;
             }
 
@@ -513,7 +525,8 @@ namespace eltaVex.eServiceTech.BusinessLogic
         }
 
         /// <summary>
-        /// Writes the exception to the log and emails it. The log file is attached when logging is
+        /// Writes the exception to the log and emails it, once the mail settings are loaded (a
+        /// failure to load the configuration is only logged). The log file is attached when logging is
         /// enabled. Otherwise the body gives the server and log path instead.
         /// </summary>
         public void logException(Exception ex)
@@ -551,8 +564,11 @@ namespace eltaVex.eServiceTech.BusinessLogic
             // Recipients may be separated by ';' or ','. For example, "ops;support,admin" gives
             // three addresses.
             List<string> EmailToList = new List<string>(EmailRecipient.Replace(';', ',').Split(','));
-            EmailManager emailManager = new EmailManager(smtp);
-            emailManager.SendEmail(EmailToList, new List<string>(), subject, errormessage, smtp.Username, attachment, true, LogHandler.EventLogger, "", "", LogHandler.filename);
+            if (smtp != null)
+            {
+                EmailManager emailManager = new EmailManager(smtp);
+                emailManager.SendEmail(EmailToList, new List<string>(), subject, errormessage, smtp.Username, attachment, true, LogHandler.EventLogger, "", "", LogHandler.filename);
+            }
         }
     }
 }
