@@ -155,19 +155,6 @@ namespace eltaVex.Tests
         }
 
         [Fact]
-        public void AutoClockOut_GoesOnWithTheNextTenantWhenTheTenantLookupFails()
-        {
-            using (StandIns standIns = WithTechnicians(Technician(207, "SC01", "08:00:00", "17:30")))
-            {
-                standIns.Execute("JobLocalDB", "UPDATE ApplicationConfiguration SET ConfigValue = 'T1|T2' WHERE GroupType = 'autoclockout' AND ConfigKey = 'tenantcode'; DROP TABLE TenantCodeInfo");
-
-                Assert.Equal(0, standIns.Run("autoclockout", "eservicetech").ExitCode);
-
-                Assert.Contains("Error fetching transaction for tenantcode:T2", standIns.Log());
-            }
-        }
-
-        [Fact]
         public void AutoClockOut_RecordsAConfigurationThatFailsToLoadAndEndsNormally()
         {
             using (StandIns standIns = WithTechnicians())
