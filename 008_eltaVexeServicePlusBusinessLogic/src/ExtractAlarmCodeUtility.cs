@@ -174,24 +174,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                             AlarmCodeDetails colAlarmCodeDetails = new AlarmCodeDetails();
                             colAlarmCodeDetails.alarmCodes = AlarmCode;
                             colAlarmCodeDetails.alarmReasonTexts = new System.Collections.Generic.List<string>();
-                            if (listItem.order == "SWO005137" && listItem.segment == 1)
-                            {
-                                colAlarmCodeDetails.alarmReasonTexts.Add("FUEL LEAK");
-                                colAlarmCodeDetails.alarmReasonTexts.Add("LOW BATTERY");
-                            }
-                            if (listItem.order == "SWO005141" && listItem.segment == 1)
-                            {
-                                colAlarmCodeDetails.alarmReasonTexts.Add("LOW COOLANT LEVEL");
-                            }
-
-
                             colAlarmCodeDetails.namedEntities = new System.Collections.Generic.Dictionary<string, string>();
-                            if (listItem.order == "" && listItem.segment == 1)
-                            {
-                                colAlarmCodeDetails.namedEntities.Add("address 1", "Test Address 1");
-                                colAlarmCodeDetails.namedEntities.Add("address 2", "Test Address 2");
-                                colAlarmCodeDetails.namedEntities.Add("telephone 1", "555-555-0100");
-                            }
                             Alarms.Add("complaint", colAlarmCodeDetails);
 
                             objMstSegmentTextAlarms.Company = listItem.company;
@@ -205,10 +188,6 @@ namespace eltaVex.eServicePlus.BusinessLogic
                             objMstSegmentTextAlarms.IsRedAlarm = hasRed;
                             objMstSegmentTextAlarms.IsYellowAlarm = hasYellow;
                             objMstSegmentTextAlarms.IsGreenAlarm = hasGreen;
-                            if ((listItem.order == "SWO005141" && listItem.segment == 1) || (listItem.order == "SWO005137" && listItem.segment == 1))
-                            {
-                                objMstSegmentTextAlarms.IsGrayAlarm = true;
-                            }
                             objMstSegmentTextAlarms.RecordStatus = true;
                             lstMstSegmentTextAlarms.Add(objMstSegmentTextAlarms);
 
