@@ -442,10 +442,9 @@ namespace eltaVex.eServicePlus.BusinessLogic
             try
             {
                 batchCount = totalSize / Convert.ToDouble(batchSize);
-                // Rounding up relies on finding a "." in the culture-formatted number. Under a
-                // culture that uses "," as the decimal separator, this branch is skipped and
-                // Math.Round rounds 2.5 to 2 (banker's rounding), so the last partial batch would
-                // not be written.
+                // The first branch finds a "." in the culture-formatted number. Under a culture
+                // that uses "," as the decimal separator it is skipped, and Math.Ceiling rounds
+                // up instead, so 2.5 also gives 3.
                 if (Convert.ToString(batchCount).Contains("."))
                 {
                     // Takes the integer part from the string and adds one, which is a ceiling for
@@ -454,7 +453,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                 }
                 else
                 {
-                    batchCount = batchSize > totalSize ? 1 : Math.Round(batchCount);
+                    batchCount = batchSize > totalSize ? 1 : Math.Ceiling(batchCount);
                 }
             }
 
@@ -479,9 +478,8 @@ namespace eltaVex.eServicePlus.BusinessLogic
             GenericRepository<MstSegmentData> mstSOSRepo = new GenericRepository<MstSegmentData>();
             try
             {
-                // Split(",") without trimming means a list like "10, 20" yields " 20", which never
-                // equals a converted status code.
-                string[] myInClause = orderStatus.Split(",");
+                // The codes are trimmed, so a list like "10, 20" yields "10" and "20".
+                string[] myInClause = orderStatus.Split(",").Select(s => s.Trim()).ToArray();
                 string[] companyINCluase = company.Split(",");
                 if (allowIsBlocked.ToLower() == "no")
                 {
