@@ -62,9 +62,9 @@ namespace eltaVex.eServicePlus.BusinessLogic
                     LogHandler.WriteLogs("-------Company : " + comp + "---------------");
                     LogHandler.WriteLogs("Fetching last sync data for company  " + comp);
                     // Checking from db last sync.
-                    trnJobInformation lastsyncobj = jobmaster.GetLatestJobinfo(company, job.Name, customer, environment);
+                    trnJobInformation lastsyncobj = jobmaster.GetLatestJobinfo(comp, job.Name, customer, environment);
                     string speriod = lastsyncobj != null ? lastsyncobj.StartUTCTime.ToString("MM/dd/yyyy HH:mm:ss") : string.Empty;
-                    LogHandler.WriteLogs("Insert new job sync for company " + company);
+                    LogHandler.WriteLogs("Insert new job sync for company " + comp);
                     // The row is added before the ERP work so that errors raised later are still
                     // written to it in finally.
                     jobinfo = jobmaster.Add(jobinfo);
@@ -101,7 +101,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                 }
                 finally
                 {
-                    LogHandler.WriteLogs("update new job sync for company " + company);
+                    LogHandler.WriteLogs("update new job sync for company " + comp);
                     // JobInfoID stays 0 when Add did not complete, and then no update is
                     // attempted.
                     if (jobinfo != null && jobinfo.JobInfoID != 0)

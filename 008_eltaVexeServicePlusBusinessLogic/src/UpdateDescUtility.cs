@@ -62,9 +62,9 @@ namespace eltaVex.eServicePlus.BusinessLogic
                     proocessingcompany = comp;
                     LogHandler.WriteLogs("-------Company : " + comp + "---------------");
                     // Checking from db last sync.
-                    trnJobInformation lastsyncobj = jobmaster.GetLatestJobinfo(company, job.Name, customer, environment);
+                    trnJobInformation lastsyncobj = jobmaster.GetLatestJobinfo(comp, job.Name, customer, environment);
                     string speriod = lastsyncobj != null ? lastsyncobj.StartUTCTime.ToString("MM/dd/yyyy HH:mm:ss") : string.Empty;
-                    LogHandler.WriteLogs("Insert new job sync for company " + company);
+                    LogHandler.WriteLogs("Insert new job sync for company " + comp);
                     // The job row is added before the ERP call, so a failure after this point
                     // still gets its error message stored by the update in finally.
                     jobinfo = jobmaster.Add(jobinfo);
@@ -76,10 +76,10 @@ namespace eltaVex.eServicePlus.BusinessLogic
                     {                        
                         // saving service order segment in staging
                         eserviceplus.UpdateServiceOrderSegmentsDescInStaging(sosdetails, this.tenantCode, this.batchSize, comp.Trim());
-                        // totalCount carries across companies, so each row holds a running total:
-                        // 10 rows then 5 rows are stored as "10" and then "15".
+                        // totalCount sums the companies for the job status; each company's row
+                        // holds its own count: 10 rows then 5 rows are stored as "10" and "5".
                         this.totalCount += sosdetails.Count;
-                        jobinfo.ProccessedRowCount = totalCount.ToString();
+                        jobinfo.ProccessedRowCount = sosdetails.Count.ToString();
                     }
 
                     // This is set only on the success path; a failed company keeps whatever end
@@ -95,7 +95,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                 }
                 finally
                 {
-                    LogHandler.WriteLogs("update new job sync for company " + company);
+                    LogHandler.WriteLogs("update new job sync for company " + comp);
                     // JobInfoID stays 0 when Add never ran or failed, and then no update is
                     // attempted.
                     if (jobinfo != null && jobinfo.JobInfoID != 0)

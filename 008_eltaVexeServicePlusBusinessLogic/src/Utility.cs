@@ -236,14 +236,14 @@ namespace eltaVex.eServicePlus.BusinessLogic
                         else
                             companyList = company.Split(',');
 
-                        // Results from the previous tenant carry over in the shared fields
-                        // totalCount, isStatusChange and isServCenterChange, because they are not
-                        // reset here.
+                        // totalCount starts again for each tenant. isStatusChange and
+                        // isServCenterChange carry over from the previous tenant, because they
+                        // are not reset here.
+                        totalCount = 0;
                         this.callType = callType;
                         proccessutility();
                         jobstatus.IsJobCompleted = true;
-                        // AdditionalInfo holds totalCount. That field accumulates across every
-                        // company processed so far, including earlier tenants.
+                        // AdditionalInfo holds totalCount, the sum over this tenant's companies.
                         jobstatus.AdditionalInfo = totalCount.ToString();
 
                     }
@@ -474,15 +474,15 @@ namespace eltaVex.eServicePlus.BusinessLogic
                     LogHandler.WriteLogs("Save service order segment in stagging. " + tenantCode);
                     if (sos != null && sos.Count > 0)
                     {
-                        // The order status list is split on ','. For example, "Open,Closed" gives
-                        // two entries.
-                        int savedRecordsCount = eserviceplus.SaveServiceOrderSegmentsInStaging(sos, tenantCode, batchSize,comp.Trim(),orderStatus.Split(',').ToList());
+                        // The order status list is split on ',' and trimmed. For example, "1, 2"
+                        // gives "1" and "2".
+                        int savedRecordsCount = eserviceplus.SaveServiceOrderSegmentsInStaging(sos, tenantCode, batchSize,comp.Trim(),orderStatus.Split(',').Select(s => s.Trim()).ToList());
                         totalCount = totalCount + savedRecordsCount;
-                        jobinfo.ProccessedRowCount = totalCount.ToString();
+                        jobinfo.ProccessedRowCount = savedRecordsCount.ToString();
                     }
                     else
                     {
-                        jobinfo.ProccessedRowCount = totalCount.ToString();
+                        jobinfo.ProccessedRowCount = "0";
                     }
 
                     jobinfo.EndUTCTime = DateTime.UtcNow;
@@ -598,12 +598,13 @@ namespace eltaVex.eServicePlus.BusinessLogic
                     // The candidates are picked by orderStatus and allowIsBlocked.
                     List<MstSegmentData> sosdetailsarchive = eserviceplus.GetArchiveServiceOrdersDetails(tenantCode, orderStatus, allowIsBlocked,comp);
                     
+                    archiveData = null;
                     if(sosdetailsarchive!=null && sosdetailsarchive.Count>0)
                         archiveData = eserviceplus.setMstSegmentDataArchive(sosdetailsarchive);
 
                     LogHandler.WriteLogs("Save Archive Data. ");
-                    // archiveData is declared outside the company loop. It keeps the previous
-                    // company's value when this company has no candidates.
+                    // archiveData is cleared above, so a company without candidates saves
+                    // nothing.
                     if (archiveData != null && archiveData.Count > 0)
                         eserviceplus.SaveSOSArchiveData(archiveData, tenantCode,batchSize);
 
@@ -615,7 +616,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                     {
                         eserviceplus.DeleteSOSArchiveDataInMaster(sosdetailsarchive,tenantCode,batchSize);
                         totalCount = totalCount + sosdetailsarchive.Count;
-                        jobinfo.ProccessedRowCount = totalCount.ToString();
+                        jobinfo.ProccessedRowCount = sosdetailsarchive.Count.ToString();
                     }
                     
                     jobinfo.EndUTCTime = DateTime.UtcNow;
@@ -630,7 +631,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                 finally
                 {
                     #region Save job information
-                    LogHandler.WriteLogs("update new job sync for company " + company);
+                    LogHandler.WriteLogs("update new job sync for company " + comp);
                     if (jobinfo != null && jobinfo.JobInfoID != 0)
                     {
                         jobinfo = jobmaster.Update(jobinfo);
