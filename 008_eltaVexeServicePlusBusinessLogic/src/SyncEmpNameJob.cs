@@ -146,10 +146,11 @@ namespace eltaVex.eServicePlus.BusinessLogic
                 {
                     tenantCode = item;
                     LogHandler.WriteLogs("Start proccessing for tenantcode  " + tenantCode);
-                    // The customer and environment are reset per tenant so values from the
-                    // previous tenant are not reported against this one.
+                    // The customer, environment and count are reset per tenant so values from
+                    // the previous tenant are not reported against this one.
                     customer = string.Empty;
                     environment = string.Empty;
+                    totalCount = 0;
 
                     JobStatus jobstatus = null;
                     Helper.TeanantCodeMaster teanantmaster = new Helper.TeanantCodeMaster();
@@ -178,8 +179,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                         listUsers = eserviceplus.GetUsers(tenantCode);
                         listEmpCalendar = eserviceplus.GetEmployeeCalendar(tenantCode);
                         ProccessUtility();
-                        // totalCount is never reset between tenants, so each tenant reports the
-                        // running total across all tenants processed so far.
+                        // totalCount is this tenant's total over its companies.
                         jobstatus.AdditionalInfo = totalCount.ToString();
                         jobstatus.IsJobCompleted = true;
                     }
@@ -373,6 +373,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                 // not as an attachment.
                 this.proocessingcompany = company;
                 logException(ex);
+                this.proocessingcompany = string.Empty;
             }
         }
         /// <summary>
@@ -386,8 +387,8 @@ namespace eltaVex.eServicePlus.BusinessLogic
             string errormsg = ex.Message + "\n" + (ex.InnerException != null ? " \n Inner exception : " + ex.InnerException.ToString() : "") + "\n " + ex.StackTrace + "\n";
             LogHandler.WriteLogs(errormsg + " ");
             List<FileAttachment> attachments = null;
-            // proocessingcompany is never cleared, so once set, later emails in this run also cite
-            // that company.
+            // proocessingcompany is set only while a company's error is mailed, so later emails
+            // in this run do not cite that company.
             if ((proocessingcompany != string.Empty) || !LogHandler.enablelogging)
             {
                 string logstr = LogHandler.enablelogging ? "<br/> Please check log file  for more detail." : "<br/> Please enable a loging. ";
