@@ -174,9 +174,9 @@ namespace eltaVex.eServicePlus.BusinessLogic
                         suffix = request["Suffix"];
 
                         pendingNotif = eserviceplus.GetPendingNotifAssignments(tenantCode, lastStartTime);
-                        // The last run time is moved into the configured zone so it can be
+                        // The last run time (UTC) is moved into the configured zone so it can be
                         // compared with ScheduleAt values, which are converted the same way below.
-                        dtlastJobRun = TimeZoneInfo.ConvertTime(Convert.ToDateTime(lastStartTime), TimeZoneInfo.FindSystemTimeZoneById(timeZone));
+                        dtlastJobRun = TimeZoneInfo.ConvertTimeFromUtc(Convert.ToDateTime(lastStartTime), TimeZoneInfo.FindSystemTimeZoneById(timeZone));
                         if (pendingNotif != null && pendingNotif.Count() > 0)
                         {
 
@@ -184,7 +184,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                             // in place into the configured zone.
                             foreach (var item in pendingNotif.OrderByDescending(x => x.LogId))
                             {
-                                item.ScheduleAt = TimeZoneInfo.ConvertTime(item.ScheduleAt, TimeZoneInfo.FindSystemTimeZoneById(timeZone));
+                                item.ScheduleAt = TimeZoneInfo.ConvertTimeFromUtc(item.ScheduleAt, TimeZoneInfo.FindSystemTimeZoneById(timeZone));
                             }
 
                             List<eServicePlusPendingNotifLog> totalPendingNotif = new List<eServicePlusPendingNotifLog>();
@@ -222,19 +222,20 @@ namespace eltaVex.eServicePlus.BusinessLogic
 
                                             // Seconds are removed so the schedule matches "now" at
                                             // minute resolution. For example, 10:15:42 and
-                                            // 10:15:05 both compare as 10:15:00.
+                                            // 10:15:05 both compare as 10:15:00. "Now" is taken in
+                                            // the configured zone, as the schedule is.
                                             DateTime schduleTimeInSecond = schduleTime.AddSeconds(-schduleTime.Second);
-                                            DateTime currentTimeInSecond = DateTime.Now;
+                                            DateTime currentTimeInSecond = TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, TimeZoneInfo.FindSystemTimeZoneById(timeZone));
                                             bool flagMeetDesiredCondition;
                                             // Sent straight away when the scheduled minute is the
                                             // current minute and no deallocation child exists.
                                             // Otherwise the nested checks apply.
-                                            if (DateTime.Compare(schduleTimeInSecond, currentTimeInSecond.AddSeconds(-DateTime.Now.Second)) != 0 || 
+                                            if (DateTime.Compare(schduleTimeInSecond, currentTimeInSecond.AddSeconds(-currentTimeInSecond.Second)) != 0 || 
                                                 (assignmentLog.Any(x=> x.ParentId == items.AssignmentLogId && x.Action.ToLower() == "dealloc")))                                                        
                                             {   
                                                 // A notice whose time has passed is sent, unless its
                                                 // action is a deallocation.
-                                                if (!((notifRecipient.ScheduleAt < DateTime.Now) && (items.Action.ToLower() != "dealloc")))
+                                                if (!((notifRecipient.ScheduleAt < currentTimeInSecond) && (items.Action.ToLower() != "dealloc")))
                                                 {
                                                     // A deallocation scheduled after the last run is
                                                     // sent only when no other log has it as parent.
@@ -911,10 +912,8 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                     if (notifTemplateSMS != null && notifTemplateSMS.Count() > 0)
                                     {
                                         // The duplicate check and the non-empty condition use
-                                        // ToAddress, which is set only for email. SMS summaries
-                                        // are therefore built only when an email address was also
-                                        // resolved.
-                                        if (lnoitifs.Where(x => x.ToMailAddress == ToAddress && x.SendToId == sendTo && x.ActionInSMS == assignmentLog.Action).Count() == 0 && ToAddress != string.Empty)
+                                        // the SMS numbers, without the list's trailing comma.
+                                        if (lnoitifs.Where(x => x.ToSMSAddress == toSMSAddress.TrimEnd(',') && x.SendToId == sendTo && x.ActionInSMS == assignmentLog.Action).Count() == 0 && toSMSAddress != string.Empty)
                                         {
                                             string smsContent = FillSumSMSContent(notifTemplateSMS[0].Body, assignToEmployee.EmployeeName, assignToEmployee.EmployeeCode, assignmentLog.Action, assingnLogs);
 
@@ -928,7 +927,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                             // before.
                                             sumarrizeNotif.SMSSubject = mailSubject;
                                             sumarrizeNotif.SMSBody = smsContent;
-                                            sumarrizeNotif.ToSMSAddress = toSMSAddress;
+                                            sumarrizeNotif.ToSMSAddress = toSMSAddress.TrimEnd(',');
                                             sumarrizeNotif.ActionInSMS = assignmentLog.Action;
                                             sumarrizeNotif.EmpCode = assignmentLog.EmployeeCode;
                                             sumarrizeNotif.EmployeeDetailsList = empDetailsList;
@@ -1891,10 +1890,10 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                         if (eNotifs.ToMailAddress != null && eNotifs.ToMailAddress != string.Empty)
                         {
                             // Spaces are removed and colons become underscores so the timestamp is
-                            // valid in a file name. The employee code is added to tell files from
-                            // the same second apart. AttachmentsPath must end with a path
-                            // separator.
-                            string attachmentFileName = appconfig.getValuebyKey(string.Empty, applicationconfig, "AttachmentsPath") +  "Attachments_" + DateTime.Now.ToString("MM-dd-yyyy HH:mm:ss").Replace(" ", "").Replace(":", "_") + "_" + eNotifs.EmpCode + ".xlsx";
+                            // valid in a file name. The employee code and a new GUID are added to
+                            // tell files from the same second apart. AttachmentsPath must end with
+                            // a path separator.
+                            string attachmentFileName = appconfig.getValuebyKey(string.Empty, applicationconfig, "AttachmentsPath") +  "Attachments_" + DateTime.Now.ToString("MM-dd-yyyy HH:mm:ss").Replace(" ", "").Replace(":", "_") + "_" + eNotifs.EmpCode + "_" + Guid.NewGuid().ToString("N") + ".xlsx";
                             var excelApp = new Microsoft.Office.Interop.Excel.Application();
                             DateTime start = DateTime.Now;
                             if (excelApp == null)
@@ -1982,15 +1981,12 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                             var attachment = new Attachment(attachmentFileName);
                             objMailMsg.Attachments.Add(attachment);
 
-                            smtp.SendCompleted += (sender, e) =>
-                            {
-                                objMailMsg.Attachments.Clear();
-                                objMailMsg.Attachments.Dispose();
-                                objMailMsg.Dispose();
-                                smtp.Dispose();
-
-                            };
                             smtp.Send(objMailMsg);
+                            // Send is synchronous and raises no SendCompleted, so the attachment
+                            // (which unlocks the xlsx), the message and the client are released here.
+                            objMailMsg.Attachments.Dispose();
+                            objMailMsg.Dispose();
+                            smtp.Dispose();
                         }
                         else if (eNotifs.ToSMSAddress != null && eNotifs.ToSMSAddress != string.Empty)
                         {
