@@ -156,5 +156,70 @@ namespace eltaVex.Tests
                 Assert.Equal(("twilio", "+15550111", "Work order SWO005137-1 is yours"), ((string)text["Vendor"], (string)text["notificationTO"], (string)text["Body"]));
             }
         }
+
+        [Fact]
+        public void FetchSOSArchive_ACompanyWithoutCandidatesArchivesNothing()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                standIns.Execute("eServicePlus", "INSERT INTO MstCompanyAndServiceCenterDetail (UserId, Company, ServiceCenter, IsDelete) VALUES (0, 'EV02', 'SC09', 0)");
+
+                Assert.Equal(0, standIns.Run("fetchsosarchive", "eserviceplus").ExitCode);
+
+                Assert.All(standIns.Rows("JobLocalDB", "SELECT ErrorMessage FROM trnJobInformation"), row => Assert.Null(row["ErrorMessage"]));
+                Assert.Equal(new[] { "SWO005150" }, standIns.Rows("eServicePlus", "SELECT SONo FROM MstSegmentDataArchive").Select(row => (string)row["SONo"]));
+            }
+        }
+
+        [Fact]
+        public void ExtractAlarmCode_UnderACommaCultureSavesTheLastPartialBatchAndNoInventedReasons()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                standIns.Execute("eServicePlus", "INSERT INTO mstSegmentTextAlarms (Company, SONo, SOSNo, ComplaintText, AlarmJson, IsRedAlarm, IsYellowAlarm, IsGreenAlarm, IsGrayAlarm, RecordStatus, ManufCode) VALUES ('EV01', 'SWO005160', 1, 'Tyre worn', '', 0, 0, 0, 0, 0, 'JCB'), ('EV01', 'SWO005161', 1, 'Tyre flat', '', 0, 0, 0, 0, 0, 'JCB')");
+                standIns.Execute("JobLocalDB", "UPDATE ApplicationConfiguration SET ConfigValue = '3' WHERE ConfigKey = 'batchSize' AND GroupType = 'eserviceplusextractalarmcode'");
+
+                Assert.Equal(0, JobRun.Start("extractalarmcode", "eserviceplus", standIns.RunFolder, ("LC_ALL", "de_DE.UTF-8")).ExitCode);
+
+                var alarms = standIns.Rows("eServicePlus", "SELECT * FROM mstSegmentTextAlarms").ToDictionary(row => (string)row["SONo"]);
+                Assert.All(alarms.Values, row => Assert.Equal(1L, row["RecordStatus"]));
+                Assert.All(alarms.Values, row => Assert.Equal(0L, row["IsGrayAlarm"]));
+                Assert.Empty(JObject.Parse((string)alarms["SWO005137"]["AlarmJson"])["complaint"]["alarmReasonTexts"]);
+            }
+        }
+
+        [Fact]
+        public void SyncEmployeeName_EachTenantReportsOnlyItsOwnCount()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                standIns.Execute("TenantDB", "INSERT INTO Tenant SELECT 'T2', TenantDesc, eServicePlusConnString, ERPConnString, eSchedulerConnString, eServiceTechConnString, eServiceJobConnString, HangFireConnString, XappsAuditConnString, eFormsConnString, eInspectionConnString, eInspectionPlusConnString, eInspectionPlusAnalyserConnString, XIConnString, e360ConnString, eWarehouseConnString, ExtendDbOwner, ExtendDbProvider, LocalDbOwner, LocalDbProvider, IDMDbOwner FROM Tenant WHERE TenantCode = 'T1'");
+                standIns.Execute("JobLocalDB", "UPDATE ApplicationConfiguration SET ConfigValue = 'T1|T2' WHERE GroupType = 'eserviceplussyncempname' AND ConfigKey = 'tenantcode'");
+
+                Assert.Equal(0, standIns.Run("syncemployeename", "eserviceplus").ExitCode);
+
+                Assert.Equal(new[] { "3", "3" }, standIns.Rows("JobLocalDB", "SELECT ProccessedRowCount FROM trnJobInformation ORDER BY JobInfoID").Select(row => (string)row["ProccessedRowCount"]));
+                Assert.Equal(new[] { "3", "3" }, ((JArray)standIns.Journal("jobstatus-add").Single()["body"]).Select(status => (string)status["AdditionalInfo"]));
+            }
+        }
+
+        [Fact]
+        public void EServicePlusNotif_SendsDueNoticesInTheConfiguredZoneAndTextSummaries()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                standIns.Execute("JobLocalDB", "UPDATE ApplicationConfiguration SET ConfigValue = 'Asia/Tokyo' WHERE ConfigKey = 'TimeZone' AND GroupType = 'eserviceplusnotif'");
+                standIns.Execute("eServicePlus", "INSERT INTO trnAssignmentLog (ParentId, Company, ServiceCenter, ServiceOrder, SegmentNo, [LineNo], EmployeeCode, AssignmentStartDate, AssignmentEndDate, ActivityHours, [Action], UserTimeZone, CreatedOn, CreatedBy) VALUES (NULL, 'EV01', 'SC01', 'SWO005160', 1, 1, 'EMP01', dateadd(hour, 2, getutcdate()), dateadd(hour, 4, getutcdate()), 2.00, 'Alloc', 'UTC', getutcdate(), 'test')");
+                standIns.Execute("eServicePlus", "INSERT INTO trnPendingNotificationLog (AssignmentLogId, CreatedBy, CreatedDate, ScheduleAt, IsSummarized, SendTo, NotifType) VALUES (4, 'test', getutcdate(), dateadd(minute, -5, getutcdate()), 1, 2, 'sms')");
+                standIns.Execute("eServicePlus", "INSERT INTO trnNotifTemplateSetup (ModuleId, FunctionalPointId, IsDefault, Culture, Company, ServiceCenter, Type, SendToId, IsSummarized, Subject, Body, CreatedOn, IsDelete, IsActive) VALUES (1, 1, 1, 'en-US', 'all', 'all', 'sms', 2, 0, 'Assignments', '<p>New jobs:</p><%AllocationDetails%>', getutcdate(), 0, 1)");
+
+                RunJob(standIns, "eserviceplusnotif", 23);
+
+                Assert.Single(standIns.Rows("JobLocalDB", "SELECT * FROM Notification WHERE ApplicationName = 'eserviceplus' AND Subject = 'Work order SWO005137-1 assigned'"));
+                Dictionary<string, object> text = standIns.Rows("JobLocalDB", "SELECT * FROM Notification WHERE ApplicationName = 'eserviceplus' AND NotificationType = 'sms'").Single();
+                Assert.Equal(("twilio", "+15550111"), ((string)text["Vendor"], (string)text["notificationTO"]));
+                Assert.Contains("SWO005160-1", (string)text["Body"]);
+            }
+        }
     }
 }
