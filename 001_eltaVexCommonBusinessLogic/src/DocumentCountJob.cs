@@ -251,8 +251,13 @@ namespace eltaVex.Common.BusinessLogic
                         string error = ex.Message + (ex.InnerException != null ? " Inner exception : " + ex.InnerException.ToString() : "");
                         eltavexJob.IsSuccessful = false;
                         etoolsjobinfo.ErrorMessage = error;
-                        jobstatus.ErrorMessage = error;
-                        jobstatus.IsJobCompleted = false;
+                        // jobstatus is still null when the failure came before GetJobstatus (the
+                        // info row or the tenant lookup); the error then stays on the info row.
+                        if (jobstatus != null)
+                        {
+                            jobstatus.ErrorMessage = error;
+                            jobstatus.IsJobCompleted = false;
+                        }
                         // A tenant failure forces the results to be sent even when this job is in
                         // the exclusion list, so the failure status reaches the analytics service.
                         sendinstanceinfo = true;
@@ -266,8 +271,9 @@ namespace eltaVex.Common.BusinessLogic
                         if (joblist == null)
                             joblist = new List<JobStatus>();
                         // Every tenant's status is collected, whether it succeeded or failed, so
-                        // the service receives one status per tenant.
-                        joblist.Add(jobstatus);
+                        // the service receives one status per tenant that got one.
+                        if (jobstatus != null)
+                            joblist.Add(jobstatus);
 
                         // JobInfoID stays 0 when the add at the start of the tenant's try failed,
                         // so there is no row to update.
@@ -292,8 +298,8 @@ namespace eltaVex.Common.BusinessLogic
                     collectiveobject.SecondObj = joblist;
                     string resultjoson = (JSONHelper.JsonSerializer<CollectiveObject<eltaVex.Common.Entities.DocumentCountDetails, JobStatus>>(collectiveobject));
                     var result =  RestClient.MakeRequest(resultjoson, service + "DocumentCount/CollectiveAdd", true, null);
-                    // An empty response is treated as failure and the local list is discarded;
-                    // nothing is retried.
+                    // An empty response is treated as failure: the job is marked failed and the
+                    // local list is discarded; nothing is retried.
                     if (result != "")
                     {
                         LogHandler.WriteLogs("Save Complete.");
@@ -302,6 +308,8 @@ namespace eltaVex.Common.BusinessLogic
                     else
                     {
                         tranlist = null;
+                        eltavexJob.IsSuccessful = false;
+                        eltavexJob.ErrorMessage = "DocumentCount/CollectiveAdd returned an empty response.";
                     }
                 }
                 else
@@ -311,12 +319,13 @@ namespace eltaVex.Common.BusinessLogic
             catch (Exception ex)
             {
                 // The failure can only be recorded once the job row exists; earlier failures (for
-                // example, missing app.config keys) are lost except for the log.
+                // example, missing app.config keys) are kept only in the log and the error mail.
                 if (eltavexJob != null && eltavexJob.eltaVexJobID != 0)
                 {
                     eltavexJob.IsSuccessful = false;
                     eltavexJob.ErrorMessage = ex.Message + (ex.InnerException != null ? " Inner exception : " + ex.InnerException.ToString() : "");
                 }
+                logException(ex);
             }
             finally
             {

@@ -188,10 +188,13 @@ namespace eltaVex.Common.BusinessLogic
                         eltavexJob.IsSuccessful = false;
                         jobinfo.ErrorMessage = ierrmessage;
                         // jobsts is still null if the failure happened before GetJobstatus
-                        // returned (for example in jobmaster.Add or the tenant lookup); this line
-                        // then throws out of the catch and ends the whole run.
-                        jobsts.ErrorMessage = ierrmessage;
-                        jobsts.IsJobCompleted = false;
+                        // returned (for example in jobmaster.Add or the tenant lookup); the error
+                        // then stays on the tenant's info row and the next tenant still runs.
+                        if (jobsts != null)
+                        {
+                            jobsts.ErrorMessage = ierrmessage;
+                            jobsts.IsJobCompleted = false;
+                        }
                         // A failed tenant forces the results to be sent even when this job is
                         // listed in instancepushjoblist, so the error status still reaches the
                         // analytics service.
@@ -203,9 +206,10 @@ namespace eltaVex.Common.BusinessLogic
                     {
                         if (jobstatuslist == null)
                             jobstatuslist = new List<eltaVex.Data.Entities.JobStatus>();
-                        // The status is added even when it is null or failed, so every tenant that
-                        // reached this point has one entry, in tenant order.
-                        jobstatuslist.Add(jobsts);
+                        // The status is added even when it failed, so every tenant that got one
+                        // has one entry, in tenant order.
+                        if (jobsts != null)
+                            jobstatuslist.Add(jobsts);
 
                         // JobInfoID stays 0 when jobmaster.Add failed; only rows that were
                         // actually inserted get updated.
@@ -219,8 +223,8 @@ namespace eltaVex.Common.BusinessLogic
                         }
                     }
                 }
-                // Nothing is sent when no tenant reached the finally block, or when the job is
-                // listed in instancepushjoblist and all tenants succeeded.
+                // Nothing is sent when no tenant got a status, or when the job is listed in
+                // instancepushjoblist and all tenants succeeded.
                 if (sendinstanceinfo && jobstatuslist != null && jobstatuslist.Count > 0)
                 {
                     LogHandler.WriteLogs("API call to save transaction count list");
@@ -229,8 +233,8 @@ namespace eltaVex.Common.BusinessLogic
                     collectiveObject.SecondObj = jobstatuslist;
                     string _serializedObj = JSONHelper.JsonSerializer(collectiveObject);
                     string response = RestClient.MakeRequest(_serializedObj, service + "TransactionCount/Collectiveadd", true);
-                    // An empty response means the save failed or returned nothing; the list is
-                    // then dropped.
+                    // An empty response means the save failed or returned nothing; the job is
+                    // then marked failed and the list is dropped.
                     if (response != "")
                     {
                         LogHandler.WriteLogs("Save Complete.");
@@ -239,6 +243,8 @@ namespace eltaVex.Common.BusinessLogic
                     else
                     {
                         transactioncountlist = null;
+                        eltavexJob.IsSuccessful = false;
+                        eltavexJob.ErrorMessage = "TransactionCount/Collectiveadd returned an empty response.";
                     }
                 }
                 else

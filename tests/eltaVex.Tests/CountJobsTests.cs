@@ -126,5 +126,37 @@ namespace eltaVex.Tests
                 Assert.Equal(new[] { 2, 1, 1, 1 }, new[] { "ImageValue", "DocValue", "VideoValue", "OtherValue" }.Select(name => (int)count[name]));
             }
         }
+
+        [Fact]
+        public void CountJobs_RecordEachTenantWhoseLookupFailsAndGoOnWithTheNext()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                standIns.Execute("JobLocalDB", "UPDATE ApplicationConfiguration SET ConfigValue = 'T1|T2' WHERE ConfigKey = 'tenantcode' AND ApplicationName = 'einspection'; DROP TABLE TenantCodeInfo");
+
+                foreach (string job in new[] { "transactioncount", "documentcount" })
+                {
+                    Assert.Equal(0, standIns.Run(job, "einspection").ExitCode);
+                    var run = standIns.Rows("JobLocalDB", "SELECT * FROM trneToolsJob WHERE JobName = '" + job + "'").Single();
+                    Assert.Equal(new object[] { 0L, null }, new[] { run["IsSuccessful"], run["ErrorMessage"] });
+                    Assert.Equal(new[] { "T1", "T2" }, standIns.Rows("JobLocalDB", "SELECT TenantCode, ErrorMessage FROM trnJobInformation WHERE eltaVexJobID = " + run["eltaVexJobID"])
+                        .Where(row => ((string)row["ErrorMessage"]).Contains("TenantCodeInfo")).Select(row => (string)row["TenantCode"]));
+                }
+            }
+        }
+
+        [Fact]
+        public void DocumentCount_LogsAndMailsAFailureOfItsSetup()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                standIns.Execute("JobLocalDB", "UPDATE ApplicationConfiguration SET ConfigValue = 'seven' WHERE ConfigKey = 'day' AND GroupType = 'documentcount'");
+
+                Assert.Equal(0, standIns.Run("documentcount", "einspection").ExitCode);
+
+                Assert.StartsWith("Error while excecuting  einspection documentcount", (string)standIns.Journal("smtp-mail").Single()["subject"]);
+                Assert.Contains("The input string 'seven' was not in a correct format", standIns.Log());
+            }
+        }
     }
 }
