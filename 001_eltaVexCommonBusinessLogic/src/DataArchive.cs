@@ -302,9 +302,12 @@ namespace eltaVex.Common.BusinessLogic
                         eltavexJob.IsSuccessful = false;
                         jobinfo.ErrorMessage = errormsg;
                         // If the failure happens before GetJobstatus returns, jobstaus_Child is
-                        // still null here.
-                        jobstaus_Child.ErrorMessage = errormsg;
-                        jobstaus_Child.IsJobCompleted = false;
+                        // still null here, and the error stays on jobinfo.
+                        if (jobstaus_Child != null)
+                        {
+                            jobstaus_Child.ErrorMessage = errormsg;
+                            jobstaus_Child.IsJobCompleted = false;
+                        }
 
                         sendinstanceinfo = true;
                         LogHandler.WriteLogs("Error fetching transaction for tenantcode:" + t + ".," + ex.Message);
@@ -312,10 +315,10 @@ namespace eltaVex.Common.BusinessLogic
                     }
                     finally
                     {
-                        // The status list is started lazily and takes one entry per tenant, even
-                        // when that entry is null.
+                        // The status list is started lazily and takes one entry per tenant that
+                        // got a status.
                         if (jobstaus == null) jobstaus = new List<JobStatus>();
-                        jobstaus.Add(jobstaus_Child);
+                        if (jobstaus_Child != null) jobstaus.Add(jobstaus_Child);
 
                         // jobinfo is only updated if its Add call returned an id. Otherwise there
                         // is no row to update.

@@ -198,5 +198,21 @@ namespace eltaVex.Tests
                 Assert.Contains("Number of records archived: 0", (string)mails[1]["bodyStart"]);
             }
         }
+
+        [Fact]
+        public void DataArchive_RecordsEachTenantWhoseLookupFailsAndGoesOnWithTheNext()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                standIns.Execute("JobLocalDB", "UPDATE ApplicationConfiguration SET ConfigValue = 'T1|T2' WHERE GroupType = 'dataarchive' AND ConfigKey = 'tenantcode'; DROP TABLE TenantCodeInfo");
+
+                Assert.Equal(0, standIns.Run("dataarchive", "eservicetech").ExitCode);
+
+                var run = RecordedRun(standIns, "dataarchive");
+                Assert.Equal(new object[] { 0L, null }, new[] { run["IsSuccessful"], run["ErrorMessage"] });
+                Assert.Equal(new[] { "T1", "T2" }, standIns.Rows("JobLocalDB", "SELECT TenantCode, ErrorMessage FROM trnJobInformation")
+                    .Where(row => ((string)row["ErrorMessage"]).Contains("TenantCodeInfo")).Select(row => (string)row["TenantCode"]));
+            }
+        }
     }
 }
