@@ -184,8 +184,12 @@ namespace eltaVex.Common.BusinessLogic
                 catch (Exception ex)
                 {
                     string msg = ex.Message + (ex.InnerException != null ? " Inner exception : " + ex.InnerException.ToString() : "");
-                    etoolsjobjobstatus.ErrorMessage = msg;
-                    etoolsjobjobstatus.IsJobCompleted = false;
+                    // The status is still null when adding the job info row failed.
+                    if (etoolsjobjobstatus != null)
+                    {
+                        etoolsjobjobstatus.ErrorMessage = msg;
+                        etoolsjobjobstatus.IsJobCompleted = false;
+                    }
 
                     // Failures are always reported, even for jobs listed in instancepushjoblist.
                     sendinstanceinfo = true;
@@ -201,7 +205,8 @@ namespace eltaVex.Common.BusinessLogic
                     if (JobStatuses == null)
                         JobStatuses = new List<Data.Entities.JobStatus>();
                     // The status is added to the list whether the deletion succeeded or not.
-                    JobStatuses.Add(etoolsjobjobstatus);
+                    if (etoolsjobjobstatus != null)
+                        JobStatuses.Add(etoolsjobjobstatus);
                     if ((jobinfo != null) && jobinfo.JobInfoID != 0)
                     {
                         jobinfo = jobmaster.Update(jobinfo);
@@ -252,8 +257,8 @@ namespace eltaVex.Common.BusinessLogic
                     EntytyObj.SecondObj = JobStatuses;
                     string jsonentity = JSONHelper.JsonSerializer<CollectiveObject<FileDeletionDetails, Data.Entities.JobStatus>>(EntytyObj);
                     string result = RestClient.MakeRequest(jsonentity, eServiceAnalyticsBaseService + "FileDeletion/collectiveadd", true);
-                    // An empty response means the save result is not available, and the returned
-                    // list is dropped.
+                    // An empty response means nothing was saved: the job is marked failed and the
+                    // returned list is dropped.
                     if (result != "")
                     {
                         LogHandler.WriteLogs("Save Complete.");
@@ -262,6 +267,8 @@ namespace eltaVex.Common.BusinessLogic
                     else
                     {
                         emaildetails = null;
+                        eltavexJob.IsSuccessful = false;
+                        eltavexJob.ErrorMessage = "FileDeletion/collectiveadd returned an empty response.";
                     }
 
                 }

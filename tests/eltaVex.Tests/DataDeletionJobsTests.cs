@@ -141,5 +141,20 @@ namespace eltaVex.Tests
                 Assert.Contains("data delete in eForms app", (string)standIns.Journal("smtp-mail").Single()["subject"]);
             }
         }
+
+        [Fact]
+        public void eInspection_RecordsAFailedJobInfoRowAndStillReportsTheDeletion()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                standIns.Execute("JobLocalDB", "DROP TABLE trnJobInformation");
+
+                Assert.Equal(0, standIns.Run("datadeletion", "einspection").ExitCode);
+
+                Assert.Empty(PostedDeletion(standIns)["SecondObj"]);
+                Assert.Contains("no such table: trnJobInformation", standIns.Log());
+                Assert.Equal(new object[] { 0L, null }, standIns.Rows("JobLocalDB", "SELECT IsSuccessful, ErrorMessage FROM trneToolsJob").Single().Values);
+            }
+        }
     }
 }
