@@ -126,5 +126,19 @@ namespace eltaVex.Tests
                 Assert.Equal(new[] { 2, 1, 1, 1 }, new[] { "ImageValue", "DocValue", "VideoValue", "OtherValue" }.Select(name => (int)count[name]));
             }
         }
+
+        [Fact]
+        public void DocumentCount_LogsAndMailsAFailureOfItsSetup()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                standIns.Execute("JobLocalDB", "UPDATE ApplicationConfiguration SET ConfigValue = 'seven' WHERE ConfigKey = 'day' AND GroupType = 'documentcount'");
+
+                Assert.Equal(0, standIns.Run("documentcount", "einspection").ExitCode);
+
+                Assert.StartsWith("Error while excecuting  einspection documentcount", (string)standIns.Journal("smtp-mail").Single()["subject"]);
+                Assert.Contains("The input string 'seven' was not in a correct format", standIns.Log());
+            }
+        }
     }
 }
