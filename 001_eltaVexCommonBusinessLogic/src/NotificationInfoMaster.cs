@@ -164,10 +164,9 @@ namespace eltaVex.Common.BusinessLogic
                         NotificationInfo.notificationCC = docdata.Tables[0].Rows[i]["notificationCC"] != null && docdata.Tables[0].Rows[i]["notificationCC"].ToString() != string.Empty ? docdata.Tables[0].Rows[i]["notificationCC"].ToString().Split(',').ToList() : null;
                         NotificationInfo.OtherData = Convert.ToString(docdata.Tables[0].Rows[i]["OtherData"]);
                         NotificationInfo.NotificationFrom = Convert.ToString(docdata.Tables[0].Rows[i]["NotificationFrom"]);
-                        // Path.GetFileName runs on the whole joined string before splitting, so it
-                        // strips a folder only up to the last separator. For example
-                        // "a\x.pdf,b\y.pdf" becomes "y.pdf" and yields a single entry.
-                        NotificationInfo.Attachments = docdata.Tables[0].Rows[i]["Attachments"] != null && docdata.Tables[0].Rows[i]["Attachments"].ToString() != string.Empty ? Path.GetFileName(docdata.Tables[0].Rows[i]["Attachments"].ToString()).Split(',').ToList() : null;
+                        // The joined list is split first, then each entry is cut to its file
+                        // name: "a\x.pdf,b\y.pdf" gives "x.pdf" and "y.pdf".
+                        NotificationInfo.Attachments = docdata.Tables[0].Rows[i]["Attachments"] != null && docdata.Tables[0].Rows[i]["Attachments"].ToString() != string.Empty ? docdata.Tables[0].Rows[i]["Attachments"].ToString().Split(',').Select(Path.GetFileName).ToList() : null;
                         NotificationInfo.ScheduleDateTime = docdata.Tables[0].Rows[i]["ScheduleDateTime"] as DateTime?;
                         NotificationInfo.IsBodyHtml = Convert.ToBoolean(docdata.Tables[0].Rows[i]["IsBodyHtml"]);
                         NotificationInfo.ApplicationName = Convert.ToString(docdata.Tables[0].Rows[i]["ApplicationName"]);
