@@ -271,8 +271,8 @@ namespace eltaVex.Common.BusinessLogic
 			}
 			catch (Exception ex)
 			{
-				// The error goes onto the job record only if the record exists, but the admin
-				// email is sent in every case.
+				// The error goes onto the job record only if the record exists, and the admin
+				// email is sent once the application configuration (its SMTP settings) is loaded.
 				if (eltavexJob != null && eltavexJob.eltaVexJobID != 0)
 				{
 					eltavexJob.IsSuccessful = false;
@@ -339,14 +339,15 @@ namespace eltaVex.Common.BusinessLogic
 			return recipient;
 		}
 		/// <summary>
-		/// Emails administrators about a failure. It relies on appconfig and applicationconfig
-		/// being loaded, so an error that happens earlier will throw here instead.
+		/// Emails administrators about a failure. The mail settings come from applicationconfig,
+		/// so an error that happens before it is loaded is only logged.
 		/// </summary>
 		public void logException(Exception ex)
 		{
 			string body = string.Empty;
 			string _exc = ex.Message + ((ex.InnerException != null) ? " \n Inner exception : " + ex.InnerException.ToString() : "") +"\n" + ex.StackTrace +"\n";
 			LogHandler.WriteLogs(_exc + " " );
+			if (applicationconfig == null) return;
 			List<FileAttachment> fileattachments = null;
 			// When a notification was being processed or logging is off, the body carries the
 			// details inline. Otherwise the day's log file is attached.
