@@ -67,12 +67,13 @@ namespace eltaVex.Common.BusinessLogic
 				{
 					
 					LogHandler.WriteLogs("Process started for   " + item.vendor + ".");
-					// Settings are fetched for every vendor, so a vendor without settings stops
-					// the whole batch, even one that is not "servicemail".
-					List<NotificationSetting> notificationsettinglist = GetNotificationSettings(item.vendor);
-					// Only "servicemail" groups are sent; other vendors stay "inprogress".
+					// Only "servicemail" groups are sent, and only their settings are fetched;
+					// other vendors stay "inprogress" and need no settings.
 					if (item.vendor == "servicemail")
+					{
+						List<NotificationSetting> notificationsettinglist = GetNotificationSettings(item.vendor);
 						sendservicemail(item.NotificationInfoItemsList, notificationsettinglist);
+					}
 				}
 			}
 			catch (Exception)
@@ -83,20 +84,20 @@ namespace eltaVex.Common.BusinessLogic
 		}
 		public void sendservicemail(List<NotificationInfo> notificationinfolist, List<NotificationSetting> notificationsettinglist)
 		{
-			List<RecipientInfo> recipient = new List<RecipientInfo>();
 			try
 			{
-				SmtpClient client = new SmtpClient(notificationsettingmaster.getValuebyKey(notificationsettinglist, "smtpserver", product.Name));
+				using SmtpClient client = new SmtpClient(notificationsettingmaster.getValuebyKey(notificationsettinglist, "smtpserver", product.Name));
 				client.UseDefaultCredentials = false;
 				client.Credentials = new NetworkCredential(notificationsettingmaster.getValuebyKey(notificationsettinglist, "smtpusername", product.Name), notificationsettingmaster.getValuebyKey(notificationsettinglist, "smtppassword", product.Name));
 				client.EnableSsl = Convert.ToBoolean(notificationsettingmaster.getValuebyKey(notificationsettinglist, "smtpsslenabled", product.Name));
-				// The port is set only when SSL is on; otherwise SmtpClient's default port is
-				// used.
-				if(client.EnableSsl)
-					client.Port = Convert.ToInt32(notificationsettingmaster.getValuebyKey(notificationsettinglist, "smtpport", product.Name));
+				// The configured port is used with SSL on or off.
+				client.Port = Convert.ToInt32(notificationsettingmaster.getValuebyKey(notificationsettinglist, "smtpport", product.Name));
 
 				foreach (NotificationInfo info in notificationinfolist)
 				{
+					// Each notification starts with a list of its own, so an error before its
+					// recipients are loaded is not put on the previous notification's rows.
+					List<RecipientInfo> recipient = new List<RecipientInfo>();
 					try
 					{
 						List<string> _TO = new List<string>();
@@ -124,7 +125,7 @@ namespace eltaVex.Common.BusinessLogic
 
 						}
 
-						MailMessage message = new MailMessage();
+						using MailMessage message = new MailMessage();
 						if(info.NotificationFrom != null && info.NotificationFrom != string.Empty) message.From = new System.Net.Mail.MailAddress(info.NotificationFrom.ToString());
 						else message.From = new System.Net.Mail.MailAddress(notificationsettingmaster.getValuebyKey(notificationsettinglist, "smtpusername", product.Name));
 						// With no TO addresses, the CC list becomes TO, so CC-only mail still has
@@ -146,9 +147,9 @@ namespace eltaVex.Common.BusinessLogic
 						message.IsBodyHtml = info.IsBodyHtml;
  
 						info.StartDatetime = DateTime.UtcNow;
-						// The check looks at the notification's own lists, not the stored ones. A
-						// retry whose original lists are empty is marked "sent" without sending.
-						if ((info.notificationTO != null && info.notificationTO.Count > 0) || (info.notificationCC != null && info.notificationCC.Count > 0))
+						// The check looks at the lists the mail is sent to, which a retry takes from
+						// the stored recipients.
+						if ((_TO != null && _TO.Count > 0) || (_CC != null && _CC.Count > 0))
 						{
 							if (domain != null && domain != "" && uid != null && uid != "")
 							{
