@@ -23,8 +23,8 @@ namespace eltaVex.Common.BusinessLogic
     {
         /// <summary>
         /// Loads push settings for this tenant, vendor and either the product's own application
-        /// name or "common", and throws when none exist, so a vendor with no settings stops the
-        /// whole run.
+        /// name or "common", and throws when none exist, so an "apns" or "fcm" group with no
+        /// settings stops the whole run.
         /// </summary>
         public override List<NotificationSetting> GetNotificationSettings(string vendor)
         {
@@ -81,18 +81,16 @@ namespace eltaVex.Common.BusinessLogic
                 {
                     LogHandler.WriteLogs("Process started for   " + objvendor.vendor  + ".  ");
                   
-                    // Settings are fetched before the vendor check, so a group of an unknown
-                    // vendor still throws when it has no settings.
-                    List<NotificationSetting> notificationsettinglist = GetNotificationSettings(objvendor.vendor);
                     // Groups of any vendor other than "apns" or "fcm" are skipped, and their
-                    // notifications are neither updated nor saved.
+                    // notifications are neither updated nor saved; their settings are not looked
+                    // up, so they need none.
                     if (objvendor.vendor == "apns")
                     {
-                        sendbyAPNS(objvendor.NotificationInfoItemsList, notificationsettinglist);
+                        sendbyAPNS(objvendor.NotificationInfoItemsList, GetNotificationSettings(objvendor.vendor));
                     }
                     else if (objvendor.vendor == "fcm")
                     {
-                        sendbyFCM(objvendor.NotificationInfoItemsList, notificationsettinglist);
+                        sendbyFCM(objvendor.NotificationInfoItemsList, GetNotificationSettings(objvendor.vendor));
                     }
                 }
             }
@@ -245,15 +243,14 @@ namespace eltaVex.Common.BusinessLogic
             List<string> TO = null;
             try
             {
-                // This list is declared outside the loop, so if one notification throws before it
-                // is reassigned, the previous notification's recipients are marked and saved
-                // again.
-                List<RecipientInfo> recipientinfolist = null;
                 FCMApiKey = notificationsettingmaster.getValuebyKey(notificationsettinglist, "googleapi", product.Name);
                 SenderID = notificationsettingmaster.getValuebyKey(notificationsettinglist, "senderid", product.Name);
                 FCMUrl = notificationsettingmaster.getValuebyKey(notificationsettinglist, "fcmservice", product.Name);
                 foreach (NotificationInfo notificationinfo in notificationinfolist)
                 {
+                    // Declared per notification, so an error before the list is loaded is not
+                    // put on the previous notification's recipients.
+                    List<RecipientInfo> recipientinfolist = null;
                     try
                     {
                         notificationinfo.Attempt = notificationinfo.Attempt + 1;
@@ -291,6 +288,7 @@ namespace eltaVex.Common.BusinessLogic
                                 wRequest.ContentLength = byteArray.Length;
                                 Stream dataStream = wRequest.GetRequestStream();
                                 dataStream.Write(byteArray, 0, byteArray.Length);
+                                dataStream.Close();
                                 WebResponse tResponse = wRequest.GetResponse();
                                 dataStream = tResponse.GetResponseStream();
                                 using (StreamReader tReader = new StreamReader(dataStream))
@@ -312,10 +310,12 @@ namespace eltaVex.Common.BusinessLogic
                                     if (fcmresponse.failure == 1 && fcmresponse.results != null && fcmresponse.results[0].error != null)
                                         throw new Exception(fcmresponse.results[0].error);
                                 }
+                                recipientinfoitem.ErrorMessage = string.Empty;
 
                             }
                             catch (Exception excep)
                             {
+                                (excep as WebException)?.Response?.Close();
                                 LogHandler.WriteLogs("Error occured in notificationlist process loop \r\n" + excep.Message + "\r\n" + excep.StackTrace);
                                 notificationinfo.Status = "failed";
                                 recipientinfoitem.ErrorMessage = excep.Message;
@@ -367,18 +367,17 @@ namespace eltaVex.Common.BusinessLogic
                 BinaryWriter writer = new BinaryWriter(memoryStream);
                 writer.Write((byte)2);
                 // The 32 assumes a 32-byte token and the 6 covers the two 3-byte item headers. A
-                // 100-character payload gives 32 + 6 + 100 = 138.
-                int frameLength = 32 + 6 + payload.Length;
+                // 100-byte payload gives 32 + 6 + 100 = 138.
+                int frameLength = 32 + 6 + Encoding.UTF8.GetByteCount(payload);
                 writeIntBytesAsBigEndian(writer, frameLength, 4);
                 writer.Write((byte)1);
                 byte[] deviceToken = StringToByteArrayFastest(deviceID.ToUpper());
                 writeIntBytesAsBigEndian(writer, deviceToken.Length, 2);
                 writer.Write(deviceToken);
                 writer.Write((byte)2);
-                writeIntBytesAsBigEndian(writer, payload.Length, 2);
-                // The payload is written as ASCII with its character count as the length, so
-                // non-ASCII characters become '?' and the byte count still matches.
-                writer.Write(Encoding.ASCII.GetBytes(payload), 0, payload.Length);
+                writeIntBytesAsBigEndian(writer, Encoding.UTF8.GetByteCount(payload), 2);
+                // The payload is written as UTF-8, with its byte count as the length.
+                writer.Write(Encoding.UTF8.GetBytes(payload));
                 writer.Flush();
                 return memoryStream.ToArray();
             }
