@@ -35,11 +35,11 @@ namespace eltaVex.Common.BusinessLogic
                 {
                     LogHandler.WriteLogs("Process started for   " + objvendor.vendor + ".  ");
                     
-                    List<NotificationSetting> notificationsettinglist= GetNotificationSettings(objvendor.vendor);
                     // Only the "twilio" vendor is sent, and groups of other vendors are left
-                    // unprocessed.
+                    // unprocessed; their settings are not looked up, so they need none.
                     if (objvendor.vendor == "twilio")
                     {
+                        List<NotificationSetting> notificationsettinglist= GetNotificationSettings(objvendor.vendor);
                         sendTwilio(objvendor.NotificationInfoItemsList, notificationsettinglist);
                     }
                 }
@@ -100,6 +100,7 @@ namespace eltaVex.Common.BusinessLogic
                 for (int index = 0; index < notificationinfolist.Count; index++)
                 {
                     NotificationInfo notificationinfo = notificationinfolist[index];
+                    string body = notificationinfo.Body;
                     notificationinfo.Attempt = notificationinfo.Attempt + 1;
                     List<string> TO = null;
                     List<RecipientInfo> recipientinfolist = null;
@@ -119,8 +120,8 @@ namespace eltaVex.Common.BusinessLogic
                             if(TO !=null)
                                 recipientinfolist = FormRecipient(notificationinfo.NotificationId, TO, "TO");
                         }
-                        // The link is added once per attempt, so a retry whose body was saved with
-                        // the link can get it again.
+                        // The link is added once per attempt; a failed attempt saves the body
+                        // without it, so the retry adds it once.
                         if (notificationinfo.OtherData!=null && notificationinfo.OtherData!="")
                             notificationinfo =ApplicationLogic(notificationinfo);
 
@@ -140,6 +141,7 @@ namespace eltaVex.Common.BusinessLogic
                                 from: new PhoneNumber(fromNumber),
                                 body: notificationinfo.Body
                             );
+                                recipientinfoitem.ErrorMessage = string.Empty;
                             }
                             catch (Exception excep)
                             {
@@ -166,6 +168,7 @@ namespace eltaVex.Common.BusinessLogic
                     }
                     finally
                     {
+                        if (notificationinfo.Status == "failed") notificationinfo.Body = body;
                         notificationinfomaster.UpdateNotifications(notificationinfo);
                         if (recipientinfolist != null)
                         {
@@ -189,16 +192,15 @@ namespace eltaVex.Common.BusinessLogic
         /// </summary>
         private string ShrinkURL(string TinyURL, string strURL)
         {
-            // The URL is lowercased before being shortened, so case-sensitive paths or query
-            // values are changed.
-            string turl = TinyURL + strURL.ToLower();
+            // The URL is passed as it is, so case-sensitive paths and query values are kept.
+            string turl = TinyURL + strURL;
             string tinyUrl = string.Empty;
             try
             {
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(turl);
                 req.Method = "GET";
-                HttpWebResponse res = (HttpWebResponse)req.GetResponse();
-                System.IO.StreamReader sr = new System.IO.StreamReader(res.GetResponseStream());
+                using HttpWebResponse res = (HttpWebResponse)req.GetResponse();
+                using System.IO.StreamReader sr = new System.IO.StreamReader(res.GetResponseStream());
                 tinyUrl = sr.ReadToEnd();
                 sr.Close();
                 res.Close();
