@@ -26,6 +26,13 @@ namespace eltaVex.Tests
             Assert.Empty(standIns.Rows("JobLocalDB", "SELECT * FROM NotificationRecipient WHERE NotificationID = " + notificationId));
         }
 
+        private static void UseTheStandInsApnsCertificate(StandIns standIns)
+        {
+            string tls = Path.Combine(standIns.ServicesFolder, "data", "tls");
+            standIns.Execute("JobLocalDB", "UPDATE NotificationConfiguration SET ConfigValue = '" + Path.Combine(tls, "apns-client.pfx") + "' WHERE ConfigKey = 'certificatepath'");
+            standIns.Execute("JobLocalDB", "UPDATE NotificationConfiguration SET ConfigValue = '" + File.ReadAllText(Path.Combine(tls, "apns-client.password")).Trim() + "' WHERE ConfigKey = 'certificatepassword'");
+        }
+
         [Fact]
         public void Mail_SendsTheQueuedMailsAndTheRetryToItsSavedRecipients()
         {
@@ -51,9 +58,7 @@ namespace eltaVex.Tests
         {
             using (StandIns standIns = new StandIns())
             {
-                string tls = Path.Combine(standIns.ServicesFolder, "data", "tls");
-                standIns.Execute("JobLocalDB", "UPDATE NotificationConfiguration SET ConfigValue = '" + Path.Combine(tls, "apns-client.pfx") + "' WHERE ConfigKey = 'certificatepath'");
-                standIns.Execute("JobLocalDB", "UPDATE NotificationConfiguration SET ConfigValue = '" + File.ReadAllText(Path.Combine(tls, "apns-client.password")).Trim() + "' WHERE ConfigKey = 'certificatepassword'");
+                UseTheStandInsApnsCertificate(standIns);
 
                 Assert.Equal(0, standIns.Run("push", "eservicetech").ExitCode);
 
@@ -116,6 +121,65 @@ namespace eltaVex.Tests
                 Assert.Equal(4L, Notification(standIns, 7)["Attempt"]);
                 Assert.Equal("open", Notification(standIns, 8)["Status"]);
             }
+        }
+
+        [Fact]
+        public void Mail_SendsEveryAttachmentAndARetryWithoutItsOwnListsToItsSavedRecipients()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                File.WriteAllText(Path.Combine(standIns.RunFolder, "a.txt"), "a");
+                File.WriteAllText(Path.Combine(standIns.RunFolder, "b.txt"), "b");
+                standIns.Execute("JobLocalDB", "UPDATE Notification SET Attachments = 'files/a.txt,files/b.txt' WHERE NotificationId = 1");
+                standIns.Execute("JobLocalDB", "UPDATE Notification SET notificationTO = NULL, notificationCC = NULL WHERE NotificationId = 2");
+
+                Assert.Equal(0, standIns.Run("mail", "eserviceplus").ExitCode);
+
+                List<JObject> mails = standIns.Journal("smtp-mail");
+                Assert.Equal(new[] { "a.txt", "b.txt" }, mails[0]["attachments"].Select(a => (string)a["name"]));
+                Assert.Equal(new[] { "tech2@eltavex.local", "ops@eltavex.local" }, mails[1]["envelopeTo"].Select(to => (string)to));
+                AssertSent(standIns, 2, 2);
+            }
+        }
+
+        [Fact]
+        public void Sms_SendsTwilioMessagesBesideAVendorWithoutSettingsAndKeepsTheLinksCase()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                standIns.Execute("JobLocalDB", NotificationColumns + "('sms', 'othersms', 'T1', 'Text', 'Hello', '+15005550011', NULL, 'einspection', 0, 'open', 0)");
+                standIns.Execute("JobLocalDB", "UPDATE Notification SET OtherData = 'http://127.0.0.1:18080/einspection/report/1001?token=AbC9' WHERE NotificationId = 5");
+
+                Assert.Equal(0, standIns.Run("sms", "einspection").ExitCode);
+
+                Assert.Equal("http://127.0.0.1:18080/einspection/report/1001?token=AbC9", (string)standIns.Journal("short-short").Single()["note"]["url"]);
+                AssertSent(standIns, 5, 1);
+            }
+        }
+
+        [Fact]
+        public void Push_SendsAccentedLettersToApns()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                UseTheStandInsApnsCertificate(standIns);
+                standIns.Execute("JobLocalDB", "UPDATE Notification SET Body = N'{\"aps\":{\"alert\":\"Neuer Auftrag in Zürich\"}}' WHERE NotificationId = 3");
+
+                Assert.Equal(0, standIns.Run("push", "eservicetech").ExitCode);
+
+                Assert.Equal("Neuer Auftrag in Zürich", (string)standIns.Journal("apns-frame").Single()["payloadJson"]["aps"]["alert"]);
+            }
+        }
+
+        [Fact]
+        public void Mail_WithItsDatabaseDown_EndsWithoutAnErrorOfItsOwn()
+        {
+            string folder = Directory.CreateTempSubdirectory().FullName;
+            JobRun run = JobRun.Start("mail", "eserviceplus", folder);
+            Directory.Delete(folder, true);
+
+            Assert.Equal(0, run.ExitCode);
+            Assert.DoesNotContain("NullReferenceException", run.Error);
         }
     }
 }
