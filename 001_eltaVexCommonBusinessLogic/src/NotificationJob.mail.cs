@@ -90,8 +90,10 @@ namespace eltaVex.Common.BusinessLogic
 				client.UseDefaultCredentials = false;
 				client.Credentials = new NetworkCredential(notificationsettingmaster.getValuebyKey(notificationsettinglist, "smtpusername", product.Name), notificationsettingmaster.getValuebyKey(notificationsettinglist, "smtppassword", product.Name));
 				client.EnableSsl = Convert.ToBoolean(notificationsettingmaster.getValuebyKey(notificationsettinglist, "smtpsslenabled", product.Name));
-				// The configured port is used with SSL on or off.
-				client.Port = Convert.ToInt32(notificationsettingmaster.getValuebyKey(notificationsettinglist, "smtpport", product.Name));
+				// The port is set only when SSL is on; otherwise SmtpClient's default port is
+				// used.
+				if(client.EnableSsl)
+					client.Port = Convert.ToInt32(notificationsettingmaster.getValuebyKey(notificationsettinglist, "smtpport", product.Name));
 
 				foreach (NotificationInfo info in notificationinfolist)
 				{

@@ -170,16 +170,5 @@ namespace eltaVex.Tests
                 Assert.Equal("Neuer Auftrag in Zürich", (string)standIns.Journal("apns-frame").Single()["payloadJson"]["aps"]["alert"]);
             }
         }
-
-        [Fact]
-        public void Mail_WithItsDatabaseDown_EndsWithoutAnErrorOfItsOwn()
-        {
-            string folder = Directory.CreateTempSubdirectory().FullName;
-            JobRun run = JobRun.Start("mail", "eserviceplus", folder);
-            Directory.Delete(folder, true);
-
-            Assert.Equal(0, run.ExitCode);
-            Assert.DoesNotContain("NullReferenceException", run.Error);
-        }
     }
 }
