@@ -108,9 +108,8 @@ namespace eltaVex.Helper.BusinessLogic
                 using (DbDataReader drd = objdb.GetDataReader(eltaVex.Common.Entities.DBProperty.GetAllServiceOrderSegments,
                                                                     lstParams, CommandType.StoredProcedure , timeout))
                 {
-                    // With no rows in the first result set, the second result set is never read,
-                    // even if it has rows.
-                    if (drd != null && drd.HasRows)
+                    // The second result set is read even when the first one has no rows.
+                    if (drd != null)
                     {
                         while (drd.Read())
                         {
@@ -318,10 +317,8 @@ namespace eltaVex.Helper.BusinessLogic
                     objdb.GetParameter("@AllowIsBlocked",allowIsBlocked.ToLower())
                  };
 
-                // This call passes a fixed timeout of 30 seconds instead of the per-instance
-                // timeout field.
                 using (DbDataReader drd = objdb.GetDataReader(eltaVex.Common.Entities.DBProperty.GetAllSOSUpdatedDescripton,
-                                                                    lstParams, CommandType.StoredProcedure,30))
+                                                                    lstParams, CommandType.StoredProcedure, timeout))
                 {
                     if (drd != null && drd.HasRows)
                     {

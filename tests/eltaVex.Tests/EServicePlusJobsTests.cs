@@ -156,5 +156,20 @@ namespace eltaVex.Tests
                 Assert.Equal(("twilio", "+15550111", "Work order SWO005137-1 is yours"), ((string)text["Vendor"], (string)text["notificationTO"], (string)text["Body"]));
             }
         }
+
+        [Fact]
+        public void SyncStaging_AppliesStatusOnlyChangesWhenTheErpHasNoLiveSegments()
+        {
+            using (StandIns standIns = new StandIns())
+            {
+                standIns.Execute("ERP", "UPDATE ERP_ServiceOrderSegment SET StatusCode = 0, Status = 'Cancelled'");
+
+                var (segments, jobInformation) = RunJob(standIns, "syncstaging", 9);
+
+                Assert.Equal(("Cancelled", 0L), ((string)segments["SWO005137"]["Status"], (long)segments["SWO005137"]["StatusCode"]));
+                Assert.False(segments.ContainsKey("SWO005160"));
+                Assert.Equal("3", jobInformation["ProccessedRowCount"]);
+            }
+        }
     }
 }
