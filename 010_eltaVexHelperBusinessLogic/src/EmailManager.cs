@@ -26,7 +26,7 @@ namespace eltaVex.Helper.BusinessLogic
             try
             {
 
-                SmtpClient smtpClient = new SmtpClient(smtp.Server);
+                using SmtpClient smtpClient = new SmtpClient(smtp.Server);
                 smtpClient.UseDefaultCredentials = false;
                 smtpClient.Credentials = new NetworkCredential(smtp.Username, smtp.Password);
                 // A missing SSL setting means plain SMTP.
@@ -35,7 +35,7 @@ namespace eltaVex.Helper.BusinessLogic
                 // default port stays in effect.
                 if (smtpClient.EnableSsl) // apply port only if ssl enabled
                     smtpClient.Port = Convert.ToInt32(smtp.SMTPPort);
-                MailMessage mail = new MailMessage();
+                using MailMessage mail = new MailMessage();
                 mail.From = new MailAddress(emailFrom);
 
                 if (emailTo == null || emailTo.Count == 0)
@@ -90,15 +90,13 @@ namespace eltaVex.Helper.BusinessLogic
 
 
 
-                // Nothing is sent when both lists are null or empty.
+                // Nothing is sent, and false is returned, when both lists are null or empty.
                 if ((emailTo != null && emailTo.Count > 0) || (ccTo != null && ccTo.Count > 0))
                 {
                     smtpClient.Send(mail);
+                    // This is reached only when no step above threw.
+                    isemailsent = true;
                 }
-
-
-                // This is reached only when no step above threw.
-                isemailsent = true;
 
 
 

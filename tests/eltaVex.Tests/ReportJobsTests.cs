@@ -3,6 +3,8 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text.RegularExpressions;
+using eltaVex.Common.Entities;
+using eltaVex.Helper.BusinessLogic;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -197,6 +199,17 @@ namespace eltaVex.Tests
                 Assert.Contains("Number of records archived: 2", (string)mails[0]["bodyStart"]);
                 Assert.Contains("Number of records archived: 0", (string)mails[1]["bodyStart"]);
             }
+        }
+
+        [Fact]
+        public void EmailManager_ReleasesTheAttachedFilesWhenTheMailIsNotSent()
+        {
+            string file = Path.GetTempFileName();
+            List<FileAttachment> attachments = new List<FileAttachment> { new FileAttachment { filepath = file }, new FileAttachment { filepath = file + ".missing" } };
+
+            Assert.False(new EmailManager(new MailCredentials { Server = "127.0.0.1" }).SendEmail(new List<string> { "ops@eltavex.local" }, null, "Report", "body", "job@eltavex.local", attachments, true, "eltaVex"));
+            File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            File.Delete(file);
         }
     }
 }
