@@ -125,7 +125,7 @@ namespace eltaVex.Helper.BusinessLogic
             {
                 foreach (Item item in QueryResponse)
                 {
-                    if (item.filename.Contains(filename))
+                    if (item.filename == filename)
                     {
                         pid = item.pid; break;
                     }

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using eltaVex.Common.Entities;
+using eltaVex.Helper.BusinessLogic;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -151,6 +154,14 @@ namespace eltaVex.Tests
                 Assert.False((bool)posted["SecondObj"][0]["IsJobCompleted"]);
                 Assert.Equal(new[] { 1L, 0L }, standIns.Rows("JobLocalDB", "SELECT IsSuccessful FROM trneToolsJob WHERE JobName = 'servicecheck' ORDER BY eltaVexJobID").Select(r => (long)r["IsSuccessful"]));
             }
+        }
+
+        [Fact]
+        public void GetPID_TakesTheItemOfThatFileNameOnly()
+        {
+            var items = new List<Item> { new Item { pid = "Doc-1", filename = "old_signoff_SWO005137_1.pdf" }, new Item { pid = "Doc-2", filename = "signoff_SWO005137_1.pdf" } };
+
+            Assert.Equal("Doc-2", new IDM().getPID("signoff_SWO005137_1.pdf", items));
         }
     }
 }
