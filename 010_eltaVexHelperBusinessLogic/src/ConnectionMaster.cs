@@ -49,10 +49,9 @@ namespace eltaVex.Helper.BusinessLogic
                     || product.Trim().ToLower() == "einspectionplus" 
                     || product.Trim().ToLower() == "e360" || product.Trim().ToLower() == "ewarehouse")
                 {
-                    // Only the lower-cased product name is passed to the checks and used in the
-                    // log path. checkLocal compares it exactly, so surrounding spaces would stop
-                    // it from matching any database type.
-                    product = product.ToLower();
+                    // Only the trimmed, lower-cased product name is passed to the checks and used
+                    // in the log path, so checkLocal's exact comparison matches it.
+                    product = product.Trim().ToLower();
                     eltavex.Common.Data.TenantHelper tenantHelper = new eltavex.Common.Data.TenantHelper();
                     eltaVex.Common.Entities.TenantData tenantData = tenantHelper.GetTenantData(tenant_code);
                     eltavex.Common.Data.DBHelper dbHelper = new eltavex.Common.Data.DBHelper(tenantData, eltavex.Common.Data.DBHelper.DatabaseType.EltaVex);
