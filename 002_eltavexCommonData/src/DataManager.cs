@@ -56,8 +56,12 @@ namespace eltavex.Common.Data
                     {
                         if (cell.Value == null)
                             DataSource.AddInParameter(command, cell.Key, DbType.String, cell.Value);
-                        else if (cell.Value.GetType() == typeof(int))
+                        else if (cell.Value.GetType() == typeof(int) || cell.Value.GetType() == typeof(long))
                             DataSource.AddInParameter(command, cell.Key, DbType.Int64, cell.Value);
+                        else if (cell.Value.GetType() == typeof(decimal))
+                            DataSource.AddInParameter(command, cell.Key, DbType.Decimal, cell.Value);
+                        else if (cell.Value.GetType() == typeof(Guid))
+                            DataSource.AddInParameter(command, cell.Key, DbType.Guid, cell.Value);
                         else if ((cell.Value.GetType() == typeof(bool) || cell.Value.GetType() == typeof(bool?)))
                             DataSource.AddInParameter(command, cell.Key, DbType.Boolean, cell.Value);
                         else if (cell.Value.GetType() == typeof(DateTime))
@@ -86,7 +90,7 @@ namespace eltavex.Common.Data
 
             try
             {
-                DataSource = DatabaseFactory.CreateDatabase(ConnectionString.ConnectionString);
+                DataSource = DatabaseFactory.CreateDatabase(LocalDB);
                 command = DataSource.GetStoredProcCommand(databaseobject);
 
                 if (parameters != null)
@@ -95,8 +99,12 @@ namespace eltavex.Common.Data
                     {
                         if (cell.Value == null)
                             DataSource.AddInParameter(command, cell.Key, DbType.String, cell.Value);
-                        else if (cell.Value.GetType() == typeof(int))
+                        else if (cell.Value.GetType() == typeof(int) || cell.Value.GetType() == typeof(long))
                             DataSource.AddInParameter(command, cell.Key, DbType.Int64, cell.Value);
+                        else if (cell.Value.GetType() == typeof(decimal))
+                            DataSource.AddInParameter(command, cell.Key, DbType.Decimal, cell.Value);
+                        else if (cell.Value.GetType() == typeof(Guid))
+                            DataSource.AddInParameter(command, cell.Key, DbType.Guid, cell.Value);
                         else if ((cell.Value.GetType() == typeof(bool) || cell.Value.GetType() == typeof(bool?)))
                             DataSource.AddInParameter(command, cell.Key, DbType.Boolean, cell.Value);
                         else if (cell.Value.GetType() == typeof(DateTime))
@@ -134,48 +142,45 @@ namespace eltavex.Common.Data
                     parameterlist.Remove("IsCountZero");
 
                 resultconcatenatedquery = resultconcatenatedquery + query;
-                if (bDbObjectTypeQuery)
+                if (parameterlist != null && parameterlist.Count > 0)
                 {
-                    if (parameterlist != null && parameterlist.Count > 0)
+                    resultconcatenatedquery = resultconcatenatedquery + " WHERE ";
+                    for (int i = 0; i < parameterlist.Count; i++)
                     {
-                        resultconcatenatedquery = resultconcatenatedquery + " WHERE ";
-                        for (int i = 0; i < parameterlist.Count; i++)
+                        KeyValuePair<string, object> item = parameterlist.ElementAt(i);
+                        string value = item.Value.ToString().Replace("'", "''");
+                        if (!islikequery)
                         {
-                            KeyValuePair<string, object> item = parameterlist.ElementAt(i);
-                            string value = item.Value.ToString().Replace("'", "''");
-                            if (!islikequery)
+                            if (bDbObjectTypeQuery)
                             {
-                                if (bDbObjectTypeQuery)
-                                {
-                                    resultconcatenatedquery = resultconcatenatedquery + "LOWER(LTRIM(RTRIM(" + item.Key + ")))=LOWER(LTRIM(RTRIM('" + value + "')))";
-                                }
-                                else
-                                {
-                                    resultconcatenatedquery = resultconcatenatedquery + item.Key + "='" + value + "'";
-                                }
+                                resultconcatenatedquery = resultconcatenatedquery + "LOWER(LTRIM(RTRIM(" + item.Key + ")))=LOWER(LTRIM(RTRIM('" + value + "')))";
                             }
                             else
                             {
-                                if (bDbObjectTypeQuery)
-                                {
-                                    resultconcatenatedquery = resultconcatenatedquery + "LOWER(LTRIM(RTRIM(" + item.Key + "))) LIKE LOWER(LTRIM(RTRIM('%" + value + "%')))";
-                                }
-                                else
-                                {
-                                    resultconcatenatedquery = resultconcatenatedquery + item.Key + " LIKE '%" + value + "%'";
-                                }
+                                resultconcatenatedquery = resultconcatenatedquery + item.Key + "='" + value + "'";
                             }
-
-                            if (i < parameterlist.Count - 1)
+                        }
+                        else
+                        {
+                            if (bDbObjectTypeQuery)
                             {
-                                if (isorquery)
-                                {
-                                    resultconcatenatedquery = resultconcatenatedquery + " OR ";
-                                }
-                                else
-                                {
-                                    resultconcatenatedquery = resultconcatenatedquery + " AND ";
-                                }
+                                resultconcatenatedquery = resultconcatenatedquery + "LOWER(LTRIM(RTRIM(" + item.Key + "))) LIKE LOWER(LTRIM(RTRIM('%" + value + "%')))";
+                            }
+                            else
+                            {
+                                resultconcatenatedquery = resultconcatenatedquery + item.Key + " LIKE '%" + value + "%'";
+                            }
+                        }
+
+                        if (i < parameterlist.Count - 1)
+                        {
+                            if (isorquery)
+                            {
+                                resultconcatenatedquery = resultconcatenatedquery + " OR ";
+                            }
+                            else
+                            {
+                                resultconcatenatedquery = resultconcatenatedquery + " AND ";
                             }
                         }
                     }
@@ -209,8 +214,12 @@ namespace eltavex.Common.Data
                     {
                         if (cell.Value == null)
                             DataSource.AddInParameter(command, cell.Key, DbType.String, cell.Value);
-                        else if (cell.Value.GetType() == typeof(int))
+                        else if (cell.Value.GetType() == typeof(int) || cell.Value.GetType() == typeof(long))
                             DataSource.AddInParameter(command, cell.Key, DbType.Int64, cell.Value);
+                        else if (cell.Value.GetType() == typeof(decimal))
+                            DataSource.AddInParameter(command, cell.Key, DbType.Decimal, cell.Value);
+                        else if (cell.Value.GetType() == typeof(Guid))
+                            DataSource.AddInParameter(command, cell.Key, DbType.Guid, cell.Value);
                         else if ((cell.Value.GetType() == typeof(bool) || cell.Value.GetType() == typeof(bool?)))
                             DataSource.AddInParameter(command, cell.Key, DbType.Boolean, cell.Value);
                         else if (cell.Value.GetType() == typeof(DateTime))
@@ -238,7 +247,7 @@ namespace eltavex.Common.Data
             var numberofrowsaffected = (object)0;
             try
             {
-                DataSource = DatabaseFactory.CreateDatabase(ConnectionString.ConnectionString);
+                DataSource = DatabaseFactory.CreateDatabase(LocalDB);
                 if (bDbObjectTypeQuery)
                     command = DataSource.GetSqlStringCommand(databaseobject);
                 else
@@ -252,8 +261,12 @@ namespace eltavex.Common.Data
                         {
                             if (cell.Value == null)
                                 DataSource.AddInParameter(command, cell.Key, DbType.String, cell.Value);
-                            else if (cell.Value.GetType() == typeof(int))
+                            else if (cell.Value.GetType() == typeof(int) || cell.Value.GetType() == typeof(long))
                                 DataSource.AddInParameter(command, cell.Key, DbType.Int64, cell.Value);
+                            else if (cell.Value.GetType() == typeof(decimal))
+                                DataSource.AddInParameter(command, cell.Key, DbType.Decimal, cell.Value);
+                            else if (cell.Value.GetType() == typeof(Guid))
+                                DataSource.AddInParameter(command, cell.Key, DbType.Guid, cell.Value);
                             else if ((cell.Value.GetType() == typeof(bool) || cell.Value.GetType() == typeof(bool?)))
                                 DataSource.AddInParameter(command, cell.Key, DbType.Boolean, cell.Value);
                             else if (cell.Value.GetType() == typeof(DateTime))
@@ -294,8 +307,12 @@ namespace eltavex.Common.Data
                     {
                         if (cell.Value == null)
                             DataSource.AddInParameter(command, cell.Key, DbType.String, cell.Value);
-                        else if (cell.Value.GetType() == typeof(int))
+                        else if (cell.Value.GetType() == typeof(int) || cell.Value.GetType() == typeof(long))
                             DataSource.AddInParameter(command, cell.Key, DbType.Int64, cell.Value);
+                        else if (cell.Value.GetType() == typeof(decimal))
+                            DataSource.AddInParameter(command, cell.Key, DbType.Decimal, cell.Value);
+                        else if (cell.Value.GetType() == typeof(Guid))
+                            DataSource.AddInParameter(command, cell.Key, DbType.Guid, cell.Value);
                         else if ((cell.Value.GetType() == typeof(bool) || cell.Value.GetType() == typeof(bool?)))
                             DataSource.AddInParameter(command, cell.Key, DbType.Boolean, cell.Value);
                         else if (cell.Value.GetType() == typeof(DateTime))

@@ -117,5 +117,13 @@ namespace eltaVex.Tests
                 Assert.Equal("open", Notification(standIns, 8)["Status"]);
             }
         }
+
+        [Fact]
+        public void AddConditionsToQuery_AddsTheWhereClauseOfTheFilters()
+        {
+            var filters = new Dictionary<string, object> { { "Status", "open" }, { "StartRow", 1 }, { "Vendor", "servicemail" } };
+
+            Assert.Equal("SELECT * FROM Notification WHERE Status='open' AND Vendor='servicemail'", new eltavex.Common.Data.DataManager("JobLocalDB").AddConditionsToQuery("SELECT * FROM Notification", filters));
+        }
     }
 }
