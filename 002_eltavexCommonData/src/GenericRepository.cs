@@ -132,12 +132,11 @@ namespace eltavex.Common.Data
                     IsolationLevel = System.Transactions.IsolationLevel.ReadUncommitted
                 };
 
-                // The set is returned without running a query, so rows are read only when the
-                // caller enumerates the result.
+                // The rows are read inside the scope, so the read-uncommitted isolation applies.
                 using (var ts = new TransactionScope(TransactionScopeOption.Required, options))
                 {
                     SetContext();
-                    var query = _context.Set<T>();
+                    var query = _context.Set<T>().ToList();
                     ts.Complete();
                     ts.Dispose();
                     return query;
@@ -165,7 +164,7 @@ namespace eltavex.Common.Data
                 using (var ts = new TransactionScope(TransactionScopeOption.Required, options))
                 {
                     SetContext(tenantCode);
-                    var query = _context.Set<T>();
+                    var query = _context.Set<T>().ToList();
                     ts.Complete();
                     ts.Dispose();
                     return query;
@@ -193,7 +192,7 @@ namespace eltavex.Common.Data
                 using (var ts = new TransactionScope(TransactionScopeOption.Required, options))
                 {
                     SetContext(tenantCode, app);
-                    var query = _context.Set<T>();
+                    var query = _context.Set<T>().ToList();
                     ts.Complete();
                     ts.Dispose();
                     return query;
@@ -276,13 +275,13 @@ namespace eltavex.Common.Data
             SetContext();
 
             IQueryable<T> query = _context.Set<T>();
-            // totalCount is the row count of the whole table, taken before the filter is applied.
-            totalCount = query.Count();
 
             if (filter != null)
             {
                 query = query.Where(filter);
             }
+            // totalCount is the row count of the filtered rows, taken before paging.
+            totalCount = query.Count();
 
             // Sorting and skipping happen only with a sort expression and with neither pageNumber
             // nor pageSize equal to 0. A null value counts as non-zero here. A pageNumber needs a
@@ -334,12 +333,12 @@ namespace eltavex.Common.Data
             SetContext(tenantCode);
 
             IQueryable<T> query = _context.Set<T>();
-            totalCount = query.Count();
 
             if (filter != null)
             {
                 query = query.Where(filter);
             }
+            totalCount = query.Count();
 
             // Same paging rules as the default-database overload: pages start at 1, and pageNumber
             // needs pageSize.
@@ -384,12 +383,12 @@ namespace eltavex.Common.Data
             SetContext(tenantCode, app);
 
             IQueryable<T> query = _context.Set<T>();
-            totalCount = query.Count();
 
             if (filter != null)
             {
                 query = query.Where(filter);
             }
+            totalCount = query.Count();
 
             // Same paging rules as the default-database overload, but commands here may run for up
             // to 120 seconds.
