@@ -14,8 +14,7 @@ namespace eltavex.Common.Data
     {
 
         /// <summary>
-        /// Shared by every caller and unsynchronised: only the Instance getter takes the lock, so
-        /// concurrent lookups and adds can race on this dictionary.
+        /// Shared by every caller: GetTenantData and AddTenantData use it under padlock.
         /// </summary>
         private static Dictionary<string, TenantData> tenantDictionary = new Dictionary<string, TenantData>();
         private static TenantHelper instance = null;
@@ -57,23 +56,26 @@ namespace eltavex.Common.Data
         /// </summary>
         public TenantData GetTenantData(string tenantCode)
         {
-            TenantData td = new TenantData();
-            if (!IsTenantNull() && IsTenantExist(tenantCode))
+            lock (padlock)
             {
-                td = tenantDictionary.GetValueOrDefault(tenantCode);
-            }
-            else
-            {
-                // The result is never used; the lookup below opens its own helper on the central
-                // connection string.
-                var dbHelp = new DBHelper(tenantCode);
-                td = GetTenantDataFromDB(tenantCode);
-                if (td != null)
+                TenantData td = new TenantData();
+                if (!IsTenantNull() && IsTenantExist(tenantCode))
                 {
-                    AddTenantData(td);
+                    td = tenantDictionary.GetValueOrDefault(tenantCode);
                 }
+                else
+                {
+                    // The result is never used; the lookup below opens its own helper on the central
+                    // connection string.
+                    var dbHelp = new DBHelper(tenantCode);
+                    td = GetTenantDataFromDB(tenantCode);
+                    if (td != null)
+                    {
+                        AddTenantData(td);
+                    }
+                }
+                return td;
             }
-            return td;
         }
 
         /// <summary>
@@ -82,19 +84,22 @@ namespace eltavex.Common.Data
         /// </summary>
         public bool AddTenantData(TenantData tenantData)
         {
-            bool isOperationCompelete = false;
-            if (tenantDictionary.ContainsKey(tenantData.TenantCode))
+            lock (padlock)
             {
-                tenantDictionary.Remove(tenantData.TenantCode);
-                tenantDictionary.Add(tenantData.TenantCode, tenantData);
-                isOperationCompelete = true;
+                bool isOperationCompelete = false;
+                if (tenantDictionary.ContainsKey(tenantData.TenantCode))
+                {
+                    tenantDictionary.Remove(tenantData.TenantCode);
+                    tenantDictionary.Add(tenantData.TenantCode, tenantData);
+                    isOperationCompelete = true;
+                }
+                else
+                {
+                    tenantDictionary.Add(tenantData.TenantCode, tenantData);
+                    isOperationCompelete = true;
+                }
+                return isOperationCompelete;
             }
-            else
-            {
-                tenantDictionary.Add(tenantData.TenantCode, tenantData);
-                isOperationCompelete = true;
-            }
-            return isOperationCompelete;
         }
 
         /// <summary>
