@@ -205,9 +205,10 @@ namespace eltavex.Common.Data
         public DbDataReader GetDataReader(string procedureName, List<DbParameter> parameters, CommandType commandType = CommandType.StoredProcedure, int timeout = 30)
         {
             DbDataReader dataReader;
+            DbConnection connection = null;
             try
             {
-                DbConnection connection = GetConnection();
+                connection = GetConnection();
                 DbCommand cmd = GetCommand(connection, procedureName, commandType);
                 cmd.CommandTimeout = timeout;
                 if (parameters != null && parameters.Count > 0)
@@ -219,6 +220,8 @@ namespace eltavex.Common.Data
             }
             catch (Exception)
             {
+                // No reader owns the connection yet, so it is closed here.
+                connection?.Dispose();
                 throw;
             }
 
@@ -231,7 +234,7 @@ namespace eltavex.Common.Data
             DataSet ds = new DataSet();
             try
             {
-                DbConnection connection = GetConnection();
+                using DbConnection connection = GetConnection();
                 DbCommand cmd = GetCommand(connection, procedureName, commandType);
 
                 if (parameters != null && parameters.Count > 0)
@@ -259,7 +262,7 @@ namespace eltavex.Common.Data
                 {
 
                     SqlCommand cmd = new SqlCommand(procedureName, con);
-                    cmd.CommandType = CommandType.StoredProcedure;
+                    cmd.CommandType = commandType;
 
                     if (parameters != null && parameters.Count > 0)
                     {
