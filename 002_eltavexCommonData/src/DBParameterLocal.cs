@@ -419,7 +419,7 @@ namespace eltavex.Common.Data
 
         public static string NotificationType
         {
-            get { return "@NotificationId"; }
+            get { return "@NotificationType"; }
         }
 
         public static string Source
