@@ -3,6 +3,8 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text.RegularExpressions;
+using eltaVex.Common.Entities;
+using eltaVex.Helper.BusinessLogic;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -250,6 +252,17 @@ namespace eltaVex.Tests
                 Assert.True((bool)statuses[1]["IsJobCompleted"]);
                 Assert.Equal("4", (string)statuses[1]["AdditionalInfo"]);
             }
+        }
+
+        [Fact]
+        public void EmailManager_ReleasesTheAttachedFilesWhenTheMailIsNotSent()
+        {
+            string file = Path.GetTempFileName();
+            List<FileAttachment> attachments = new List<FileAttachment> { new FileAttachment { filepath = file }, new FileAttachment { filepath = file + ".missing" } };
+
+            Assert.False(new EmailManager(new MailCredentials { Server = "127.0.0.1" }).SendEmail(new List<string> { "ops@eltavex.local" }, null, "Report", "body", "job@eltavex.local", attachments, true, "eltaVex"));
+            File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            File.Delete(file);
         }
     }
 }
