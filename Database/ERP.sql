@@ -1,7 +1,7 @@
 -- =====================================================================================
 -- ERP: the ERP database of tenant T1 (TenantData.ERPConnString). Stands in for the ERP
 -- views behind the procedures the jobs call; only what the jobs read is kept.
---   ERPMaster (010), procedures [dbo].[eServicePlus_<name>_<suffix>] with the suffix of
+--   ERPMaster, procedures [dbo].[eServicePlus_<name>_<suffix>] with the suffix of
 --   eServicePlus config key eServicePlusSuffix = T1:
 --     eServicePlus_GetAllServiceOrderSegments_T1      syncstaging, newcolumn
 --     eServicePlus_GetAllSOSStatus_T1                 fetchsosarchive
@@ -10,7 +10,7 @@
 --     eServicePlus_GetEmployeeDetails_T1              eserviceplusnotif
 --     eServicePlus_GetServiceOrderSegmentDetails_T1   eserviceplusnotif
 --     eServicePlus_GetWorkOrderForeman_T1             eserviceplusnotif
---   DataArchive (001): [eForms_GetServiceOrderDetails]    dataarchive eservicetech
+--   DataArchive: [eForms_GetServiceOrderDetails]    dataarchive eservicetech
 -- List parameters come in quoted: @ServCntrList 'SC01','SC02', @EmpCode 'EMP01','EMP02','',
 -- @ServiceOrder 'SWO005137','SWO005150'; @OrderStatusCode is a plain list such as 1,2,3.
 -- A code matches when it occurs in the list (charindex), which is exact for the codes below.

@@ -1,7 +1,7 @@
 -- =====================================================================================
 -- TenantDB: tenant directory (connection string "TenantDB" in App.config).
 --
--- TenantHelper.GetTenantDataFromDB (002) calls [<DBOwner>].[eServiceJob_GetTenantData]
+-- TenantHelper.GetTenantDataFromDB calls [<DBOwner>].[eServiceJob_GetTenantData]
 -- with @TenantCode and reads every column below with ToString (the last row wins).
 -- Users: ERPMaster (eServicePlus utilities), TransactionCountJob, DocumentCountJob,
 -- DataArchive, eInspectionPlusAnalyser, eSchedulerPushVisualNotfData, NonClockedOutUsersJob,

@@ -1,7 +1,7 @@
 -- =====================================================================================
 -- eForms: the eForms database of tenant T1 (TenantData.eFormsConnString, app key "eform").
 -- Form transactions of two modules: 1 = eServiceTech forms, 2 = eInspection+ forms.
---   einspectionplusanalytics einspectionplus (006 eInspectionPlusAnalyser), per company of
+--   einspectionplusanalytics einspectionplus (eInspectionPlusAnalyser), per company of
 --   config "Company" and module of config "Module" (2):
 --     eForms_Analyser_GetTransactionData    BHL media paths (result 1) and the custom API
 --                                           base path used as report path (result 2)
@@ -9,7 +9,7 @@
 --     eForms_Analyser_GetTransactionRecord  one transaction: TemplateJson (answers),
 --                                           AdditionalInfo (unit data), MappingValue
 --                                           ("<product category>*<n>", must contain '*')
---   dataarchive eservicetech (009 eServiceTechFormsTransactionDataArchive, module "1"):
+--   dataarchive eservicetech (eServiceTechFormsTransactionDataArchive, module "1"):
 --     [eForms_GetTransactionDetailsForArchive]   transactions with their service order
 --                                                (SOSSNumber) and the companies
 --     [eForms_ArchiveTransactionbyTransactionID] moves one transaction to the archive

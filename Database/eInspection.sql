@@ -1,8 +1,8 @@
 -- =====================================================================================
 -- eInspection: the eInspection application database of tenant T1
 -- (TenantData.eInspectionConnString). Read with the text SQL of
---   transactioncount einspection  (005 eInspectionTransactionCount.GetTransactionCount)
---   documentcount einspection     (005 eInspectionDocumentCount.GetDocumentCount)
+--   transactioncount einspection  (eInspectionTransactionCount.GetTransactionCount)
+--   documentcount einspection     (eInspectionDocumentCount.GetDocumentCount)
 -- Both count submitted (isactive = 0) transactions created in the last <day> days (config
 -- "day" = 7), per company (customermasterid), service centre and form (FormMasterID
 -- 1 Check-In, 2 Inspection, 3 Check-Out). An empty responselines.servicecenter falls back

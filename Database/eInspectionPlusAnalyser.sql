@@ -1,7 +1,7 @@
 -- =====================================================================================
 -- eInspectionPlusAnalyser: the analysis store of tenant T1
 -- (TenantData.eInspectionPlusAnalyserConnString, app key "einspectionplusanalyzer").
--- Written by einspectionplusanalytics einspectionplus (006 eInspectionPlusAnalyser) for
+-- Written by einspectionplusanalytics einspectionplus (eInspectionPlusAnalyser) for
 -- every submitted eInspection+ transaction read from eForms:
 --   Analyser_SaveMediaDetails       once per transaction: its media base paths
 --   SaveTransactionData             once per answer (and per additional-info field);

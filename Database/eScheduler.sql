@@ -1,10 +1,10 @@
 -- =====================================================================================
 -- eScheduler: the eScheduler application database of tenant T1
 -- (TenantData.eSchedulerConnString).
---   transactioncount escheduler   (007 eSchedulerTransactionCount): text SQL counting
+--   transactioncount escheduler   (eSchedulerTransactionCount): text SQL counting
 --       eInfra_AssignmentLog rows of the last <day> days per Action (Alloc 5, Dealloc 6,
 --       Realloc 7), company and service centre.
---   visualnotification escheduler (007 eSchedulerPushVisualNotfData): text SQL reading
+--   visualnotification escheduler (eSchedulerPushVisualNotfData): text SQL reading
 --       eScheduler_CompanyAndServiceCenterDetails (column "Service Center" holds a
 --       comma-separated list). The procedure it then runs per company,
 --       eScheduler_InsertUpdateActHrs_<SPSuffix>, is opened with DBHelper.DatabaseType.Tenant,

@@ -1,12 +1,12 @@
 -- =====================================================================================
 -- eServiceTech: the eServiceTech application database of tenant T1
 -- (TenantData.eServiceTechConnString). Read with the text SQL of
---   notclockedout eservicetech     (009 NonClockedOutUsersJob): clock-in rows still open,
+--   notclockedout eservicetech     (NonClockedOutUsersJob): clock-in rows still open,
 --       TaskStatus 'WIP' and Task -3 (the clock-in/out segment).
---   documentcount eservicetech     (009 eServiceTechDocumentCount): uploaded files of the
+--   documentcount eservicetech     (eServiceTechDocumentCount): uploaded files of the
 --       last <day> days per FileType (image(s)/travel(s) -> image, signoff(s) -> doc,
 --       video(s), other(s)) and company.
---   transactioncount eservicetech  (009 eServiceTechTransactionCount): assignments of the
+--   transactioncount eservicetech  (eServiceTechTransactionCount): assignments of the
 --       last <day> days per Action (label Allocation/Deallocation/Reallocation, posted as
 --       5/6/7); COUNT(*) OVER() gives every company/service centre row of an action the
 --       action's total over all companies.

@@ -22,7 +22,7 @@ namespace Stubs.Services
         private static readonly XNamespace DC = "http://schemas.datacontract.org/2004/07/eServiceTech.OrganisationManager.DataContracts";
         private static readonly XNamespace XSI = "http://www.w3.org/2001/XMLSchema-instance";
 
-        /// <summary>Scalar members of the Employee data contract (009 EmployeeService.cs), the only
+        /// <summary>Scalar members of the Employee data contract (EmployeeService.cs), the only
         /// ones written back; the client reads them in this (ordinal) order.</summary>
         private static readonly string[] EmployeeMembers =
         {

@@ -108,7 +108,7 @@ namespace Stubs.Services
     /// <summary>Stand-in for APNS (legacy binary provider API, gateway.push.apple.com:2195): a TLS
     /// listener with the stand-in server certificate that asks for (and accepts any) client
     /// certificate and journals every frame: command 2, int32 frame length, item 1 = device
-    /// token, item 2 = payload, UTF-8 JSON (see 001 push.cs GeneratePayload). Nothing is written back,
+    /// token, item 2 = payload, UTF-8 JSON (see push.cs GeneratePayload). Nothing is written back,
     /// as with the real service on success.</summary>
     public static class Apns
     {

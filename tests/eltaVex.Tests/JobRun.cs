@@ -38,7 +38,7 @@ namespace eltaVex.Tests
                 RedirectStandardError = true,
                 WorkingDirectory = workingFolder ?? Path.GetTempPath()
             };
-            start.ArgumentList.Add(Built("009_eltaVex", "eltaVex.dll"));
+            start.ArgumentList.Add(Built("eltaVex", "eltaVex.dll"));
             start.ArgumentList.Add(job);
             start.ArgumentList.Add(app);
             foreach ((string name, string value) in environment)
