@@ -52,9 +52,7 @@ namespace eltavex.Common.Data
                          
                 optionsBuilder.UseSqlServer(ConnectionString);
 
-                var context =  optionsBuilder.Options;
-
-                _context = new LocalDbContext(context);
+                _context = new LocalDbContext(optionsBuilder.Options);
             }
             catch (System.Exception)
             {
@@ -80,9 +78,7 @@ namespace eltavex.Common.Data
                          
                 optionsBuilder.UseSqlServer(ConnectionString);
 
-                var context =  optionsBuilder.Options;
-
-                _context = new LocalDbContext(context);
+                _context = new LocalDbContext(optionsBuilder.Options);
             }
             catch (System.Exception)
             {
@@ -109,9 +105,7 @@ namespace eltavex.Common.Data
                 
                 optionsBuilder.UseSqlServer(ConnectionString, sqlServerOptions => sqlServerOptions.CommandTimeout(120));
 
-                var context = optionsBuilder.Options;
-
-                _context = new LocalDbContext(context);
+                _context = new LocalDbContext(optionsBuilder.Options);
             }
             catch (Exception)
             {
