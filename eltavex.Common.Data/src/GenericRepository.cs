@@ -213,7 +213,7 @@ namespace eltavex.Common.Data
         /// <returns>entities collection</returns>
         public IEnumerable<T> Get(string tenantCode)
         {
-            return Get(tenantCode, (SortExpression<T>)null, out totalCount);
+            return Get(tenantCode, null, out totalCount);
         }
 
         /// <summary>
