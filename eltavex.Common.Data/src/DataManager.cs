@@ -244,7 +244,7 @@ namespace eltavex.Common.Data
         /// </summary>
         public object SetDataByScalar(string databaseobject, Dictionary<string, object> parameters)
         {
-            var numberofrowsaffected = (object)0;
+            object numberofrowsaffected = 0;
             try
             {
                 DataSource = DatabaseFactory.CreateDatabase(LocalDB);
