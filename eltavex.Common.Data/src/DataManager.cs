@@ -244,7 +244,7 @@ namespace eltavex.Common.Data
         /// </summary>
         public object SetDataByScalar(string databaseobject, Dictionary<string, object> parameters)
         {
-            object numberofrowsaffected = 0;
+            object resultfromdb = 0;
             try
             {
                 DataSource = DatabaseFactory.CreateDatabase(LocalDB);
@@ -276,14 +276,14 @@ namespace eltavex.Common.Data
                         }
                     }
                 }
-                numberofrowsaffected = DataSource.ExecuteScalar(command);
+                resultfromdb = DataSource.ExecuteScalar(command);
             }
             catch (Exception)
             {
                 throw;
             }
 
-            return numberofrowsaffected;
+            return resultfromdb;
         }
 
         /// <summary>
