@@ -23,12 +23,12 @@ namespace eltavex.Common.Data
         {
             try
             {
-                eltaVex.Common.Entities.TenantData t = new eltaVex.Common.Entities.TenantData();
-                t = TenantHelper.Instance.GetTenantData(tenantCode);
+                eltaVex.Common.Entities.TenantData tenantData = new eltaVex.Common.Entities.TenantData();
+                tenantData = TenantHelper.Instance.GetTenantData(tenantCode);
 
                 // Each call replaces the previous tenant's string, so one instance holds only one
                 // tenant at a time.
-                this.LocalDBConString = t.eServiceJobConnString;
+                this.LocalDBConString = tenantData.eServiceJobConnString;
             }
             catch (Exception)
             {
