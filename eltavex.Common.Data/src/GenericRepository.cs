@@ -52,9 +52,7 @@ namespace eltavex.Common.Data
                          
                 optionsBuilder.UseSqlServer(ConnectionString);
 
-                var context =  optionsBuilder.Options;
-
-                _context = new LocalDbContext(context);
+                _context = new LocalDbContext(optionsBuilder.Options);
             }
             catch (System.Exception)
             {
@@ -80,9 +78,7 @@ namespace eltavex.Common.Data
                          
                 optionsBuilder.UseSqlServer(ConnectionString);
 
-                var context =  optionsBuilder.Options;
-
-                _context = new LocalDbContext(context);
+                _context = new LocalDbContext(optionsBuilder.Options);
             }
             catch (System.Exception)
             {
@@ -109,9 +105,7 @@ namespace eltavex.Common.Data
                 
                 optionsBuilder.UseSqlServer(ConnectionString, sqlServerOptions => sqlServerOptions.CommandTimeout(120));
 
-                var context = optionsBuilder.Options;
-
-                _context = new LocalDbContext(context);
+                _context = new LocalDbContext(optionsBuilder.Options);
             }
             catch (Exception)
             {
@@ -219,7 +213,7 @@ namespace eltavex.Common.Data
         /// <returns>entities collection</returns>
         public IEnumerable<T> Get(string tenantCode)
         {
-            return Get(tenantCode, (SortExpression<T>)null, out totalCount);
+            return Get(tenantCode, null, out totalCount);
         }
 
         /// <summary>
