@@ -49,27 +49,27 @@ namespace eltaVex.eInspection.BusinessLogic
                 for (int i = 0; i < datadeletioninfolist.Count; i++)
                 {
                     FileDeletionDetails item = datadeletioninfolist[i];
-                    FileDeletion objdatadeletion1 = new FileDeletion();
-                    objdatadeletion1.CreatedDate = item.CreatedDate;
-                    objdatadeletion1.IsDeleted = item.IsDeleted;
-                    objdatadeletion1.Drive = item.Drive;
-                    objdatadeletion1.AvailableSpaceOnDrive = Convert.ToString(item.AvailableSpaceOnDrive);
-                    objdatadeletion1.TotalSpaceOnDrive = Convert.ToString(item.TotalSpaceOnDrive);
-                    objdatadeletion1.TotalFiles = item.TotalFiles;
-                    objdatadeletion1.TotalFilesSize = Convert.ToString(item.TotalFilesSize);
-                    objdatadeletion1.TotalDeletedFiles = item.TotalDeletedFiles;
-                    objdatadeletion1.TotalDeletedFilesSize = Convert.ToString(item.TotalDeletedFilesSize);
-                    objdatadeletion1.Startday = item.Startday;
-                    objdatadeletion1.Priorday = item.Priorday;
-                    objdatadeletion1.ProductID = item.ProductID;
-                    objdatadeletion1.JobStatusID = item.JobStatusID;
+                    FileDeletion filedeletion = new FileDeletion();
+                    filedeletion.CreatedDate = item.CreatedDate;
+                    filedeletion.IsDeleted = item.IsDeleted;
+                    filedeletion.Drive = item.Drive;
+                    filedeletion.AvailableSpaceOnDrive = Convert.ToString(item.AvailableSpaceOnDrive);
+                    filedeletion.TotalSpaceOnDrive = Convert.ToString(item.TotalSpaceOnDrive);
+                    filedeletion.TotalFiles = item.TotalFiles;
+                    filedeletion.TotalFilesSize = Convert.ToString(item.TotalFilesSize);
+                    filedeletion.TotalDeletedFiles = item.TotalDeletedFiles;
+                    filedeletion.TotalDeletedFilesSize = Convert.ToString(item.TotalDeletedFilesSize);
+                    filedeletion.Startday = item.Startday;
+                    filedeletion.Priorday = item.Priorday;
+                    filedeletion.ProductID = item.ProductID;
+                    filedeletion.JobStatusID = item.JobStatusID;
                     // The returned entity is used because the FileDeletionID read on the next line
                     // comes from it; folder rows below need that ID as their parent key, so the
                     // parent must be inserted first.
-                    objdatadeletion1 = objdatadeletion.Insert(objdatadeletion1);
+                    filedeletion = objdatadeletion.Insert(filedeletion);
                     // The ID is written back onto the caller's item, which is why this method
                     // returns the same list it was given.
-                    item.FileDeletionID = objdatadeletion1.FileDeletionID;
+                    item.FileDeletionID = filedeletion.FileDeletionID;
                     // Folder details are stored only when TotalFilesSize is above zero; a drive
                     // with zero size keeps its summary row but loses any folder entries it
                     // carried.
