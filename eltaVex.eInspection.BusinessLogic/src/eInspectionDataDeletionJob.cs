@@ -74,37 +74,37 @@ namespace eltaVex.eInspection.BusinessLogic
 
                 if (imagefolderpath != "")
                 {
-                    FilesInformation fileinfo = new FilesInformation();
-                    fileinfo.Name = "OriginalImage";
-                    fileinfo.FolderPath = imagefolderpath;
-                    folderlist.Add(fileinfo);
+                    FilesInformation imagefolder = new FilesInformation();
+                    imagefolder.Name = "OriginalImage";
+                    imagefolder.FolderPath = imagefolderpath;
+                    folderlist.Add(imagefolder);
                     LogHandler.WriteLogs("Set a data related orignial image.  ");
                     if (Directory.Exists(imagefolderpath + "\\CompressedImage"))
                     {
-                        FilesInformation fileinfo2 = new FilesInformation();
-                        fileinfo2.Name = "OriginalCompressedImage";
-                        fileinfo2.FolderPath = imagefolderpath + "\\CompressedImage";
-                        folderlist.Add(fileinfo2);
+                        FilesInformation compressedimagefolder = new FilesInformation();
+                        compressedimagefolder.Name = "OriginalCompressedImage";
+                        compressedimagefolder.FolderPath = imagefolderpath + "\\CompressedImage";
+                        folderlist.Add(compressedimagefolder);
                         LogHandler.WriteLogs("Set a data related orignial image -CompressedImage.  ");
                     }
                 }
 
                 if (previewreportfolderpath != "")
                 {
-                    FilesInformation fileinfo1 = new FilesInformation();
-                    fileinfo1.Name = "Preview";
-                    fileinfo1.FolderPath = previewreportfolderpath;
-                    folderlist.Add(fileinfo1);
+                    FilesInformation previewfolder = new FilesInformation();
+                    previewfolder.Name = "Preview";
+                    previewfolder.FolderPath = previewreportfolderpath;
+                    folderlist.Add(previewfolder);
                     LogHandler.WriteLogs("set a data related Preview folder.  ");
                 }
 
 
                 if (signaturefolderpath != "")
                 {
-                    FilesInformation fileinfo3 = new FilesInformation();
-                    fileinfo3.Name = "Signature";
-                    fileinfo3.FolderPath = signaturefolderpath;
-                    folderlist.Add(fileinfo3);
+                    FilesInformation signaturefolder = new FilesInformation();
+                    signaturefolder.Name = "Signature";
+                    signaturefolder.FolderPath = signaturefolderpath;
+                    folderlist.Add(signaturefolder);
                     LogHandler.WriteLogs("set a data related signature folder.  ");
                 }
 
@@ -148,9 +148,9 @@ namespace eltaVex.eInspection.BusinessLogic
                     {
                         LogHandler.WriteLogs("Some of the files are not uploaded yet . ");
                         LogHandler.WriteLogs("Not uploaded file count : " + notuploadedfiles.Count.ToString());
-                        FilesInformation fileinfo1 = new FilesInformation();
-                        fileinfo1.Name = "Report";
-                        fileinfo1.FolderPath = reportfolderpath;
+                        FilesInformation reportfolder = new FilesInformation();
+                        reportfolder.Name = "Report";
+                        reportfolder.FolderPath = reportfolderpath;
 
                         // If the key occurs more than once, the last matching entry wins because
                         // each match overwrites filelist.
@@ -158,25 +158,25 @@ namespace eltaVex.eInspection.BusinessLogic
                         {
                             if (entry.Key == "reports")
                             {
-                                fileinfo1.filelist = entry.Value;
+                                reportfolder.filelist = entry.Value;
                             }
                         }
-                        if (fileinfo1.filelist != null && fileinfo1.filelist.Count > 0)
+                        if (reportfolder.filelist != null && reportfolder.filelist.Count > 0)
                         {
-                            LogHandler.WriteLogs("Report files  " + fileinfo1.filelist.Count.ToString());
+                            LogHandler.WriteLogs("Report files  " + reportfolder.filelist.Count.ToString());
                             // Set only when the list has entries, so the deletion routine skips
                             // exactly the listed reports and an empty list spares nothing.
-                            fileinfo1.deleteexceptfilelist = true;
+                            reportfolder.deleteexceptfilelist = true;
                         }
-                        folderlist.Add(fileinfo1);
+                        folderlist.Add(reportfolder);
                         LogHandler.WriteLogs("set a data related Report folder.  ");
 
 
                         if (Directory.Exists(reportfolderpath + "\\ReportWithServiceOrder"))
                         {
-                            FilesInformation fileinfo2 = new FilesInformation();
-                            fileinfo2.Name = "reportwithSO";
-                            fileinfo2.FolderPath = reportfolderpath + "\\ReportWithServiceOrder";
+                            FilesInformation reportwithsofolder = new FilesInformation();
+                            reportwithsofolder.Name = "reportwithSO";
+                            reportwithsofolder.FolderPath = reportfolderpath + "\\ReportWithServiceOrder";
 
                             // The subfolder shares the "reports" list with its parent, so a name
                             // pending upload is spared in both places.
@@ -184,24 +184,24 @@ namespace eltaVex.eInspection.BusinessLogic
                             {
                                 if (entry.Key == "reports")
                                 {
-                                    fileinfo2.filelist = entry.Value;
+                                    reportwithsofolder.filelist = entry.Value;
                                 }
                             }
-                            if (fileinfo2.filelist != null && fileinfo2.filelist.Count > 0)
+                            if (reportwithsofolder.filelist != null && reportwithsofolder.filelist.Count > 0)
                             {
-                                LogHandler.WriteLogs("ReportWithServiceOrder files  " + fileinfo2.filelist.Count.ToString());
-                                fileinfo2.deleteexceptfilelist = true;
+                                LogHandler.WriteLogs("ReportWithServiceOrder files  " + reportwithsofolder.filelist.Count.ToString());
+                                reportwithsofolder.deleteexceptfilelist = true;
                             }
-                            folderlist.Add(fileinfo2);
+                            folderlist.Add(reportwithsofolder);
                             LogHandler.WriteLogs("set a data related Report folder-ReportWithServiceOrder.  ");
                         }
                     }
 
                     if (annotationfolderpath != "")
                     {
-                        FilesInformation fileinfo1 = new FilesInformation();
-                        fileinfo1.Name = "AnnotatedImage";
-                        fileinfo1.FolderPath = annotationfolderpath;
+                        FilesInformation annotationfolder = new FilesInformation();
+                        annotationfolder.Name = "AnnotatedImage";
+                        annotationfolder.FolderPath = annotationfolderpath;
 
                         foreach (KeyValuePair<string, List<string>> entry in notuploadedfiles)
                         {
@@ -209,39 +209,39 @@ namespace eltaVex.eInspection.BusinessLogic
                             // their own.
                             if (entry.Key == "images")
                             {
-                                fileinfo1.filelist = entry.Value;
+                                annotationfolder.filelist = entry.Value;
                             }
                         }
-                        if (fileinfo1.filelist != null && fileinfo1.filelist.Count > 0)
+                        if (annotationfolder.filelist != null && annotationfolder.filelist.Count > 0)
                         {
-                            LogHandler.WriteLogs("ReportWithServiceOrder files  " + fileinfo1.filelist.Count.ToString());
-                            fileinfo1.deleteexceptfilelist = true;
+                            LogHandler.WriteLogs("ReportWithServiceOrder files  " + annotationfolder.filelist.Count.ToString());
+                            annotationfolder.deleteexceptfilelist = true;
                         }
-                        folderlist.Add(fileinfo1);
+                        folderlist.Add(annotationfolder);
                         LogHandler.WriteLogs("set a data related annotation foler.  ");
                     }
 
                     if (videofolderpath != "")
                     {
-                        FilesInformation fileinfo1 = new FilesInformation();
-                        fileinfo1.Name = "Video";
-                        fileinfo1.FolderPath = videofolderpath;
+                        FilesInformation videofolder = new FilesInformation();
+                        videofolder.Name = "Video";
+                        videofolder.FolderPath = videofolderpath;
                         foreach (KeyValuePair<string, List<string>> entry in notuploadedfiles)
                         {
                             if (entry.Key == "videos")
                             {
-                                fileinfo1.filelist = entry.Value;
+                                videofolder.filelist = entry.Value;
                             }
                         }
-                        if (fileinfo1.filelist != null && fileinfo1.filelist.Count > 0)
+                        if (videofolder.filelist != null && videofolder.filelist.Count > 0)
                         {
-                            LogHandler.WriteLogs("ReportWithServiceOrder files  " + fileinfo1.filelist.Count.ToString());
-                            fileinfo1.deleteexceptfilelist = true;
+                            LogHandler.WriteLogs("ReportWithServiceOrder files  " + videofolder.filelist.Count.ToString());
+                            videofolder.deleteexceptfilelist = true;
                         }
                         // Unlike the report and annotation folders, the video folder gets the flag
                         // even when its list is null or empty.
-                        fileinfo1.deleteexceptfilelist = true;
-                        folderlist.Add(fileinfo1);
+                        videofolder.deleteexceptfilelist = true;
+                        folderlist.Add(videofolder);
                         LogHandler.WriteLogs("set a data related video folder.  ");
                     }
                 }
@@ -250,10 +250,10 @@ namespace eltaVex.eInspection.BusinessLogic
                     LogHandler.WriteLogs("There are no any Not uploaded files ");
                     if (reportfolderpath != "")
                     {
-                        FilesInformation fileinfo1 = new FilesInformation();
-                        fileinfo1.Name = "Report";
-                        fileinfo1.FolderPath = reportfolderpath;
-                        folderlist.Add(fileinfo1);
+                        FilesInformation reportfolder = new FilesInformation();
+                        reportfolder.Name = "Report";
+                        reportfolder.FolderPath = reportfolderpath;
+                        folderlist.Add(reportfolder);
                         LogHandler.WriteLogs("set a data related Report folder.  ");
                     }
 
@@ -262,28 +262,28 @@ namespace eltaVex.eInspection.BusinessLogic
                     // normally does not exist.
                     if (Directory.Exists(reportfolderpath + "\\ReportWithServiceOrder"))
                     {
-                        FilesInformation fileinfo1 = new FilesInformation();
-                        fileinfo1.Name = "reportwithSO";
-                        fileinfo1.FolderPath = reportfolderpath + "\\ReportWithServiceOrder";
-                        folderlist.Add(fileinfo1);
+                        FilesInformation reportwithsofolder = new FilesInformation();
+                        reportwithsofolder.Name = "reportwithSO";
+                        reportwithsofolder.FolderPath = reportfolderpath + "\\ReportWithServiceOrder";
+                        folderlist.Add(reportwithsofolder);
                         LogHandler.WriteLogs("set a data related Report folder-ReportWithServiceOrder.  ");
                     }
 
                     if (annotationfolderpath != "")
                     {
-                        FilesInformation fileinfo1 = new FilesInformation();
-                        fileinfo1.Name = "AnnotatedImage";
-                        fileinfo1.FolderPath = annotationfolderpath;
-                        folderlist.Add(fileinfo1);
+                        FilesInformation annotationfolder = new FilesInformation();
+                        annotationfolder.Name = "AnnotatedImage";
+                        annotationfolder.FolderPath = annotationfolderpath;
+                        folderlist.Add(annotationfolder);
                         LogHandler.WriteLogs("set a data related annotation foler.  ");
                     }
 
                     if (videofolderpath != "")
                     {
-                        FilesInformation fileinfo1 = new FilesInformation();
-                        fileinfo1.Name = "Video";
-                        fileinfo1.FolderPath = videofolderpath;
-                        folderlist.Add(fileinfo1);
+                        FilesInformation videofolder = new FilesInformation();
+                        videofolder.Name = "Video";
+                        videofolder.FolderPath = videofolderpath;
+                        folderlist.Add(videofolder);
                         LogHandler.WriteLogs("set a data related video folder.  ");
                     }
                 }
@@ -380,10 +380,10 @@ namespace eltaVex.eInspection.BusinessLogic
                 {
                     // DriveInfo expects a drive name such as "C" or "C:\"; a setting it cannot
                     // resolve throws, and the catch below drops the whole mail.
-                    DriveInfo d = new DriveInfo(Drive);
-                    Int64 Spaceinbytes = d.AvailableFreeSpace;
+                    DriveInfo driveinfo = new DriveInfo(Drive);
+                    Int64 Spaceinbytes = driveinfo.AvailableFreeSpace;
                     string freespace = base.SetUnit(Spaceinbytes);
-                    Int64 totalsizeinbytes = d.TotalSize;
+                    Int64 totalsizeinbytes = driveinfo.TotalSize;
                     string totalsize = base.SetUnit(totalsizeinbytes);
 
                     messageText += "<div style='font-family: Trebuchet MS; font-size: 14px;'>" +
