@@ -25,9 +25,9 @@ namespace eltaVex.eInspection.BusinessLogic
             try
             {
 
-                eltavex.Common.Data.TenantHelper obj = new eltavex.Common.Data.TenantHelper();
+                eltavex.Common.Data.TenantHelper tenanthelper = new eltavex.Common.Data.TenantHelper();
                 LogHandler.WriteLogs(" Get and set tenant data. " + tenantcode + " ");
-                TenantData tdata = obj.GetTenantData(tenantcode);
+                TenantData tdata = tenanthelper.GetTenantData(tenantcode);
 
                 LogHandler.WriteLogs("set connection to application DB by passing tenant string of app. " + tenantcode + " ");
                 // Each call swaps in a connection for the tenant passed in, so the helper fields
