@@ -27,9 +27,9 @@ namespace eltaVex.eInspection.BusinessLogic
             try
             {
 
-                eltavex.Common.Data.TenantHelper obj = new eltavex.Common.Data.TenantHelper();
+                eltavex.Common.Data.TenantHelper tenanthelper = new eltavex.Common.Data.TenantHelper();
                 LogHandler.WriteLogs(" Get and set tenant data. " + tenantcode + " ");
-                TenantData tdata = obj.GetTenantData(tenantcode);
+                TenantData tdata = tenanthelper.GetTenantData(tenantcode);
 
                 LogHandler.WriteLogs("set connection to application DB by passing tenant string of app. " + tenantcode + " ");
                 dbhelper = new eltavex.Common.Data.DBHelper(tdata.GetAppConnectionstring(product.Name));
