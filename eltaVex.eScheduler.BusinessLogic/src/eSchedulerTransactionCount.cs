@@ -23,7 +23,7 @@ namespace eltaVex.eScheduler.BusinessLogic
         /// </summary>
         public override List<Common.Entities.TransactionCountDetails> GetTransactionCount(string tenantcode)
         {
-            List<Common.Entities.TransactionCountDetails> t = null;
+            List<Common.Entities.TransactionCountDetails> transactionCounts = null;
 
             Helper.BusinessLogic.LogHandler.WriteLogs(" Get tranaction count for eInspection, tenant code: " + tenantcode +  " ");
 
@@ -51,7 +51,7 @@ namespace eltaVex.eScheduler.BusinessLogic
                 {
                     if (reader != null && reader.HasRows)
                     {
-                        t = new List<Common.Entities.TransactionCountDetails>();
+                        transactionCounts = new List<Common.Entities.TransactionCountDetails>();
                         Common.Entities.TransactionCountDetails tc = null;
                         Helper.BusinessLogic.LogHandler.WriteLogs("rows found !" + tenantcode + " ");
                         while (reader.Read())
@@ -85,7 +85,7 @@ namespace eltaVex.eScheduler.BusinessLogic
                                 // not returned.
                                 throw;
                             }
-                            t.Add(tc);
+                            transactionCounts.Add(tc);
                         }
                     }
                     else
@@ -99,7 +99,7 @@ namespace eltaVex.eScheduler.BusinessLogic
             {
                 throw;
             }
-            return t;
+            return transactionCounts;
         }
 
     }
