@@ -91,13 +91,13 @@ namespace eltaVex.eScheduler.BusinessLogic
                 if (appconfig == null)
                     appconfig = new eltaVex.Helper.BusinessLogic.AppConfigurationMaster();
 
-                List<Common.Entities.Expression> Exp3 = new List<Common.Entities.Expression>();
+                List<Common.Entities.Expression> groupTypeExpressions = new List<Common.Entities.Expression>();
                 // Both patterns go into one GroupType clause, so settings from the
                 // visualnotification and common groups are loaded together.
-                Exp3.Add(new Common.Entities.Expression( "%visualnotification%", "string", "like"));
-                Exp3.Add(new Common.Entities.Expression( "%common%", "string", "like"));
+                groupTypeExpressions.Add(new Common.Entities.Expression( "%visualnotification%", "string", "like"));
+                groupTypeExpressions.Add(new Common.Entities.Expression( "%common%", "string", "like"));
 
-                wherelist.Add(new Common.Entities.WhereClause("GroupType", Exp3));
+                wherelist.Add(new Common.Entities.WhereClause("GroupType", groupTypeExpressions));
 
                 applicationconfig = appconfig.GetApplicationConfig(wherelist);
                 Helper.BusinessLogic.LogHandler.WriteLogs("Setting of Parameters based on eltavex app config. ");
@@ -165,11 +165,11 @@ namespace eltaVex.eScheduler.BusinessLogic
                     try
                     {
                         Helper.BusinessLogic.TeanantCodeMaster tenantMaster = new Helper.BusinessLogic.TeanantCodeMaster();
-                        List<Common.Entities.WhereClause> wherelist1 = new List<Common.Entities.WhereClause>();
-                        List<Common.Entities.Expression> Exp31 = new List<Common.Entities.Expression>();
-                        Exp31.Add(new Common.Entities.Expression(TenantCode, "string", "="));
-                        wherelist1.Add(new Common.Entities.WhereClause("TenantCode", Exp31));
-                        List<Common.Entities.TenantCodeInfo> tenantCodeinfo = tenantMaster.GetTenantCodeInfo(wherelist1);
+                        List<Common.Entities.WhereClause> tenantWhereList = new List<Common.Entities.WhereClause>();
+                        List<Common.Entities.Expression> tenantCodeExpressions = new List<Common.Entities.Expression>();
+                        tenantCodeExpressions.Add(new Common.Entities.Expression(TenantCode, "string", "="));
+                        tenantWhereList.Add(new Common.Entities.WhereClause("TenantCode", tenantCodeExpressions));
+                        List<Common.Entities.TenantCodeInfo> tenantCodeinfo = tenantMaster.GetTenantCodeInfo(tenantWhereList);
 
                         if (tenantCodeinfo != null && tenantCodeinfo.Count > 0)
                         {
