@@ -48,7 +48,7 @@ namespace eltaVex.eScheduler.BusinessLogic
         public int InsertUpdateVisualNotifData()
         {
             Helper.BusinessLogic.LogHandler.WriteLogs("Start- InsertUpdateVisualNotifData() Inside Method");
-            List<Data.Entities.JobStatus> JobStatus = null;
+            List<Data.Entities.JobStatus> jobStatusList = null;
             product = new Common.Entities.Variables.Product("escheduler");
             job = new Common.Entities.Variables.Job("visualnotification");
             // Log settings are static on LogHandler, so they are shared with everything else in
@@ -127,7 +127,7 @@ namespace eltaVex.eScheduler.BusinessLogic
                 string tenantCodes = appconfig.getValuebyKey(applicationconfig, "tenantcode");
                 // Tenant codes are separated by '|'. An empty setting still gives one empty code,
                 // so the loop runs once with it.
-                List<string> tenantCode = new List<string>(tenantCodes.ToString().Split('|'));
+                List<string> tenantCodeList = new List<string>(tenantCodes.ToString().Split('|'));
                 string jobList = appconfig.getValuebyKey("", applicationconfig, "instancepushjoblist");
                 // This condition is always true. A missing setting would then fail in Split, which
                 // the outer catch reports as a failure of the whole run.
@@ -150,7 +150,7 @@ namespace eltaVex.eScheduler.BusinessLogic
 
                 Helper.BusinessLogic.LogHandler.WriteLogs("fetching transaction data according to tenantcode.");
 
-                foreach (var TenantCode in tenantCode)
+                foreach (var TenantCode in tenantCodeList)
                 {
                     // Per-tenant values are reset so that a tenant without tenant info does not
                     // inherit the previous tenant's customer and environment.
@@ -222,29 +222,29 @@ namespace eltaVex.eScheduler.BusinessLogic
 
                         // Every status is added, so the post below sends one entry per tenant
                         // that got a status.
-                        if (JobStatus == null) JobStatus = new List<Data.Entities.JobStatus>();
-                        if (js != null) JobStatus.Add(js);
+                        if (jobStatusList == null) jobStatusList = new List<Data.Entities.JobStatus>();
+                        if (js != null) jobStatusList.Add(js);
                     }
                 }
 
                 //get job status Data                
-                if (sendinstanceinfo && JobStatus != null && JobStatus.Count > 0)
+                if (sendinstanceinfo && jobStatusList != null && jobStatusList.Count > 0)
                 {
 
                     Helper.BusinessLogic.LogHandler.WriteLogs("API call to job list");
-                    string jobdata = eltaVex.Common.Utilities.JSONHelper.JsonSerializer<List<Data.Entities.JobStatus>>(JobStatus);
+                    string jobdata = eltaVex.Common.Utilities.JSONHelper.JsonSerializer<List<Data.Entities.JobStatus>>(jobStatusList);
                     // BaseServiceURI must end with '/' because the endpoint path is appended
                     // directly.
                     string response = eltaVex.Common.Utilities.RestClient.MakeRequest(jobdata, BaseServiceURI + "JobStatus/add");
                     if (response != "")
                     {
                         Helper.BusinessLogic.LogHandler.WriteLogs("Save Complete.");
-                        JobStatus = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Data.Entities.JobStatus>>(response);
+                        jobStatusList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Data.Entities.JobStatus>>(response);
                     }
                     else
                     {
                         // An empty response discards the statuses; nothing here retries.
-                        JobStatus = null;
+                        jobStatusList = null;
                     }
                 }
                 else
