@@ -445,7 +445,7 @@ namespace eltaVex.eScheduler.BusinessLogic
 
         public void logException(Exception ex)
         {
-            string subject = string.Empty;
+            string body = string.Empty;
             string message = ex.Message + (ex.InnerException != null ? " \n Inner exception : " + ex.InnerException.ToString() : "") + "\n" + ex.StackTrace + "\n";
             Helper.BusinessLogic.LogHandler.WriteLogs(message + " ");
             List<Common.Entities.FileAttachment> attfiles = null;
@@ -454,7 +454,7 @@ namespace eltaVex.eScheduler.BusinessLogic
             if (Helper.BusinessLogic.LogHandler.enablelogging == false)
             {
                 string enableError = Helper.BusinessLogic.LogHandler.enablelogging ? "<br/> Please check log file  for more detail." : "<br/> Please enable a loging. ";
-                subject = "'" + ex.Message
+                body = "'" + ex.Message
                     + (ex.InnerException != null ? " \n Inner exception : " + ex.InnerException.ToString() : "")
                     +
                 enableError + "<br/> Server: " + client + "<br/> Path: " + Helper.BusinessLogic.LogHandler.LogPath + Helper.BusinessLogic.LogHandler.filename;
@@ -467,18 +467,18 @@ namespace eltaVex.eScheduler.BusinessLogic
                 attfile.filename = Helper.BusinessLogic.LogHandler.filename;
                 attfile.filetype = "Error";
                 attfiles.Add(attfile);
-                subject = "Please check attched log file for more details.";
+                body = "Please check attched log file for more details.";
             }
             // product and job are set at the start of InsertUpdateVisualNotifData, so this method
             // fails if it is called before that.
             string emailsubject = "Error while excecuting  " + (product.Name == null ? "" : product.Name) + " " + job.Name + "  Server: " + client;
-            subject = "<html><body><div>Hi,<br/><br/> </div>" + subject + "</body> </html>" +
+            body = "<html><body><div>Hi,<br/><br/> </div>" + body + "</body> </html>" +
                         "<html><body><div><br/> </div>" +
                         "<div>Thanks,<br/>Admin<br/><br/><br/>***This is an automatically generated email, please do not reply *** </div></body></html>";
             // Recipients may be separated by ';' or ','.
             List<string> sendto = new List<string>(EmailRecipient.Replace(';', ',').Split(','));
             Helper.BusinessLogic.EmailManager objEmaiManager = new Helper.BusinessLogic.EmailManager(smtp);
-            objEmaiManager.SendEmail(sendto, new List<string>(), emailsubject, subject, smtp?.Username, attfiles, true, Helper.BusinessLogic.LogHandler.EventLogger, "", "", Helper.BusinessLogic.LogHandler.filename);
+            objEmaiManager.SendEmail(sendto, new List<string>(), emailsubject, body, smtp?.Username, attfiles, true, Helper.BusinessLogic.LogHandler.EventLogger, "", "", Helper.BusinessLogic.LogHandler.filename);
         }
 
     }
