@@ -77,7 +77,6 @@ namespace eltaVex.eScheduler.BusinessLogic
             eltavexJob.IsSuccessful = true;
 
             string BaseServiceURI = string.Empty;
-            string tenantData = string.Empty;
         
             if (product != null && product.Name != "")
                 Helper.BusinessLogic.LogHandler.filename = product.Name + "_" + logFileName;
