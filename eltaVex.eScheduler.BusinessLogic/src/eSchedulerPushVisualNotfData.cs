@@ -126,7 +126,7 @@ namespace eltaVex.eScheduler.BusinessLogic
                 string tenantCodes = appconfig.getValuebyKey(applicationconfig, "tenantcode");
                 // Tenant codes are separated by '|'. An empty setting still gives one empty code,
                 // so the loop runs once with it.
-                List<string> tenantCodeList = new List<string>(tenantCodes.ToString().Split('|'));
+                List<string> tenantCodeList = new List<string>(tenantCodes.Split('|'));
                 string jobList = appconfig.getValuebyKey("", applicationconfig, "instancepushjoblist");
                 // This condition is always true. A missing setting would then fail in Split, which
                 // the outer catch reports as a failure of the whole run.
