@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using eltaVex.Common.BusinessLogic;
 namespace eltaVex.eScheduler.BusinessLogic
 {
@@ -132,7 +131,7 @@ namespace eltaVex.eScheduler.BusinessLogic
                 // the outer catch reports as a failure of the whole run.
                 if (jobList != "" || jobList != null)
                 {
-                    List<string> jobsList = new List<string>(jobList.Split(',')).ToList();
+                    List<string> jobsList = new List<string>(jobList.Split(','));
                     // If this job's ID is in the list, statuses are not posted unless some tenant
                     // fails, because a failure sets sendinstanceinfo back to true.
                     if (jobsList.Contains(Convert.ToString(job.JobID)))
