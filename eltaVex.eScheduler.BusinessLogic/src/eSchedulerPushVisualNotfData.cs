@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using eltaVex.Common.BusinessLogic;
 namespace eltaVex.eScheduler.BusinessLogic
 {
@@ -48,7 +47,7 @@ namespace eltaVex.eScheduler.BusinessLogic
         public int InsertUpdateVisualNotifData()
         {
             Helper.BusinessLogic.LogHandler.WriteLogs("Start- InsertUpdateVisualNotifData() Inside Method");
-            List<Data.Entities.JobStatus> JobStatus = null;
+            List<Data.Entities.JobStatus> jobStatusList = null;
             product = new Common.Entities.Variables.Product("escheduler");
             job = new Common.Entities.Variables.Job("visualnotification");
             // Log settings are static on LogHandler, so they are shared with everything else in
@@ -77,7 +76,6 @@ namespace eltaVex.eScheduler.BusinessLogic
             eltavexJob.IsSuccessful = true;
 
             string BaseServiceURI = string.Empty;
-            string tenantData = string.Empty;
         
             if (product != null && product.Name != "")
                 Helper.BusinessLogic.LogHandler.filename = product.Name + "_" + logFileName;
@@ -91,13 +89,13 @@ namespace eltaVex.eScheduler.BusinessLogic
                 if (appconfig == null)
                     appconfig = new eltaVex.Helper.BusinessLogic.AppConfigurationMaster();
 
-                List<Common.Entities.Expression> Exp3 = new List<Common.Entities.Expression>();
+                List<Common.Entities.Expression> groupTypeExpressions = new List<Common.Entities.Expression>();
                 // Both patterns go into one GroupType clause, so settings from the
                 // visualnotification and common groups are loaded together.
-                Exp3.Add(new Common.Entities.Expression( "%visualnotification%", "string", "like"));
-                Exp3.Add(new Common.Entities.Expression( "%common%", "string", "like"));
+                groupTypeExpressions.Add(new Common.Entities.Expression( "%visualnotification%", "string", "like"));
+                groupTypeExpressions.Add(new Common.Entities.Expression( "%common%", "string", "like"));
 
-                wherelist.Add(new Common.Entities.WhereClause("GroupType", Exp3));
+                wherelist.Add(new Common.Entities.WhereClause("GroupType", groupTypeExpressions));
 
                 applicationconfig = appconfig.GetApplicationConfig(wherelist);
                 Helper.BusinessLogic.LogHandler.WriteLogs("Setting of Parameters based on eltavex app config. ");
@@ -127,13 +125,13 @@ namespace eltaVex.eScheduler.BusinessLogic
                 string tenantCodes = appconfig.getValuebyKey(applicationconfig, "tenantcode");
                 // Tenant codes are separated by '|'. An empty setting still gives one empty code,
                 // so the loop runs once with it.
-                List<string> tenantCode = new List<string>(tenantCodes.ToString().Split('|'));
+                List<string> tenantCodeList = new List<string>(tenantCodes.Split('|'));
                 string jobList = appconfig.getValuebyKey("", applicationconfig, "instancepushjoblist");
                 // This condition is always true. A missing setting would then fail in Split, which
                 // the outer catch reports as a failure of the whole run.
                 if (jobList != "" || jobList != null)
                 {
-                    List<string> jobsList = new List<string>(jobList.Split(',')).ToList();
+                    List<string> jobsList = new List<string>(jobList.Split(','));
                     // If this job's ID is in the list, statuses are not posted unless some tenant
                     // fails, because a failure sets sendinstanceinfo back to true.
                     if (jobsList.Contains(Convert.ToString(job.JobID)))
@@ -150,7 +148,7 @@ namespace eltaVex.eScheduler.BusinessLogic
 
                 Helper.BusinessLogic.LogHandler.WriteLogs("fetching transaction data according to tenantcode.");
 
-                foreach (var TenantCode in tenantCode)
+                foreach (var TenantCode in tenantCodeList)
                 {
                     // Per-tenant values are reset so that a tenant without tenant info does not
                     // inherit the previous tenant's customer and environment.
@@ -165,11 +163,11 @@ namespace eltaVex.eScheduler.BusinessLogic
                     try
                     {
                         Helper.BusinessLogic.TeanantCodeMaster tenantMaster = new Helper.BusinessLogic.TeanantCodeMaster();
-                        List<Common.Entities.WhereClause> wherelist1 = new List<Common.Entities.WhereClause>();
-                        List<Common.Entities.Expression> Exp31 = new List<Common.Entities.Expression>();
-                        Exp31.Add(new Common.Entities.Expression(TenantCode, "string", "="));
-                        wherelist1.Add(new Common.Entities.WhereClause("TenantCode", Exp31));
-                        List<Common.Entities.TenantCodeInfo> tenantCodeinfo = tenantMaster.GetTenantCodeInfo(wherelist1);
+                        List<Common.Entities.WhereClause> tenantWhereList = new List<Common.Entities.WhereClause>();
+                        List<Common.Entities.Expression> tenantCodeExpressions = new List<Common.Entities.Expression>();
+                        tenantCodeExpressions.Add(new Common.Entities.Expression(TenantCode, "string", "="));
+                        tenantWhereList.Add(new Common.Entities.WhereClause("TenantCode", tenantCodeExpressions));
+                        List<Common.Entities.TenantCodeInfo> tenantCodeinfo = tenantMaster.GetTenantCodeInfo(tenantWhereList);
 
                         if (tenantCodeinfo != null && tenantCodeinfo.Count > 0)
                         {
@@ -222,29 +220,29 @@ namespace eltaVex.eScheduler.BusinessLogic
 
                         // Every status is added, so the post below sends one entry per tenant
                         // that got a status.
-                        if (JobStatus == null) JobStatus = new List<Data.Entities.JobStatus>();
-                        if (js != null) JobStatus.Add(js);
+                        if (jobStatusList == null) jobStatusList = new List<Data.Entities.JobStatus>();
+                        if (js != null) jobStatusList.Add(js);
                     }
                 }
 
                 //get job status Data                
-                if (sendinstanceinfo && JobStatus != null && JobStatus.Count > 0)
+                if (sendinstanceinfo && jobStatusList != null && jobStatusList.Count > 0)
                 {
 
                     Helper.BusinessLogic.LogHandler.WriteLogs("API call to job list");
-                    string jobdata = eltaVex.Common.Utilities.JSONHelper.JsonSerializer<List<Data.Entities.JobStatus>>(JobStatus);
+                    string jobdata = eltaVex.Common.Utilities.JSONHelper.JsonSerializer<List<Data.Entities.JobStatus>>(jobStatusList);
                     // BaseServiceURI must end with '/' because the endpoint path is appended
                     // directly.
                     string response = eltaVex.Common.Utilities.RestClient.MakeRequest(jobdata, BaseServiceURI + "JobStatus/add");
                     if (response != "")
                     {
                         Helper.BusinessLogic.LogHandler.WriteLogs("Save Complete.");
-                        JobStatus = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Data.Entities.JobStatus>>(response);
+                        jobStatusList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<Data.Entities.JobStatus>>(response);
                     }
                     else
                     {
                         // An empty response discards the statuses; nothing here retries.
-                        JobStatus = null;
+                        jobStatusList = null;
                     }
                 }
                 else
@@ -445,7 +443,7 @@ namespace eltaVex.eScheduler.BusinessLogic
 
         public void logException(Exception ex)
         {
-            string subject = string.Empty;
+            string body = string.Empty;
             string message = ex.Message + (ex.InnerException != null ? " \n Inner exception : " + ex.InnerException.ToString() : "") + "\n" + ex.StackTrace + "\n";
             Helper.BusinessLogic.LogHandler.WriteLogs(message + " ");
             List<Common.Entities.FileAttachment> attfiles = null;
@@ -454,7 +452,7 @@ namespace eltaVex.eScheduler.BusinessLogic
             if (Helper.BusinessLogic.LogHandler.enablelogging == false)
             {
                 string enableError = Helper.BusinessLogic.LogHandler.enablelogging ? "<br/> Please check log file  for more detail." : "<br/> Please enable a loging. ";
-                subject = "'" + ex.Message
+                body = "'" + ex.Message
                     + (ex.InnerException != null ? " \n Inner exception : " + ex.InnerException.ToString() : "")
                     +
                 enableError + "<br/> Server: " + client + "<br/> Path: " + Helper.BusinessLogic.LogHandler.LogPath + Helper.BusinessLogic.LogHandler.filename;
@@ -467,18 +465,18 @@ namespace eltaVex.eScheduler.BusinessLogic
                 attfile.filename = Helper.BusinessLogic.LogHandler.filename;
                 attfile.filetype = "Error";
                 attfiles.Add(attfile);
-                subject = "Please check attched log file for more details.";
+                body = "Please check attched log file for more details.";
             }
             // product and job are set at the start of InsertUpdateVisualNotifData, so this method
             // fails if it is called before that.
             string emailsubject = "Error while excecuting  " + (product.Name == null ? "" : product.Name) + " " + job.Name + "  Server: " + client;
-            subject = "<html><body><div>Hi,<br/><br/> </div>" + subject + "</body> </html>" +
+            body = "<html><body><div>Hi,<br/><br/> </div>" + body + "</body> </html>" +
                         "<html><body><div><br/> </div>" +
                         "<div>Thanks,<br/>Admin<br/><br/><br/>***This is an automatically generated email, please do not reply *** </div></body></html>";
             // Recipients may be separated by ';' or ','.
             List<string> sendto = new List<string>(EmailRecipient.Replace(';', ',').Split(','));
             Helper.BusinessLogic.EmailManager objEmaiManager = new Helper.BusinessLogic.EmailManager(smtp);
-            objEmaiManager.SendEmail(sendto, new List<string>(), emailsubject, subject, smtp?.Username, attfiles, true, Helper.BusinessLogic.LogHandler.EventLogger, "", "", Helper.BusinessLogic.LogHandler.filename);
+            objEmaiManager.SendEmail(sendto, new List<string>(), emailsubject, body, smtp?.Username, attfiles, true, Helper.BusinessLogic.LogHandler.EventLogger, "", "", Helper.BusinessLogic.LogHandler.filename);
         }
 
     }
