@@ -402,7 +402,6 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                         }
                     }
 
-                    int count1 = lstpath.Count;
                     string ImagePathM = "";
                     string ImagePathFI = "";
                     string ImagePathE = "";
@@ -631,7 +630,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                 analyzerDBHelper.GetParameter(DBParameterLocal.QuestionId, 0)
 
                                 };
-                                int i1 = analyzerDBHelper.ExecuteNonQuery("Analyser_SaveMediaDetails", dbparamsMD, CommandType.StoredProcedure);
+                                analyzerDBHelper.ExecuteNonQuery("Analyser_SaveMediaDetails", dbparamsMD, CommandType.StoredProcedure);
 
 
                                 int qCount = 0, caCount = 0, qcnt = 0;
@@ -1260,8 +1259,6 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
             }
             catch(Exception e)
             {
-                string test = "\nException occured while saving ResponseLineId : " + Convert.ToString(templateInfo.ResponseLinesID);
-
                 List<DbParameter> dbExceptionParams = new List<DbParameter> {
                                 dBHelperSave.GetParameter(DBParameterLocal.Source, e.Source),
                                 dBHelperSave.GetParameter(DBParameterLocal.Message, e.Message),
@@ -1318,8 +1315,6 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
             }
             catch (Exception e)
             {
-                string IsException = "\nException occured while saving ResponseLineId : " + Convert.ToString(templateInfo.ResponseLinesID);
-                 
                 List<DbParameter> dbExceptionParams = new List<DbParameter> {
                                 dBHelperSave.GetParameter(DBParameterLocal.Source, e.Source),
                                 dBHelperSave.GetParameter(DBParameterLocal.Message, e.Message),
