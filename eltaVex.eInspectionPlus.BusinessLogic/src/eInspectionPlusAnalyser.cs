@@ -341,7 +341,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
         private int ProcessDataForAnalyser(string lstStrCompany, string tenantCode, string module)
         {
             int count = 0;
-            string test;
+            string logText;
             try {
             string CustomAPIBasePath = string.Empty;
                 
@@ -466,11 +466,11 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                         try
                         {
                             // Each record is fetched by transaction id and company.
-                            List<DbParameter> getTransaction = new List<DbParameter> {
+                            List<DbParameter> transactionParams = new List<DbParameter> {
                             formDBHelper.GetParameter(DBParameterLocal.ResponseLinesID, lstTransactionIds[j]),
                             formDBHelper.GetParameter(DBParameterLocal.Company, lstCompany[i].Trim())
                             };
-                            using (DbDataReader drTransaction = formDBHelper.GetDataReader("eForms_Analyser_GetTransactionRecord", getTransaction, CommandType.StoredProcedure, 30))
+                            using (DbDataReader drTransaction = formDBHelper.GetDataReader("eForms_Analyser_GetTransactionRecord", transactionParams, CommandType.StoredProcedure, 30))
                             {
                                 if (drTransaction != null)
                                 {
@@ -516,8 +516,8 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                             // The read failure is written to the analytics database under the
                             // SaveTransactionData procedure name, with the transaction id in
                             // RequestData.
-                            test = "Exception occured while getting data for ResponseLineId : " + Convert.ToString(lstTransactionIds[j]);
-                            LogHandler.WriteLogs(test + "\n Error Message: " + e.Message + "\n Error stack trace: " + e.StackTrace);
+                            logText = "Exception occured while getting data for ResponseLineId : " + Convert.ToString(lstTransactionIds[j]);
+                            LogHandler.WriteLogs(logText + "\n Error Message: " + e.Message + "\n Error stack trace: " + e.StackTrace);
                             List<DbParameter> dbExceptionParams = new List<DbParameter> {
                                 analyzerDBHelper.GetParameter(DBParameterLocal.Source, e.Source),
                                 analyzerDBHelper.GetParameter(DBParameterLocal.Message, e.Message),
@@ -862,12 +862,12 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                                 {
                                                     // A radio question saves one row per selected
                                                     // option, each with that option's own comment.
-                                                    foreach (var res1 in QI.selectedOption)
+                                                    foreach (var selected in QI.selectedOption)
                                                     {
-                                                        answerId = Convert.ToString(res1.key);
-                                                        answerText = Convert.ToString(res1.value);
+                                                        answerId = Convert.ToString(selected.key);
+                                                        answerText = Convert.ToString(selected.value);
                                                         answerType = Convert.ToString(QI.answerType);
-                                                        comment = Convert.ToString(res1.comment);
+                                                        comment = Convert.ToString(selected.comment);
                                                         QuestionCategory = Convert.ToString(QCI.questionCategoryName);
                                                         int res = SaveData(template, questionId, questionText, answerId, answerText, fieldtype, comment, ReportPath, ImagePath, answerType, QuestionCategory, VideoPath, analyzerDBHelper);
 
@@ -886,12 +886,12 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                                 if (QI.selectedOption != null)
                                                 {
 
-                                                    foreach (var res1 in QI.selectedOption)
+                                                    foreach (var selected in QI.selectedOption)
                                                     {
-                                                        answerId = Convert.ToString(res1.key);
-                                                        answerText = Convert.ToString(res1.value);
+                                                        answerId = Convert.ToString(selected.key);
+                                                        answerText = Convert.ToString(selected.value);
                                                         answerType = Convert.ToString(QI.answerType);
-                                                        comment = Convert.ToString(res1.comment);
+                                                        comment = Convert.ToString(selected.comment);
                                                         QuestionCategory = Convert.ToString(QCI.questionCategoryName);
                                                         int res = SaveData(template, questionId, questionText, answerId, answerText, fieldtype, comment, ReportPath, ImagePath, answerType, QuestionCategory, VideoPath, analyzerDBHelper);
                                                     }
@@ -1122,8 +1122,8 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                             {
                                 // A failure while saving stops the remaining rows of this
                                 // transaction only. The next transaction still runs.
-                                test = "\nException occured while saving ResponseLineId : " + Convert.ToString(template.ResponseLinesID);
-                                LogHandler.WriteLogs(test + "\n Error Message: " + e.Message + "\n Error stack trace: " + e.StackTrace);
+                                logText = "\nException occured while saving ResponseLineId : " + Convert.ToString(template.ResponseLinesID);
+                                LogHandler.WriteLogs(logText + "\n Error Message: " + e.Message + "\n Error stack trace: " + e.StackTrace);
                                 List<DbParameter> dbExceptionParams = new List<DbParameter> {
                                 
                                 analyzerDBHelper.GetParameter(DBParameterLocal.Source, e.Source),
@@ -1356,11 +1356,11 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
             else
             {
                 attachments = new List<FileAttachment>();
-                FileAttachment it = new FileAttachment();
-                it.filepath = LogHandler.LogPath + LogHandler.filename;
-                it.filename = LogHandler.filename;
-                it.filetype = "Error";
-                attachments.Add(it);
+                FileAttachment attachment = new FileAttachment();
+                attachment.filepath = LogHandler.LogPath + LogHandler.filename;
+                attachment.filename = LogHandler.filename;
+                attachment.filetype = "Error";
+                attachments.Add(attachment);
                 Body = "Please check attched log file for more details.";
             }
 
