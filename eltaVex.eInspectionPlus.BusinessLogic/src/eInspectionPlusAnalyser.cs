@@ -161,7 +161,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                 #region [ Fetch Tenant Codes ]
                 string tenantcode = appconfig.getValuebyKey(applicationconfig, "tenantcode");
                 // Tenant codes are '|' separated. For example, "T1|T2" runs the loop twice.
-                var tenantCodeArray = new List<string>(tenantcode.ToString().Split('|'));
+                var tenantCodeArray = new List<string>(tenantcode.Split('|'));
 
                 #region Set Default Connection For Tenant DB
                 LogHandler.WriteLogs("Setting default connection for tenant DB.  ");
@@ -925,7 +925,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                                     {
                                                         if (QI.selectedOption[0].value != null)
                                                         {
-                                                            if (Convert.ToString(QI.selectedOption[0].value.ToString().ToLower()) == "yes")
+                                                            if (QI.selectedOption[0].value.ToString().ToLower() == "yes")
                                                             {
                                                                 if (QI.options != null)
                                                                 {
@@ -970,7 +970,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                                                 }
                                                                 continue;
                                                             }
-                                                            else if (Convert.ToString(QI.selectedOption[0].value.ToString().ToLower()) == "no")
+                                                            else if (QI.selectedOption[0].value.ToString().ToLower() == "no")
                                                             {
                                                                 if (QI.options != null)
                                                                 {
@@ -1220,11 +1220,11 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                     };
 
                 // Non-null text values are trimmed. A null value is passed on as null.
-                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.QuestionId, questionId == null ? questionId : Convert.ToString(questionId).Trim()));
-                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.QuestionText, questionText == null ? questionText : Convert.ToString(questionText).Trim()));
-                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.AnswerId, answerId == null ? answerId : Convert.ToString(answerId).Trim()));
-                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.AnswerText, answerText == null ? answerText : Convert.ToString(answerText).Trim()));
-                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.Comment, comment == null ? comment : Convert.ToString(comment).Trim()));
+                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.QuestionId, questionId == null ? questionId : questionId.Trim()));
+                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.QuestionText, questionText == null ? questionText : questionText.Trim()));
+                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.AnswerId, answerId == null ? answerId : answerId.Trim()));
+                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.AnswerText, answerText == null ? answerText : answerText.Trim()));
+                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.Comment, comment == null ? comment : comment.Trim()));
                 objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.FieldType, fieldType));
                 // The transaction's own dates are stored beside CreatedOn, which is the UTC time
                 // of this run.
