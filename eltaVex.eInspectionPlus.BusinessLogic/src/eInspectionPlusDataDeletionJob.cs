@@ -15,7 +15,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
 {
     /// <summary>
     /// Clean-up job for one tenant's form attachments: asks the forms service which report and
-    /// document files are still in use and lets the base deletion run spare them.
+    /// document files it has already taken up and lets the base deletion run delete them.
     /// </summary>
     public class eInspectionPlusDataDeletionJob : DataDeletionJob
     {
@@ -77,7 +77,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                 LogHandler.WriteLogs("Fetch list of eInspection uploaded images/video/report/signature.");
                 FileUploadedfile = new Dictionary<string, string>();
                 // The service receives the day window as strings; startday and priorday bound
-                // which uploads count as still in use.
+                // which uploaded files it returns.
                 FileUploadedfile.Add("startday", startdays.ToString());
                 FileUploadedfile.Add("priorday", priordays.ToString());
 
@@ -127,8 +127,8 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                             reportfolder.filelist = reportlist;
                         }
                     }
-                    // The keep-list only takes effect when at least one in-use file was returned;
-                    // an empty list leaves the flag false.
+                    // The flag is set only when at least one uploaded file was returned; an empty
+                    // list leaves it false.
                     if (reportfolder.fileUploadedlist != null && reportfolder.fileUploadedlist.Count > 0)
                     {
                         LogHandler.WriteLogs("Report files  " + reportfolder.fileUploadedlist.Count.ToString());
@@ -142,7 +142,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                     List<String> documentslist = new List<string>();
                     documentsfolder.Name = "Documents";
                     // Images, videos and signatures share the document folder path, so they are
-                    // kept or deleted together.
+                    // reported in one row of the summary mail.
                     documentsfolder.FolderPath = imagefolderpath;
                     foreach (KeyValuePair<string, List<FileUploadDetails>> entry in uploadedfiles)
                     {
