@@ -64,7 +64,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
             try
             {
                 //get a file uploaded files
-                Dictionary<string, string> FileUploadedfile = new Dictionary<string, string>();
+                Dictionary<string, string> uploadedFilesRequest = new Dictionary<string, string>();
                 LogHandler.WriteLogs("Fetching of Application Configuration from eInspecton completed.");
                 /// this is a start step of data delete
                 /// this is delete eform attachments that is images and videos.
@@ -75,19 +75,19 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
 
 
                 LogHandler.WriteLogs("Fetch list of eInspection uploaded images/video/report/signature.");
-                FileUploadedfile = new Dictionary<string, string>();
+                uploadedFilesRequest = new Dictionary<string, string>();
                 // The service receives the day window as strings; startday and priorday bound
                 // which uploaded files it returns.
-                FileUploadedfile.Add("startday", startdays.ToString());
-                FileUploadedfile.Add("priorday", priordays.ToString());
+                uploadedFilesRequest.Add("startday", startdays.ToString());
+                uploadedFilesRequest.Add("priorday", priordays.ToString());
 
                 /// added to filter data by tenantcode
-                FileUploadedfile.Add("tenantCode", TenantCode.ToString());
+                uploadedFilesRequest.Add("tenantCode", TenantCode.ToString());
 
                 /// moduleId:2 is related to eInspection Plus application, 1 for eRental and 3 for AIOT
-                FileUploadedfile.Add("moduleId", "2");
+                uploadedFilesRequest.Add("moduleId", "2");
 
-                string postdata = JSONHelper.DictionaryToJson(FileUploadedfile);
+                string postdata = JSONHelper.DictionaryToJson(uploadedFilesRequest);
 
                 //fetch a data for service to get files details.
                 string fileresponsestr = RestClient.MakeRequest(postdata, eformsbase + "api/FormTransaction/GetUploadedFiles", true, null);
@@ -245,7 +245,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
             try
             {
                 string totalsize = SetUnitSizeinKB(totaldeletedsize);
-                string currentdate = TaskScheduler + " job report for data delete in eForms app.";
+                string subject = TaskScheduler + " job report for data delete in eForms app.";
                 // The date is built in parts, e.g. "07 March 2024, 03:15:PM".
                 string SuccessEmail = @"<div style='font-family: Trebuchet MS; font-size: 14px;'><br/>" + TaskScheduler + " job has executed successfully." +
                     "<br/>Following are the details:- " +
@@ -306,7 +306,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
 
                 EmailManager emailObj = new EmailManager(smtp);
                 // The sender is the SMTP user name and the body is sent as HTML.
-                emailObj.SendEmail(to, new List<string>(), currentdate, SuccessEmail, smtp.Username, null, true, LogHandler.EventLogger, "", "", LogHandler.filename);
+                emailObj.SendEmail(to, new List<string>(), subject, SuccessEmail, smtp.Username, null, true, LogHandler.EventLogger, "", "", LogHandler.filename);
 
             }
             catch (Exception ex)
