@@ -311,7 +311,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
             }
             catch (Exception ex)
             {
-                LogHandler.WriteLogs("Error in success mail method  " + ex.Message.ToString());
+                LogHandler.WriteLogs("Error in success mail method  " + ex.Message);
             }
 
         }
