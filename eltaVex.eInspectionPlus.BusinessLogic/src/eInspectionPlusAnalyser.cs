@@ -161,7 +161,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                 #region [ Fetch Tenant Codes ]
                 string tenantcode = appconfig.getValuebyKey(applicationconfig, "tenantcode");
                 // Tenant codes are '|' separated. For example, "T1|T2" runs the loop twice.
-                var tenantCodeArray = new List<string>(tenantcode.ToString().Split('|'));
+                var tenantCodeArray = new List<string>(tenantcode.Split('|'));
 
                 #region Set Default Connection For Tenant DB
                 LogHandler.WriteLogs("Setting default connection for tenant DB.  ");
@@ -341,7 +341,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
         private int ProcessDataForAnalyser(string lstStrCompany, string tenantCode, string module)
         {
             int count = 0;
-            string test;
+            string logText;
             try {
             string CustomAPIBasePath = string.Empty;
                 
@@ -402,7 +402,6 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                         }
                     }
 
-                    int count1 = lstpath.Count;
                     string ImagePathM = "";
                     string ImagePathFI = "";
                     string ImagePathE = "";
@@ -467,11 +466,11 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                         try
                         {
                             // Each record is fetched by transaction id and company.
-                            List<DbParameter> getTransaction = new List<DbParameter> {
+                            List<DbParameter> transactionParams = new List<DbParameter> {
                             formDBHelper.GetParameter(DBParameterLocal.ResponseLinesID, lstTransactionIds[j]),
                             formDBHelper.GetParameter(DBParameterLocal.Company, lstCompany[i].Trim())
                             };
-                            using (DbDataReader drTransaction = formDBHelper.GetDataReader("eForms_Analyser_GetTransactionRecord", getTransaction, CommandType.StoredProcedure, 30))
+                            using (DbDataReader drTransaction = formDBHelper.GetDataReader("eForms_Analyser_GetTransactionRecord", transactionParams, CommandType.StoredProcedure, 30))
                             {
                                 if (drTransaction != null)
                                 {
@@ -517,8 +516,8 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                             // The read failure is written to the analytics database under the
                             // SaveTransactionData procedure name, with the transaction id in
                             // RequestData.
-                            test = "Exception occured while getting data for ResponseLineId : " + Convert.ToString(lstTransactionIds[j]);
-                            LogHandler.WriteLogs(test + "\n Error Message: " + e.Message + "\n Error stack trace: " + e.StackTrace);
+                            logText = "Exception occured while getting data for ResponseLineId : " + Convert.ToString(lstTransactionIds[j]);
+                            LogHandler.WriteLogs(logText + "\n Error Message: " + e.Message + "\n Error stack trace: " + e.StackTrace);
                             List<DbParameter> dbExceptionParams = new List<DbParameter> {
                                 analyzerDBHelper.GetParameter(DBParameterLocal.Source, e.Source),
                                 analyzerDBHelper.GetParameter(DBParameterLocal.Message, e.Message),
@@ -631,7 +630,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                 analyzerDBHelper.GetParameter(DBParameterLocal.QuestionId, 0)
 
                                 };
-                                int i1 = analyzerDBHelper.ExecuteNonQuery("Analyser_SaveMediaDetails", dbparamsMD, CommandType.StoredProcedure);
+                                analyzerDBHelper.ExecuteNonQuery("Analyser_SaveMediaDetails", dbparamsMD, CommandType.StoredProcedure);
 
 
                                 int qCount = 0, caCount = 0, qcnt = 0;
@@ -863,12 +862,12 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                                 {
                                                     // A radio question saves one row per selected
                                                     // option, each with that option's own comment.
-                                                    foreach (var res1 in QI.selectedOption)
+                                                    foreach (var selected in QI.selectedOption)
                                                     {
-                                                        answerId = Convert.ToString(res1.key);
-                                                        answerText = Convert.ToString(res1.value);
+                                                        answerId = Convert.ToString(selected.key);
+                                                        answerText = Convert.ToString(selected.value);
                                                         answerType = Convert.ToString(QI.answerType);
-                                                        comment = Convert.ToString(res1.comment);
+                                                        comment = Convert.ToString(selected.comment);
                                                         QuestionCategory = Convert.ToString(QCI.questionCategoryName);
                                                         int res = SaveData(template, questionId, questionText, answerId, answerText, fieldtype, comment, ReportPath, ImagePath, answerType, QuestionCategory, VideoPath, analyzerDBHelper);
 
@@ -887,12 +886,12 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                                 if (QI.selectedOption != null)
                                                 {
 
-                                                    foreach (var res1 in QI.selectedOption)
+                                                    foreach (var selected in QI.selectedOption)
                                                     {
-                                                        answerId = Convert.ToString(res1.key);
-                                                        answerText = Convert.ToString(res1.value);
+                                                        answerId = Convert.ToString(selected.key);
+                                                        answerText = Convert.ToString(selected.value);
                                                         answerType = Convert.ToString(QI.answerType);
-                                                        comment = Convert.ToString(res1.comment);
+                                                        comment = Convert.ToString(selected.comment);
                                                         QuestionCategory = Convert.ToString(QCI.questionCategoryName);
                                                         int res = SaveData(template, questionId, questionText, answerId, answerText, fieldtype, comment, ReportPath, ImagePath, answerType, QuestionCategory, VideoPath, analyzerDBHelper);
                                                     }
@@ -926,7 +925,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                                     {
                                                         if (QI.selectedOption[0].value != null)
                                                         {
-                                                            if (Convert.ToString(QI.selectedOption[0].value.ToString().ToLower()) == "yes")
+                                                            if (QI.selectedOption[0].value.ToString().ToLower() == "yes")
                                                             {
                                                                 if (QI.options != null)
                                                                 {
@@ -971,7 +970,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                                                                 }
                                                                 continue;
                                                             }
-                                                            else if (Convert.ToString(QI.selectedOption[0].value.ToString().ToLower()) == "no")
+                                                            else if (QI.selectedOption[0].value.ToString().ToLower() == "no")
                                                             {
                                                                 if (QI.options != null)
                                                                 {
@@ -1123,8 +1122,8 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                             {
                                 // A failure while saving stops the remaining rows of this
                                 // transaction only. The next transaction still runs.
-                                test = "\nException occured while saving ResponseLineId : " + Convert.ToString(template.ResponseLinesID);
-                                LogHandler.WriteLogs(test + "\n Error Message: " + e.Message + "\n Error stack trace: " + e.StackTrace);
+                                logText = "\nException occured while saving ResponseLineId : " + Convert.ToString(template.ResponseLinesID);
+                                LogHandler.WriteLogs(logText + "\n Error Message: " + e.Message + "\n Error stack trace: " + e.StackTrace);
                                 List<DbParameter> dbExceptionParams = new List<DbParameter> {
                                 
                                 analyzerDBHelper.GetParameter(DBParameterLocal.Source, e.Source),
@@ -1221,11 +1220,11 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                     };
 
                 // Non-null text values are trimmed. A null value is passed on as null.
-                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.QuestionId, questionId == null ? questionId : Convert.ToString(questionId).Trim()));
-                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.QuestionText, questionText == null ? questionText : Convert.ToString(questionText).Trim()));
-                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.AnswerId, answerId == null ? answerId : Convert.ToString(answerId).Trim()));
-                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.AnswerText, answerText == null ? answerText : Convert.ToString(answerText).Trim()));
-                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.Comment, comment == null ? comment : Convert.ToString(comment).Trim()));
+                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.QuestionId, questionId == null ? questionId : questionId.Trim()));
+                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.QuestionText, questionText == null ? questionText : questionText.Trim()));
+                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.AnswerId, answerId == null ? answerId : answerId.Trim()));
+                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.AnswerText, answerText == null ? answerText : answerText.Trim()));
+                objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.Comment, comment == null ? comment : comment.Trim()));
                 objDbParam.Add(dBHelperSave.GetParameter(DBParameterLocal.FieldType, fieldType));
                 // The transaction's own dates are stored beside CreatedOn, which is the UTC time
                 // of this run.
@@ -1260,8 +1259,6 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
             }
             catch(Exception e)
             {
-                string test = "\nException occured while saving ResponseLineId : " + Convert.ToString(templateInfo.ResponseLinesID);
-
                 List<DbParameter> dbExceptionParams = new List<DbParameter> {
                                 dBHelperSave.GetParameter(DBParameterLocal.Source, e.Source),
                                 dBHelperSave.GetParameter(DBParameterLocal.Message, e.Message),
@@ -1318,8 +1315,6 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
             }
             catch (Exception e)
             {
-                string IsException = "\nException occured while saving ResponseLineId : " + Convert.ToString(templateInfo.ResponseLinesID);
-                 
                 List<DbParameter> dbExceptionParams = new List<DbParameter> {
                                 dBHelperSave.GetParameter(DBParameterLocal.Source, e.Source),
                                 dBHelperSave.GetParameter(DBParameterLocal.Message, e.Message),
@@ -1361,11 +1356,11 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
             else
             {
                 attachments = new List<FileAttachment>();
-                FileAttachment it = new FileAttachment();
-                it.filepath = LogHandler.LogPath + LogHandler.filename;
-                it.filename = LogHandler.filename;
-                it.filetype = "Error";
-                attachments.Add(it);
+                FileAttachment attachment = new FileAttachment();
+                attachment.filepath = LogHandler.LogPath + LogHandler.filename;
+                attachment.filename = LogHandler.filename;
+                attachment.filetype = "Error";
+                attachments.Add(attachment);
                 Body = "Please check attched log file for more details.";
             }
 

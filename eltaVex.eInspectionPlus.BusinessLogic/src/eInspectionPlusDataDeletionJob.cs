@@ -15,7 +15,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
 {
     /// <summary>
     /// Clean-up job for one tenant's form attachments: asks the forms service which report and
-    /// document files are still in use and lets the base deletion run spare them.
+    /// document files it has already taken up and lets the base deletion run delete them.
     /// </summary>
     public class eInspectionPlusDataDeletionJob : DataDeletionJob
     {
@@ -64,7 +64,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
             try
             {
                 //get a file uploaded files
-                Dictionary<string, string> FileUploadedfile = new Dictionary<string, string>();
+                Dictionary<string, string> uploadedFilesRequest = new Dictionary<string, string>();
                 LogHandler.WriteLogs("Fetching of Application Configuration from eInspecton completed.");
                 /// this is a start step of data delete
                 /// this is delete eform attachments that is images and videos.
@@ -75,19 +75,19 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
 
 
                 LogHandler.WriteLogs("Fetch list of eInspection uploaded images/video/report/signature.");
-                FileUploadedfile = new Dictionary<string, string>();
+                uploadedFilesRequest = new Dictionary<string, string>();
                 // The service receives the day window as strings; startday and priorday bound
-                // which uploads count as still in use.
-                FileUploadedfile.Add("startday", startdays.ToString());
-                FileUploadedfile.Add("priorday", priordays.ToString());
+                // which uploaded files it returns.
+                uploadedFilesRequest.Add("startday", startdays.ToString());
+                uploadedFilesRequest.Add("priorday", priordays.ToString());
 
                 /// added to filter data by tenantcode
-                FileUploadedfile.Add("tenantCode", TenantCode.ToString());
+                uploadedFilesRequest.Add("tenantCode", TenantCode.ToString());
 
                 /// moduleId:2 is related to eInspection Plus application, 1 for eRental and 3 for AIOT
-                FileUploadedfile.Add("moduleId", "2");
+                uploadedFilesRequest.Add("moduleId", "2");
 
-                string postdata = JSONHelper.DictionaryToJson(FileUploadedfile);
+                string postdata = JSONHelper.DictionaryToJson(uploadedFilesRequest);
 
                 //fetch a data for service to get files details.
                 string fileresponsestr = RestClient.MakeRequest(postdata, eformsbase + "api/FormTransaction/GetUploadedFiles", true, null);
@@ -127,8 +127,8 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                             reportfolder.filelist = reportlist;
                         }
                     }
-                    // The keep-list only takes effect when at least one in-use file was returned;
-                    // an empty list leaves the flag false.
+                    // The flag is set only when at least one uploaded file was returned; an empty
+                    // list leaves it false.
                     if (reportfolder.fileUploadedlist != null && reportfolder.fileUploadedlist.Count > 0)
                     {
                         LogHandler.WriteLogs("Report files  " + reportfolder.fileUploadedlist.Count.ToString());
@@ -142,7 +142,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
                     List<String> documentslist = new List<string>();
                     documentsfolder.Name = "Documents";
                     // Images, videos and signatures share the document folder path, so they are
-                    // kept or deleted together.
+                    // reported in one row of the summary mail.
                     documentsfolder.FolderPath = imagefolderpath;
                     foreach (KeyValuePair<string, List<FileUploadDetails>> entry in uploadedfiles)
                     {
@@ -245,7 +245,7 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
             try
             {
                 string totalsize = SetUnitSizeinKB(totaldeletedsize);
-                string currentdate = TaskScheduler + " job report for data delete in eForms app.";
+                string subject = TaskScheduler + " job report for data delete in eForms app.";
                 // The date is built in parts, e.g. "07 March 2024, 03:15:PM".
                 string SuccessEmail = @"<div style='font-family: Trebuchet MS; font-size: 14px;'><br/>" + TaskScheduler + " job has executed successfully." +
                     "<br/>Following are the details:- " +
@@ -306,12 +306,12 @@ namespace eltaVex.eInspectionPlus.BusinessLogic
 
                 EmailManager emailObj = new EmailManager(smtp);
                 // The sender is the SMTP user name and the body is sent as HTML.
-                emailObj.SendEmail(to, new List<string>(), currentdate, SuccessEmail, smtp.Username, null, true, LogHandler.EventLogger, "", "", LogHandler.filename);
+                emailObj.SendEmail(to, new List<string>(), subject, SuccessEmail, smtp.Username, null, true, LogHandler.EventLogger, "", "", LogHandler.filename);
 
             }
             catch (Exception ex)
             {
-                LogHandler.WriteLogs("Error in success mail method  " + ex.Message.ToString());
+                LogHandler.WriteLogs("Error in success mail method  " + ex.Message);
             }
 
         }
