@@ -21,10 +21,10 @@ namespace eltaVex.Helper.BusinessLogic
         {
             string whereclauses = HelperClass.GetWhereClauseQueryString(Whereclauselist, "");
             string sp = "eJobs_GetAppConfig";
-            Dictionary<string, object> men1 = new Dictionary<string, object>();
-            men1.Add("@WhereClause", whereclauses);
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
+            parameters.Add("@WhereClause", whereclauses);
             DataManager dm = new DataManager("JobLocalDB");
-            DataSet docdata = dm.GetData(sp, men1, false);
+            DataSet docdata = dm.GetData(sp, parameters, false);
             // Yields null rather than an empty list when the procedure returns no rows.
             result = SetAppConfigData(docdata);
          }
