@@ -109,8 +109,7 @@ namespace eltaVex.Helper.BusinessLogic
         {
             try
             {
-                string Value = applicationconfig.Find(x => x.ConfigKey.ToLower() == key.ToLower()).ConfigValue;
-                return Value;
+                return applicationconfig.Find(x => x.ConfigKey.ToLower() == key.ToLower()).ConfigValue;
 
             }
             catch (Exception ex)
@@ -126,8 +125,7 @@ namespace eltaVex.Helper.BusinessLogic
         {
             try
             {
-                string Value = applicationconfig.Find(x => x.ConfigKey.ToLower() == key.ToLower() && x.ApplicationName == applicationname).ConfigValue;
-                return Value;
+                return applicationconfig.Find(x => x.ConfigKey.ToLower() == key.ToLower() && x.ApplicationName == applicationname).ConfigValue;
 
             }
             catch (Exception ex)
