@@ -87,8 +87,7 @@ namespace eltaVex.Helper.BusinessLogic
             {
                 // Keys match ignoring case, and the first match wins. A missing key raises a
                 // NullReferenceException, which is rethrown as an Exception naming the key.
-                string _value = config.Find(x => x.ConfigKey.ToLower() == key.ToLower()).ConfigValue;
-                return _value;
+                return config.Find(x => x.ConfigKey.ToLower() == key.ToLower()).ConfigValue;
 
             }
             catch (Exception ex)
