@@ -104,15 +104,15 @@ namespace eltaVex.Helper.BusinessLogic
         public string getValuebyKey(List<NotificationSetting> config, string key, string applicationname)
         {
             string _value = null;
-            NotificationSetting obj;
+            NotificationSetting appSetting;
             try
             {
                 if (applicationname != null && applicationname != "")
                 {
                     
-                            obj = config.Find(x => x.ConfigKey.ToLower() == key.ToLower() && x.ApplicationName == applicationname);
-                        if (obj != null)
-                            _value = obj.ConfigValue;
+                            appSetting = config.Find(x => x.ConfigKey.ToLower() == key.ToLower() && x.ApplicationName == applicationname);
+                        if (appSetting != null)
+                            _value = appSetting.ConfigValue;
                     
                 }
                 if (_value == null)
