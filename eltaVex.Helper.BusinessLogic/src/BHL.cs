@@ -8,7 +8,7 @@ namespace eltaVex.Helper.BusinessLogic
     {
         public bool BHLdocumentRequest(byte[] pdf,string FileName,string BHLPath)
         {
-            bool _b = false;
+            bool saved = false;
             try
             {
 
@@ -22,7 +22,7 @@ namespace eltaVex.Helper.BusinessLogic
                             fs.Write(pdf, 0, pdf.Length);
                             fs.Close();
                             fs.Dispose();
-                             _b = true;
+                             saved = true;
                         }
                         
             }
@@ -34,7 +34,7 @@ namespace eltaVex.Helper.BusinessLogic
             {
                 throw exc;
             }
-            return _b;
+            return saved;
         }
     }
 }
