@@ -141,7 +141,7 @@ namespace eltaVex.Helper.BusinessLogic
 
         public bool updateStatusInEinspection(string Url, string data)
         {
-            bool po = false;
+            bool updated = false;
             try
             {
 
@@ -150,7 +150,7 @@ namespace eltaVex.Helper.BusinessLogic
             {
                 throw;
             }
-            return po;
+            return updated;
         }
     }
 
