@@ -90,9 +90,9 @@ namespace eltaVex.Helper.BusinessLogic
             string accesstoken = string.Empty;
             try
             {
-                string xml = Common.Utilities.RestClient.MakeRequest("", tokenUrl + "getAccessToken", true, null);
+                string response = Common.Utilities.RestClient.MakeRequest("", tokenUrl + "getAccessToken", true, null);
                 // An empty response yields a null token.
-                if (xml == "")
+                if (response == "")
                     accesstoken = null;
                 else
                 {
@@ -100,7 +100,7 @@ namespace eltaVex.Helper.BusinessLogic
                     // Takes the fourth quote-separated piece. For {"token":"abc"}, splitting on
                     // quotes gives "{", "token", ":", "abc", "}", so index 3 is "abc". A response
                     // with fewer than three quotes throws.
-                    accesstoken = xml.Split('"', '"')[3];
+                    accesstoken = response.Split('"', '"')[3];
                 }
             }
             catch (Exception)
