@@ -56,7 +56,7 @@ namespace eltaVex.Helper.BusinessLogic
 
                     Tenantcodelist = new List<TenantCodeInfo>();
 
-                    for (int jobindex = 0; jobindex < docdata.Tables[0].Rows.Count; jobindex++)
+                    for (int rowindex = 0; rowindex < docdata.Tables[0].Rows.Count; rowindex++)
                     {
 
 
@@ -67,15 +67,15 @@ namespace eltaVex.Helper.BusinessLogic
                         // Convert.ToString turns a DBNull column into an empty string, so null
                         // database values never reach the entry as null. A missing column name
                         // throws.
-                        _Tenantcodeinfo.TenantCode = Convert.ToString(docdata.Tables[0].Rows[jobindex]["TenantCode"]);
-                        _Tenantcodeinfo.Customer = Convert.ToString(docdata.Tables[0].Rows[jobindex]["Customer"]);
+                        _Tenantcodeinfo.TenantCode = Convert.ToString(docdata.Tables[0].Rows[rowindex]["TenantCode"]);
+                        _Tenantcodeinfo.Customer = Convert.ToString(docdata.Tables[0].Rows[rowindex]["Customer"]);
 
-                        _Tenantcodeinfo.Environment = Convert.ToString(docdata.Tables[0].Rows[jobindex]["Environment"]);
-                        _Tenantcodeinfo.Domain = Convert.ToString(docdata.Tables[0].Rows[jobindex]["Domain"]);
+                        _Tenantcodeinfo.Environment = Convert.ToString(docdata.Tables[0].Rows[rowindex]["Environment"]);
+                        _Tenantcodeinfo.Domain = Convert.ToString(docdata.Tables[0].Rows[rowindex]["Domain"]);
 
-                        _Tenantcodeinfo.pwd = Convert.ToString(docdata.Tables[0].Rows[jobindex]["PWD"]);
+                        _Tenantcodeinfo.pwd = Convert.ToString(docdata.Tables[0].Rows[rowindex]["PWD"]);
 
-                        _Tenantcodeinfo.uid = Convert.ToString(docdata.Tables[0].Rows[jobindex]["UID"]);
+                        _Tenantcodeinfo.uid = Convert.ToString(docdata.Tables[0].Rows[rowindex]["UID"]);
 
                         
                         Tenantcodelist.Add(_Tenantcodeinfo);
