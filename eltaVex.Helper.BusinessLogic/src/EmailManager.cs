@@ -46,20 +46,20 @@ namespace eltaVex.Helper.BusinessLogic
                 }
                 else if (ccTo != null)
                 {
-                    foreach (string i in ccTo)
+                    foreach (string address in ccTo)
                     {
                         // Null or empty entries are skipped, but a malformed address throws and
                         // ends the send.
-                        if (i != "" && i != null)
-                            mail.CC.Add(new MailAddress(i));
+                        if (address != "" && address != null)
+                            mail.CC.Add(new MailAddress(address));
                     }
                 }
                 if (emailTo != null)
                 {
-                    foreach (string i in emailTo)
+                    foreach (string address in emailTo)
                     {
-                        if (i != "" && i != null)
-                            mail.To.Add(new MailAddress(i));
+                        if (address != "" && address != null)
+                            mail.To.Add(new MailAddress(address));
                     }
                 }
 
@@ -71,11 +71,11 @@ namespace eltaVex.Helper.BusinessLogic
 
                 if (attachments != null && attachments.Count > 0)
                 {
-                    foreach (FileAttachment i in attachments)
+                    foreach (FileAttachment attachment in attachments)
                     {
                         // Each attachment is opened from its file path, so a missing file throws
                         // before anything is sent.
-                        Attachment oAtt = new Attachment(i.filepath);
+                        Attachment oAtt = new Attachment(attachment.filepath);
                         mail.Attachments.Add(oAtt);
                     }
                 }
