@@ -28,8 +28,7 @@ namespace eltaVex.Helper.BusinessLogic
             // filter1 tested first.
             Expression expr1 = new ReplaceVisitor(filter1.Parameters[0], filter2.Parameters[0]).Visit(filter1.Body);
 
-            Expression<System.Func<T, bool>> lambda1 = Expression.Lambda<System.Func<T, bool>>(Expression.AndAlso(expr1, filter2.Body), filter2.Parameters);
-            return lambda1;
+            return Expression.Lambda<System.Func<T, bool>>(Expression.AndAlso(expr1, filter2.Body), filter2.Parameters);
         }
 
     }
