@@ -26,9 +26,9 @@ namespace eltaVex.Helper.BusinessLogic
             // Rebinds filter1 to filter2's parameter, so the result has one parameter. For
             // example, x => x.A == 1 and y => y.B == 2 become y => y.A == 1 && y.B == 2, with
             // filter1 tested first.
-            Expression expr1 = new ReplaceVisitor(filter1.Parameters[0], filter2.Parameters[0]).Visit(filter1.Body);
+            Expression filter1Body = new ReplaceVisitor(filter1.Parameters[0], filter2.Parameters[0]).Visit(filter1.Body);
 
-            return Expression.Lambda<System.Func<T, bool>>(Expression.AndAlso(expr1, filter2.Body), filter2.Parameters);
+            return Expression.Lambda<System.Func<T, bool>>(Expression.AndAlso(filter1Body, filter2.Body), filter2.Parameters);
         }
 
     }
