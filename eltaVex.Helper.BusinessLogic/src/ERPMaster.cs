@@ -204,16 +204,16 @@ namespace eltaVex.Helper.BusinessLogic
                         {
                             while (drd.Read())
                             {
-                                MstSegmentData temp = new MstSegmentData();
-                                temp.Company = company;
+                                MstSegmentData statusModel = new MstSegmentData();
+                                statusModel.Company = company;
                                 // SONo is trimmed here and in the status query, so order numbers
                                 // from both lists compare equal even when the column is
                                 // fixed-width.
-                                temp.Sono = drd["SONo"].ToString().Trim();
-                                temp.Sosno = Convert.ToInt32(drd["SOSNo"]);
-                                temp.StatusCode = Convert.ToInt32(drd["StatusCode"]);
-                                temp.Status = drd["Status"].ToString();
-                                lstData.Add(temp);
+                                statusModel.Sono = drd["SONo"].ToString().Trim();
+                                statusModel.Sosno = Convert.ToInt32(drd["SOSNo"]);
+                                statusModel.StatusCode = Convert.ToInt32(drd["StatusCode"]);
+                                statusModel.Status = drd["Status"].ToString();
+                                lstData.Add(statusModel);
                             }
                         }
 
