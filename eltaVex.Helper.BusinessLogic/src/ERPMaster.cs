@@ -505,7 +505,7 @@ namespace eltaVex.Helper.BusinessLogic
                 var lstParams = new List<System.Data.Common.DbParameter>()
                 {
                     objdb.GetParameter("@Company", company),
-                    objdb.GetParameter("@ServiceOrder", Convert.ToString(SO)),
+                    objdb.GetParameter("@ServiceOrder", SO),
                     objdb.GetParameter("@ServiceSegment", Convert.ToString(SOS))
                  };
 
