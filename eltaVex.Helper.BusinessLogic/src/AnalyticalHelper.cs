@@ -15,12 +15,12 @@ namespace eltaVex.Helper.BusinessLogic
         /// Returns the input object unchanged when the reply is empty; otherwise the deserialized
         /// reply replaces it.
         /// </summary>
-        public static T Call(string service, T t)
+        public static T Call(string service, T value)
         {
             try
             {
                 LogHandler.WriteLogs("API call to save a eltavex job ");
-                string json = JSONHelper.JsonSerializer<T>(t);
+                string json = JSONHelper.JsonSerializer<T>(value);
                 string response = RestClient.MakeRequest(json, service, true);
                 // Only an empty string is skipped; a null reply would still reach the
                 // deserializer.
@@ -28,25 +28,25 @@ namespace eltaVex.Helper.BusinessLogic
                 {
                     LogHandler.WriteLogs("Save Complete. ");
 
-                    t = JsonConvert.DeserializeObject<T>(response);
+                    value = JsonConvert.DeserializeObject<T>(response);
                 }
             }
             catch (Exception)
             {
                 throw;
             }
-            return t;
+            return value;
         }
         /// <summary>
         /// Same round trip for key/value data; returns default(T) when the reply is empty.
         /// </summary>
-        public static T Call(string service, Dictionary<string,string> d)
+        public static T Call(string service, Dictionary<string,string> values)
         {
             T result = default(T);
             try
             {
                 LogHandler.WriteLogs("API call to save a eltavex job ");
-                string json = JSONHelper.JsonSerializer<Dictionary<string, string>>(d);
+                string json = JSONHelper.JsonSerializer<Dictionary<string, string>>(values);
                 string response = RestClient.MakeRequest(json, service, true);
                 if (response != "")
                 {
