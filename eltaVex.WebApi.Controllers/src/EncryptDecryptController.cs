@@ -8,13 +8,13 @@ namespace eltaVex.WebApi.Controllers
     [ApiController]
     public class EncryptDecryptController : Controller
     {
-        EncryptQueryStringHelper _objConnectionMaster;
+        EncryptQueryStringHelper _encryptQueryStringHelper;
         /// <summary>
         /// Controllers are created per request, so each request gets its own helper instance.
         /// </summary>
         public EncryptDecryptController()
         {
-            this._objConnectionMaster = new EncryptQueryStringHelper();
+            this._encryptQueryStringHelper = new EncryptQueryStringHelper();
         }
         [HttpPost]
         [Route("EncryptQuery")]
@@ -22,7 +22,7 @@ namespace eltaVex.WebApi.Controllers
         {
             try
             {
-                return this._objConnectionMaster.CreateQueryString(query);
+                return this._encryptQueryStringHelper.CreateQueryString(query);
             }
             catch (Exception ex)
             {
