@@ -21,10 +21,10 @@ namespace eltaVex.Helper.BusinessLogic
         {
             string whereclauses = HelperClass.GetWhereClauseQueryString(Whereclauselist, "");
             string sp = "eJobs_GetAppConfig";
-            Dictionary<string, object> men1 = new Dictionary<string, object>();
-            men1.Add("@WhereClause", whereclauses);
+            Dictionary<string, object> parameters = new Dictionary<string, object>();
+            parameters.Add("@WhereClause", whereclauses);
             DataManager dm = new DataManager("JobLocalDB");
-            DataSet docdata = dm.GetData(sp, men1, false);
+            DataSet docdata = dm.GetData(sp, parameters, false);
             // Yields null rather than an empty list when the procedure returns no rows.
             result = SetAppConfigData(docdata);
          }
@@ -109,8 +109,7 @@ namespace eltaVex.Helper.BusinessLogic
         {
             try
             {
-                string Value = applicationconfig.Find(x => x.ConfigKey.ToLower() == key.ToLower()).ConfigValue;
-                return Value;
+                return applicationconfig.Find(x => x.ConfigKey.ToLower() == key.ToLower()).ConfigValue;
 
             }
             catch (Exception ex)
@@ -126,8 +125,7 @@ namespace eltaVex.Helper.BusinessLogic
         {
             try
             {
-                string Value = applicationconfig.Find(x => x.ConfigKey.ToLower() == key.ToLower() && x.ApplicationName == applicationname).ConfigValue;
-                return Value;
+                return applicationconfig.Find(x => x.ConfigKey.ToLower() == key.ToLower() && x.ApplicationName == applicationname).ConfigValue;
 
             }
             catch (Exception ex)
