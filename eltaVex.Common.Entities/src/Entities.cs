@@ -588,7 +588,7 @@ namespace eltaVex.Common.Entities
             Operand = operand;
         }
 
-        public Expression(int notificationid, string v1, string v2)
+        public Expression(int notificationid, string datatype, string operand)
         {
         }
         /// <summary>
