@@ -90,15 +90,15 @@ namespace eltaVex.eServicePlus.BusinessLogic
                         // response further down.
                         for (int intCount = 0; intCount <= sosdetails.Count - 1; intCount++)
                         {
-                            SegmentComplaintText locTemp = new SegmentComplaintText();
-                            locTemp.order = sosdetails[intCount].SONo;
-                            locTemp.segment = sosdetails[intCount].SOSNo;
-                            locTemp.company = sosdetails[intCount].Company;
-                            locTemp.manuf_code = sosdetails[intCount].ManufCode;
-                            Dictionary<string, string> locDic = new Dictionary<string, string>();                            
-                            locDic.Add("complaint", sosdetails[intCount].ComplaintText);
-                            locTemp.text = locDic;
-                            objSegmentComplaintTextList.segments.Add(locTemp);
+                            SegmentComplaintText segmentText = new SegmentComplaintText();
+                            segmentText.order = sosdetails[intCount].SONo;
+                            segmentText.segment = sosdetails[intCount].SOSNo;
+                            segmentText.company = sosdetails[intCount].Company;
+                            segmentText.manuf_code = sosdetails[intCount].ManufCode;
+                            Dictionary<string, string> complaintTexts = new Dictionary<string, string>();                            
+                            complaintTexts.Add("complaint", sosdetails[intCount].ComplaintText);
+                            segmentText.text = complaintTexts;
+                            objSegmentComplaintTextList.segments.Add(segmentText);
                         }
 
                         // "suggest/" is appended directly to this value, so the configured base
@@ -120,25 +120,25 @@ namespace eltaVex.eServicePlus.BusinessLogic
                             bool hasYellow = false;
                             bool hasRed = false;
                             Dictionary<string, AlarmCodeDetails> Alarms = new Dictionary<string, AlarmCodeDetails>();
-                            List<AlarmCode> AlarmCode = new List<AlarmCode>();
+                            List<AlarmCode> alarmCodes = new List<AlarmCode>();
                             // Only codes found for the complaint text are mapped.
-                            List<string> lstControlChar = listItem.alarm_codes.complaint;
+                            List<string> complaintCodes = listItem.alarm_codes.complaint;
 
                             MstSegmentTextAlarms objMstSegmentTextAlarms = new MstSegmentTextAlarms();                            
-                            foreach (string objControlChar in lstControlChar)
+                            foreach (string complaintCode in complaintCodes)
                             {
-                                AlarmCode ControlCharCode = new AlarmCode();
+                                AlarmCode alarmCode = new AlarmCode();
                                 // A code is accepted only when it is known for the tenant and its
                                 // manufacturer code matches the segment's, ignoring case.
-                                if (dicMstAlarmCode.ContainsKey(objControlChar) && dicMstAlarmCode[objControlChar].ManufCode.ToLower() == listItem.manuf_code.ToLower())
+                                if (dicMstAlarmCode.ContainsKey(complaintCode) && dicMstAlarmCode[complaintCode].ManufCode.ToLower() == listItem.manuf_code.ToLower())
                                 {
-                                    var locMstAlarmCode = dicMstAlarmCode[objControlChar];
+                                    var locMstAlarmCode = dicMstAlarmCode[complaintCode];
                                     // Codes flagged IsBracket are stored wrapped in parentheses,
                                     // e.g. E12 becomes "(E12)".
-                                    ControlCharCode.code = locMstAlarmCode.IsBracket ? "(" + objControlChar + ")" : objControlChar;
-                                    ControlCharCode.description = locMstAlarmCode.AlarmDescription;
-                                    ControlCharCode.color = locMstAlarmCode.AlarmColor;
-                                    ControlCharCode.operatorAction = locMstAlarmCode.OperatorAction;
+                                    alarmCode.code = locMstAlarmCode.IsBracket ? "(" + complaintCode + ")" : complaintCode;
+                                    alarmCode.description = locMstAlarmCode.AlarmDescription;
+                                    alarmCode.color = locMstAlarmCode.AlarmColor;
+                                    alarmCode.operatorAction = locMstAlarmCode.OperatorAction;
                                     // Colour 1 sets the red flag, 2 yellow and 3 green. A segment
                                     // can carry several flags, and any other colour value sets
                                     // none.
@@ -154,25 +154,25 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                     {
                                         if (!hasRed) hasRed = true;
                                     }
-                                    AlarmCode.Add(ControlCharCode);
+                                    alarmCodes.Add(alarmCode);
                                 }
                                 else
                                 {
                                     // ErrorAlarm keeps only the last unmatched code seen.
                                     // Unmatched codes are still stored, with colour 4 and "Not
                                     // available" texts.
-                                    ErrorAlarm = objControlChar + "--" + listItem.order + "--" + listItem.segment.ToString();
+                                    ErrorAlarm = complaintCode + "--" + listItem.order + "--" + listItem.segment.ToString();
 
-                                    ControlCharCode.code = objControlChar;
-                                    ControlCharCode.description = "Not available";
-                                    ControlCharCode.color = 4;
-                                    ControlCharCode.operatorAction = "Not available";
-                                    AlarmCode.Add(ControlCharCode);
+                                    alarmCode.code = complaintCode;
+                                    alarmCode.description = "Not available";
+                                    alarmCode.color = 4;
+                                    alarmCode.operatorAction = "Not available";
+                                    alarmCodes.Add(alarmCode);
                                 }
                             }
 
                             AlarmCodeDetails colAlarmCodeDetails = new AlarmCodeDetails();
-                            colAlarmCodeDetails.alarmCodes = AlarmCode;
+                            colAlarmCodeDetails.alarmCodes = alarmCodes;
                             colAlarmCodeDetails.alarmReasonTexts = new System.Collections.Generic.List<string>();
                             colAlarmCodeDetails.namedEntities = new System.Collections.Generic.Dictionary<string, string>();
                             Alarms.Add("complaint", colAlarmCodeDetails);
