@@ -219,8 +219,8 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                 // and newCompSC "C1,S1~C2,S2".
                                 int startIndex = reqCompany[0].IndexOf("^");
                                 int endIndex = reqCompany[0].IndexOf(":");
-                                string str = reqCompany[0].Substring(startIndex + 1, (endIndex - (startIndex + 1)));
-                                string[] arrCompSC = str.Split(',');
+                                string companyText = reqCompany[0].Substring(startIndex + 1, (endIndex - (startIndex + 1)));
+                                string[] arrCompSC = companyText.Split(',');
                                 List<string> newCompSCList = arrCompSC.Where(value => !string.IsNullOrEmpty(value)).ToList();
                                 companyList = newCompSCList.ToArray();
 
