@@ -132,7 +132,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                 string strTenantCode = appconfig.getValueKeywithAppName(applicationconfig, "tenantcode", product.Name.ToLower());
                 // Tenant codes are pipe separated, for example "A|B" gives two tenants processed
                 // in order.
-                List<string> multiplerow = new List<string>(strTenantCode.ToString().Split('|'));
+                List<string> tenantlist = new List<string>(strTenantCode.ToString().Split('|'));
 
                 // The current erptimeout (30) is the fallback when the key is absent; a
                 // non-numeric value throws.
@@ -142,7 +142,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                 eServiceAnalyticsBaseService = appconfig.getValueKeywithAppName(applicationconfig, "baseservice", "eserviceanalytics");
 
                 // loop for tenant code
-                foreach (string item in multiplerow)
+                foreach (string item in tenantlist)
                 {
                     tenantCode = item;
                     LogHandler.WriteLogs("Start proccessing for tenantcode  " + tenantCode);
@@ -323,26 +323,26 @@ namespace eltaVex.eServicePlus.BusinessLogic
 
                         List<eServicePlusEmployee> updateemployees = new List<eServicePlusEmployee>();
                         List<eServicePlusEmployee> newemployees = new List<eServicePlusEmployee>();
-                        foreach (var items in EmployeesERP)
+                        foreach (var erpEmployee in EmployeesERP)
                         {
                             // Match on code and company; the first match wins if eServicePlus
                             // holds duplicates.
-                            var records = EmployeeseSP.Where(a=>a.EmployeeCode == items.EmployeeCode && a.Company == company).FirstOrDefault();
-                            if (records != null)
+                            var existingEmployee = EmployeeseSP.Where(a=>a.EmployeeCode == erpEmployee.EmployeeCode && a.Company == company).FirstOrDefault();
+                            if (existingEmployee != null)
                             {
                                 // With duplicate ERP codes, the first ERP name is used, and each
                                 // duplicate adds the same record again.
-                                records.EmployeeName = EmployeesERP.Where(x => x.EmployeeCode == items.EmployeeCode).FirstOrDefault()?.EmployeeName;
-                                records.ModifiedBy = "utility";
-                                records.ModifiedOn = DateTime.UtcNow;
-                                updateemployees.Add(records);
+                                existingEmployee.EmployeeName = EmployeesERP.Where(x => x.EmployeeCode == erpEmployee.EmployeeCode).FirstOrDefault()?.EmployeeName;
+                                existingEmployee.ModifiedBy = "utility";
+                                existingEmployee.ModifiedOn = DateTime.UtcNow;
+                                updateemployees.Add(existingEmployee);
                             }
                             else
                             {
                                 var emp = new eServicePlusEmployee();
                                 emp.Company = company;
-                                emp.EmployeeCode = items.EmployeeCode;
-                                emp.EmployeeName = EmployeesERP.Where(x => x.EmployeeCode == items.EmployeeCode).FirstOrDefault()?.EmployeeName;
+                                emp.EmployeeCode = erpEmployee.EmployeeCode;
+                                emp.EmployeeName = EmployeesERP.Where(x => x.EmployeeCode == erpEmployee.EmployeeCode).FirstOrDefault()?.EmployeeName;
                                 emp.CreatedBy = "utility";
                                 emp.CreatedOn = DateTime.UtcNow;
                                 newemployees.Add(emp);
@@ -382,7 +382,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
         /// </summary>
         public void logException(Exception ex)
         {
-            string validation = string.Empty;
+            string errorDetails = string.Empty;
             //Log Exception
             string errormsg = ex.Message + "\n" + (ex.InnerException != null ? " \n Inner exception : " + ex.InnerException.ToString() : "") + "\n " + ex.StackTrace + "\n";
             LogHandler.WriteLogs(errormsg + " ");
@@ -393,7 +393,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
             {
                 string logstr = LogHandler.enablelogging ? "<br/> Please check log file  for more detail." : "<br/> Please enable a loging. ";
                 string proccesscm = proocessingcompany != string.Empty ? "' Error occured at time of processing '" + proocessingcompany + "' company. <br/>" : "<br/>";
-                validation = "'" + ex.Message + (ex.InnerException != null ? " \n Inner exception : " + ex.InnerException.ToString() : "") + "\n " + proccesscm + logstr + "<br/> Server: " + client + "<br/> Path: " + LogHandler.LogPath + LogHandler.filename;
+                errorDetails = "'" + ex.Message + (ex.InnerException != null ? " \n Inner exception : " + ex.InnerException.ToString() : "") + "\n " + proccesscm + logstr + "<br/> Server: " + client + "<br/> Path: " + LogHandler.LogPath + LogHandler.filename;
             }
             else
             {
@@ -404,11 +404,11 @@ namespace eltaVex.eServicePlus.BusinessLogic
                 attachment.filename = LogHandler.filename;
                 attachment.filetype = "Error";
                 attachments.Add(attachment);
-                validation = "Please check attched log file for more details.";
+                errorDetails = "Please check attched log file for more details.";
             }
 
             string emailsubject = "Error while excecuting  " + utilityname + " Server: " + client;
-            string body = "<html><body><div>Hi,<br/><br/> </div>" + validation + "</body> </html><html><body><div><br/> </div><div>Thanks,<br/>Admin<br/><br/><br/>***This is an automatically generated email, please do not reply *** </div></body></html>";
+            string body = "<html><body><div>Hi,<br/><br/> </div>" + errorDetails + "</body> </html><html><body><div><br/> </div><div>Thanks,<br/>Admin<br/><br/><br/>***This is an automatically generated email, please do not reply *** </div></body></html>";
             // Recipients may be separated by ';' or ','; both are normalised to ','.
             List<string> inputMails = new List<string>(EmailRecipient.Replace(';', ',').Split(','));
             EmailManager email = new EmailManager(smtp);
