@@ -29,28 +29,28 @@ namespace eltaVex.eServicePlus.BusinessLogic
         /// </summary>
         public override List<TransactionCountDetails> GetTransactionCount(string tenantCode)
         {
-            List<TransactionCountDetails> init = null;
+            List<TransactionCountDetails> transactions = null;
             LogHandler.WriteLogs(" Get tranaction count for eServicePlus, tenant code: " + tenantCode + " "); ;
             try
             {
                 //Get instance and application DB connections
                 TenantHelper helper = new TenantHelper();
                 LogHandler.WriteLogs(" Get and set tenant data. " + tenantCode + " ");
-                TenantData objdata = helper.GetTenantData(tenantCode);
+                TenantData tenantData = helper.GetTenantData(tenantCode);
                 LogHandler.WriteLogs("set connection to application DB by passing tenant string of app. " + tenantCode + " ");
                 // A null tenant lookup is retried once; if it is still null, the DBHelper below
                 // gets a null tenant.
-                if (objdata == null)
+                if (tenantData == null)
                 {
                     LogHandler.WriteLogs(" Get and set tenant data. " + tenantCode + " ");
-                    objdata = helper.GetTenantData(tenantCode);
+                    tenantData = helper.GetTenantData(tenantCode);
                 }
                 eServicePlusMaster eserviceplus = new eServicePlusMaster(tenantCode);
                 Dictionary<string, string> req = eserviceplus.GetInputData(tenantCode);
                 // The suffix from the tenant's input data picks which local database DBHelper
                 // connects to; a missing "Suffix" key throws KeyNotFoundException.
                 suffix = req["Suffix"];
-                DBHelper dBHelper = new DBHelper(objdata, DBHelper.DatabaseType.Local, suffix);
+                DBHelper dBHelper = new DBHelper(tenantData, DBHelper.DatabaseType.Local, suffix);
                 // The query is filtered by the inherited day value, which is also stamped on each
                 // row as PeriodInDays, so both always agree.
                 List<DbParameter> parameters = new List<DbParameter>() { dBHelper.GetParameter("@Day", day) };
@@ -60,7 +60,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                 {
                     if (dr != null && dr.HasRows)
                     {
-                        init = new List<TransactionCountDetails>();
+                        transactions = new List<TransactionCountDetails>();
                         TransactionCountDetails transaction = null;
                         while (dr.Read())
                         {
@@ -91,7 +91,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                 LogHandler.WriteLogs(ex.StackTrace + " ");
                                 throw;
                             }
-                            init.Add(transaction);
+                            transactions.Add(transaction);
                         }
                         LogHandler.WriteLogs("rows found " + this.totalcount + " ");
                     }
@@ -105,7 +105,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
             {
                 throw;
             }
-            return init;
+            return transactions;
         }
         #endregion
     }
