@@ -51,8 +51,8 @@ namespace eltaVex.eServicePlus.BusinessLogic
 
             try
             {
-                List<eServicePlusCompanyAndServiceCenterDetail> comaplist = GetUserCompanies(0, tenantcode);
-                string[] company = comaplist.GroupBy(x => x.Company).Select(item => item.Key).ToArray();
+                List<eServicePlusCompanyAndServiceCenterDetail> companyDetails = GetUserCompanies(0, tenantcode);
+                string[] company = companyDetails.GroupBy(x => x.Company).Select(item => item.Key).ToArray();
                 string companyList = string.Empty;
                 if (company != null && company.Length > 0)
                 {
@@ -102,9 +102,9 @@ namespace eltaVex.eServicePlus.BusinessLogic
             try
             {
                 config = configRepo.GetAll(tenantCode, "eserviceplus");
-                List<eServicePlusApplicationConfig> caseStatus = config.ToList();
+                List<eServicePlusApplicationConfig> configList = config.ToList();
 
-                return caseStatus;
+                return configList;
             }
 
             catch (Exception)
@@ -147,9 +147,9 @@ namespace eltaVex.eServicePlus.BusinessLogic
 
                 // Distinct on entities compares references unless the entity overrides equality,
                 // so the second Distinct adds nothing.
-                IEnumerable<eServicePlusCompanyAndServiceCenterDetail> cruser = comRepo.Get(tenantCode, "eserviceplus", p => p.UserId == userId && p.IsDelete == false).Distinct();
-                List<eServicePlusCompanyAndServiceCenterDetail> comp = (cruser.Distinct()).ToList();
-                return comp;
+                IEnumerable<eServicePlusCompanyAndServiceCenterDetail> userCompany = comRepo.Get(tenantCode, "eserviceplus", p => p.UserId == userId && p.IsDelete == false).Distinct();
+                List<eServicePlusCompanyAndServiceCenterDetail> userCompanies = (userCompany.Distinct()).ToList();
+                return userCompanies;
             }
 
 
@@ -200,13 +200,13 @@ namespace eltaVex.eServicePlus.BusinessLogic
 
         public List<eServicePlusEmployeeCalendar> GetEmployeeCalendar(string tenantCode)
         {
-            GenericRepository<eServicePlusEmployeeCalendar> comp = new GenericRepository<eServicePlusEmployeeCalendar>();
+            GenericRepository<eServicePlusEmployeeCalendar> calendarRepo = new GenericRepository<eServicePlusEmployeeCalendar>();
             try
             {
 
-                IEnumerable<eServicePlusEmployeeCalendar> cruser = comp.Get(tenantCode, "eserviceplus", p => p.IsDelete == false).Distinct();
+                IEnumerable<eServicePlusEmployeeCalendar> calendar = calendarRepo.Get(tenantCode, "eserviceplus", p => p.IsDelete == false).Distinct();
 
-                List<eServicePlusEmployeeCalendar> empcalendar = (cruser).ToList();
+                List<eServicePlusEmployeeCalendar> empcalendar = (calendar).ToList();
                 return empcalendar;
             }
 
