@@ -890,8 +890,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
             {
                 var matchIds = new HashSet<int>(listNotif.Select(s => s.AssignmentLogId));
 
-                var legacyAssignment = repo.GetAll(tenantCode, "eserviceplus").Where(x => matchIds.Contains(x.AssignmentLogId)).ToList();
-                result = legacyAssignment;
+                result = repo.GetAll(tenantCode, "eserviceplus").Where(x => matchIds.Contains(x.AssignmentLogId)).ToList();
 
 
             }
