@@ -176,7 +176,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                         pendingNotif = eserviceplus.GetPendingNotifAssignments(tenantCode, lastStartTime);
                         // The last run time (UTC) is moved into the configured zone so it can be
                         // compared with ScheduleAt values, which are converted the same way below.
-                        dtlastJobRun = TimeZoneInfo.ConvertTimeFromUtc(Convert.ToDateTime(lastStartTime), TimeZoneInfo.FindSystemTimeZoneById(timeZone));
+                        dtlastJobRun = TimeZoneInfo.ConvertTimeFromUtc(lastStartTime, TimeZoneInfo.FindSystemTimeZoneById(timeZone));
                         if (pendingNotif != null && pendingNotif.Count() > 0)
                         {
 
@@ -197,13 +197,13 @@ namespace eltaVex.eServicePlus.BusinessLogic
                             // Setup and templates for all three actions are loaded once per
                             // tenant. The loop then picks the matching set for each assignment's
                             // action.
-                            notifAllocSetup = eserviceplus.GetNotifSetup(Convert.ToInt32((int)FunctionalPoints.Allocation), Convert.ToInt32((int)Module.eScheduler), tenantCode); 
-                            notifDeAllocSetup = eserviceplus.GetNotifSetup(Convert.ToInt32((int)FunctionalPoints.Deallocation), Convert.ToInt32((int)Module.eScheduler), tenantCode);
-                            notifReAllocSetup = eserviceplus.GetNotifSetup(Convert.ToInt32((int)FunctionalPoints.Reallocation), Convert.ToInt32((int)Module.eScheduler), tenantCode);
+                            notifAllocSetup = eserviceplus.GetNotifSetup((int)FunctionalPoints.Allocation, (int)Module.eScheduler, tenantCode); 
+                            notifDeAllocSetup = eserviceplus.GetNotifSetup((int)FunctionalPoints.Deallocation, (int)Module.eScheduler, tenantCode);
+                            notifReAllocSetup = eserviceplus.GetNotifSetup((int)FunctionalPoints.Reallocation, (int)Module.eScheduler, tenantCode);
 
-                            notifAllocTemplateSetup = eserviceplus.GetNotifTemplateSetupByFP(Convert.ToInt32((int)FunctionalPoints.Allocation), Convert.ToInt32((int)Module.eScheduler), tenantCode);
-                            notifDeAllocTemplateSetup = eserviceplus.GetNotifTemplateSetupByFP(Convert.ToInt32((int)FunctionalPoints.Deallocation), Convert.ToInt32((int)Module.eScheduler), tenantCode);
-                            notifReAllocTemplateSetup = eserviceplus.GetNotifTemplateSetupByFP(Convert.ToInt32((int)FunctionalPoints.Reallocation), Convert.ToInt32((int)Module.eScheduler), tenantCode);
+                            notifAllocTemplateSetup = eserviceplus.GetNotifTemplateSetupByFP((int)FunctionalPoints.Allocation, (int)Module.eScheduler, tenantCode);
+                            notifDeAllocTemplateSetup = eserviceplus.GetNotifTemplateSetupByFP((int)FunctionalPoints.Deallocation, (int)Module.eScheduler, tenantCode);
+                            notifReAllocTemplateSetup = eserviceplus.GetNotifTemplateSetupByFP((int)FunctionalPoints.Reallocation, (int)Module.eScheduler, tenantCode);
 
                             List<eServicePlusAssignmentLog> newAssignmentLogs = new List<eServicePlusAssignmentLog>();
                             if (assignmentLog != null)
@@ -1110,9 +1110,9 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                     {
                         // Assignment dates replace the ERP segment dates. They are read as UTC and
                         // shown in the tenant zone, for example "05-Mar-2021 2:30:00 PM".
-                        startDate = GetLocalDateTime(Convert.ToDateTime(empAssignment.AssignmentStartDate), empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() != "" ? GetLocalDateTime(Convert.ToDateTime(empAssignment.AssignmentStartDate), empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt") : "n/a";
-                        endDate = GetLocalDateTime(Convert.ToDateTime(empAssignment.AssignmentEndDate), empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() != "" ? GetLocalDateTime(Convert.ToDateTime(empAssignment.AssignmentEndDate), empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() : "n/a";
-                        TimeSpan diff = Convert.ToDateTime(empAssignment.AssignmentEndDate) - Convert.ToDateTime(empAssignment.AssignmentStartDate);
+                        startDate = GetLocalDateTime(empAssignment.AssignmentStartDate, empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() != "" ? GetLocalDateTime(empAssignment.AssignmentStartDate, empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt") : "n/a";
+                        endDate = GetLocalDateTime(empAssignment.AssignmentEndDate, empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() != "" ? GetLocalDateTime(empAssignment.AssignmentEndDate, empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() : "n/a";
+                        TimeSpan diff = empAssignment.AssignmentEndDate - empAssignment.AssignmentStartDate;
                         employeeDuration += diff.TotalMinutes;
                     }
                     // Duration is whole hours, a dot, then minutes without padding. 150 minutes
@@ -1144,10 +1144,10 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                         mailStructure = mailStructure.Replace("&lt;%Duration%&gt;", duration.ToString() + " Hours");
 
                     if (mailStructure.Contains("<%CreatedDate%>"))
-                        mailStructure = mailStructure.Replace("<%CreatedDate%>", Convert.ToString(createdDate));
+                        mailStructure = mailStructure.Replace("<%CreatedDate%>", createdDate);
 
                     if (mailStructure.Contains("&lt;%CreatedDate%&gt;"))
-                        mailStructure = mailStructure.Replace("&lt;%CreatedDate%&gt;", Convert.ToString(createdDate));
+                        mailStructure = mailStructure.Replace("&lt;%CreatedDate%&gt;", createdDate);
                 }
 
                 return mailStructure;
@@ -1223,9 +1223,9 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
 
                             if (empAssignment != null)
                             {
-                                startDate = GetLocalDateTime(Convert.ToDateTime(assignmentDetails.AssignmentStartDate), empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() != "" ? GetLocalDateTime(Convert.ToDateTime(assignmentDetails.AssignmentStartDate), empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt") : "n/a";
-                                endDate = GetLocalDateTime(Convert.ToDateTime(assignmentDetails.AssignmentEndDate), empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() != "" ? GetLocalDateTime(Convert.ToDateTime(assignmentDetails.AssignmentEndDate), empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() : "n/a";
-                                TimeSpan diff = Convert.ToDateTime(assignmentDetails.AssignmentEndDate) - Convert.ToDateTime(assignmentDetails.AssignmentStartDate);
+                                startDate = GetLocalDateTime(assignmentDetails.AssignmentStartDate, empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() != "" ? GetLocalDateTime(assignmentDetails.AssignmentStartDate, empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt") : "n/a";
+                                endDate = GetLocalDateTime(assignmentDetails.AssignmentEndDate, empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() != "" ? GetLocalDateTime(assignmentDetails.AssignmentEndDate, empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() : "n/a";
+                                TimeSpan diff = assignmentDetails.AssignmentEndDate - assignmentDetails.AssignmentStartDate;
                                 employeeDuration += diff.TotalMinutes;
                             }
                             TimeSpan timeDuration = TimeSpan.FromMinutes(employeeDuration);
@@ -1468,7 +1468,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
 
                     // toAddr must be a single address or a comma-separated list that MailMessage
                     // accepts. An empty value throws.
-                    MailMessage objMailMsg = new MailMessage(request["AdminEmailId"], Convert.ToString(toAddr));
+                    MailMessage objMailMsg = new MailMessage(request["AdminEmailId"], toAddr);
 
                     objMailMsg.Body = body;
                     objMailMsg.IsBodyHtml = isHtml;
@@ -1974,7 +1974,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                             smtp.Port = Convert.ToInt32(request["SMTPPort"]);
                             smtp.Credentials = new System.Net.NetworkCredential(request["SMTPAuthUser"], request["SMTPAuthPwd"]);
 
-                            MailMessage objMailMsg = new MailMessage(request["AdminEmailId"], Convert.ToString(eNotifs.ToMailAddress));
+                            MailMessage objMailMsg = new MailMessage(request["AdminEmailId"], eNotifs.ToMailAddress);
                             objMailMsg.Body = eNotifs.MailBody;
                             objMailMsg.IsBodyHtml = true;
                             objMailMsg.Subject = eNotifs.MailSubject;
