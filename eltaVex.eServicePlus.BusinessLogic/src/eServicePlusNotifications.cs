@@ -209,11 +209,11 @@ namespace eltaVex.eServicePlus.BusinessLogic
                             if (assignmentLog != null)
                             {
                                 // Newest assignment logs are handled first.
-                                foreach (eServicePlusAssignmentLog items in assignmentLog.OrderByDescending(x => x.AssignmentLogId))
+                                foreach (eServicePlusAssignmentLog assignment in assignmentLog.OrderByDescending(x => x.AssignmentLogId))
                                 {
                                     if (pendingNotif.Count > 0)
                                     {
-                                        foreach (eServicePlusPendingNotifLog notifRecipient in pendingNotif.Where(x => x.AssignmentLogId == items.AssignmentLogId).ToList())
+                                        foreach (eServicePlusPendingNotifLog notifRecipient in pendingNotif.Where(x => x.AssignmentLogId == assignment.AssignmentLogId).ToList())
                                         {
                                             int sendTo = notifRecipient.SendTo;
                                             string notifType = notifRecipient.NotifType;
@@ -231,16 +231,16 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                             // current minute and no deallocation child exists.
                                             // Otherwise the nested checks apply.
                                             if (DateTime.Compare(schduleTimeInSecond, currentTimeInSecond.AddSeconds(-currentTimeInSecond.Second)) != 0 || 
-                                                (assignmentLog.Any(x=> x.ParentId == items.AssignmentLogId && x.Action.ToLower() == "dealloc")))                                                        
+                                                (assignmentLog.Any(x=> x.ParentId == assignment.AssignmentLogId && x.Action.ToLower() == "dealloc")))                                                        
                                             {   
                                                 // A notice whose time has passed is sent, unless its
                                                 // action is a deallocation.
-                                                if (!((notifRecipient.ScheduleAt < currentTimeInSecond) && (items.Action.ToLower() != "dealloc")))
+                                                if (!((notifRecipient.ScheduleAt < currentTimeInSecond) && (assignment.Action.ToLower() != "dealloc")))
                                                 {
                                                     // A deallocation scheduled after the last run is
                                                     // sent only when no other log has it as parent.
-                                                    if((notifRecipient.ScheduleAt > dtlastJobRun) && (items.Action.ToLower() == "dealloc"))
-                                                        flagMeetDesiredCondition = (!assignmentLog.Any(x => x.ParentId == items.AssignmentLogId));
+                                                    if((notifRecipient.ScheduleAt > dtlastJobRun) && (assignment.Action.ToLower() == "dealloc"))
+                                                        flagMeetDesiredCondition = (!assignmentLog.Any(x => x.ParentId == assignment.AssignmentLogId));
                                                     else
                                                         flagMeetDesiredCondition = false;
                                                 }
@@ -261,17 +261,17 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                                 // ("Alloc", "Dealloc", "Realloc"). Any other
                                                 // spelling leaves notifSetup and notifTemplateSetup
                                                 // at whatever the previous item set.
-                                                if (items.Action == "Alloc")
+                                                if (assignment.Action == "Alloc")
                                                 {
                                                     notifSetup = notifAllocSetup;
                                                     notifTemplateSetup = notifAllocTemplateSetup;
                                                 }
-                                                else if (items.Action == "Dealloc")
+                                                else if (assignment.Action == "Dealloc")
                                                 {
                                                     notifSetup = notifDeAllocSetup;
                                                     notifTemplateSetup = notifDeAllocTemplateSetup;
                                                 }
-                                                else if (items.Action == "Realloc")
+                                                else if (assignment.Action == "Realloc")
                                                 {
                                                     notifSetup = notifReAllocSetup;
                                                     notifTemplateSetup = notifReAllocTemplateSetup;
@@ -285,24 +285,24 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                                     // for this action.
                                                     if (notifSetup != null && notifSetup.Count() > 0)
                                                     {
-                                                        ProccessNotifUtility(items, sendTo, notifType);
+                                                        ProccessNotifUtility(assignment, sendTo, notifType);
                                                     }
                                                 }
                                                 else
                                                 {
                                                     // Adds this assignment log when its id is not yet
                                                     // in the list.
-                                                    if (!newAssignmentLogs.Any(x => x.AssignmentLogId == items.AssignmentLogId))
+                                                    if (!newAssignmentLogs.Any(x => x.AssignmentLogId == assignment.AssignmentLogId))
                                                     {
 
-                                                        newAssignmentLogs.Add(items);
+                                                        newAssignmentLogs.Add(assignment);
                                                     }
                                                 }
                                             }
                                         }
                                         // Removes this assignment's entries so later iterations do
                                         // not see them again.
-                                        pendingNotif.RemoveAll(x => x.AssignmentLogId == items.AssignmentLogId);
+                                        pendingNotif.RemoveAll(x => x.AssignmentLogId == assignment.AssignmentLogId);
                                     }
                                 }
                                 if (newAssignmentLogs != null && newAssignmentLogs.Count > 0)
@@ -356,9 +356,9 @@ namespace eltaVex.eServicePlus.BusinessLogic
                 {
                     LogHandler.WriteLogs("API call to save transaction count list");
                     // Send the data to eSA using API call
-                    string json1 = JSONHelper.JsonSerializer<List<JobStatus>>(joblist);
+                    string json = JSONHelper.JsonSerializer<List<JobStatus>>(joblist);
                     // An empty reply is treated as a failed save and the list is dropped.
-                    string returnmessage = RestClient.MakeRequest(json1, eServiceAnalyticsBaseService + "JobStatus/add", true, null);
+                    string returnmessage = RestClient.MakeRequest(json, eServiceAnalyticsBaseService + "JobStatus/add", true, null);
                     if (returnmessage != "")
                     {
                         LogHandler.WriteLogs("Save Complete.");
@@ -686,7 +686,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                     string mailContent = string.Empty;
                     string mailSubject = string.Empty;
 
-                    List<eServicePlusSumMailSMS> lnoitifs = new List<eServicePlusSumMailSMS>();
+                    List<eServicePlusSumMailSMS> sumNotifs = new List<eServicePlusSumMailSMS>();
 
                     EmployeeDetails assignToEmployee = new EmployeeDetails();
                     ServiceOrderSegmentDetails segmentDetails = new ServiceOrderSegmentDetails();
@@ -748,11 +748,11 @@ namespace eltaVex.eServicePlus.BusinessLogic
 
                             // Employee and segment details already fetched for an earlier summary
                             // are reused instead of calling the ERP again.
-                            if (lnoitifs.Count() > 0)
+                            if (sumNotifs.Count() > 0)
                             {
-                                if (lnoitifs.Any(x => x.EmpCode == assignmentLog.EmployeeCode))
+                                if (sumNotifs.Any(x => x.EmpCode == assignmentLog.EmployeeCode))
                                 {
-                                    empDetailsList = lnoitifs.Where(x => x.EmpCode == assignmentLog.EmployeeCode).ToList().FirstOrDefault().EmployeeDetailsList;
+                                    empDetailsList = sumNotifs.Where(x => x.EmpCode == assignmentLog.EmployeeCode).ToList().FirstOrDefault().EmployeeDetailsList;
                                 }
                                 else
                                 {
@@ -762,10 +762,10 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                 // Segments are keyed as "order-segment" plus company, the same
                                 // format as ServiceOrderNo below. For example, order 1000 segment
                                 // 2 gives "1000-2".
-                                if (lnoitifs.Any(x => x.ServiceOrderNo == assignmentLog.ServiceOrder + "-" + assignmentLog.SegmentNo.ToString() && x.Company == assignmentLog.Company))
+                                if (sumNotifs.Any(x => x.ServiceOrderNo == assignmentLog.ServiceOrder + "-" + assignmentLog.SegmentNo.ToString() && x.Company == assignmentLog.Company))
                                 {
 
-                                    List<ServiceOrderSegmentDetails> sosDetails = lnoitifs.Where(x => x.ServiceOrderNo == assignmentLog.ServiceOrder + "-" + assignmentLog.SegmentNo.ToString() && x.Company == assignmentLog.Company).ToList().FirstOrDefault().SOSDetails;
+                                    List<ServiceOrderSegmentDetails> sosDetails = sumNotifs.Where(x => x.ServiceOrderNo == assignmentLog.ServiceOrder + "-" + assignmentLog.SegmentNo.ToString() && x.Company == assignmentLog.Company).ToList().FirstOrDefault().SOSDetails;
                                     segmentDetails = sosDetails.FirstOrDefault();
                                 }
                                 else
@@ -861,7 +861,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                         // Only one summary is built per address, recipient type
                                         // and action, because FillSumMailContent already lists all
                                         // of the employee's matching assignments.
-                                        if (lnoitifs.Where(x => x.ToMailAddress == ToAddress && x.SendToId == sendTo && x.ActionInMail == assignmentLog.Action).Count() == 0 && ToAddress != string.Empty)
+                                        if (sumNotifs.Where(x => x.ToMailAddress == ToAddress && x.SendToId == sendTo && x.ActionInMail == assignmentLog.Action).Count() == 0 && ToAddress != string.Empty)
                                         {
                                             mailContent = FillSumMailContent(notifTemplateMail[0].Body, assignToEmployee.EmployeeName, assignToEmployee.ForemanCode, assignToEmployee.ForemanName, assingnLogs, timeZone, assignmentLog.Action,assignmentLog.EmployeeCode);
                                             mailContent = mailContent.Trim();
@@ -884,7 +884,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                             sumarrizeNotif.Vendor = "servicemail";
                                             sumarrizeNotif.Notiftype = "email";
 
-                                            lnoitifs.Add(sumarrizeNotif);
+                                            sumNotifs.Add(sumarrizeNotif);
                                         }
 
                                     }
@@ -913,7 +913,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                     {
                                         // The duplicate check and the non-empty condition use
                                         // the SMS numbers, without the list's trailing comma.
-                                        if (lnoitifs.Where(x => x.ToSMSAddress == toSMSAddress.TrimEnd(',') && x.SendToId == sendTo && x.ActionInSMS == assignmentLog.Action).Count() == 0 && toSMSAddress != string.Empty)
+                                        if (sumNotifs.Where(x => x.ToSMSAddress == toSMSAddress.TrimEnd(',') && x.SendToId == sendTo && x.ActionInSMS == assignmentLog.Action).Count() == 0 && toSMSAddress != string.Empty)
                                         {
                                             string smsContent = FillSumSMSContent(notifTemplateSMS[0].Body, assignToEmployee.EmployeeName, assignToEmployee.EmployeeCode, assignmentLog.Action, assingnLogs);
 
@@ -936,7 +936,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                             sumarrizeNotif.Vendor = "twilio";
                                             sumarrizeNotif.Notiftype = "sms";
 
-                                            lnoitifs.Add(sumarrizeNotif);
+                                            sumNotifs.Add(sumarrizeNotif);
                                         }
                                     }
                                 }
@@ -944,9 +944,9 @@ namespace eltaVex.eServicePlus.BusinessLogic
                         }
                     }
                     // Nothing is sent when no summary passed the checks.
-                    if (lnoitifs.Count() > 0)
+                    if (sumNotifs.Count() > 0)
                     {
-                        SendNotificationsWithAttachments(lnoitifs);
+                        SendNotificationsWithAttachments(sumNotifs);
                     }
                 }
             }
@@ -1693,7 +1693,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                         sendNotification.Add("url", "");
 
                         string jsonMsg = DictionaryToJson(sendNotification);
-                        string vVal = CallIDMServiceForSMS((request["IDMTokenService"]) + "/sendSMS", "POST", jsonMsg, "");
+                        string smsResponse = CallIDMServiceForSMS((request["IDMTokenService"]) + "/sendSMS", "POST", jsonMsg, "");
                     }
                 }
             }
