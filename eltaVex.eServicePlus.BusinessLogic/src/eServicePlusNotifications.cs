@@ -1483,8 +1483,8 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
         }
 
         /// <summary>
-        /// Adds a column to the shared table "original" for each placeholder found in the template
-        /// attributes, then one row per segment. "original" must be a new table before this is
+        /// Adds a column to the shared table attachmentTable for each placeholder found in the template
+        /// attributes, then one row per segment. attachmentTable must be a new table before this is
         /// called.
         /// </summary>
         public void CreateTableFormat(List<eServicePlusNotifTemplateAttribute> tempAttrib, eServicePlusSumMailSMS mailSMSContent)
@@ -1493,7 +1493,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
             {
                 List<ServiceOrderSegmentDetails> sosDetails = mailSMSContent.SOSDetails;
                 
-                DataColumnCollection cols = original.Columns;
+                DataColumnCollection cols = attachmentTable.Columns;
 
                 if (tempAttrib != null && tempAttrib.Count > 0)
                 {
@@ -1503,81 +1503,81 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                         {
                             // A placeholder that appears in two attributes adds the same column
                             // twice, and DataTable throws DuplicateNameException.
-                            original.Columns.Add("WorkOrder");
+                            attachmentTable.Columns.Add("WorkOrder");
                         }
                         if (attribute.AttributeValue.Contains("<%Customer%>"))
                         {
-                            original.Columns.Add("Customer");
+                            attachmentTable.Columns.Add("Customer");
                         }
                         if (attribute.AttributeValue.Contains("<%CustomerContact%>"))
                         {
-                            original.Columns.Add("CustomerContact");
+                            attachmentTable.Columns.Add("CustomerContact");
                         }
                         if (attribute.AttributeValue.Contains("<%Manufacturer%>"))
                         {
-                            original.Columns.Add("Manufacturer");
+                            attachmentTable.Columns.Add("Manufacturer");
                         }
                         if (attribute.AttributeValue.Contains("<%Model%>"))
                         {
-                            original.Columns.Add("Model");
+                            attachmentTable.Columns.Add("Model");
                         }
                         if (attribute.AttributeValue.Contains("<%SerialNumber%>"))
                         {
-                            original.Columns.Add("SerialNumber");
+                            attachmentTable.Columns.Add("SerialNumber");
                         }
                         if (attribute.AttributeValue.Contains("<%UnitNumber%>"))
                         {
-                            original.Columns.Add("UnitNumber");
+                            attachmentTable.Columns.Add("UnitNumber");
                         }
                         if (attribute.AttributeValue.Contains("<%WorksiteAddress%>"))
                         {
-                            original.Columns.Add("WorksiteAddress");
+                            attachmentTable.Columns.Add("WorksiteAddress");
                         }
                         if (attribute.AttributeValue.Contains("<%ServiceRep%>"))
                         {
-                            original.Columns.Add("ServiceRep");
+                            attachmentTable.Columns.Add("ServiceRep");
                         }
                         if (attribute.AttributeValue.Contains("<%OrderForeman%>"))
                         {
-                            original.Columns.Add("OrderForeman");
+                            attachmentTable.Columns.Add("OrderForeman");
                         }
                         if (attribute.AttributeValue.Contains("<%TechnicianForeman%>"))
                         {
-                            original.Columns.Add("TechnicianForeman");
+                            attachmentTable.Columns.Add("TechnicianForeman");
                         }
                         if (attribute.AttributeValue.Contains("<%JobDescription%>"))
                         {
-                            original.Columns.Add("JobDescription");
+                            attachmentTable.Columns.Add("JobDescription");
                         }
                         if (attribute.AttributeValue.Contains("<%StartDate%>"))
                         {
-                            original.Columns.Add("StartDate");
+                            attachmentTable.Columns.Add("StartDate");
                         }
                         if (attribute.AttributeValue.Contains("<%EndDate%>"))
                         {
-                            original.Columns.Add("EndDate");
+                            attachmentTable.Columns.Add("EndDate");
                         }
                         if (attribute.AttributeValue.Contains("<%Duration%>"))
                         {
-                            original.Columns.Add("Duration");
+                            attachmentTable.Columns.Add("Duration");
                         }
                         if (attribute.AttributeValue.Contains("<%Complaint%>"))
                         {
-                            original.Columns.Add("Complaint");
+                            attachmentTable.Columns.Add("Complaint");
                         }
                         if (attribute.AttributeValue.Contains("<%CreatedDate%>"))
                         {
-                            original.Columns.Add("CreatedDate");
+                            attachmentTable.Columns.Add("CreatedDate");
                         }
                     }
                 }
 
-                cols = original.Columns;
+                cols = attachmentTable.Columns;
                 if (sosDetails != null && sosDetails.Count > 0)
                 {
                     foreach (ServiceOrderSegmentDetails sosDateail in sosDetails)
                     {
-                        DataRow row = original.NewRow();
+                        DataRow row = attachmentTable.NewRow();
                         if (cols.Contains("WorkOrder"))
                         {
                             // No separator is used here, unlike the mail text. Order 1000 segment
@@ -1653,7 +1653,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                         {
                             row["CreatedDate"] = sosDateail.SOSCreatedDate;
                         }
-                        original.Rows.Add(row);
+                        attachmentTable.Rows.Add(row);
                     }
                 }
             }
@@ -1921,12 +1921,12 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                             string _connectionString = string.Format("Provider=Microsoft.ACE.OLEDB.12.0;Data Source={0};Extended Properties='Excel 12.0;HDR=YES;IMEX=0'", attachmentFileName);
                             // A new table per summary, so columns and rows do not carry over to
                             // the next attachment.
-                            original = new DataTable();
+                            attachmentTable = new DataTable();
 
                             List<eServicePlusNotifTemplateAttribute> tempAttrib = eserviceplus.GetTemplateAttrib(Convert.ToInt32(Module.eScheduler), eNotifs.Notiftype, true, tenantCode);
                             CreateTableFormat(tempAttrib, eNotifs);
                             List<string> columns = new List<string>();
-                            foreach (DataColumn col in original.Columns)
+                            foreach (DataColumn col in attachmentTable.Columns)
                             {
                                 columns.Add(col.ColumnName);
                             }
@@ -1943,10 +1943,10 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                                     cmd.CommandText = "CREATE TABLE [Sheet1$] (" + string.Join(",", columns.Select(c => "[" + c + "] VARCHAR").ToArray()) + ");";
                                     cmd.ExecuteNonQuery();
 
-                                    foreach (DataRow row in original.Rows)
+                                    foreach (DataRow row in attachmentTable.Rows)
                                     {
                                         List<string> items = new List<string>();
-                                        foreach (DataColumn col in original.Columns)
+                                        foreach (DataColumn col in attachmentTable.Columns)
                                         {
                                             items.Add(row[col] != null && row[col] != DBNull.Value ? row[col].ToString() : string.Empty);
                                         }
@@ -2145,7 +2145,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
         List<eServicePlusNotifTemplateSetup> notifAllocTemplateSetup = null;
         List<eServicePlusNotifTemplateSetup> notifDeAllocTemplateSetup = null;
         List<eServicePlusNotifTemplateSetup> notifReAllocTemplateSetup = null;
-        DataTable original = null;
+        DataTable attachmentTable = null;
 
         /// <summary>
         /// One log file per day, named from the date when the instance is created. For example,
