@@ -1745,8 +1745,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                         }
                 }
             }
-            string returnvalue = resValue;
-            return returnvalue;
+            return resValue;
         }
 
         /// <summary>
