@@ -176,7 +176,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                         pendingNotif = eserviceplus.GetPendingNotifAssignments(tenantCode, lastStartTime);
                         // The last run time (UTC) is moved into the configured zone so it can be
                         // compared with ScheduleAt values, which are converted the same way below.
-                        dtlastJobRun = TimeZoneInfo.ConvertTimeFromUtc(Convert.ToDateTime(lastStartTime), TimeZoneInfo.FindSystemTimeZoneById(timeZone));
+                        dtlastJobRun = TimeZoneInfo.ConvertTimeFromUtc(lastStartTime, TimeZoneInfo.FindSystemTimeZoneById(timeZone));
                         if (pendingNotif != null && pendingNotif.Count() > 0)
                         {
 
@@ -197,23 +197,23 @@ namespace eltaVex.eServicePlus.BusinessLogic
                             // Setup and templates for all three actions are loaded once per
                             // tenant. The loop then picks the matching set for each assignment's
                             // action.
-                            notifAllocSetup = eserviceplus.GetNotifSetup(Convert.ToInt32((int)FunctionalPoints.Allocation), Convert.ToInt32((int)Module.eScheduler), tenantCode); 
-                            notifDeAllocSetup = eserviceplus.GetNotifSetup(Convert.ToInt32((int)FunctionalPoints.Deallocation), Convert.ToInt32((int)Module.eScheduler), tenantCode);
-                            notifReAllocSetup = eserviceplus.GetNotifSetup(Convert.ToInt32((int)FunctionalPoints.Reallocation), Convert.ToInt32((int)Module.eScheduler), tenantCode);
+                            notifAllocSetup = eserviceplus.GetNotifSetup((int)FunctionalPoints.Allocation, (int)Module.eScheduler, tenantCode); 
+                            notifDeAllocSetup = eserviceplus.GetNotifSetup((int)FunctionalPoints.Deallocation, (int)Module.eScheduler, tenantCode);
+                            notifReAllocSetup = eserviceplus.GetNotifSetup((int)FunctionalPoints.Reallocation, (int)Module.eScheduler, tenantCode);
 
-                            notifAllocTemplateSetup = eserviceplus.GetNotifTemplateSetupByFP(Convert.ToInt32((int)FunctionalPoints.Allocation), Convert.ToInt32((int)Module.eScheduler), tenantCode);
-                            notifDeAllocTemplateSetup = eserviceplus.GetNotifTemplateSetupByFP(Convert.ToInt32((int)FunctionalPoints.Deallocation), Convert.ToInt32((int)Module.eScheduler), tenantCode);
-                            notifReAllocTemplateSetup = eserviceplus.GetNotifTemplateSetupByFP(Convert.ToInt32((int)FunctionalPoints.Reallocation), Convert.ToInt32((int)Module.eScheduler), tenantCode);
+                            notifAllocTemplateSetup = eserviceplus.GetNotifTemplateSetupByFP((int)FunctionalPoints.Allocation, (int)Module.eScheduler, tenantCode);
+                            notifDeAllocTemplateSetup = eserviceplus.GetNotifTemplateSetupByFP((int)FunctionalPoints.Deallocation, (int)Module.eScheduler, tenantCode);
+                            notifReAllocTemplateSetup = eserviceplus.GetNotifTemplateSetupByFP((int)FunctionalPoints.Reallocation, (int)Module.eScheduler, tenantCode);
 
                             List<eServicePlusAssignmentLog> newAssignmentLogs = new List<eServicePlusAssignmentLog>();
                             if (assignmentLog != null)
                             {
                                 // Newest assignment logs are handled first.
-                                foreach (eServicePlusAssignmentLog items in assignmentLog.OrderByDescending(x => x.AssignmentLogId))
+                                foreach (eServicePlusAssignmentLog assignment in assignmentLog.OrderByDescending(x => x.AssignmentLogId))
                                 {
                                     if (pendingNotif.Count > 0)
                                     {
-                                        foreach (eServicePlusPendingNotifLog notifRecipient in pendingNotif.Where(x => x.AssignmentLogId == items.AssignmentLogId).ToList())
+                                        foreach (eServicePlusPendingNotifLog notifRecipient in pendingNotif.Where(x => x.AssignmentLogId == assignment.AssignmentLogId).ToList())
                                         {
                                             int sendTo = notifRecipient.SendTo;
                                             string notifType = notifRecipient.NotifType;
@@ -231,16 +231,16 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                             // current minute and no deallocation child exists.
                                             // Otherwise the nested checks apply.
                                             if (DateTime.Compare(schduleTimeInSecond, currentTimeInSecond.AddSeconds(-currentTimeInSecond.Second)) != 0 || 
-                                                (assignmentLog.Any(x=> x.ParentId == items.AssignmentLogId && x.Action.ToLower() == "dealloc")))                                                        
+                                                (assignmentLog.Any(x=> x.ParentId == assignment.AssignmentLogId && x.Action.ToLower() == "dealloc")))                                                        
                                             {   
                                                 // A notice whose time has passed is sent, unless its
                                                 // action is a deallocation.
-                                                if (!((notifRecipient.ScheduleAt < currentTimeInSecond) && (items.Action.ToLower() != "dealloc")))
+                                                if (!((notifRecipient.ScheduleAt < currentTimeInSecond) && (assignment.Action.ToLower() != "dealloc")))
                                                 {
                                                     // A deallocation scheduled after the last run is
                                                     // sent only when no other log has it as parent.
-                                                    if((notifRecipient.ScheduleAt > dtlastJobRun) && (items.Action.ToLower() == "dealloc"))
-                                                        flagMeetDesiredCondition = (!assignmentLog.Any(x => x.ParentId == items.AssignmentLogId));
+                                                    if((notifRecipient.ScheduleAt > dtlastJobRun) && (assignment.Action.ToLower() == "dealloc"))
+                                                        flagMeetDesiredCondition = (!assignmentLog.Any(x => x.ParentId == assignment.AssignmentLogId));
                                                     else
                                                         flagMeetDesiredCondition = false;
                                                 }
@@ -261,17 +261,17 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                                 // ("Alloc", "Dealloc", "Realloc"). Any other
                                                 // spelling leaves notifSetup and notifTemplateSetup
                                                 // at whatever the previous item set.
-                                                if (items.Action == "Alloc")
+                                                if (assignment.Action == "Alloc")
                                                 {
                                                     notifSetup = notifAllocSetup;
                                                     notifTemplateSetup = notifAllocTemplateSetup;
                                                 }
-                                                else if (items.Action == "Dealloc")
+                                                else if (assignment.Action == "Dealloc")
                                                 {
                                                     notifSetup = notifDeAllocSetup;
                                                     notifTemplateSetup = notifDeAllocTemplateSetup;
                                                 }
-                                                else if (items.Action == "Realloc")
+                                                else if (assignment.Action == "Realloc")
                                                 {
                                                     notifSetup = notifReAllocSetup;
                                                     notifTemplateSetup = notifReAllocTemplateSetup;
@@ -285,24 +285,24 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                                     // for this action.
                                                     if (notifSetup != null && notifSetup.Count() > 0)
                                                     {
-                                                        ProccessNotifUtility(items, sendTo, notifType);
+                                                        ProccessNotifUtility(assignment, sendTo, notifType);
                                                     }
                                                 }
                                                 else
                                                 {
                                                     // Adds this assignment log when its id is not yet
                                                     // in the list.
-                                                    if (!newAssignmentLogs.Any(x => x.AssignmentLogId == items.AssignmentLogId))
+                                                    if (!newAssignmentLogs.Any(x => x.AssignmentLogId == assignment.AssignmentLogId))
                                                     {
 
-                                                        newAssignmentLogs.Add(items);
+                                                        newAssignmentLogs.Add(assignment);
                                                     }
                                                 }
                                             }
                                         }
                                         // Removes this assignment's entries so later iterations do
                                         // not see them again.
-                                        pendingNotif.RemoveAll(x => x.AssignmentLogId == items.AssignmentLogId);
+                                        pendingNotif.RemoveAll(x => x.AssignmentLogId == assignment.AssignmentLogId);
                                     }
                                 }
                                 if (newAssignmentLogs != null && newAssignmentLogs.Count > 0)
@@ -356,9 +356,9 @@ namespace eltaVex.eServicePlus.BusinessLogic
                 {
                     LogHandler.WriteLogs("API call to save transaction count list");
                     // Send the data to eSA using API call
-                    string json1 = JSONHelper.JsonSerializer<List<JobStatus>>(joblist);
+                    string json = JSONHelper.JsonSerializer<List<JobStatus>>(joblist);
                     // An empty reply is treated as a failed save and the list is dropped.
-                    string returnmessage = RestClient.MakeRequest(json1, eServiceAnalyticsBaseService + "JobStatus/add", true, null);
+                    string returnmessage = RestClient.MakeRequest(json, eServiceAnalyticsBaseService + "JobStatus/add", true, null);
                     if (returnmessage != "")
                     {
                         LogHandler.WriteLogs("Save Complete.");
@@ -686,7 +686,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                     string mailContent = string.Empty;
                     string mailSubject = string.Empty;
 
-                    List<eServicePlusSumMailSMS> lnoitifs = new List<eServicePlusSumMailSMS>();
+                    List<eServicePlusSumMailSMS> sumNotifs = new List<eServicePlusSumMailSMS>();
 
                     EmployeeDetails assignToEmployee = new EmployeeDetails();
                     ServiceOrderSegmentDetails segmentDetails = new ServiceOrderSegmentDetails();
@@ -748,11 +748,11 @@ namespace eltaVex.eServicePlus.BusinessLogic
 
                             // Employee and segment details already fetched for an earlier summary
                             // are reused instead of calling the ERP again.
-                            if (lnoitifs.Count() > 0)
+                            if (sumNotifs.Count() > 0)
                             {
-                                if (lnoitifs.Any(x => x.EmpCode == assignmentLog.EmployeeCode))
+                                if (sumNotifs.Any(x => x.EmpCode == assignmentLog.EmployeeCode))
                                 {
-                                    empDetailsList = lnoitifs.Where(x => x.EmpCode == assignmentLog.EmployeeCode).ToList().FirstOrDefault().EmployeeDetailsList;
+                                    empDetailsList = sumNotifs.Where(x => x.EmpCode == assignmentLog.EmployeeCode).ToList().FirstOrDefault().EmployeeDetailsList;
                                 }
                                 else
                                 {
@@ -762,10 +762,10 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                 // Segments are keyed as "order-segment" plus company, the same
                                 // format as ServiceOrderNo below. For example, order 1000 segment
                                 // 2 gives "1000-2".
-                                if (lnoitifs.Any(x => x.ServiceOrderNo == assignmentLog.ServiceOrder + "-" + assignmentLog.SegmentNo.ToString() && x.Company == assignmentLog.Company))
+                                if (sumNotifs.Any(x => x.ServiceOrderNo == assignmentLog.ServiceOrder + "-" + assignmentLog.SegmentNo.ToString() && x.Company == assignmentLog.Company))
                                 {
 
-                                    List<ServiceOrderSegmentDetails> sosDetails = lnoitifs.Where(x => x.ServiceOrderNo == assignmentLog.ServiceOrder + "-" + assignmentLog.SegmentNo.ToString() && x.Company == assignmentLog.Company).ToList().FirstOrDefault().SOSDetails;
+                                    List<ServiceOrderSegmentDetails> sosDetails = sumNotifs.Where(x => x.ServiceOrderNo == assignmentLog.ServiceOrder + "-" + assignmentLog.SegmentNo.ToString() && x.Company == assignmentLog.Company).ToList().FirstOrDefault().SOSDetails;
                                     segmentDetails = sosDetails.FirstOrDefault();
                                 }
                                 else
@@ -861,7 +861,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                         // Only one summary is built per address, recipient type
                                         // and action, because FillSumMailContent already lists all
                                         // of the employee's matching assignments.
-                                        if (lnoitifs.Where(x => x.ToMailAddress == ToAddress && x.SendToId == sendTo && x.ActionInMail == assignmentLog.Action).Count() == 0 && ToAddress != string.Empty)
+                                        if (sumNotifs.Where(x => x.ToMailAddress == ToAddress && x.SendToId == sendTo && x.ActionInMail == assignmentLog.Action).Count() == 0 && ToAddress != string.Empty)
                                         {
                                             mailContent = FillSumMailContent(notifTemplateMail[0].Body, assignToEmployee.EmployeeName, assignToEmployee.ForemanCode, assignToEmployee.ForemanName, assingnLogs, timeZone, assignmentLog.Action,assignmentLog.EmployeeCode);
                                             mailContent = mailContent.Trim();
@@ -884,7 +884,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                             sumarrizeNotif.Vendor = "servicemail";
                                             sumarrizeNotif.Notiftype = "email";
 
-                                            lnoitifs.Add(sumarrizeNotif);
+                                            sumNotifs.Add(sumarrizeNotif);
                                         }
 
                                     }
@@ -913,7 +913,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                     {
                                         // The duplicate check and the non-empty condition use
                                         // the SMS numbers, without the list's trailing comma.
-                                        if (lnoitifs.Where(x => x.ToSMSAddress == toSMSAddress.TrimEnd(',') && x.SendToId == sendTo && x.ActionInSMS == assignmentLog.Action).Count() == 0 && toSMSAddress != string.Empty)
+                                        if (sumNotifs.Where(x => x.ToSMSAddress == toSMSAddress.TrimEnd(',') && x.SendToId == sendTo && x.ActionInSMS == assignmentLog.Action).Count() == 0 && toSMSAddress != string.Empty)
                                         {
                                             string smsContent = FillSumSMSContent(notifTemplateSMS[0].Body, assignToEmployee.EmployeeName, assignToEmployee.EmployeeCode, assignmentLog.Action, assingnLogs);
 
@@ -936,7 +936,7 @@ namespace eltaVex.eServicePlus.BusinessLogic
                                             sumarrizeNotif.Vendor = "twilio";
                                             sumarrizeNotif.Notiftype = "sms";
 
-                                            lnoitifs.Add(sumarrizeNotif);
+                                            sumNotifs.Add(sumarrizeNotif);
                                         }
                                     }
                                 }
@@ -944,9 +944,9 @@ namespace eltaVex.eServicePlus.BusinessLogic
                         }
                     }
                     // Nothing is sent when no summary passed the checks.
-                    if (lnoitifs.Count() > 0)
+                    if (sumNotifs.Count() > 0)
                     {
-                        SendNotificationsWithAttachments(lnoitifs);
+                        SendNotificationsWithAttachments(sumNotifs);
                     }
                 }
             }
@@ -1110,9 +1110,9 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                     {
                         // Assignment dates replace the ERP segment dates. They are read as UTC and
                         // shown in the tenant zone, for example "05-Mar-2021 2:30:00 PM".
-                        startDate = GetLocalDateTime(Convert.ToDateTime(empAssignment.AssignmentStartDate), empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() != "" ? GetLocalDateTime(Convert.ToDateTime(empAssignment.AssignmentStartDate), empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt") : "n/a";
-                        endDate = GetLocalDateTime(Convert.ToDateTime(empAssignment.AssignmentEndDate), empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() != "" ? GetLocalDateTime(Convert.ToDateTime(empAssignment.AssignmentEndDate), empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() : "n/a";
-                        TimeSpan diff = Convert.ToDateTime(empAssignment.AssignmentEndDate) - Convert.ToDateTime(empAssignment.AssignmentStartDate);
+                        startDate = GetLocalDateTime(empAssignment.AssignmentStartDate, empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() != "" ? GetLocalDateTime(empAssignment.AssignmentStartDate, empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt") : "n/a";
+                        endDate = GetLocalDateTime(empAssignment.AssignmentEndDate, empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() != "" ? GetLocalDateTime(empAssignment.AssignmentEndDate, empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() : "n/a";
+                        TimeSpan diff = empAssignment.AssignmentEndDate - empAssignment.AssignmentStartDate;
                         employeeDuration += diff.TotalMinutes;
                     }
                     // Duration is whole hours, a dot, then minutes without padding. 150 minutes
@@ -1144,10 +1144,10 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                         mailStructure = mailStructure.Replace("&lt;%Duration%&gt;", duration.ToString() + " Hours");
 
                     if (mailStructure.Contains("<%CreatedDate%>"))
-                        mailStructure = mailStructure.Replace("<%CreatedDate%>", Convert.ToString(createdDate));
+                        mailStructure = mailStructure.Replace("<%CreatedDate%>", createdDate);
 
                     if (mailStructure.Contains("&lt;%CreatedDate%&gt;"))
-                        mailStructure = mailStructure.Replace("&lt;%CreatedDate%&gt;", Convert.ToString(createdDate));
+                        mailStructure = mailStructure.Replace("&lt;%CreatedDate%&gt;", createdDate);
                 }
 
                 return mailStructure;
@@ -1223,9 +1223,9 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
 
                             if (empAssignment != null)
                             {
-                                startDate = GetLocalDateTime(Convert.ToDateTime(assignmentDetails.AssignmentStartDate), empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() != "" ? GetLocalDateTime(Convert.ToDateTime(assignmentDetails.AssignmentStartDate), empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt") : "n/a";
-                                endDate = GetLocalDateTime(Convert.ToDateTime(assignmentDetails.AssignmentEndDate), empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() != "" ? GetLocalDateTime(Convert.ToDateTime(assignmentDetails.AssignmentEndDate), empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() : "n/a";
-                                TimeSpan diff = Convert.ToDateTime(assignmentDetails.AssignmentEndDate) - Convert.ToDateTime(assignmentDetails.AssignmentStartDate);
+                                startDate = GetLocalDateTime(assignmentDetails.AssignmentStartDate, empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() != "" ? GetLocalDateTime(assignmentDetails.AssignmentStartDate, empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt") : "n/a";
+                                endDate = GetLocalDateTime(assignmentDetails.AssignmentEndDate, empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() != "" ? GetLocalDateTime(assignmentDetails.AssignmentEndDate, empTimezone).ToString("dd-MMM-yyyy h:mm:ss tt").Trim() : "n/a";
+                                TimeSpan diff = assignmentDetails.AssignmentEndDate - assignmentDetails.AssignmentStartDate;
                                 employeeDuration += diff.TotalMinutes;
                             }
                             TimeSpan timeDuration = TimeSpan.FromMinutes(employeeDuration);
@@ -1468,7 +1468,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
 
                     // toAddr must be a single address or a comma-separated list that MailMessage
                     // accepts. An empty value throws.
-                    MailMessage objMailMsg = new MailMessage(request["AdminEmailId"], Convert.ToString(toAddr));
+                    MailMessage objMailMsg = new MailMessage(request["AdminEmailId"], toAddr);
 
                     objMailMsg.Body = body;
                     objMailMsg.IsBodyHtml = isHtml;
@@ -1483,8 +1483,8 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
         }
 
         /// <summary>
-        /// Adds a column to the shared table "original" for each placeholder found in the template
-        /// attributes, then one row per segment. "original" must be a new table before this is
+        /// Adds a column to the shared table attachmentTable for each placeholder found in the template
+        /// attributes, then one row per segment. attachmentTable must be a new table before this is
         /// called.
         /// </summary>
         public void CreateTableFormat(List<eServicePlusNotifTemplateAttribute> tempAttrib, eServicePlusSumMailSMS mailSMSContent)
@@ -1493,7 +1493,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
             {
                 List<ServiceOrderSegmentDetails> sosDetails = mailSMSContent.SOSDetails;
                 
-                DataColumnCollection cols = original.Columns;
+                DataColumnCollection cols = attachmentTable.Columns;
 
                 if (tempAttrib != null && tempAttrib.Count > 0)
                 {
@@ -1503,81 +1503,81 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                         {
                             // A placeholder that appears in two attributes adds the same column
                             // twice, and DataTable throws DuplicateNameException.
-                            original.Columns.Add("WorkOrder");
+                            attachmentTable.Columns.Add("WorkOrder");
                         }
                         if (attribute.AttributeValue.Contains("<%Customer%>"))
                         {
-                            original.Columns.Add("Customer");
+                            attachmentTable.Columns.Add("Customer");
                         }
                         if (attribute.AttributeValue.Contains("<%CustomerContact%>"))
                         {
-                            original.Columns.Add("CustomerContact");
+                            attachmentTable.Columns.Add("CustomerContact");
                         }
                         if (attribute.AttributeValue.Contains("<%Manufacturer%>"))
                         {
-                            original.Columns.Add("Manufacturer");
+                            attachmentTable.Columns.Add("Manufacturer");
                         }
                         if (attribute.AttributeValue.Contains("<%Model%>"))
                         {
-                            original.Columns.Add("Model");
+                            attachmentTable.Columns.Add("Model");
                         }
                         if (attribute.AttributeValue.Contains("<%SerialNumber%>"))
                         {
-                            original.Columns.Add("SerialNumber");
+                            attachmentTable.Columns.Add("SerialNumber");
                         }
                         if (attribute.AttributeValue.Contains("<%UnitNumber%>"))
                         {
-                            original.Columns.Add("UnitNumber");
+                            attachmentTable.Columns.Add("UnitNumber");
                         }
                         if (attribute.AttributeValue.Contains("<%WorksiteAddress%>"))
                         {
-                            original.Columns.Add("WorksiteAddress");
+                            attachmentTable.Columns.Add("WorksiteAddress");
                         }
                         if (attribute.AttributeValue.Contains("<%ServiceRep%>"))
                         {
-                            original.Columns.Add("ServiceRep");
+                            attachmentTable.Columns.Add("ServiceRep");
                         }
                         if (attribute.AttributeValue.Contains("<%OrderForeman%>"))
                         {
-                            original.Columns.Add("OrderForeman");
+                            attachmentTable.Columns.Add("OrderForeman");
                         }
                         if (attribute.AttributeValue.Contains("<%TechnicianForeman%>"))
                         {
-                            original.Columns.Add("TechnicianForeman");
+                            attachmentTable.Columns.Add("TechnicianForeman");
                         }
                         if (attribute.AttributeValue.Contains("<%JobDescription%>"))
                         {
-                            original.Columns.Add("JobDescription");
+                            attachmentTable.Columns.Add("JobDescription");
                         }
                         if (attribute.AttributeValue.Contains("<%StartDate%>"))
                         {
-                            original.Columns.Add("StartDate");
+                            attachmentTable.Columns.Add("StartDate");
                         }
                         if (attribute.AttributeValue.Contains("<%EndDate%>"))
                         {
-                            original.Columns.Add("EndDate");
+                            attachmentTable.Columns.Add("EndDate");
                         }
                         if (attribute.AttributeValue.Contains("<%Duration%>"))
                         {
-                            original.Columns.Add("Duration");
+                            attachmentTable.Columns.Add("Duration");
                         }
                         if (attribute.AttributeValue.Contains("<%Complaint%>"))
                         {
-                            original.Columns.Add("Complaint");
+                            attachmentTable.Columns.Add("Complaint");
                         }
                         if (attribute.AttributeValue.Contains("<%CreatedDate%>"))
                         {
-                            original.Columns.Add("CreatedDate");
+                            attachmentTable.Columns.Add("CreatedDate");
                         }
                     }
                 }
 
-                cols = original.Columns;
+                cols = attachmentTable.Columns;
                 if (sosDetails != null && sosDetails.Count > 0)
                 {
                     foreach (ServiceOrderSegmentDetails sosDateail in sosDetails)
                     {
-                        DataRow row = original.NewRow();
+                        DataRow row = attachmentTable.NewRow();
                         if (cols.Contains("WorkOrder"))
                         {
                             // No separator is used here, unlike the mail text. Order 1000 segment
@@ -1653,7 +1653,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                         {
                             row["CreatedDate"] = sosDateail.SOSCreatedDate;
                         }
-                        original.Rows.Add(row);
+                        attachmentTable.Rows.Add(row);
                     }
                 }
             }
@@ -1693,7 +1693,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                         sendNotification.Add("url", "");
 
                         string jsonMsg = DictionaryToJson(sendNotification);
-                        string vVal = CallIDMServiceForSMS((request["IDMTokenService"]) + "/sendSMS", "POST", jsonMsg, "");
+                        string smsResponse = CallIDMServiceForSMS((request["IDMTokenService"]) + "/sendSMS", "POST", jsonMsg, "");
                     }
                 }
             }
@@ -1745,8 +1745,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                         }
                 }
             }
-            string returnvalue = resValue;
-            return returnvalue;
+            return resValue;
         }
 
         /// <summary>
@@ -1921,12 +1920,12 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                             string _connectionString = string.Format("Provider=Microsoft.ACE.OLEDB.12.0;Data Source={0};Extended Properties='Excel 12.0;HDR=YES;IMEX=0'", attachmentFileName);
                             // A new table per summary, so columns and rows do not carry over to
                             // the next attachment.
-                            original = new DataTable();
+                            attachmentTable = new DataTable();
 
                             List<eServicePlusNotifTemplateAttribute> tempAttrib = eserviceplus.GetTemplateAttrib(Convert.ToInt32(Module.eScheduler), eNotifs.Notiftype, true, tenantCode);
                             CreateTableFormat(tempAttrib, eNotifs);
                             List<string> columns = new List<string>();
-                            foreach (DataColumn col in original.Columns)
+                            foreach (DataColumn col in attachmentTable.Columns)
                             {
                                 columns.Add(col.ColumnName);
                             }
@@ -1943,10 +1942,10 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                                     cmd.CommandText = "CREATE TABLE [Sheet1$] (" + string.Join(",", columns.Select(c => "[" + c + "] VARCHAR").ToArray()) + ");";
                                     cmd.ExecuteNonQuery();
 
-                                    foreach (DataRow row in original.Rows)
+                                    foreach (DataRow row in attachmentTable.Rows)
                                     {
                                         List<string> items = new List<string>();
-                                        foreach (DataColumn col in original.Columns)
+                                        foreach (DataColumn col in attachmentTable.Columns)
                                         {
                                             items.Add(row[col] != null && row[col] != DBNull.Value ? row[col].ToString() : string.Empty);
                                         }
@@ -1974,7 +1973,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
                             smtp.Port = Convert.ToInt32(request["SMTPPort"]);
                             smtp.Credentials = new System.Net.NetworkCredential(request["SMTPAuthUser"], request["SMTPAuthPwd"]);
 
-                            MailMessage objMailMsg = new MailMessage(request["AdminEmailId"], Convert.ToString(eNotifs.ToMailAddress));
+                            MailMessage objMailMsg = new MailMessage(request["AdminEmailId"], eNotifs.ToMailAddress);
                             objMailMsg.Body = eNotifs.MailBody;
                             objMailMsg.IsBodyHtml = true;
                             objMailMsg.Subject = eNotifs.MailSubject;
@@ -2145,7 +2144,7 @@ string receiverName, string techForemanCode, string techForemanName, eServicePlu
         List<eServicePlusNotifTemplateSetup> notifAllocTemplateSetup = null;
         List<eServicePlusNotifTemplateSetup> notifDeAllocTemplateSetup = null;
         List<eServicePlusNotifTemplateSetup> notifReAllocTemplateSetup = null;
-        DataTable original = null;
+        DataTable attachmentTable = null;
 
         /// <summary>
         /// One log file per day, named from the date when the instance is created. For example,
