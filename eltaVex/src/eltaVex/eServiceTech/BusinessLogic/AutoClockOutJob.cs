@@ -331,37 +331,37 @@ namespace eltaVex.eServiceTech.BusinessLogic
                         // ServiceOpen builds a new client on every call, so each employee lookup
                         // uses its own channel, which is closed right after.
                         ServiceOpen("EmployeeService", baseUrl, wcfTimeOut);
-                        var getEmployee = proxyEmployee.GetEmployeeAsync("autoclockoutjob", Convert.ToString(LstNotClockedOutEmployee[i].EmployeeId), LstNotClockedOutEmployee[i].Company, LstNotClockedOutEmployee[i].ServiceCenter, "employee").GetAwaiter().GetResult();
-                        var tempEmployeeService = getEmployee.GetEmployeeResult;
+                        var employeeResponse = proxyEmployee.GetEmployeeAsync("autoclockoutjob", Convert.ToString(LstNotClockedOutEmployee[i].EmployeeId), LstNotClockedOutEmployee[i].Company, LstNotClockedOutEmployee[i].ServiceCenter, "employee").GetAwaiter().GetResult();
+                        var employee = employeeResponse.GetEmployeeResult;
                         ServiceClose("EmployeeService");
                         LogHandler.WriteLogs((i + 1).ToString() + " Employee Service Called- GetEmployeeAsync() End");
 
                         // A null mapping means no service centre is mapped or the employee is
                         // inactive. The technician is skipped without a clock-out or a result row.
-                        if (tempEmployeeService.MappedCompaniesServiceCenters == null)
+                        if (employee.MappedCompaniesServiceCenters == null)
                         {
                             LogHandler.WriteLogs("EmployeeID- " + LstNotClockedOutEmployee[i].EmployeeId.ToString() + " Sevice Center not mapped or inactive employee");
                             continue;
                         }
 
-                        eltaVex.eServiceTech.BusinessLogic.AuthenticationService.Employee tempAuthenticationService = Mapper.Convert<eltaVex.eServiceTech.BusinessLogic.EmployeeService.Employee, eltaVex.eServiceTech.BusinessLogic.AuthenticationService.Employee>(tempEmployeeService);
+                        eltaVex.eServiceTech.BusinessLogic.AuthenticationService.Employee clockOutEmployee = Mapper.Convert<eltaVex.eServiceTech.BusinessLogic.EmployeeService.Employee, eltaVex.eServiceTech.BusinessLogic.AuthenticationService.Employee>(employee);
 
                         // The two service references generate separate pair types, so the mappings
                         // are copied field by field into an array sized to the source count. The
                         // order of the source is kept.
-                        eltaVex.eServiceTech.BusinessLogic.AuthenticationService.CompanyServiceCenterPair[] mappedCompaniesServiceCenters = new eltaVex.eServiceTech.BusinessLogic.AuthenticationService.CompanyServiceCenterPair[tempEmployeeService.MappedCompaniesServiceCenters.Count()];
+                        eltaVex.eServiceTech.BusinessLogic.AuthenticationService.CompanyServiceCenterPair[] mappedCompaniesServiceCenters = new eltaVex.eServiceTech.BusinessLogic.AuthenticationService.CompanyServiceCenterPair[employee.MappedCompaniesServiceCenters.Count()];
                         eltaVex.eServiceTech.BusinessLogic.AuthenticationService.CompanyServiceCenterPair newCompanyCenters = new eltaVex.eServiceTech.BusinessLogic.AuthenticationService.CompanyServiceCenterPair();
-                        int i1 = 0;
-                        foreach (eltaVex.eServiceTech.BusinessLogic.EmployeeService.CompanyServiceCenterPair entry in tempEmployeeService.MappedCompaniesServiceCenters)
+                        int pairIndex = 0;
+                        foreach (eltaVex.eServiceTech.BusinessLogic.EmployeeService.CompanyServiceCenterPair entry in employee.MappedCompaniesServiceCenters)
                         {
                             newCompanyCenters = new eltaVex.eServiceTech.BusinessLogic.AuthenticationService.CompanyServiceCenterPair();
                             newCompanyCenters.Company = entry.Company;
                             newCompanyCenters.ServiceCenter = entry.ServiceCenter;
                             newCompanyCenters.ExtendServiceCenter = entry.ExtendServiceCenter;
-                            mappedCompaniesServiceCenters[i1] = newCompanyCenters;
-                            i1 = i1 + 1;
+                            mappedCompaniesServiceCenters[pairIndex] = newCompanyCenters;
+                            pairIndex = pairIndex + 1;
                         }
-                        tempAuthenticationService.MappedCompaniesServiceCenters = mappedCompaniesServiceCenters;
+                        clockOutEmployee.MappedCompaniesServiceCenters = mappedCompaniesServiceCenters;
                         DateTime LastUserClockOut;
                         // Without a service centre end time no clock-out time can be derived. The
                         // technician is skipped and is left out of the results and the processed
@@ -369,36 +369,36 @@ namespace eltaVex.eServiceTech.BusinessLogic
                         if (LstNotClockedOutEmployee[i].SCEndTime != null && LstNotClockedOutEmployee[i].SCEndTime != "")
                         {
 
-                            DateTime clockindate = new DateTime(tempEmployeeService.ClockInTime.Year, tempEmployeeService.ClockInTime.Month, tempEmployeeService.ClockInTime.Day);
-                            string SCdateName = Convert.ToString(clockindate.ToShortDateString());
-                            string SCtimeName = Convert.ToDateTime(LstNotClockedOutEmployee[i].SCEndTime).ToShortTimeString();
+                            DateTime clockindate = new DateTime(employee.ClockInTime.Year, employee.ClockInTime.Month, employee.ClockInTime.Day);
+                            string clockInDateText = Convert.ToString(clockindate.ToShortDateString());
+                            string scEndTimeText = Convert.ToDateTime(LstNotClockedOutEmployee[i].SCEndTime).ToShortTimeString();
                             // The computed clock-out is the service centre's end time on the
                             // calendar day of the clock-in, in the employee's zone. For example, a
                             // clock-in at 08:10 on day D with SCEndTime "17:30" gives D 17:30 there,
                             // taken to UTC below. The date and time go to text and back through the
                             // current culture, so the format must parse in the same culture it was
                             // written in.
-                            DateTime LastUserClockOutDateTime = Convert.ToDateTime(SCdateName + " " + SCtimeName);
+                            DateTime LastUserClockOutDateTime = Convert.ToDateTime(clockInDateText + " " + scEndTimeText);
 
                             // ClockInTime and the end time are read as wall-clock times in
                             // EmployeeTimeZone and converted to UTC for the comparison below. An
                             // unknown zone ID throws, which fails the whole tenant, not just this
                             // technician.
-                            DateTime usersClockIn = TimeZoneInfo.ConvertTimeToUtc(tempEmployeeService.ClockInTime, TimeZoneInfo.FindSystemTimeZoneById(tempEmployeeService.EmployeeTimeZone));
-                            LastUserClockOut = TimeZoneInfo.ConvertTimeToUtc(LastUserClockOutDateTime, TimeZoneInfo.FindSystemTimeZoneById(tempEmployeeService.EmployeeTimeZone));
+                            DateTime usersClockIn = TimeZoneInfo.ConvertTimeToUtc(employee.ClockInTime, TimeZoneInfo.FindSystemTimeZoneById(employee.EmployeeTimeZone));
+                            LastUserClockOut = TimeZoneInfo.ConvertTimeToUtc(LastUserClockOutDateTime, TimeZoneInfo.FindSystemTimeZoneById(employee.EmployeeTimeZone));
                             // If the technician clocked in at or after the centre's end time,
                             // ending at that time would come before the clock-in. The clock-out
                             // becomes 23:59 of the clock-in day in the employee's zone instead.
                             // For example, in a UTC+05:30 zone that is 18:29 UTC.
                             if (usersClockIn >= LastUserClockOut)
                             {
-                                DateTime correctedtime = new DateTime(tempEmployeeService.ClockInTime.Year, tempEmployeeService.ClockInTime.Month, tempEmployeeService.ClockInTime.Day, 23, 59, 00, DateTimeKind.Unspecified);
-                                LastUserClockOut = TimeZoneInfo.ConvertTimeToUtc(correctedtime, TimeZoneInfo.FindSystemTimeZoneById(tempEmployeeService.EmployeeTimeZone));
+                                DateTime correctedtime = new DateTime(employee.ClockInTime.Year, employee.ClockInTime.Month, employee.ClockInTime.Day, 23, 59, 00, DateTimeKind.Unspecified);
+                                LastUserClockOut = TimeZoneInfo.ConvertTimeToUtc(correctedtime, TimeZoneInfo.FindSystemTimeZoneById(employee.EmployeeTimeZone));
                             }
                         }
                         else
                         {
-                            LogHandler.WriteLogs("Service Center End time not found for EmployeeID- " + tempAuthenticationService.EmployeeID.ToString() + "  Company- " + LstNotClockedOutEmployee[i].Company + "  ServiceCenter- " + LstNotClockedOutEmployee[i].ServiceCenter);
+                            LogHandler.WriteLogs("Service Center End time not found for EmployeeID- " + clockOutEmployee.EmployeeID.ToString() + "  Company- " + LstNotClockedOutEmployee[i].Company + "  ServiceCenter- " + LstNotClockedOutEmployee[i].ServiceCenter);
                             continue;
                         }
                         TechnicianStateDetails ltechniciandetail = new TechnicianStateDetails();
@@ -421,16 +421,16 @@ namespace eltaVex.eServiceTech.BusinessLogic
                         // fails the tenant.
                         try
                         {
-                            LogHandler.WriteLogs("EmployeeID- " + tempAuthenticationService.EmployeeID.ToString() + "-AuthenticationService Service Called- ClockOutAsync() Start");
-                            var clockOut = proxyAuthentication.ClockOutAsync("autoclockoutjob", "auto_clockout_job", tempAuthenticationService, LstNotClockedOutEmployee[i].Company, LstNotClockedOutEmployee[i].ServiceCenter,
+                            LogHandler.WriteLogs("EmployeeID- " + clockOutEmployee.EmployeeID.ToString() + "-AuthenticationService Service Called- ClockOutAsync() Start");
+                            var clockOut = proxyAuthentication.ClockOutAsync("autoclockoutjob", "auto_clockout_job", clockOutEmployee, LstNotClockedOutEmployee[i].Company, LstNotClockedOutEmployee[i].ServiceCenter,
                                 "", LstNotClockedOutEmployee[i].MealIdleSC,
                                 "eltaVex_auto_clockout_job", LastUserClockOut).GetAwaiter().GetResult();
                             ltechniciandetail.AutoClockOutStatus = "Success";
-                            LogHandler.WriteLogs("EmployeeID- " + tempAuthenticationService.EmployeeID.ToString() + "AuthenticationService Service Called- ClockOutAsync() Technician ClockedOut End");
+                            LogHandler.WriteLogs("EmployeeID- " + clockOutEmployee.EmployeeID.ToString() + "AuthenticationService Service Called- ClockOutAsync() Technician ClockedOut End");
                         }
                         catch (Exception ex)
                         {
-                            LogHandler.WriteLogs("EmployeeID- " + tempAuthenticationService.EmployeeID.ToString() + "AuthenticationService Service Called- ClockOutAsync() Technician Not ClockedOut Error Occures -" + ex.Message);
+                            LogHandler.WriteLogs("EmployeeID- " + clockOutEmployee.EmployeeID.ToString() + "AuthenticationService Service Called- ClockOutAsync() Technician Not ClockedOut Error Occures -" + ex.Message);
                             ltechniciandetail.AutoClockOutStatus = "Fail ErrorMessage- " + ex.Message;
                             // A timeout or communication error faults the channel, which cannot be
                             // closed; it is dropped here, so ServiceClose below skips it.
