@@ -370,7 +370,7 @@ namespace eltaVex.eServiceTech.BusinessLogic
                         {
 
                             DateTime clockindate = new DateTime(employee.ClockInTime.Year, employee.ClockInTime.Month, employee.ClockInTime.Day);
-                            string clockInDateText = Convert.ToString(clockindate.ToShortDateString());
+                            string clockInDateText = clockindate.ToShortDateString();
                             string scEndTimeText = Convert.ToDateTime(LstNotClockedOutEmployee[i].SCEndTime).ToShortTimeString();
                             // The computed clock-out is the service centre's end time on the
                             // calendar day of the clock-in, in the employee's zone. For example, a
@@ -422,7 +422,7 @@ namespace eltaVex.eServiceTech.BusinessLogic
                         try
                         {
                             LogHandler.WriteLogs("EmployeeID- " + clockOutEmployee.EmployeeID.ToString() + "-AuthenticationService Service Called- ClockOutAsync() Start");
-                            var clockOut = proxyAuthentication.ClockOutAsync("autoclockoutjob", "auto_clockout_job", clockOutEmployee, LstNotClockedOutEmployee[i].Company, LstNotClockedOutEmployee[i].ServiceCenter,
+                            proxyAuthentication.ClockOutAsync("autoclockoutjob", "auto_clockout_job", clockOutEmployee, LstNotClockedOutEmployee[i].Company, LstNotClockedOutEmployee[i].ServiceCenter,
                                 "", LstNotClockedOutEmployee[i].MealIdleSC,
                                 "eltaVex_auto_clockout_job", LastUserClockOut).GetAwaiter().GetResult();
                             ltechniciandetail.AutoClockOutStatus = "Success";
