@@ -212,15 +212,15 @@ namespace eltaVex.eServiceTech.BusinessLogic
                         #endregion
 
 
-                        List<TechnicianStateDetails> elist = GetNotClockedUsersdetails(tenantcodenew);
+                        List<TechnicianStateDetails> lstTenantTechnicians = GetNotClockedUsersdetails(tenantcodenew);
 
                         // A tenant with no rows keeps totalcount at 0 and leaves
                         // ProccessedRowCount unset.
-                        if (elist != null && elist.Count > 0)
+                        if (lstTenantTechnicians != null && lstTenantTechnicians.Count > 0)
                         {
-                            listtechnicianstate.AddRange(elist);
-                            jobinfo.ProccessedRowCount =Convert.ToString( elist.Count);
-                            totalcount = elist.Count;
+                            listtechnicianstate.AddRange(lstTenantTechnicians);
+                            jobinfo.ProccessedRowCount =Convert.ToString( lstTenantTechnicians.Count);
+                            totalcount = lstTenantTechnicians.Count;
                         }
 
                         jobinfo.EndUTCTime = DateTime.UtcNow;
@@ -229,18 +229,18 @@ namespace eltaVex.eServiceTech.BusinessLogic
                     }
                     catch (Exception ex)
                     {
-                        string AdditionalInfoException = ex.Message + (ex.InnerException != null ? " Inner exception : " + ex.InnerException.ToString() : "");
+                        string errormsg = ex.Message + (ex.InnerException != null ? " Inner exception : " + ex.InnerException.ToString() : "");
                         eltavexJob.IsSuccessful = false;
                         if (jobstatus != null)
                         {
-                            jobstatus.ErrorMessage = AdditionalInfoException;
+                            jobstatus.ErrorMessage = errormsg;
                             jobstatus.IsJobCompleted = false;
                         }
                         // Any tenant failure forces the push even for jobs listed in
                         // instancepushjoblist, so the error statuses still reach the analytics
                         // service.
                         sendinstanceinfo = true;
-                        jobinfo.ErrorMessage = AdditionalInfoException;
+                        jobinfo.ErrorMessage = errormsg;
                         LogHandler.WriteLogs("Error fetching transactio for tenantcode:" + tenantcodenew + ".," + ex.Message);
                         LogHandler.WriteLogs(ex.StackTrace);
                     }
@@ -269,22 +269,22 @@ namespace eltaVex.eServiceTech.BusinessLogic
                 if (sendinstanceinfo && jobstatuslist != null && jobstatuslist.Count > 0)
                 {
                     LogHandler.WriteLogs("API call to save not clocked out count list");
-                    string idmjson = JSONHelper.JsonSerializer<List<TechnicianStateDetails>>(listtechnicianstate);
-                    CollectiveObject<TechnicianStateDetails, JobStatus> collectivesmallcheckin = new CollectiveObject<TechnicianStateDetails, JobStatus>();
-                    collectivesmallcheckin.FirstObj = listtechnicianstate;
-                    collectivesmallcheckin.SecondObj = jobstatuslist;
+                    string jsonadd = JSONHelper.JsonSerializer<List<TechnicianStateDetails>>(listtechnicianstate);
+                    CollectiveObject<TechnicianStateDetails, JobStatus> collectiveObject = new CollectiveObject<TechnicianStateDetails, JobStatus>();
+                    collectiveObject.FirstObj = listtechnicianstate;
+                    collectiveObject.SecondObj = jobstatuslist;
 
                     // Replaces the earlier serialization, so only the combined object is sent.
-                    idmjson = JSONHelper.JsonSerializer<CollectiveObject<TechnicianStateDetails, JobStatus>>(collectivesmallcheckin);
+                    jsonadd = JSONHelper.JsonSerializer<CollectiveObject<TechnicianStateDetails, JobStatus>>(collectiveObject);
 
-                    string resultidm = RestClient.MakeRequest(idmjson, applicationmasterurl + "Technician/CollectiveAdd", true, null);
+                    string responseadd = RestClient.MakeRequest(jsonadd, applicationmasterurl + "Technician/CollectiveAdd", true, null);
 
-                    if (resultidm != "")
+                    if (responseadd != "")
                     {
                         LogHandler.WriteLogs("Save Complete. ");
 
                         // An empty response is treated as a failed save and clears the local list.
-                        listtechnicianstate = JsonConvert.DeserializeObject<List<TechnicianStateDetails> >(resultidm);
+                        listtechnicianstate = JsonConvert.DeserializeObject<List<TechnicianStateDetails> >(responseadd);
                     }
                     else
                     {
@@ -330,7 +330,7 @@ namespace eltaVex.eServiceTech.BusinessLogic
         {
             DBHelper dbhelper = null;
             DBPropertyLocal dbproperty = null;
-            List<TechnicianStateDetails> encrtlist = null;
+            List<TechnicianStateDetails> technicianStates = null;
             LogHandler.WriteLogs(" Get Not clocked out users , tenant code: " + tenantcode + " ");
             try
             {
@@ -338,12 +338,12 @@ namespace eltaVex.eServiceTech.BusinessLogic
 
                 LogHandler.WriteLogs(" Get and set tenant data. " + tenantcode + " ");
 
-                TenantData archdata = helper.GetTenantData(tenantcode);
+                TenantData tenantData = helper.GetTenantData(tenantcode);
 
                 LogHandler.WriteLogs("set connection to application DB by passing tenant string of app. " + tenantcode + " ");
-                dbhelper= new eltavex.Common.Data.DBHelper(archdata.GetAppConnectionstring("eservicetech"));
+                dbhelper= new eltavex.Common.Data.DBHelper(tenantData.GetAppConnectionstring("eservicetech"));
 
-                dbproperty = new eltavex.Common.Data.DBPropertyLocal(archdata.GetDBOwner("eservicetech"), archdata.GetDBProvider("eservicetech"), string.Empty);
+                dbproperty = new eltavex.Common.Data.DBPropertyLocal(tenantData.GetDBOwner("eservicetech"), tenantData.GetDBProvider("eservicetech"), string.Empty);
 
                 // Selects entries still in progress ('WIP') for task -3. The nolock hint reads
                 // without taking shared locks, so rows in flight may be seen.
@@ -359,7 +359,7 @@ namespace eltaVex.eServiceTech.BusinessLogic
                 {
                     if (dr != null && dr.HasRows)
                     {
-                        encrtlist = new List<TechnicianStateDetails>();
+                        technicianStates = new List<TechnicianStateDetails>();
 
                         TechnicianStateDetails estate = null;
                         LogHandler.WriteLogs("rows found ! " + tenantcode + " ");
@@ -394,7 +394,7 @@ namespace eltaVex.eServiceTech.BusinessLogic
                                 throw;
 
                             }
-                            encrtlist.Add(estate);
+                            technicianStates.Add(estate);
                         }
                     }
                     else
@@ -411,14 +411,14 @@ namespace eltaVex.eServiceTech.BusinessLogic
             {
                 throw;
             }
-            return encrtlist;
+            return technicianStates;
         }
 
 
         public void logException(Exception ex)
         {
 
-            string logOutput = string.Empty;
+            string emailBody = string.Empty;
 
             // Full detail always goes to the log. The email body below depends on whether logging
             // is enabled.
@@ -427,7 +427,7 @@ namespace eltaVex.eServiceTech.BusinessLogic
             LogHandler.WriteLogs(logoutput + " ");
             List<FileAttachment> attachments = null;
             //Send email.
-            if (!LogHandler.enablelogging) logOutput = "'" + ex.Message + (ex.InnerException != null ? " \n Inner exception : " + ex.InnerException.ToString() : "") + ((LogHandler.enablelogging ? "<br/> Please check log file  for more detail." : "<br/> Please enable a loging. ")) + "<br/> Server: " + client + "<br/> Path: " + LogHandler.LogPath + LogHandler.filename;
+            if (!LogHandler.enablelogging) emailBody = "'" + ex.Message + (ex.InnerException != null ? " \n Inner exception : " + ex.InnerException.ToString() : "") + ((LogHandler.enablelogging ? "<br/> Please check log file  for more detail." : "<br/> Please enable a loging. ")) + "<br/> Server: " + client + "<br/> Path: " + LogHandler.LogPath + LogHandler.filename;
             else
             {
                 attachments = new List<FileAttachment>();
@@ -436,16 +436,16 @@ namespace eltaVex.eServiceTech.BusinessLogic
                 attachment.filename = LogHandler.filename;
                 attachment.filetype = "Error";
                 attachments.Add(attachment);
-                logOutput = "Please check attched log file for more details.";
+                emailBody = "Please check attched log file for more details.";
             }
             string EmailSubject = "Error while excecuting  " + (product.Name == null ? "" : product.Name) + " " + job.Name + "  Server: " + client;
 
-            logOutput = "<html><body><div>Hi,<br/><br/> </div>" + logOutput + "</body> </html>" + "<html><body><div><br/> </div>" +
+            emailBody = "<html><body><div>Hi,<br/><br/> </div>" + emailBody + "</body> </html>" + "<html><body><div><br/> </div>" +
                 "<div>Thanks,<br/>Admin" + "<br/><br/><br/>***This is an automatically generated email, please do not reply *** </div></body></html>";
             // Recipients may be separated by ';' or ','; both are split the same way.
             List<string> recipeintsList = new List<string>(EmailRecipient.Replace(';', ',').Split(','));
             EmailManager email = new EmailManager(smtp);
-            email.SendEmail(recipeintsList, new List<string>(), EmailSubject, logOutput, emailfrom, attachments, true, LogHandler.EventLogger, "", "", LogHandler.filename);
+            email.SendEmail(recipeintsList, new List<string>(), EmailSubject, emailBody, emailfrom, attachments, true, LogHandler.EventLogger, "", "", LogHandler.filename);
         }
     }
 }
