@@ -15,32 +15,32 @@ namespace eltaVex.eServiceTech.BusinessLogic
             try
             {
                 var result = Activator.CreateInstance<TRes>();
-                var prop1 = obj.GetType().GetProperties();
-                var prop2 = result.GetType().GetProperties();
-                foreach (var item in prop1)
+                var sourceProperties = obj.GetType().GetProperties();
+                var resultProperties = result.GetType().GetProperties();
+                foreach (var sourceProperty in sourceProperties)
                 {
-                    foreach (var item2 in prop2)
+                    foreach (var resultProperty in resultProperties)
                     {
-                        if (item.Name == item2.Name)
+                        if (sourceProperty.Name == resultProperty.Name)
                         {
-                            if (item.PropertyType == item2.PropertyType)
+                            if (sourceProperty.PropertyType == resultProperty.PropertyType)
                             {
-                                item2.SetValue(result, item.GetValue(obj));
+                                resultProperty.SetValue(result, sourceProperty.GetValue(obj));
                             }
                             else
                             {
 
                                 // These two properties are left unset on the result when their
                                 // types differ.
-                                if (item.Name != "EmployeeBreaks" && item.Name != "MappedCompaniesServiceCenters")
+                                if (sourceProperty.Name != "EmployeeBreaks" && sourceProperty.Name != "MappedCompaniesServiceCenters")
                                 {
-                                    var val = item.GetValue(obj);
+                                    var val = sourceProperty.GetValue(obj);
                                     var method = typeof(Mapper).GetMethod("Convert");
-                                    var generic = method.MakeGenericMethod(item.PropertyType, item2.PropertyType);
+                                    var generic = method.MakeGenericMethod(sourceProperty.PropertyType, resultProperty.PropertyType);
                                     // Reflection wraps any exception from the nested call, so a
                                     // failure at any depth ends in the outer catch.
                                     var res = generic.Invoke(new Mapper(), new object[] { val});
-                                    item2.SetValue(result, res);
+                                    resultProperty.SetValue(result, res);
                                 }
 
                             }
