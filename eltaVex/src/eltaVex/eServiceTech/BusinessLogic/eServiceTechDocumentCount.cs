@@ -43,7 +43,7 @@ namespace eltaVex.eServiceTech.BusinessLogic
 
                 // Returns null when the query yields no rows, not an empty list; callers must
                 // handle both.
-                using (var dataReader = (DbDataReader)dbhelper.GetDataReader(selectQuery, null, CommandType.Text, 30))
+                using (var dataReader = dbhelper.GetDataReader(selectQuery, null, CommandType.Text, 30))
                 {
                     if (dataReader != null && dataReader.HasRows)
                     {

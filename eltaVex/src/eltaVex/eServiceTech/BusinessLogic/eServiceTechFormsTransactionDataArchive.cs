@@ -79,7 +79,7 @@ namespace eltaVex.eServiceTech.BusinessLogic
                 // The procedure archives the single transaction and reports an ArchiveStatus row;
                 // an empty result is logged as a failure but not thrown, so the caller goes on to
                 // the next transaction.
-                using (var dataReader = (DbDataReader)dbhelper.GetDataReader(procedurename, sqlParameters, CommandType.StoredProcedure, 30))
+                using (var dataReader = dbhelper.GetDataReader(procedurename, sqlParameters, CommandType.StoredProcedure, 30))
                 {
                     if (dataReader != null && dataReader.HasRows)
                     {

@@ -45,7 +45,7 @@ namespace eltaVex.eServiceTech.BusinessLogic
                 string selectQuery = "select distinct Company,ServiceCenter,COUNT(*) over(partition by Company, ServiceCenter) as [TransactionCount],'Allocation' as Allocation from [dbo].[eInfra_AssignmentLog] where CreatedOn >=dateadd(dd, -" + day.ToString() + ",  cast(getutcdate() as date)) and [Action] = 'Alloc' union select distinct Company, ServiceCenter, COUNT(*) over(partition by Company, ServiceCenter) as [Total Count],'Deallocation' as Deallocation from [dbo].[eInfra_AssignmentLog] where CreatedOn >=dateadd(dd, -" + day.ToString() + ", cast(getutcdate() as date))  and [Action] = 'Dealloc' union select distinct Company, ServiceCenter, COUNT(*) over(partition by Company, ServiceCenter) as [Total Count],'Reallocation' as Reallocation from [dbo].[eInfra_AssignmentLog] where CreatedOn >= dateadd(dd, -" + day.ToString() + ", cast(getutcdate() as date)) and[Action] = 'Realloc' ";
                 LogHandler.WriteLogs("perform DB script " + tenantcode + " ");
 
-                using (var dataReader = (DbDataReader)dbhelper.GetDataReader(selectQuery, null, CommandType.Text, 30))
+                using (var dataReader = dbhelper.GetDataReader(selectQuery, null, CommandType.Text, 30))
                 {
                     if (dataReader != null && dataReader.HasRows)
                     {
