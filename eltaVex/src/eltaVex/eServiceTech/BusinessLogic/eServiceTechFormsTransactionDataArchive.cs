@@ -21,7 +21,6 @@ namespace eltaVex.eServiceTech.BusinessLogic
         public override DataSet GetFormsTransactions(string tenantcode)
         {
          
-            List<FormsTransactionDetails> FormsTransactionlist = null;
             DataSet result = null;
             LogHandler.WriteLogs(" Get tranaction Deatils for eServicetech, tenant code: " + tenantcode + " ");
             try
