@@ -21,7 +21,6 @@ namespace eltaVex.eServiceTech.BusinessLogic
         public override DataSet GetFormsTransactions(string tenantcode)
         {
          
-            List<FormsTransactionDetails> FormsTransactionlist = null;
             DataSet result = null;
             LogHandler.WriteLogs(" Get tranaction Deatils for eServicetech, tenant code: " + tenantcode + " ");
             try
@@ -79,7 +78,7 @@ namespace eltaVex.eServiceTech.BusinessLogic
                 // The procedure archives the single transaction and reports an ArchiveStatus row;
                 // an empty result is logged as a failure but not thrown, so the caller goes on to
                 // the next transaction.
-                using (var dataReader = (DbDataReader)dbhelper.GetDataReader(procedurename, sqlParameters, CommandType.StoredProcedure, 30))
+                using (var dataReader = dbhelper.GetDataReader(procedurename, sqlParameters, CommandType.StoredProcedure, 30))
                 {
                     if (dataReader != null && dataReader.HasRows)
                     {
