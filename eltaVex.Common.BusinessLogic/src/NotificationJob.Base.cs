@@ -83,10 +83,10 @@ namespace eltaVex.Common.BusinessLogic
 				List<NotificationInfo> notificationlist = null;
 				List<WhereClause> whr = new List<WhereClause>();
 				if (appconfig == null) appconfig = new AppConfigurationMaster();
-				List<Expression> ex1 = new List<Expression>();
-				ex1.Add(new Expression("%notification%", "string", "like"));
-				ex1.Add(new Expression("%common%", "string", "like"));
-				whr.Add(new WhereClause("GroupType", ex1));
+				List<Expression> groupTypeValues = new List<Expression>();
+				groupTypeValues.Add(new Expression("%notification%", "string", "like"));
+				groupTypeValues.Add(new Expression("%common%", "string", "like"));
+				whr.Add(new WhereClause("GroupType", groupTypeValues));
 				applicationconfig = appconfig.GetApplicationConfig(whr);
 				// The log file name joins type, app and the date; for type "email" and app "crm"
 				// it gives "email_crm_03-15-2024.txt".
@@ -136,16 +136,16 @@ namespace eltaVex.Common.BusinessLogic
 							" --------------Tenant code :'" + tc + "--------------- ");
 						LogHandler.WriteLogs("Fetching Notification data according to application and according to notification type and tenantcode ");
 						List<WhereClause> whereClauses = new List<WhereClause>();
-						List<Expression> e1 = new List<Expression>();
-						e1.Add(new Expression(tc, "string", "="));
-						whereClauses.Add(new WhereClause("TenantCode", e1));
+						List<Expression> tenantCodeValues = new List<Expression>();
+						tenantCodeValues.Add(new Expression(tc, "string", "="));
+						whereClauses.Add(new WhereClause("TenantCode", tenantCodeValues));
 
 						TeanantCodeMaster tenantmaster = new TeanantCodeMaster();
-						List<WhereClause> whr1 = new List<WhereClause>();
-						List<Expression> ex11 = new List<Expression>();
-						ex11.Add(new Expression(tc, "string", "="));
-						whr1.Add(new WhereClause("TenantCode", ex11));
-						List<TenantCodeInfo> tenantcodeinfo = tenantmaster.GetTenantCodeInfo(whr1);
+						List<WhereClause> tenantInfoWhereClauses = new List<WhereClause>();
+						List<Expression> tenantInfoCodeValues = new List<Expression>();
+						tenantInfoCodeValues.Add(new Expression(tc, "string", "="));
+						tenantInfoWhereClauses.Add(new WhereClause("TenantCode", tenantInfoCodeValues));
+						List<TenantCodeInfo> tenantcodeinfo = tenantmaster.GetTenantCodeInfo(tenantInfoWhereClauses);
 						if (tenantcodeinfo != null && tenantcodeinfo.Count > 0)
 						{
 							domain = tenantcodeinfo[0].Domain;
@@ -163,44 +163,44 @@ namespace eltaVex.Common.BusinessLogic
 						//Register jobstatus
 						jobstat = jobmaster.GetJobstatus(customer, environment, eltavexJob.ExcecutionDateTime, eltavexJob.eltaVexJobID, job.JobID, product.ProductID);
 
-						List<Expression> ex2 = new List<Expression>();
-						ex2.Add(new Expression(type, "string", "="));
-						whereClauses.Add(new WhereClause("NotificationType", ex2));
+						List<Expression> notificationTypeValues = new List<Expression>();
+						notificationTypeValues.Add(new Expression(type, "string", "="));
+						whereClauses.Add(new WhereClause("NotificationType", notificationTypeValues));
 
 						if (product != null && product.Name != "")
 						{
-							List<Expression> ex = null;
-							ex = new List<Expression>();
-							ex.Add(new Expression(product.Name, "string", "="));
-							whereClauses.Add(new WhereClause("ApplicationName", ex));
+							List<Expression> applicationNameValues = null;
+							applicationNameValues = new List<Expression>();
+							applicationNameValues.Add(new Expression(product.Name, "string", "="));
+							whereClauses.Add(new WhereClause("ApplicationName", applicationNameValues));
 						}
-						List<Expression> ex3 = new List<Expression>();
+						List<Expression> scheduleDateTimeValues = new List<Expression>();
 						// ScheduleDateTime is either past or null, so unscheduled notifications
 						// count as due.
-						ex3.Add(new Expression("getutcdate() ", "", "<"));
-						ex3.Add(new Expression(" null ", "", " is  "));
-						whereClauses.Add(new WhereClause("ScheduleDateTime", ex3));
+						scheduleDateTimeValues.Add(new Expression("getutcdate() ", "", "<"));
+						scheduleDateTimeValues.Add(new Expression(" null ", "", " is  "));
+						whereClauses.Add(new WhereClause("ScheduleDateTime", scheduleDateTimeValues));
 
-						List<Expression> ex4 = new List<Expression>();
-						ex4.Add(new Expression("open", "string", "="));
-						ex4.Add(new Expression("failed", "string", "="));
-						whereClauses.Add(new WhereClause("Status", ex4));
+						List<Expression> statusValues = new List<Expression>();
+						statusValues.Add(new Expression("open", "string", "="));
+						statusValues.Add(new Expression("failed", "string", "="));
+						whereClauses.Add(new WhereClause("Status", statusValues));
 
-						List<Expression> ex5 = new List<Expression>();
+						List<Expression> attemptValues = new List<Expression>();
 						// Only rows attempted fewer than 4 times are taken; the sender adds 1 per
 						// try, so a notification gets at most four sends.
-						ex5.Add(new Expression("4", "int", "<"));
-						whereClauses.Add(new WhereClause("Attempt", ex5));
+						attemptValues.Add(new Expression("4", "int", "<"));
+						whereClauses.Add(new WhereClause("Attempt", attemptValues));
 
 						//Update
-						List<UpdateClause> updatecolumns11 = new List<UpdateClause>();
-						updatecolumns11.Add(new UpdateClause("Status", "inprogress", "string"));
-						updatecolumns11.Add(new UpdateClause("JobId", Convert.ToString(etoolsjobid), "int"));
+						List<UpdateClause> updatecolumns = new List<UpdateClause>();
+						updatecolumns.Add(new UpdateClause("Status", "inprogress", "string"));
+						updatecolumns.Add(new UpdateClause("JobId", Convert.ToString(etoolsjobid), "int"));
 						LogHandler.WriteLogs("Fetching of  Notification list from Database started.");
 						if (notificationinfomaster == null) notificationinfomaster = new NotificationInfoMaster();
 						// The fetch also marks the rows "inprogress" with this job's ID, so an
 						// overlapping run does not fetch them again.
-						notificationlist = notificationinfomaster.GetNotifications(whereClauses, updatecolumns11);
+						notificationlist = notificationinfomaster.GetNotifications(whereClauses, updatecolumns);
 						if (notificationlist != null && notificationlist.Count > 0)
 						{
 							LogHandler.WriteLogs("Notification Total Count - " + notificationlist.Count.ToString() + "  ");
@@ -221,18 +221,18 @@ namespace eltaVex.Common.BusinessLogic
 					catch (Exception ex)
 					{
 						eltavexJob.IsSuccessful = false;
-						string _exc1 = ex.Message + ((ex.InnerException != null) ? " Inner exception : " + ex.InnerException.ToString() : "");
+						string _exc = ex.Message + ((ex.InnerException != null) ? " Inner exception : " + ex.InnerException.ToString() : "");
 						if (jobinfo != null && jobinfo.JobInfoID != 0)
-							jobinfo.ErrorMessage = _exc1;
+							jobinfo.ErrorMessage = _exc;
 						if (jobstat != null)
 						{
-							jobstat.ErrorMessage = _exc1;
+							jobstat.ErrorMessage = _exc;
 							jobstat.IsJobCompleted = false;
 						}
 						// A failed tenant forces the analytics push even for jobs that are
 						// otherwise excluded.
 						sendinstanceinfo = true;
-						LogHandler.WriteLogs(_exc1);
+						LogHandler.WriteLogs(_exc);
 						LogHandler.WriteLogs(ex.StackTrace);
 					}
 					finally
@@ -252,8 +252,8 @@ namespace eltaVex.Common.BusinessLogic
 				if (sendinstanceinfo && jobstatuslist != null && jobstatuslist.Count > 0)
 				{
 					LogHandler.WriteLogs("API call to save transaction count list");
-					string _json1 = JSONHelper.JsonSerializer<List<Data.Entities.JobStatus>>(jobstatuslist);
-					string _response = RestClient.MakeRequest(_json1, eServiceAnalyticsBaseService + "JobStatus/add", true, null);
+					string _json = JSONHelper.JsonSerializer<List<Data.Entities.JobStatus>>(jobstatuslist);
+					string _response = RestClient.MakeRequest(_json, eServiceAnalyticsBaseService + "JobStatus/add", true, null);
 					// An empty response leaves the saved list null; the job is still counted
 					// successful.
 					if (_response != "")
@@ -301,9 +301,9 @@ namespace eltaVex.Common.BusinessLogic
 			List<RecipientInfo> recipient = null;
 			try
 			{
-				List<Expression> ex = new List<Expression>();
-				ex.Add(new Expression(Convert.ToString(notificationid), "int", "="));
-				whr.Add(new WhereClause("NotificationID", ex));
+				List<Expression> notificationIdValues = new List<Expression>();
+				notificationIdValues.Add(new Expression(Convert.ToString(notificationid), "int", "="));
+				whr.Add(new WhereClause("NotificationID", notificationIdValues));
 				recipient = notificationinfomaster.Getrecipients(whr, null);
 			}
 			catch (Exception)
