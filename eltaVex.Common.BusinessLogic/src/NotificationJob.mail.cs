@@ -23,22 +23,22 @@ namespace eltaVex.Common.BusinessLogic
 				LogHandler.WriteLogs("Fetch type,vendor and tenant code based settings.");
 				List<WhereClause> whr = new List<WhereClause>();
 
-				List<Expression> ex1 = new List<Expression>();
-				ex1.Add(new Expression("mail", "string", "="));
-				whr.Add(new WhereClause("NotificationType", ex1));
+				List<Expression> notificationTypeValues = new List<Expression>();
+				notificationTypeValues.Add(new Expression("mail", "string", "="));
+				whr.Add(new WhereClause("NotificationType", notificationTypeValues));
 
-				List<Expression> ex12 = new List<Expression>();
-				ex12.Add(new Expression(vendor, "string", "="));
-				whr.Add(new WhereClause("Vendor", ex12));
+				List<Expression> vendorValues = new List<Expression>();
+				vendorValues.Add(new Expression(vendor, "string", "="));
+				whr.Add(new WhereClause("Vendor", vendorValues));
 
-				List<Expression> ex123 = new List<Expression>();
-				ex123.Add(new Expression(TenantCode, "string", "="));
-				whr.Add(new WhereClause("TenantCode", ex123));
+				List<Expression> tenantCodeValues = new List<Expression>();
+				tenantCodeValues.Add(new Expression(TenantCode, "string", "="));
+				whr.Add(new WhereClause("TenantCode", tenantCodeValues));
 
-				List<Expression> ex1234 = new List<Expression>();
-				ex1234.Add(new Expression(product.Name, "string", "="));
-				ex1234.Add(new Expression("common", "string", "="));
-				whr.Add(new WhereClause("ApplicationName", ex1234));
+				List<Expression> applicationNameValues = new List<Expression>();
+				applicationNameValues.Add(new Expression(product.Name, "string", "="));
+				applicationNameValues.Add(new Expression("common", "string", "="));
+				whr.Add(new WhereClause("ApplicationName", applicationNameValues));
 
 				notificationsettinglist = notificationsettingmaster.GetNotificationConfig(whr);
 				if (notificationsettinglist == null || notificationsettinglist.Count < 1)
@@ -140,9 +140,9 @@ namespace eltaVex.Common.BusinessLogic
 							}
 						}
 						if(_TO!=null){
-						foreach (string _s in _TO)
+						foreach (string _to in _TO)
 						{
-							if(_s!="" && _s!= null)message.To.Add(new MailAddress(_s.ToString()));
+							if(_to!="" && _to!= null)message.To.Add(new MailAddress(_to.ToString()));
 						}}
 						message.Body = info.Body;
 						message.Subject = info.Subject;
