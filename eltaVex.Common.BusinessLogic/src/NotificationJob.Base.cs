@@ -113,7 +113,7 @@ namespace eltaVex.Common.BusinessLogic
 				// processed.
 				if (_tenantcode == null || _tenantcode == "") throw new Exception("Configure Tenant code in Application Configuration for Notification Job. ");
 				// Tenant codes are separated by "|"; "A|B" runs tenant A, then tenant B.
-				List<string> tenantcodelist = new List<string>(_tenantcode.ToString().Split('|'));
+				List<string> tenantcodelist = new List<string>(_tenantcode.Split('|'));
 				LogHandler.WriteLogs("Fetched application config.");
 
 

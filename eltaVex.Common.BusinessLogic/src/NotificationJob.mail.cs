@@ -128,7 +128,7 @@ namespace eltaVex.Common.BusinessLogic
 						}
 
 						using MailMessage message = new MailMessage();
-						if(info.NotificationFrom != null && info.NotificationFrom != string.Empty) message.From = new System.Net.Mail.MailAddress(info.NotificationFrom.ToString());
+						if(info.NotificationFrom != null && info.NotificationFrom != string.Empty) message.From = new System.Net.Mail.MailAddress(info.NotificationFrom);
 						else message.From = new System.Net.Mail.MailAddress(notificationsettingmaster.getValuebyKey(notificationsettinglist, "smtpusername", product.Name));
 						// With no TO addresses, the CC list becomes TO, so CC-only mail still has
 						// a primary recipient.
@@ -136,13 +136,13 @@ namespace eltaVex.Common.BusinessLogic
 						else if (_CC != null){
 							foreach (string _cc in _CC)
 							{
-								if (_cc != "" && _cc != null)message.CC.Add(new MailAddress(_cc.ToString()));
+								if (_cc != "" && _cc != null)message.CC.Add(new MailAddress(_cc));
 							}
 						}
 						if(_TO!=null){
 						foreach (string _to in _TO)
 						{
-							if(_to!="" && _to!= null)message.To.Add(new MailAddress(_to.ToString()));
+							if(_to!="" && _to!= null)message.To.Add(new MailAddress(_to));
 						}}
 						message.Body = info.Body;
 						message.Subject = info.Subject;
