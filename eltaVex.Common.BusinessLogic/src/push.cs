@@ -170,8 +170,8 @@ namespace eltaVex.Common.BusinessLogic
                                 // bytes left over from the previous one.
                                 memoryStream.SetLength(0);
                                 string message = notificationinfo.Body;
-                                byte[] b = GeneratePayload(recipientinfoitem.Recipient, message, memoryStream);
-                                stream.Write(b);
+                                byte[] frame = GeneratePayload(recipientinfoitem.Recipient, message, memoryStream);
+                                stream.Write(frame);
                                 recipientinfoitem.ErrorMessage = string.Empty;
                             }
                             catch (Exception excep)
