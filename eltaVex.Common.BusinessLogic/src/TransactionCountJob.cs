@@ -146,11 +146,11 @@ namespace eltaVex.Common.BusinessLogic
                         jobinfo = jobmaster.Add(jobinfo);
 
                         TeanantCodeMaster codemaster = new TeanantCodeMaster();
-                        List<WhereClause> whereClauseList1 = new List<WhereClause>();
-                        List<Expression> expressions2 = new List<Expression>();
-                        expressions2.Add(new Expression(t, "string", "="));
-                        whereClauseList1.Add(new WhereClause("TenantCode", expressions2));
-                        List<TenantCodeInfo> tenant = codemaster.GetTenantCodeInfo(whereClauseList1);
+                        List<WhereClause> tenantWhereClauseList = new List<WhereClause>();
+                        List<Expression> tenantCodeValues = new List<Expression>();
+                        tenantCodeValues.Add(new Expression(t, "string", "="));
+                        tenantWhereClauseList.Add(new WhereClause("TenantCode", tenantCodeValues));
+                        List<TenantCodeInfo> tenant = codemaster.GetTenantCodeInfo(tenantWhereClauseList);
                         if (tenant != null && tenant.Count > 0)
                         {
                             customer = tenant[0].Customer;
@@ -298,11 +298,11 @@ namespace eltaVex.Common.BusinessLogic
             else
             {
                 attachments = new List<FileAttachment>();
-                FileAttachment obj = new FileAttachment();
-                obj.filepath = LogHandler.LogPath + LogHandler.filename;
-                obj.filename = LogHandler.filename;
-                obj.filetype = "Error";
-                attachments.Add(obj);
+                FileAttachment attachment = new FileAttachment();
+                attachment.filepath = LogHandler.LogPath + LogHandler.filename;
+                attachment.filename = LogHandler.filename;
+                attachment.filetype = "Error";
+                attachments.Add(attachment);
                 body = "Please check attched log file for more details.";
             }
 
