@@ -120,7 +120,7 @@ namespace eltaVex.Common.BusinessLogic
                 string tenantcode = objAppMstr.getValueKeywithAppName(applicationconfig, "tenantcode", product.Name.ToLower());
                 // Tenant codes are separated by '|', e.g. "A|B" runs two tenants; an empty setting
                 // gives one empty code.
-                List<string> tenantcodes = new List<string>(tenantcode.ToString().Split('|'));
+                List<string> tenantcodes = new List<string>(tenantcode.Split('|'));
                 LogHandler.WriteLogs("Fetched application config.");
                 LogHandler.WriteLogs("Setting default connection for tenant DB.");
                 DefaultSetting setting = new DefaultSetting();
