@@ -94,7 +94,7 @@ namespace eltaVex.Common.BusinessLogic
                 etoolsjobid = eltavexJob.eltaVexJobID;
                 eltavexJob.IsSuccessful = true;
 
-                string userdata = string.Empty;
+                string tenantcode = string.Empty;
                 string service = string.Empty;
                 AppConfigurationMaster configuration = null;
 
@@ -159,11 +159,11 @@ namespace eltaVex.Common.BusinessLogic
                 day = Convert.ToInt16(configuration.getValueKeywithAppName(applicationconfig, "day", product.Name.ToLower()));
 
                 service = configuration.getValueKeywithAppName(applicationconfig, "baseservice", "eserviceanalytics");
-                userdata = configuration.getValueKeywithAppName(applicationconfig, "tenantcode", product.Name.ToLower());
+                tenantcode = configuration.getValueKeywithAppName(applicationconfig, "tenantcode", product.Name.ToLower());
 
                 // Tenant codes are separated by '|'. An empty setting still yields one tenant with
                 // an empty code.
-                List<string> tenantlist = new List<string>((userdata.ToString()).Split('|'));
+                List<string> tenantlist = new List<string>((tenantcode.ToString()).Split('|'));
                 LogHandler.WriteLogs("Fetched application config.");
 
 
@@ -178,7 +178,7 @@ namespace eltaVex.Common.BusinessLogic
 
 
 
-                List<eltaVex.Common.Entities.DocumentCountDetails> tranlist = new List<DocumentCountDetails>();
+                List<eltaVex.Common.Entities.DocumentCountDetails> documentcountlist = new List<DocumentCountDetails>();
                 LogHandler.WriteLogs("fetching transaction data according to tenantcode  ");
 
 
@@ -233,7 +233,7 @@ namespace eltaVex.Common.BusinessLogic
                         List<DocumentCountDetails> doccountlist = GetDocumentCount(tenant);           // call to get DocumentCount
                         if (doccountlist != null && doccountlist.Count > 0)
                         {
-                            tranlist.AddRange(doccountlist);
+                            documentcountlist.AddRange(doccountlist);
                             etoolsjobinfo.ProccessedRowCount = Convert.ToString(doccountlist.Count);
                         }
 
@@ -294,7 +294,7 @@ namespace eltaVex.Common.BusinessLogic
                 {
                     LogHandler.WriteLogs("API call to save document count list");
                     CollectiveObject<eltaVex.Common.Entities.DocumentCountDetails, JobStatus> collectiveobject = new CollectiveObject<eltaVex.Common.Entities.DocumentCountDetails, JobStatus>();
-                    collectiveobject.FirstObj = tranlist;
+                    collectiveobject.FirstObj = documentcountlist;
                     collectiveobject.SecondObj = joblist;
                     string resultjoson = (JSONHelper.JsonSerializer<CollectiveObject<eltaVex.Common.Entities.DocumentCountDetails, JobStatus>>(collectiveobject));
                     var result =  RestClient.MakeRequest(resultjoson, service + "DocumentCount/CollectiveAdd", true, null);
@@ -303,11 +303,11 @@ namespace eltaVex.Common.BusinessLogic
                     if (result != "")
                     {
                         LogHandler.WriteLogs("Save Complete.");
-                        tranlist = (JsonConvert.DeserializeObject<List<eltaVex.Common.Entities.DocumentCountDetails>>(result));
+                        documentcountlist = (JsonConvert.DeserializeObject<List<eltaVex.Common.Entities.DocumentCountDetails>>(result));
                     }
                     else
                     {
-                        tranlist = null;
+                        documentcountlist = null;
                         eltavexJob.IsSuccessful = false;
                         eltavexJob.ErrorMessage = "DocumentCount/CollectiveAdd returned an empty response.";
                     }
@@ -366,8 +366,8 @@ namespace eltaVex.Common.BusinessLogic
             // error text, the server and the expected log path instead.
             if (!LogHandler.enablelogging)
             {
-                string contactdetails = LogHandler.enablelogging == true ? "<br/> Please check log file  for more detail." : "<br/> Please enable a loging. ";
-                message = "'" + ex.Message + (ex.InnerException != null ? " <br/> Inner exception : " + ex.InnerException.ToString() : "") + contactdetails + "<br/> Server: " + client + "<br/> Path: " + LogHandler.LogPath + LogHandler.filename;
+                string loginfo = LogHandler.enablelogging == true ? "<br/> Please check log file  for more detail." : "<br/> Please enable a loging. ";
+                message = "'" + ex.Message + (ex.InnerException != null ? " <br/> Inner exception : " + ex.InnerException.ToString() : "") + loginfo + "<br/> Server: " + client + "<br/> Path: " + LogHandler.LogPath + LogHandler.filename;
             }
             else
             {
