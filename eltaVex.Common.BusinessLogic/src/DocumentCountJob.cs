@@ -163,7 +163,7 @@ namespace eltaVex.Common.BusinessLogic
 
                 // Tenant codes are separated by '|'. An empty setting still yields one tenant with
                 // an empty code.
-                List<string> tenantlist = new List<string>((tenantcode.ToString()).Split('|'));
+                List<string> tenantlist = new List<string>(tenantcode.Split('|'));
                 LogHandler.WriteLogs("Fetched application config.");
 
 
