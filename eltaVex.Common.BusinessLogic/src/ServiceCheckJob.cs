@@ -72,10 +72,10 @@ namespace eltaVex.Common.BusinessLogic
             try
             {
                 List<WhereClause> whereclause = new List<WhereClause>();
-                List<Expression> expressions1 = new List<Expression>();
-                expressions1.Add(new Expression("%servicecheck%", "string", "like"));
-                expressions1.Add(new Expression("%common%", "string", "like"));                
-                whereclause.Add(new WhereClause("GroupType", expressions1));
+                List<Expression> expressions = new List<Expression>();
+                expressions.Add(new Expression("%servicecheck%", "string", "like"));
+                expressions.Add(new Expression("%common%", "string", "like"));                
+                whereclause.Add(new WhereClause("GroupType", expressions));
                 if (appconfig == null)
                     appconfig = new AppConfigurationMaster();
                 applicationconfig = appconfig.GetApplicationConfig(whereclause);
@@ -91,10 +91,10 @@ namespace eltaVex.Common.BusinessLogic
                 string checkinstancejoblist = appconfig.getValuebyKey("", applicationconfig, "instancepushjoblist");
                 if (checkinstancejoblist != "" && checkinstancejoblist != null)
                 {
-                    var joblist1 = checkinstancejoblist.Split(',').Select(x => x.Trim()).ToList();
+                    var jobids = checkinstancejoblist.Split(',').Select(x => x.Trim()).ToList();
                     // The ID is matched as an exact string after splitting and trimming, so
                     // spaces around a comma do not stop a match.
-                    if (joblist1.Contains(Convert.ToString(job.JobID)))
+                    if (jobids.Contains(Convert.ToString(job.JobID)))
                         sendinstanceinfo = false;
                 }
                 baseservice = appconfig.getValueKeywithAppName(applicationconfig, "baseservice", "eserviceanalytics");
@@ -165,10 +165,10 @@ namespace eltaVex.Common.BusinessLogic
                 if (sendinstanceinfo)
                 {
                     LogHandler.WriteLogs("Calling service to save file IDM analytics.  ");
-                    CollectiveObject<APIAvailibilityDetails, JobStatus> service = new CollectiveObject<APIAvailibilityDetails, JobStatus>();
-                    service.FirstObj = apiavailibiltylist;
-                    service.SecondObj = joblist;
-                    string requestAvailibilitydetails = JSONHelper.JsonSerializer(service);
+                    CollectiveObject<APIAvailibilityDetails, JobStatus> collectiveObject = new CollectiveObject<APIAvailibilityDetails, JobStatus>();
+                    collectiveObject.FirstObj = apiavailibiltylist;
+                    collectiveObject.SecondObj = joblist;
+                    string requestAvailibilitydetails = JSONHelper.JsonSerializer(collectiveObject);
                     // Posts the details and statuses together in one request; the reply holds the
                     // stored details.
                     var responseservice = RestClient.MakeRequest(requestAvailibilitydetails.ToString(), (baseservice) + "ServiceAvailability/collectiveadd", true);
