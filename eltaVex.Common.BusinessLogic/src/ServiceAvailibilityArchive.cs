@@ -71,12 +71,12 @@ namespace eltaVex.Common.BusinessLogic
             try
             {
                 List<WhereClause> whereclause = new List<WhereClause>();
-                List<Expression> expressions1 = new List<Expression>();
+                List<Expression> expressions = new List<Expression>();
                 // Both patterns go into one GroupType clause, so the settings for this job and the
                 // shared common settings are loaded together.
-                expressions1.Add(new Expression("%apiavailibilityarchive%", "string", "like"));
-                expressions1.Add(new Expression("%common%", "string", "like"));
-                whereclause.Add(new WhereClause("GroupType", expressions1));
+                expressions.Add(new Expression("%apiavailibilityarchive%", "string", "like"));
+                expressions.Add(new Expression("%common%", "string", "like"));
+                whereclause.Add(new WhereClause("GroupType", expressions));
                 if (appconfig == null)
                     appconfig = new AppConfigurationMaster();
                 applicationconfig = appconfig.GetApplicationConfig(whereclause);
