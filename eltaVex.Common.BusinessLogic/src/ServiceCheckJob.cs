@@ -171,7 +171,7 @@ namespace eltaVex.Common.BusinessLogic
                     string requestAvailibilitydetails = JSONHelper.JsonSerializer(collectiveObject);
                     // Posts the details and statuses together in one request; the reply holds the
                     // stored details.
-                    var responseservice = RestClient.MakeRequest(requestAvailibilitydetails.ToString(), (baseservice) + "ServiceAvailability/collectiveadd", true);
+                    var responseservice = RestClient.MakeRequest(requestAvailibilitydetails, baseservice + "ServiceAvailability/collectiveadd", true);
                     if (responseservice != "")
                     {
                         LogHandler.WriteLogs("Save Complete.");
