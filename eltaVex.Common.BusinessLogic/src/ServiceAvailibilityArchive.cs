@@ -107,7 +107,7 @@ namespace eltaVex.Common.BusinessLogic
                 string content = JSONHelper.JsonSerializer(joblist);
                 // baseservice is joined without a separator, so the setting needs to end with a
                 // slash for the path to come out right.
-                var responseservice = RestClient.MakeRequest(content.ToString(), (baseservice) + "ServiceAvailability/archive", true);
+                var responseservice = RestClient.MakeRequest(content, baseservice + "ServiceAvailability/archive", true);
                 bool response = false;
                 // An empty reply is treated as no result, and nothing is deserialized.
                 if (responseservice != "")
