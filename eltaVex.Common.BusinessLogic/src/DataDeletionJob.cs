@@ -249,11 +249,11 @@ namespace eltaVex.Common.BusinessLogic
                 {
 
                     LogHandler.WriteLogs("Calling service to save file deletion analytics.");
-                    List<FileDeletionDetails> emaildetails = new List<FileDeletionDetails>();
-                    emaildetails.Add(filedeletiondetails);
+                    List<FileDeletionDetails> deletiondetailslist = new List<FileDeletionDetails>();
+                    deletiondetailslist.Add(filedeletiondetails);
 
                     CollectiveObject<FileDeletionDetails, Data.Entities.JobStatus> EntytyObj = new CollectiveObject<FileDeletionDetails, Data.Entities.JobStatus>();
-                    EntytyObj.FirstObj = emaildetails;
+                    EntytyObj.FirstObj = deletiondetailslist;
                     EntytyObj.SecondObj = JobStatuses;
                     string jsonentity = JSONHelper.JsonSerializer<CollectiveObject<FileDeletionDetails, Data.Entities.JobStatus>>(EntytyObj);
                     string result = RestClient.MakeRequest(jsonentity, eServiceAnalyticsBaseService + "FileDeletion/collectiveadd", true);
@@ -262,11 +262,11 @@ namespace eltaVex.Common.BusinessLogic
                     if (result != "")
                     {
                         LogHandler.WriteLogs("Save Complete.");
-                        emaildetails = JsonConvert.DeserializeObject<List<FileDeletionDetails>>(result);
+                        deletiondetailslist = JsonConvert.DeserializeObject<List<FileDeletionDetails>>(result);
                     }
                     else
                     {
-                        emaildetails = null;
+                        deletiondetailslist = null;
                         eltavexJob.IsSuccessful = false;
                         eltavexJob.ErrorMessage = "FileDeletion/collectiveadd returned an empty response.";
                     }
