@@ -343,8 +343,6 @@ namespace eltaVex.Common.BusinessLogic
                             // exact, case-sensitive strings. A listed name therefore protects a
                             // file only when it matches the path Directory.GetFiles returned,
                             // character for character.
-                            List<string> except = folder.filelist.Select(p => folder.FolderPath + "\\" + p).ToList();
-
                             IEnumerable<string> listdifference = files_before_deletion.Except(folder.filelist.Select(p => folder.FolderPath + Path.DirectorySeparatorChar + p).ToList());
                             files_before_deletion = listdifference.ToArray();
                         }
