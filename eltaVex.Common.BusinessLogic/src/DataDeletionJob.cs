@@ -174,7 +174,7 @@ namespace eltaVex.Common.BusinessLogic
 
 
                     jobinfo.EndUTCTime = DateTime.UtcNow;
-                    jobinfo.ProccessedRowCount = Convert.ToString(totaldeletedsize.ToString() + " KB");
+                    jobinfo.ProccessedRowCount = totaldeletedsize.ToString() + " KB";
                     etoolsjobjobstatus.AdditionalInfo = Convert.ToString(totaldeletedcount);
                     etoolsjobjobstatus.IsJobCompleted = true;
 
@@ -615,7 +615,7 @@ namespace eltaVex.Common.BusinessLogic
             }
             catch (Exception exp)
             {
-                LogHandler.WriteLogs("Error in logexception method  " + exp.Message.ToString() + (exp.InnerException != null ? " \n Inner exception : " + exp.InnerException.ToString() : ""));
+                LogHandler.WriteLogs("Error in logexception method  " + exp.Message + (exp.InnerException != null ? " \n Inner exception : " + exp.InnerException.ToString() : ""));
             }
         }
         #endregion
