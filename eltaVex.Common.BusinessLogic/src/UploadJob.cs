@@ -47,7 +47,7 @@ namespace eltaVex.Common.BusinessLogic
             client = ConfigurationManager.AppSettings["Server"].ToString();
 
             string appService = string.Empty;
-            JobStatus jb = null;
+            JobStatus jobstatus = null;
             try
             {
                 if (jobmaster == null)
@@ -59,14 +59,14 @@ namespace eltaVex.Common.BusinessLogic
                 eltavexJob = jobmaster.Add(eltavexJob);
                 etoolsjobid = eltavexJob.eltaVexJobID;
                 eltavexJob.IsSuccessful = true;
-                DocumentToUploadMaster _obj = null;
-                IDM _objIdm = null;
+                DocumentToUploadMaster documentmaster = null;
+                IDM idm = null;
                 List<DocumentDetails> documents = null;
                 string endpoint = string.Empty;
                 string idmdomain = string.Empty;
                 string idmpwd = string.Empty;
                 string idmuid = string.Empty;
-                string idmworld = string.Empty;
+                string idminforservice = string.Empty;
                 string fileUploadService = string.Empty;
                 if (product != null && product.Name != "")
                     LogHandler.filename = product.Name + "_" + logFileName;
@@ -108,12 +108,12 @@ namespace eltaVex.Common.BusinessLogic
                 {
                     LogHandler.WriteLogs("Upload Document job started - '" + product.Name + "'  ");
                     List<WhereClause> whereClause = new List<WhereClause>();
-                    List<Expression> expcls = new List<Expression>();
+                    List<Expression> isuploadedclause = new List<Expression>();
                     // Selects documents that are not uploaded, are in status open or failed, and
                     // have fewer than four attempts. When a product name is known, only that
                     // product's rows are selected.
-                    expcls.Add(new Expression("0", "bool", "="));
-                    whereClause.Add(new WhereClause("IsUploaded", expcls));
+                    isuploadedclause.Add(new Expression("0", "bool", "="));
+                    whereClause.Add(new WhereClause("IsUploaded", isuploadedclause));
                     List<Expression> statusclause = new List<Expression>();
                     statusclause.Add(new Expression("open", "string", "="));
                     statusclause.Add(new Expression("failed", "string", "="));
@@ -132,20 +132,20 @@ namespace eltaVex.Common.BusinessLogic
                     List<UpdateClause> updtcls = new List<UpdateClause>();
                     updtcls.Add(new UpdateClause("Status", "inprogress", "string"));
                     LogHandler.WriteLogs("Fetching of  Document from DB started.");
-                    if (_obj == null)
-                        _obj = new DocumentToUploadMaster();
+                    if (documentmaster == null)
+                        documentmaster = new DocumentToUploadMaster();
                     // GetDocuments receives the update clause as well, so fetched rows are marked
                     // "inprogress" while being read. Other runs filtering on open/failed will then
                     // not pick them up again.
-                    documents = _obj.GetDocuments(whereClause, updtcls);
+                    documents = documentmaster.GetDocuments(whereClause, updtcls);
                     jobinfo = jobmaster.GetJobinfoObject(eltavexJob);
-                    // The job info row must be added before jb is built. Its JobInfoID being
+                    // The job info row must be added before jobstatus is built. Its JobInfoID being
                     // non-zero is what allows the update in the finally block.
                     jobinfo.TenantCode = "";
                     jobinfo.Customer = customer;
                     jobinfo.Enviroment = environment;
                     jobinfo = jobmaster.Add(jobinfo);
-                    jb = jobmaster.GetJobstatus(customer, environment, eltavexJob.ExcecutionDateTime,
+                    jobstatus = jobmaster.GetJobstatus(customer, environment, eltavexJob.ExcecutionDateTime,
                                                 eltavexJob.eltaVexJobID, job.JobID, product.ProductID);
                     if (documents != null && documents.Count > 0)
                     {
@@ -156,17 +156,17 @@ namespace eltaVex.Common.BusinessLogic
                             documents.ForEach(item => item.JobId = Convert.ToString(eltavexJob.eltaVexJobID));
                             LogHandler.WriteLogs("Setting of Parameters based on app config.   ");
 
-                            idmworld = appconfig.getValuebyKey(applicationconfig, "IDMinforService");
+                            idminforservice = appconfig.getValuebyKey(applicationconfig, "IDMinforService");
                             endpoint = appconfig.getValuebyKey(applicationconfig, "IDMservice");
                             idmdomain = appconfig.getValuebyKey("", applicationconfig, "Domain");
                             idmuid = appconfig.getValuebyKey("", applicationconfig, "UID");
                             idmpwd = appconfig.getValuebyKey("", applicationconfig, "PWD");
                             LogHandler.WriteLogs("Accesstoken service call started.");
-                            if (_objIdm == null)
-                                _objIdm = new IDM();
+                            if (idm == null)
+                                idm = new IDM();
                             try
                             {
-                                idmToken = _objIdm.GetIDMServiceAccessToken(endpoint, "");
+                                idmToken = idm.GetIDMServiceAccessToken(endpoint, "");
                             }
                             catch (Exception)
                             {
@@ -174,7 +174,7 @@ namespace eltaVex.Common.BusinessLogic
                                 // propagates to the catch above, which fails the whole batch.
                                 try
                                 {
-                                    idmToken = _objIdm.GetIDMServiceAccessToken(endpoint, "");
+                                    idmToken = idm.GetIDMServiceAccessToken(endpoint, "");
                                 }
                                 catch (Exception)
                                 {
@@ -194,8 +194,8 @@ namespace eltaVex.Common.BusinessLogic
                             statusclause = new List<Expression>();
                             statusclause.Add(new Expression("inprogress", "string", "="));
                             whereClause.Add(new WhereClause("Status", statusclause));
-                            List<Expression> for_upt_whrcls = new List<Expression>();
-                            for_upt_whrcls = new List<Expression>();
+                            List<Expression> documentidclause = new List<Expression>();
+                            documentidclause = new List<Expression>();
                             StringBuilder arrdoc = new StringBuilder("( ");
                             foreach (DocumentDetails doc in documents)
                             {
@@ -207,14 +207,14 @@ namespace eltaVex.Common.BusinessLogic
                             // documents.Count > 0.
                             arrdoc.Remove(arrdoc.Length - 3, 2);
                             arrdoc.Append(" ) ");
-                            for_upt_whrcls.Add(new Expression(arrdoc.ToString(), "int", "in"));
-                            whereClause.Add(new WhereClause("DocumentID", for_upt_whrcls));
+                            documentidclause.Add(new Expression(arrdoc.ToString(), "int", "in"));
+                            whereClause.Add(new WhereClause("DocumentID", documentidclause));
                             if (product != null && product.Name != "")
                             {
                                 whereClause.Add(new WhereClause("ApplicationName", productclause));
                             }
                             LogHandler.WriteLogs("Change status from inprogrss to failed of all bunch of document fetch for upload. ");
-                            _obj.UpdateDocuments(whereClause, updtcls);
+                            documentmaster.UpdateDocuments(whereClause, updtcls);
                             LogHandler.WriteLogs("Status changed from inprogress to failed. ");
                             // This rethrow is caught by the outer handler, which marks the job
                             // unsuccessful. The per-document loop is never entered.
@@ -248,9 +248,9 @@ namespace eltaVex.Common.BusinessLogic
                                 LogHandler.WriteLogs(item.DocumentID.ToString() + " - Replaced  file bytes  in post data  ");
                                 item.StartDatetime = DateTime.UtcNow;
                                 LogHandler.WriteLogs(item.DocumentID.ToString() + " - IDM uploading started  ");
-                                if (_objIdm == null)
-                                    _objIdm = new IDM();
-                                string res = _objIdm.IDMdocumentRequest(idmToken, postdata, idmworld, item.PId);
+                                if (idm == null)
+                                    idm = new IDM();
+                                string res = idm.IDMdocumentRequest(idmToken, postdata, idminforservice, item.PId);
                                 idmresult = JSONHelper.JsonDeserialize<List<Entities.Item>>(res);
                                 item.UploadDatetime = DateTime.UtcNow;
                                 // Upload counts as failed when the response is null, fails to
@@ -271,13 +271,13 @@ namespace eltaVex.Common.BusinessLogic
                                 item.IsUploaded = true;
                                 item.Status = "uploaded";
                                 LogHandler.WriteLogs(item.DocumentID.ToString() + " - searching for PID started.  ");
-                                if (_objIdm == null)
-                                    _objIdm = new IDM();
+                                if (idm == null)
+                                    idm = new IDM();
                                 // The PID found in the upload result replaces the one sent with
                                 // the request. For the eservicetech and eserviceplus products an
                                 // upload with a non-empty PID later decides whether the source
                                 // file is deleted.
-                                item.PId = _objIdm.getPID(item.FileName, idmresult);
+                                item.PId = idm.getPID(item.FileName, idmresult);
                                 if (item.IsUploaded && item.ApplicationName != null && item.ApplicationName != "")
                                 {
 
@@ -312,7 +312,7 @@ namespace eltaVex.Common.BusinessLogic
                                     // The row update runs in finally so the status, message and
                                     // incremented attempt are saved whether the upload worked or
                                     // not.
-                                    _obj.UpdateDocuments(item);
+                                    documentmaster.UpdateDocuments(item);
                                     // Files are only deleted for these two products, only once
                                     // uploaded, and only after the row update above succeeded. If
                                     // the DB update throws, the delete is skipped and the file
@@ -345,17 +345,17 @@ namespace eltaVex.Common.BusinessLogic
                         jobinfo.ProccessedRowCount = "0";
                     }
                     jobinfo.EndUTCTime = DateTime.UtcNow;
-                    // jb is only assigned after the job info row is added. An exception thrown
-                    // before that leaves jb null, and the catch and finally then skip it.
-                    jb.IsJobCompleted = true;
+                    // jobstatus is only assigned after the job info row is added. An exception thrown
+                    // before that leaves jobstatus null, and the catch and finally then skip it.
+                    jobstatus.IsJobCompleted = true;
                 }
                 catch (Exception ex)
                 {
                     string exceptionmsg = ex.Message + (ex.InnerException != null ? " Inner exception : " + ex.InnerException.ToString() + "" : "");
-                    if (jb != null)
+                    if (jobstatus != null)
                     {
-                        jb.ErrorMessage = exceptionmsg;
-                        jb.IsJobCompleted = false;
+                        jobstatus.ErrorMessage = exceptionmsg;
+                        jobstatus.IsJobCompleted = false;
                     }
                     // A failure forces the status push to happen even for jobs listed in
                     // instancepushjoblist, so errors are always reported to the analytics service.
@@ -373,8 +373,8 @@ namespace eltaVex.Common.BusinessLogic
                     if (joblist == null)
                         joblist = new List<JobStatus>();
                     // At most one status entry is sent per run.
-                    if (jb != null)
-                        joblist.Add(jb);
+                    if (jobstatus != null)
+                        joblist.Add(jobstatus);
                     if (jobinfo != null && jobinfo.JobInfoID != 0)
                     {
                         jobinfo = jobmaster.Update(jobinfo);
@@ -479,9 +479,9 @@ namespace eltaVex.Common.BusinessLogic
                     // fallback entirely.
                     if (inspimagepath != null && inspimagepath != "" && ex.Message.ToLower().Contains("could not find file"))
                     {
-                        using (FileStream fs1 = new FileStream(inspimagepath + "\\" + documentdetails.FileName.ToString(), FileMode.Open, FileAccess.Read))
+                        using (FileStream fs = new FileStream(inspimagepath + "\\" + documentdetails.FileName.ToString(), FileMode.Open, FileAccess.Read))
                         {
-                            using (Image img = Image.FromStream(fs1))
+                            using (Image img = Image.FromStream(fs))
                             {
                                 // The image from the inspection folder is saved back to the
                                 // expected path only when nothing exists there. This avoids
@@ -534,11 +534,11 @@ namespace eltaVex.Common.BusinessLogic
             else
             {
                 files = new List<FileAttachment>();
-                FileAttachment fa = new FileAttachment();
-                fa.filepath = LogHandler.LogPath + LogHandler.filename;
-                fa.filename = LogHandler.filename;
-                fa.filetype = "Error";
-                files.Add(fa);
+                FileAttachment attachment = new FileAttachment();
+                attachment.filepath = LogHandler.LogPath + LogHandler.filename;
+                attachment.filename = LogHandler.filename;
+                attachment.filetype = "Error";
+                files.Add(attachment);
                 msgcontant = "Please check attched log file for more details.";
                 errormsgtoloq = ex.Message + (ex.InnerException != null ? " \n Inner exception : " + ex.InnerException.ToString() : "") +
                         "\n" + ex.StackTrace + "\n";
@@ -603,13 +603,13 @@ namespace eltaVex.Common.BusinessLogic
                 document.AckDatetime = DateTime.UtcNow;
                 document.SentAck = true;
             }
-            catch (Exception e1)
+            catch (Exception ex)
             {
                 // An acknowledgement failure does not undo the upload. Only SentAck and the
                 // message record the problem.
                 document.SentAck = false;
-                document.Message = "ACK Error-" + e1.Message;
-                logException(e1);
+                document.Message = "ACK Error-" + ex.Message;
+                logException(ex);
             }
             return document;
         }
