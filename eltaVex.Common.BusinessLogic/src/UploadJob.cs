@@ -195,7 +195,6 @@ namespace eltaVex.Common.BusinessLogic
                             statusclause.Add(new Expression("inprogress", "string", "="));
                             whereClause.Add(new WhereClause("Status", statusclause));
                             List<Expression> documentidclause = new List<Expression>();
-                            documentidclause = new List<Expression>();
                             StringBuilder arrdoc = new StringBuilder("( ");
                             foreach (DocumentDetails doc in documents)
                             {
@@ -259,7 +258,7 @@ namespace eltaVex.Common.BusinessLogic
                                 if (!(res != null && idmresult != null && idmresult.Count > 0))
                                 {
                                     LogHandler.WriteLogs(item.DocumentID.ToString() + " - Response is null or No data recieved.  ");
-                                    if (item.Message == null || item.Message.ToString() == string.Empty)
+                                    if (item.Message == null || item.Message == string.Empty)
                                         item.Message = "Document not uploaded on IDM.";
                                     item.IsUploaded = false;
                                     item.Status = "failed";
@@ -296,7 +295,7 @@ namespace eltaVex.Common.BusinessLogic
                             catch (Exception ex)
                             {
                                 LogHandler.WriteLogs(item.DocumentID.ToString() + "Failed to upload because of  " + ex.Message + " ");
-                                item.Message = ex.Message.ToString();
+                                item.Message = ex.Message;
                                 item.Status = "failed";
                                 logException(ex);
                             }
@@ -595,11 +594,10 @@ namespace eltaVex.Common.BusinessLogic
             try
             {
                 var jsonSerializerSettings = new JsonSerializerSettings { ContractResolver = new CamelCasePropertyNamesContractResolver() };
-                var settings = new JsonSerializerSettings();
                 jsonSerializerSettings.DateFormatString = "yyyy-MM-ddTHH:mm:ss";
                 string jsonString = JsonConvert.SerializeObject(document, jsonSerializerSettings);
 
-                string res = RestClient.MakeRequest(jsonString.ToString(), AppServce, true, null);
+                string res = RestClient.MakeRequest(jsonString, AppServce, true, null);
                 document.AckDatetime = DateTime.UtcNow;
                 document.SentAck = true;
             }
