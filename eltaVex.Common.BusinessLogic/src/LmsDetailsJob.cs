@@ -112,8 +112,8 @@ namespace eltaVex.Common.BusinessLogic
                 LogHandler.enablelogging = Convert.ToBoolean(appconfig.getValuebyKey(Convert.ToString(LogHandler.enablelogging), applicationconfig, "enablelogging"));
                 LogHandler.EventLogger = appconfig.getValuebyKey(LogHandler.EventLogger, applicationconfig, "eventlogger");
 
-                emailbody = appconfig.getValuebyKey(applicationconfig, Convert.ToString("body"));
-                emailsubject = appconfig.getValuebyKey(applicationconfig, Convert.ToString("subject"));
+                emailbody = appconfig.getValuebyKey(applicationconfig, "body");
+                emailsubject = appconfig.getValuebyKey(applicationconfig, "subject");
 
                 string jobs = appconfig.getValuebyKey("", applicationconfig, "instancepushjoblist");
                 if (jobs != "" && jobs != null)
@@ -128,10 +128,10 @@ namespace eltaVex.Common.BusinessLogic
                 //getting application configuration value.
                 eltavexJob.LogPath = LogHandler.LogPath;
                 eltavexJob.Eventlogger = LogHandler.EventLogger;
-                customer = appconfig.getValuebyKey(applicationconfig, Convert.ToString("customername"));
-                environment = appconfig.getValuebyKey(applicationconfig, Convert.ToString("environment"));
+                customer = appconfig.getValuebyKey(applicationconfig, "customername");
+                environment = appconfig.getValuebyKey(applicationconfig, "environment");
 
-                string request = appconfig.getValuebyKey(applicationconfig, Convert.ToString("request"));
+                string request = appconfig.getValuebyKey(applicationconfig, "request");
 
                 EServiceAnalyticsBaseURL = appconfig.getValueKeywithAppName(applicationconfig, "baseservice", "eserviceanalytics");
                 lmsBaseService = appconfig.getValueKeywithAppName(applicationconfig, "baseservice", "lms");
