@@ -131,10 +131,10 @@ namespace eltaVex.Common.BusinessLogic
                 string instancejoblist = appconfigmaster.getValuebyKey("", applicationconfig, "instancepushjoblist");
                 if (instancejoblist != "" && instancejoblist != null)
                 {
-                    List<string> instancejoby = instancejoblist.Split(',').ToList();
+                    List<string> instancejobs = instancejoblist.Split(',').ToList();
                     // If this job's id is in the comma-separated instancepushjoblist, instance
                     // info is turned off. A tenant error turns it back on.
-                    if (instancejoby.Contains(Convert.ToString(job.JobID)))
+                    if (instancejobs.Contains(Convert.ToString(job.JobID)))
                         sendinstanceinfo = false;
 
                 }
