@@ -93,7 +93,7 @@ namespace eltaVex.Common.BusinessLogic
                 // "common", so the shared SMTP and logging keys come along with the job's own
                 // keys.
                 typeexpressionList.Add(new Expression("%dataarchive%", "string", "like"));
-                typeexpressionList.Add(new Expression("%" + "common" + "%", "string", "like"));
+                typeexpressionList.Add(new Expression("%common%", "string", "like"));
                 appwhereClauseList.Add(new WhereClause("GroupType", typeexpressionList));
                 applicationconfig = appconfigmaster.GetApplicationConfig(appwhereClauseList);
 
@@ -147,7 +147,7 @@ namespace eltaVex.Common.BusinessLogic
                 // row is missing, FirstOrDefault gives null and ToString throws, which sends
                 // control to the outer catch.
                 string tenantcodelst = applicationconfig.Where(x => x.GroupType.ToLower() == "dataarchive" && x.ApplicationName.ToLower() == product.Name.ToLower() && x.ConfigKey.ToLower() == "tenantcode").Select(x => x.ConfigValue).FirstOrDefault().ToString();
-                List<string> tenantlist = new List<string>(tenantcodelst.ToString().Split('|'));
+                List<string> tenantlist = new List<string>(tenantcodelst.Split('|'));
 
                 LogHandler.WriteLogs("Fetched application config.");
                 LogHandler.WriteLogs("Setting default connection for tenant DB.");
@@ -224,13 +224,12 @@ namespace eltaVex.Common.BusinessLogic
                                     {
                                         string companyid = getTrxDataAndSOtoCheck.Tables[1].Rows[i]["Company"].ToString();
                                         int innerTotalcount = 0;
-                                        DataSet ds = getTrxDataAndSOtoCheck;
                                         // The filter quotes the company value the same way as in a
                                         // SQL literal, so a company with an apostrophe still
                                         // matches. The filter is set on the shared default view,
                                         // so each pass of the loop replaces the one before.
-                                        ds.Tables[0].DefaultView.RowFilter = "Company='" + companyid.Replace("'", "''") + "'";
-                                        DataTable dta = ds.Tables[0].DefaultView.ToTable();
+                                        getTrxDataAndSOtoCheck.Tables[0].DefaultView.RowFilter = "Company='" + companyid.Replace("'", "''") + "'";
+                                        DataTable dta = getTrxDataAndSOtoCheck.Tables[0].DefaultView.ToTable();
 
                                         // Rows are checked in pages of 50 service orders, so each
                                         // call to GetSOStatusInERP carries at most 50 numbers.
@@ -454,7 +453,7 @@ namespace eltaVex.Common.BusinessLogic
             }
             catch (Exception ex)
             {
-                LogHandler.WriteLogs("Error in success mail method  " + ex.Message.ToString());
+                LogHandler.WriteLogs("Error in success mail method  " + ex.Message);
             }
         }
 
