@@ -227,7 +227,6 @@ namespace eltaVex.Common.BusinessLogic
 
             if (finaljobstatuslist != null && finaljobstatuslist.Count > 0)
             {
-                var jobstatusordered=finaljobstatuslist.OrderBy(x=>x.ExcecutionDateTime);
                 LogHandler.WriteLogs("API call to job list");
                 // The whole list is serialized in one request, including this job's own status. An
                 // empty response is treated as a failed save.
