@@ -39,7 +39,6 @@ namespace eltaVex.Common.BusinessLogic
         /// </summary>
         public List<JobStatus> Add(List<JobStatus> jobstatus)
         {
-            List<JobStatus> jobstatus1 = new List<JobStatus>();
             try
             {
                 jobstatus= objjobstatusmaster.InsertRange(jobstatus);
