@@ -58,11 +58,11 @@ namespace eltaVex.Common.BusinessLogic
         /// <summary>
         /// Matches existing records by eltaVexJobID, Environment and Customer. A match is updated
         /// using its JobStatusID, and otherwise a new record is inserted. The returned list is the
-        /// input list, not the repository results collected in jobstatus1.
+        /// input list, not the repository results collected in savedjobstatuslist.
         /// </summary>
         public List<JobStatus> AddOrUpdate(List<JobStatus> jobstatus)
         {
-            List<JobStatus> jobstatus1 = new List<JobStatus>();
+            List<JobStatus> savedjobstatuslist = new List<JobStatus>();
             try
             {
                 foreach (var item in jobstatus)
@@ -70,15 +70,15 @@ namespace eltaVex.Common.BusinessLogic
                     // When several records match, the first one is updated and the rest are left
                     // as they are.
                     var results = objjobstatusmaster.Get(m => m.eltaVexJobID == item.eltaVexJobID && m.Environment == item.Environment && m.Customer == item.Customer);
-                    JobStatus jobstatus2 = null;
+                    JobStatus savedjobstatus = null;
                     if (results != null && results.Count() > 0)
                     {
                         item.JobStatusID = results.First().JobStatusID;
-                        jobstatus2 = objjobstatusmaster.Update(item, item.JobStatusID);
+                        savedjobstatus = objjobstatusmaster.Update(item, item.JobStatusID);
                     }
                     else
-                        jobstatus2 = objjobstatusmaster.Insert(item);
-                    jobstatus1.Add(jobstatus2);
+                        savedjobstatus = objjobstatusmaster.Insert(item);
+                    savedjobstatuslist.Add(savedjobstatus);
                 }                 
             }
             catch (Exception ex)
