@@ -15,12 +15,12 @@ namespace eltaVex.Common.BusinessLogic
     /// </summary>
     public class TransactionCountMaster
     {
-       public GenericRepository<TransactionCount> objusercount;
-       public TransactionCountMaster(GenericRepository<TransactionCount> repoobjusercount)
+       public GenericRepository<TransactionCount> objtransactioncount;
+       public TransactionCountMaster(GenericRepository<TransactionCount> repoobjtransactioncount)
         {
             try
             {
-                this.objusercount = repoobjusercount;
+                this.objtransactioncount = repoobjtransactioncount;
             }
             catch (Exception)
             {
@@ -51,7 +51,7 @@ namespace eltaVex.Common.BusinessLogic
                         tcount.PeriodInDays = transactioncount.PeriodInDays;
                         tcount.ProductID = transactioncount.ProductID;
                         tcount.JobStatusID = transactioncount.JobStatusID;
-                        tcount = this.objusercount.Insert(tcount);
+                        tcount = this.objtransactioncount.Insert(tcount);
                         transactioncount.TransactionCountID = tcount.TransactionCountID;
                     }
 
@@ -114,7 +114,7 @@ namespace eltaVex.Common.BusinessLogic
                 if (Id != null && Id != "")
                     whereClause = x => x.JobStatusID == Convert.ToInt64(Id);
 
-                listcounts = objusercount.Get(whereClause).ToList<TransactionCount>();
+                listcounts = objtransactioncount.Get(whereClause).ToList<TransactionCount>();
                 if (listcounts != null && listcounts.Count > 0)
                 {
 
