@@ -17,11 +17,11 @@ namespace eltaVex.Common.BusinessLogic
     {
 
         public GenericRepository<DocumentCount> objdoccount;
-        public DocumentCountMaster(GenericRepository<DocumentCount> repoobjusercount)
+        public DocumentCountMaster(GenericRepository<DocumentCount> repoobjdoccount)
         {
             try
             {
-                objdoccount = repoobjusercount;
+                objdoccount = repoobjdoccount;
             }
             catch (Exception)
             {
