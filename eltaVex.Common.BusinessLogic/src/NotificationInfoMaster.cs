@@ -261,7 +261,7 @@ namespace eltaVex.Common.BusinessLogic
         /// </summary>
         public bool SaveRecipient(List<RecipientInfo> recipientlist)
         {
-            int docdata = 0;
+            int numberofrowsaffected = 0;
             try
             {
                 Dictionary<string, object> parameters = null;
@@ -285,7 +285,7 @@ namespace eltaVex.Common.BusinessLogic
                         // through leaves the earlier recipients already changed.
                         DataManager dm = new DataManager("JobLocalDB");
 
-                        docdata = dm.SetData(sql, parameters);
+                        numberofrowsaffected = dm.SetData(sql, parameters);
                     }
                     else
                     {
@@ -299,7 +299,7 @@ namespace eltaVex.Common.BusinessLogic
 
                             DataManager dm = new DataManager("JobLocalDB");
 
-                            docdata = dm.SetData(sql, parameters);
+                            numberofrowsaffected = dm.SetData(sql, parameters);
                         }
                     }
                 }
@@ -311,7 +311,7 @@ namespace eltaVex.Common.BusinessLogic
             }
             // Returns the result of the last stored-procedure call only: zero, or a list where no
             // row was saved or deleted, gives false even if earlier rows succeeded.
-            return Convert.ToBoolean(docdata);
+            return Convert.ToBoolean(numberofrowsaffected);
         }
         #endregion
     }
