@@ -271,7 +271,7 @@ namespace eltaVex.Common.BusinessLogic
                 {
                     // A recipient with any non-blank error text is kept with its error;
                     // whitespace-only text counts as no error and falls through to deletion.
-                    if (recipient.ErrorMessage != null && recipient.ErrorMessage != string.Empty && recipient.ErrorMessage.ToString().Trim() != string.Empty)
+                    if (recipient.ErrorMessage != null && recipient.ErrorMessage != string.Empty && recipient.ErrorMessage.Trim() != string.Empty)
                     {
                         parameters = new Dictionary<string, object>();
                         string sql = "eJobs_SaveRecipient";
