@@ -174,7 +174,7 @@ namespace eltaVex.Common.BusinessLogic
 
 
                     jobinfo.EndUTCTime = DateTime.UtcNow;
-                    jobinfo.ProccessedRowCount = Convert.ToString(totaldeletedsize.ToString() + " KB");
+                    jobinfo.ProccessedRowCount = totaldeletedsize.ToString() + " KB";
                     etoolsjobjobstatus.AdditionalInfo = Convert.ToString(totaldeletedcount);
                     etoolsjobjobstatus.IsJobCompleted = true;
 
@@ -249,11 +249,11 @@ namespace eltaVex.Common.BusinessLogic
                 {
 
                     LogHandler.WriteLogs("Calling service to save file deletion analytics.");
-                    List<FileDeletionDetails> emaildetails = new List<FileDeletionDetails>();
-                    emaildetails.Add(filedeletiondetails);
+                    List<FileDeletionDetails> deletiondetailslist = new List<FileDeletionDetails>();
+                    deletiondetailslist.Add(filedeletiondetails);
 
                     CollectiveObject<FileDeletionDetails, Data.Entities.JobStatus> EntytyObj = new CollectiveObject<FileDeletionDetails, Data.Entities.JobStatus>();
-                    EntytyObj.FirstObj = emaildetails;
+                    EntytyObj.FirstObj = deletiondetailslist;
                     EntytyObj.SecondObj = JobStatuses;
                     string jsonentity = JSONHelper.JsonSerializer<CollectiveObject<FileDeletionDetails, Data.Entities.JobStatus>>(EntytyObj);
                     string result = RestClient.MakeRequest(jsonentity, eServiceAnalyticsBaseService + "FileDeletion/collectiveadd", true);
@@ -262,11 +262,11 @@ namespace eltaVex.Common.BusinessLogic
                     if (result != "")
                     {
                         LogHandler.WriteLogs("Save Complete.");
-                        emaildetails = JsonConvert.DeserializeObject<List<FileDeletionDetails>>(result);
+                        deletiondetailslist = JsonConvert.DeserializeObject<List<FileDeletionDetails>>(result);
                     }
                     else
                     {
-                        emaildetails = null;
+                        deletiondetailslist = null;
                         eltavexJob.IsSuccessful = false;
                         eltavexJob.ErrorMessage = "FileDeletion/collectiveadd returned an empty response.";
                     }
@@ -343,8 +343,6 @@ namespace eltaVex.Common.BusinessLogic
                             // exact, case-sensitive strings. A listed name therefore protects a
                             // file only when it matches the path Directory.GetFiles returned,
                             // character for character.
-                            List<string> except = folder.filelist.Select(p => folder.FolderPath + "\\" + p).ToList();
-
                             IEnumerable<string> listdifference = files_before_deletion.Except(folder.filelist.Select(p => folder.FolderPath + Path.DirectorySeparatorChar + p).ToList());
                             files_before_deletion = listdifference.ToArray();
                         }
@@ -617,7 +615,7 @@ namespace eltaVex.Common.BusinessLogic
             }
             catch (Exception exp)
             {
-                LogHandler.WriteLogs("Error in logexception method  " + exp.Message.ToString() + (exp.InnerException != null ? " \n Inner exception : " + exp.InnerException.ToString() : ""));
+                LogHandler.WriteLogs("Error in logexception method  " + exp.Message + (exp.InnerException != null ? " \n Inner exception : " + exp.InnerException.ToString() : ""));
             }
         }
         #endregion

@@ -71,12 +71,12 @@ namespace eltaVex.Common.BusinessLogic
             try
             {
                 List<WhereClause> whereclause = new List<WhereClause>();
-                List<Expression> expressions1 = new List<Expression>();
+                List<Expression> expressions = new List<Expression>();
                 // Both patterns go into one GroupType clause, so the settings for this job and the
                 // shared common settings are loaded together.
-                expressions1.Add(new Expression("%apiavailibilityarchive%", "string", "like"));
-                expressions1.Add(new Expression("%common%", "string", "like"));
-                whereclause.Add(new WhereClause("GroupType", expressions1));
+                expressions.Add(new Expression("%apiavailibilityarchive%", "string", "like"));
+                expressions.Add(new Expression("%common%", "string", "like"));
+                whereclause.Add(new WhereClause("GroupType", expressions));
                 if (appconfig == null)
                     appconfig = new AppConfigurationMaster();
                 applicationconfig = appconfig.GetApplicationConfig(whereclause);
@@ -107,7 +107,7 @@ namespace eltaVex.Common.BusinessLogic
                 string content = JSONHelper.JsonSerializer(joblist);
                 // baseservice is joined without a separator, so the setting needs to end with a
                 // slash for the path to come out right.
-                var responseservice = RestClient.MakeRequest(content.ToString(), (baseservice) + "ServiceAvailability/archive", true);
+                var responseservice = RestClient.MakeRequest(content, baseservice + "ServiceAvailability/archive", true);
                 bool response = false;
                 // An empty reply is treated as no result, and nothing is deserialized.
                 if (responseservice != "")
